@@ -1,0 +1,53 @@
+using System;
+
+public class rcGoRaceBtnAction_ChampSelect_V2 : rcGoRaceBtnAction_ChampSelect
+{
+	/// <summary>
+	/// Locked entries, entries without a car, and the alternative button all lead to the garage.
+	/// Otherwise the speedway onboarding comes first, then the new-series prompt, then the series
+	/// itself.
+	/// </summary>
+	public override void DoAction()
+	{
+		rcGoRace_CarouselManager.ChampState champState = this.m_CarouselManager.CurrentSelectionChampState();
+		if (champState == rcGoRace_CarouselManager.ChampState.Locked || champState == rcGoRace_CarouselManager.ChampState.UnlockedNoCar || base.gameObject.GetComponent<rcGoRace_ChampionshipButton_V2>().altButtonPressed)
+		{
+			rcObjectMgr.eventMgr.Fire("ID_EVENT_MENU_SELECT");
+			this.m_GoRaceScreen.GoToTierGarage((int)this.m_ChampionshipToStart, champState == rcGoRace_CarouselManager.ChampState.Locked);
+			base.gameObject.GetComponent<rcGoRace_ChampionshipButton_V2>().altButtonPressed = false;
+			this.m_GoRaceScreen.lastChampionship = (int)this.m_ChampionshipToStart;
+		}
+		else if ((int)this.m_ChampionshipToStart < rcObjectMgr.playerSettings.carChampionships.Count)
+		{
+			// The new-series prompt needs this series at race 1 while another series has
+			// progressed past race 1.
+			bool flag = rcObjectMgr.playerSettings.carChampionships[(int)this.m_ChampionshipToStart].RaceNumber == 1;
+			bool flag2 = false;
+			for (int i = 0; i < rtmChampionships.NUM_CHAMPIONSHIPS; i++)
+			{
+				if (i != (int)this.m_ChampionshipToStart && rcObjectMgr.playerSettings.carChampionships[i + 1].RaceNumber != 1)
+				{
+					flag2 = true;
+					break;
+				}
+			}
+			rtmChampionship championship = rtmGameData.Instance.championships.GetChampionship((int)this.m_ChampionshipToStart, true);
+			if (championship.ChampionshipTrack == rcTrackFactory.eTrackType.Speedway && !rcObjectMgr.playerSettings.hasPlayedSpeedway)
+			{
+				base.StartCoroutine(this.DisplaySpeedwayOnboarding());
+				this.m_GoRaceScreen.lastChampionship = (int)this.m_ChampionshipToStart;
+			}
+			else if (flag && flag2)
+			{
+				base.StartCoroutine(this.DisplayNewChampPopup());
+			}
+			else
+			{
+				this.goToChamp();
+				this.m_GoRaceScreen.lastChampionship = (int)this.m_ChampionshipToStart;
+			}
+		}
+		// The selection is cleared whichever branch ran.
+		this.m_CarouselManager.IsItemSelected = false;
+	}
+}

@@ -1,0 +1,23 @@
+using UnityEngine;
+using ObjectModel;
+
+public class rcGoRace_BaseSetter_Main : rcGoRace_BaseCarouselUISetter
+{
+	/// <summary>
+	/// Texture hooks and initialise do nothing here. Subclasses override initialise to set state.
+	/// </summary>
+	public override void LoadTextures()
+	{
+
+	}
+
+	public override void ReleaseTextures()
+	{
+
+	}
+	
+	protected override void initialise(bool zDoAwake)
+	{
+
+	}
+}
