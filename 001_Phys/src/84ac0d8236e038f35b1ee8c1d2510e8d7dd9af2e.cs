@@ -1,4 +1,3 @@
-using CarRecovery.SoundNames;
 using System.Collections;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using cpackages.libs.procedural.containers;
 
 /// <summary>
 /// Wraps one results panel: a left frame showing a sprite or sponsor texture, or a character

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using cpackages.libs.procedural.containers;
 
 /// <summary>
 /// Drives the post-race summary: top row, driver, mechanic and sponsor rows, portraits, bottom row

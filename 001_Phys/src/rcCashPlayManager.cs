@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// Wraps the Cashplay client for one paid match at a time. gameInProgress blocks a second StartGame

@@ -4,7 +4,7 @@ using UnityEngine;
 using Prime31;
 
 
-using rcSerialiser;
+using static rcSerialiser;
 
 
 //

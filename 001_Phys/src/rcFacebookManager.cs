@@ -6,7 +6,6 @@ using UnityEngine;
 using Prime31;
 
 using System.Text.RegularExpressions;
-using Smart;
 
 #region Public Code
 

@@ -1,11 +1,8 @@
 using UnityEngine;
 using PrivoLor;
-using PrivoLor.Phys.Prototyping;
 using PrivoLor.Phys.Vehicle;
 
 using PrivoLor.Phys;
-using rt.Tools;
-using PrivoLor.Game.Vehicle;
 
 public class rcFullVehicleAI : rcIVehicleAI
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ObjectModel;
 
 public class rcGoRace_BaseSetter_Main : rcGoRace_BaseCarouselUISetter
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ObjectModel;
 
 public class rcGoRace_CommonState_Main : rcGoRace_BaseCommonState
 {

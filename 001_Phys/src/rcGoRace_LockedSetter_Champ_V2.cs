@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using rtmChampionships;
+using static rtmChampionships;
 
 /// <summary>
 /// Card face for a championship that is still locked. It shows the padlock and the unlock

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ObjectModel;
 
 public class rcGoRace_UnlockedSetter_Main : rcGoRace_BaseSetter_Main 
 {

@@ -1,5 +1,5 @@
 using UnityEngine;
-using rtmChampionships;
+using static rtmChampionships;
 
 /// <summary>
 /// Card face for a championship in progress. It shows the position, the attempt number, one block

@@ -1,5 +1,4 @@
 using UnityEngine;
-using com.dev.framework;
 
 public class rcMicroGameConfig_Gates : rcMicroGameConfig
 {

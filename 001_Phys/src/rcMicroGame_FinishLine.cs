@@ -1,5 +1,4 @@
 using UnityEngine;
-using com.dev.framework;
 
 public class rcMicroGame_FinishLine : rcModeBaseVehicles
 {

@@ -1,4 +1,3 @@
-using rcDataModel;
 using UnityEngine;
 
 public class rcMicroGame_PitStopCommon_Logic

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using PrivoLor.Phys.Vehicle;
-using PrivoLor.Phys.Geom;
 
 /// <summary>
 /// Pit-stop refuelling mode. The states run driveIn, crashZoom, insertHose, refuel, removeHose,

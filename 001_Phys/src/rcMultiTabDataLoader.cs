@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// Loads a workbook exported as numbered sheets, keeping one DataCluster list per sheet in sheet

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using pumpkin.account;
 
 public class rcQualifyAnimation : MonoBehaviour 
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using UI.Overlays.HUD;
 
 /// <summary>
 /// Swipeable overlay. Panels sit side by side under elementParent, and paging moves elementParent

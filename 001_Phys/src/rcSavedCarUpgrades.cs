@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using RaceManagerData;
 
 public class rcSavedCarUpgrades
 {

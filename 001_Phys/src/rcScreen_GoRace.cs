@@ -2,8 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using rtmChampionships;
-using rtmStaffEvents;
+using static rtmChampionships;
+using static rtmStaffEvents;
 using Championship = rtmChampionships.Championship;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using AppStateNS;
 
 // This class is meant to store information about the championships and what the players progress is on said championships.
 

@@ -1,10 +1,6 @@
 using UnityEngine;
 using System;
-using App42.Common;
 using System.Collections.Generic;
-using App42.Common.Email;
-using App42.Api.Commons;
-using Email;
 
 public class rtmGameData : rcMonoBehaviourManual
 {

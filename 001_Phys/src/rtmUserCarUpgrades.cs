@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using rcDataModel;
 
 /// <summary>
 /// RTM User Car Upgrades for a single car

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using rcDataModel;
 
 /// <summary>
 /// RTM User Car Instance (Part of User object)

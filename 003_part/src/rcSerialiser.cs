@@ -290,13 +290,13 @@ public sealed class rcSerialiser : global::ProtoBuf.Meta.TypeModel
                 global::ProtoBufDataModel.NumberPatternType NumberPattern = default(global::ProtoBufDataModel.NumberPatternType);
             switch(tmpNumberPattern)
                         {
-                            case 0: NumberPattern = ProtoBufDataModel.NumberPatternType.kNONE;
+                            case 0: NumberPattern = ProtoBufDataModel.NumberPatternType.RGB;
                                 break;
-                            case 1: NumberPattern = ProtoBufDataModel.NumberPatternType.kSqaure;
+                            case 1: NumberPattern = ProtoBufDataModel.NumberPatternType.RBG;
                                 break;
-                            case 2: NumberPattern = ProtoBufDataModel.NumberPatternType.kCurveHor;
+                            case 2: NumberPattern = ProtoBufDataModel.NumberPatternType.FBG;
                                 break;
-                            case 3: NumberPattern = ProtoBufDataModel.NumberPatternType.kBullseye;
+                            case 3: NumberPattern = ProtoBufDataModel.NumberPatternType.BRG;
                                 break;
                             default: source.ThrowEnumException(typeof(ProtoBufDataModel.NumberPatternType), tmpNumberPattern);
                             break;
@@ -447,13 +447,13 @@ public sealed class rcSerialiser : global::ProtoBuf.Meta.TypeModel
                 global::ProtoBufDataModel.DecalType DecalType = default(global::ProtoBufDataModel.DecalType);
             switch(tmpDecalType)
                         {
-                            case 0: DecalType = ProtoBufDataModel.DecalType.kDecalTex;
+                            case 0: DecalType = ProtoBufDataModel.DecalType.Sponsor;
                                 break;
-                            case 1: DecalType = ProtoBufDataModel.DecalType.kDecalRim;
+                            case 1: DecalType = ProtoBufDataModel.DecalType.Number;
                                 break;
-                            case 2: DecalType = ProtoBufDataModel.DecalType.kDecalMND;
+                            case 2: DecalType = ProtoBufDataModel.DecalType.Generic;
                                 break;
-                            case 3: DecalType = ProtoBufDataModel.DecalType.kDecalNone;
+                            case 3: DecalType = ProtoBufDataModel.DecalType.MAX;
                                 break;
                             default: source.ThrowEnumException(typeof(ProtoBufDataModel.DecalType), tmpDecalType);
                             break;
@@ -1106,13 +1106,13 @@ public sealed class rcSerialiser : global::ProtoBuf.Meta.TypeModel
         global::ProtoBufDataModel.NumberPatternType obj = default(global::ProtoBufDataModel.NumberPatternType);
         switch(tmp)
         {
-            case 0: obj = ProtoBufDataModel.NumberPatternType.kNONE;
+            case 0: obj = ProtoBufDataModel.NumberPatternType.RGB;
                 break;
-            case 1: obj = ProtoBufDataModel.NumberPatternType.kSqaure;
+            case 1: obj = ProtoBufDataModel.NumberPatternType.RBG;
                 break;
-            case 2: obj = ProtoBufDataModel.NumberPatternType.kCurveHor;
+            case 2: obj = ProtoBufDataModel.NumberPatternType.FBG;
                 break;
-            case 3: obj = ProtoBufDataModel.NumberPatternType.kBullseye;
+            case 3: obj = ProtoBufDataModel.NumberPatternType.BRG;
                 break;
             default: source.ThrowEnumException(typeof(ProtoBufDataModel.NumberPatternType), tmp);
             break;
@@ -1128,13 +1128,13 @@ public sealed class rcSerialiser : global::ProtoBuf.Meta.TypeModel
         global::ProtoBufDataModel.DecalType obj = default(global::ProtoBufDataModel.DecalType);
         switch(tmp)
         {
-            case 0: obj = ProtoBufDataModel.DecalType.kDecalTex;
+            case 0: obj = ProtoBufDataModel.DecalType.Sponsor;
                 break;
-            case 1: obj = ProtoBufDataModel.DecalType.kDecalRim;
+            case 1: obj = ProtoBufDataModel.DecalType.Number;
                 break;
-            case 2: obj = ProtoBufDataModel.DecalType.kDecalMND;
+            case 2: obj = ProtoBufDataModel.DecalType.Generic;
                 break;
-            case 3: obj = ProtoBufDataModel.DecalType.kDecalNone;
+            case 3: obj = ProtoBufDataModel.DecalType.MAX;
                 break;
             default: source.ThrowEnumException(typeof(ProtoBufDataModel.DecalType), tmp);
             break;
@@ -1203,4 +1203,8 @@ public sealed class rcSerialiser : global::ProtoBuf.Meta.TypeModel
     internal static object _18(object value, ProtoBuf.ProtoReader source) { return value == null
                     ? global::rcSerialiser.Read(default(global::ProtoBufDataModel.DecalType), source)
                     : global::rcSerialiser.Read((global::ProtoBufDataModel.DecalType)value, source); }
+    /// <summary>
+    /// The model only reads; the game never writes with it.
+    /// </summary>
+    protected override void Serialize(int key, object value, ProtoBuf.ProtoWriter dest) { throw new NotSupportedException("rcSerialiser only reads"); }
 }

@@ -1,0 +1,11 @@
+// Stand-in for the Unity engine's AudioRolloffMode enum (headless).
+
+namespace UnityEngine
+{
+	public enum AudioRolloffMode
+	{
+		Logarithmic = 0,
+		Linear = 1,
+		Custom = 2
+	}
+}

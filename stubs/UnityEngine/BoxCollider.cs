@@ -1,0 +1,11 @@
+// Stand-in for the Unity engine's BoxCollider (headless): keeps its centre and size.
+using System;
+
+namespace UnityEngine
+{
+	public class BoxCollider : Collider
+	{
+		public Vector3 center { get; set; }
+		public Vector3 size { get; set; } = Vector3.one;
+	}
+}

@@ -1,0 +1,14 @@
+// Stand-in for the Unity engine's PrimitiveType enum (headless).
+
+namespace UnityEngine
+{
+	public enum PrimitiveType
+	{
+		Sphere = 0,
+		Capsule = 1,
+		Cylinder = 2,
+		Cube = 3,
+		Plane = 4,
+		Quad = 5
+	}
+}

@@ -1,0 +1,25 @@
+// Stand-in for the Unity engine's RectOffset (headless): edge offsets of a GUI style.
+using System;
+
+namespace UnityEngine
+{
+	public class RectOffset
+	{
+		public RectOffset()
+		{
+		}
+
+		public RectOffset(int left, int right, int top, int bottom)
+		{
+			this.left = left;
+			this.right = right;
+			this.top = top;
+			this.bottom = bottom;
+		}
+
+		public int left { get; set; }
+		public int right { get; set; }
+		public int top { get; set; }
+		public int bottom { get; set; }
+	}
+}
