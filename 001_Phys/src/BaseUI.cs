@@ -10,7 +10,7 @@ public class BaseUI
 		public rcRTMPopupDataBase PopupData;
 		public int PopupID;
 		
-		public QueuedPopup(ePopupWindowType zType, rcRTMPopupDataBase zData, int zID)
+		public QueuedPopup(ePopupWindowType zType, rcRTMPopupDataBase zData, int zID = 0)
 		{
 			PopupType = zType;
 			PopupData = zData;
@@ -156,7 +156,7 @@ public class BaseUI
 		ActivatePopupWindow( zPopup.PopupType, zPopup.PopupData, zPopup.PopupID );
 	}
 	
-	public void ActivatePopupWindow( ePopupWindowType zType, rcRTMPopupDataBase zPopupData, int zID )
+	public void ActivatePopupWindow( ePopupWindowType zType, rcRTMPopupDataBase zPopupData, int zID = 0 )
 	{
         rcObjectMgr.eventMgr.Fire( "ID_EVENT_MENU_Q_SLIDE_IN" );
 		

@@ -200,7 +200,7 @@ public class CommonMicroGameUI : BaseUI
 		}
 	}
 
-	public void ShowMessage(string message, rcMicrogame_Common_UISettings.TitleTextStyle zTextStyle, bool title, bool useDefaultTiming = true)
+	public void ShowMessage(string message, rcMicrogame_Common_UISettings.TitleTextStyle zTextStyle, bool title = true, bool useDefaultTiming = true)
 	{
 		// Success and Neutral get their own colours. Any other style falls back to the failure
 		// colour.

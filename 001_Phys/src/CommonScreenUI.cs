@@ -453,7 +453,7 @@ public class CommonScreenUI : BaseUI
     {
         // Until the tutorial reaches its second step the menu bar is never shown, and a Menu
         // request becomes None. ShowCurrencyGroup holds back the currency group by the same rule.
-        if (bType == eBottomBarTypes.Menu && rcTutorialController.Instance().CurrentTutorialState < rcTutorialController.TutorialState.eSecondStep)
+        if (bType == eBottomBarTypes.Menu && rcTutorialController.Instance().CurrentTutorialState < rcTutorialController.TutorialState.BuyCar)
             bType = eBottomBarTypes.None;
 
         // oldType starts as None. A first call with None therefore returns here and leaves Anchor
@@ -581,7 +581,7 @@ public class CommonScreenUI : BaseUI
     /// </summary>
     public void ShowCurrencyGroup()
     {
-        if (rcTutorialController.Instance().CurrentTutorialState >= rcTutorialController.TutorialState.eSecondStep)
+        if (rcTutorialController.Instance().CurrentTutorialState >= rcTutorialController.TutorialState.BuyCar)
         {
             topRightGroup.gameObject.SetActive(true);
         }

@@ -2498,7 +2498,7 @@ public class PlayerSettings
             mediumChallengeChance = 25;
             longChallengeChance = 25;
         }
-        else if (expectationLevel == rtmSponsor.ExpectationLevel.ZeroStars)
+        else if (expectationLevel == rtmSponsor.ExpectationLevel.VeryLow)
         {
             smallChallengeChance = 75;
             mediumChallengeChance = 25;
@@ -2942,7 +2942,7 @@ public class PlayerSettings
     {
         // A profile without a version key is treated as the oldest supported layout.
         this.m_loadedProfileVersion = profile.GetValue<int>("SaveProfileVersionNumber", c_LowestSupportedProfileVersion);
-        this.m_initialInstalledVersion = profile.GetValue<int>("InitialInstalledVersionNumber", -1);
+        this.m_initialInstalledVersion = profile.GetValue<int>("InitialInstalledVersion", -1);
     }
 
     /// <summary>

@@ -94,6 +94,7 @@ public class rcFacebookActionGetChallengeResults : rcFacebookAction
 	private string challengeEndActionName;
 	private string challengeResultObjectName;
 	private string appNamespace;
+	private bool waitingForChallengeResultResponse;
 	/// <summary>
 	/// Used as a set of ids; the value is never read. Sorted keys keep the ElementAt order stable
 	/// across batches.

@@ -713,9 +713,9 @@ public class rcGameController : MonoBehaviour
 
     public void SetTargetPhysicsRate(bool zForMicroGames, rcModeBase.Mode zMode)
     {
-        // 120 Hz physics applies only to the RtmGame microgame mode. Awake picks its rate from the
+        // 120 Hz physics was for an RtmGame microgame mode this build lacks, so it stays 60 Hz. Awake picks its rate from the
         // quality setting instead.
-        bool zHigh = (zForMicroGames && zMode == rcModeBase.Mode.Microgame_RtmGame) ? true : false;
+        bool zHigh = false;
         Time.fixedDeltaTime = 1 / (zHigh ? 120.0f : 60.0f);
     }
 
@@ -1257,7 +1257,6 @@ public class rcGameController : MonoBehaviour
             for (int j = 0; j < champ.ChampionshipCars.Count; j++)
             {
                 rtmCar car = champ.ChampionshipCars[j];
-                if (car.carType != rtmCar.Type.Player)
                 {
                     rtmGameData.Instance.user.AddCarToGarage(champ.ChampionshipCars[j], 0);
                 }

@@ -50,8 +50,8 @@ public class rcGoRace_BaseSetter_MEvent : rcGoRace_BaseCarouselUISetter
             // The logo comes from the first car in the championship.
             manufacSprite = rtmCar.GetManufacturerLogoName(m_loadedCars[0].manufacturer);
 
-            // The last championship before Max has no successor, so its next logo is null.
-            if ((int)ChampionshipID + 1 < (int)rtmChampionships.Championship.Max)
+            // The last championship before MAX_CHAMPIONSHIPS has no successor, so its next logo is null.
+            if ((int)ChampionshipID + 1 < (int)rtmChampionships.Championship.MAX_CHAMPIONSHIPS)
             {
                 rtmChampionship tempChamp = rtmGameData.Instance.championships.GetChampionship((int)ChampionshipID + 1, true);
                 nextManufacSprite = rtmCar.GetManufacturerLogoName(tempChamp.ChampionshipCars[0].manufacturer);

@@ -81,7 +81,7 @@ public class rcGoRace_BaseSetter_MEvent_V2 : rcGoRace_BaseSetter_Champs_V2
 			// otherwise nextManufacSprite is null.
 			if ((int)this.ChampionshipID + 1 < 21)
 			{
-				rtmChampionship championship = rtmGameData.Instance.championships.GetChampionship(this.ChampionshipID + 1, true);
+				rtmChampionship championship = rtmGameData.Instance.championships.GetChampionship((int)this.ChampionshipID + 1, true);
 				this.nextManufacSprite = rtmCar.GetManufacturerLogoName(championship.ChampionshipCars[0].manufacturer);
 			}
 			else

@@ -86,7 +86,7 @@ public class rcGoRace_ChampionshipButton  : rcRTMCarouselItem2
 		
 		// Only standard races and manufacturer events get a padlock animation. The cast assumes
 		// the Locked setter matches the event type.
-		if (m_stateSetters[lockedID].Championship.EventType == rtmChampionship.ChampionshipEventType.StandardRace)
+		if (m_stateSetters[lockedID].Championship.EventType == rtmChampionship.ChampionshipEventType.Standard)
 		{
 			rcGoRace_LockedSetter_Champ lockedSetter = (rcGoRace_LockedSetter_Champ)m_stateSetters[lockedID];
 			yield return StartCoroutine(lockedSetter.DoPadlockUnlock_Coroutine());	

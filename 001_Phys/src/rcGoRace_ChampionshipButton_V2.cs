@@ -23,7 +23,7 @@ public class rcGoRace_ChampionshipButton_V2 : rcGoRace_ChampionshipButton
 		// Setter 0 is the locked setter, cast by event type. Other types skip the padlock
 		// animation and go straight to the display.
 		int lockedID = 0;
-		if (this.m_stateSetters[lockedID].Championship.EventType == rtmChampionship.ChampionshipEventType.Champ)
+		if (this.m_stateSetters[lockedID].Championship.EventType == rtmChampionship.ChampionshipEventType.Standard)
 		{
 			rcGoRace_LockedSetter_Champ_V2 lockedSetter = (rcGoRace_LockedSetter_Champ_V2)this.m_stateSetters[lockedID];
 			yield return base.StartCoroutine(lockedSetter.DoPadlockUnlock_Coroutine());

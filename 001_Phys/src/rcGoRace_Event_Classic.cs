@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Always races the Saloon championship, changing the active championship only when another one is
+/// Always races the stock-car speedway championship (Champ15_OvalStockCars), changing the active championship only when another one is
 /// set.
 /// </summary>
 public class rcGoRaceBtnAction_Speedway : rcBaseGoRaceBtnAction
@@ -10,9 +10,9 @@ public class rcGoRaceBtnAction_Speedway : rcBaseGoRaceBtnAction
 
     public override void DoAction()
     {
-        if (rtmGameData.Instance.ActiveChampionship.ChampionshipID != (int)rtmChampionships.Championship.Saloon)
+        if (rtmGameData.Instance.ActiveChampionship.ChampionshipID != (int)rtmChampionships.Championship.Champ15_OvalStockCars)
         {
-            rtmGameData.Instance.SetActiveChampionship((int)rtmChampionships.Championship.Saloon);
+            rtmGameData.Instance.SetActiveChampionship((int)rtmChampionships.Championship.Champ15_OvalStockCars);
         }
         m_GoRaceScreen.GoToRace();
     }

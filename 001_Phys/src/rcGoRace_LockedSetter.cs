@@ -61,8 +61,8 @@ public class rcGoRace_LockedSetter : rcGoRace_BaseSetter_Standard
 			m_ChampTitleLabel.text 		= ((rcGoRace_CommonState)m_Common).GetChampName(ChampionshipID, true);
 			m_WreathTexture.mainTexture = m_wreathTexture;
 			
-			bool isUnlocked = rcObjectMgr.playerSettings.HighestChampionshipTierUnlocked >= (int)ChampionshipID;
-			// The preview text appears only while the tier is above the highest unlocked tier.
+			bool isUnlocked = rcObjectMgr.playerSettings.IsChampionshipUnlocked((int)ChampionshipID);
+			// The preview text appears only while the championship is not unlocked.
 			m_PreviewLabel.text = isUnlocked? string.Empty : m_localisedPreview;
 		}
 	}

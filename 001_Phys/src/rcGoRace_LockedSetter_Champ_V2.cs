@@ -140,7 +140,7 @@ public class rcGoRace_LockedSetter_Champ_V2 : rcGoRace_BaseSetter_Champs_V2
 			// For the classic championships, the Enter button is hidden when exactly one CLASSICS
 			// car is missing from the garage. With 6 classics and 5 owned, it is hidden. Owning
 			// all 6 or only 4 leaves it as is. An empty list never hides it.
-			if(champ == Championship.Champ12_Classic_ME || champ == Championship.Champ13_Classic_EURO || champ == Championship.Champ14_Classic_US)
+			if(champ == rtmChampionships.Championship.Champ12_Classic_ME || champ == rtmChampionships.Championship.Champ13_Classic_EURO || champ == rtmChampionships.Championship.Champ14_Classic_US)
 			{
 				int currentCars = 0;
 				int requiredCars = 0;

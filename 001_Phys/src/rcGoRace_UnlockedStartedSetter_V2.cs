@@ -143,7 +143,7 @@ public class rcGoRace_UnlockedStartedSetter_V2 : rcGoRace_BaseSetter_Champs_V2
 			m_Common.m_TabSprite.gameObject.SetActive(true);
 			// The tab draws at the button sprite depth plus that widget's own modifier.
 			m_Common.m_TabSprite.depth = m_Common.m_ButtonSprite.depth + m_Common.m_TabSprite.gameObject.GetComponent<rcGoRace_BtnWidgetDepthModifier>().m_DepthModifier;
-			m_Common.m_tabRight.gameObject.SetActive(false);
+			((rcGoRace_CommonState_V2)m_Common).m_tabRight.gameObject.SetActive(false);
 		}
 	}
 
@@ -156,7 +156,7 @@ public class rcGoRace_UnlockedStartedSetter_V2 : rcGoRace_BaseSetter_Champs_V2
 		rcGoRace_ChampionshipButton champButton = ((rcGoRace_ChampionshipButton)this.transform.parent.GetComponent<rcGoRace_ChampionshipButton>());
 		if(champButton.m_CurrentPreviewedState == rcGoRace_CarouselManager.ChampState.UnlockedStarted)
 		{
-			m_Common.m_tabRight.gameObject.SetActive(true);
+			((rcGoRace_CommonState_V2)m_Common).m_tabRight.gameObject.SetActive(true);
 			m_Common.m_TabSprite.gameObject.SetActive(true);
 			m_Common.m_TabSprite.depth = m_Common.m_ButtonSprite.depth + m_Common.m_TabSprite.gameObject.GetComponent<rcGoRace_BtnWidgetDepthModifier>().m_DepthModifier;
 		}

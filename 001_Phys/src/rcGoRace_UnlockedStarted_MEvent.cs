@@ -124,16 +124,16 @@ public class rcGoRace_UnlockedStarted_MEvent : rcGoRace_BaseSetter_MEvent
                 m_NextManufacturerSprite.spriteName = string.Empty;
             }
 
-            // Blocks are built only for IDs ordered before eChampID_20_CYL. For other IDs, any
+            // Blocks are built only for IDs ordered before Champ20_Chevrolet. For other IDs, any
             // blocks that already exist stay in place.
-            if (ChampionshipID < Championship.eChampionshipID.eChampID_20_CYL)
+            if (ChampionshipID < rtmChampionships.Championship.Champ20_Chevrolet)
             {
                 createRaceBlocks();
             }
 
             // Unlock text and divider lines are shown only when the next ID is still before
-            // eChampID_20_CYL.
-            if ((ChampionshipID + 1) < Championship.eChampionshipID.eChampID_20_CYL)
+            // Champ20_Chevrolet.
+            if ((ChampionshipID + 1) < rtmChampionships.Championship.Champ20_Chevrolet)
             {
                 m_UnlockAtPosLabel.text = m_Common.GetUnlockPosString(ChampionshipID);
                 m_UnlocksLabel.text = m_localisedUnlocks;

@@ -59,7 +59,7 @@ public class rcGoogleAnalyticsManager : MonoBehaviour
 		                          .SetCustomDimension(2, System.DateTime.UtcNow.ToString("dd/MM/yyyy HH:mm:ss")));
 	}
 
-	public void LogEvent(string category, string action, string label, long value)
+	public void LogEvent(string category, string action, string label, long value = 0)
 	{
 		// Every hit stamps dimension 2 with UTC time; "/" and ":" in the format follow the current
 		// culture's separators.

@@ -139,7 +139,7 @@ public class rcMicroGame_Block : rcModeBaseVehicles
 
 		if (!m_warmedUpFonts)
 		{
-			commonMicroGameUI.HideMessages(forceInstant: true);
+			commonMicroGameUI.HideMessages(title: true);
 			m_warmedUpFonts = true;
 		}
 
@@ -727,15 +727,15 @@ public class rcMicroGame_Block : rcModeBaseVehicles
 
 	private void UpdateStartMessage()
 	{
-		// Start messages are hidden instantly. Once the tutorial championship is complete, the
-		// animated hide call follows as well.
+		// The title message is hidden. Once the tutorial championship is complete, the description
+		// is hidden as well.
 		if(gameController.TimeScaleTriggerAtDst)
 		{
-			commonMicroGameUI.HideMessages(forceInstant : true);
+			commonMicroGameUI.HideMessages(title : true);
 
 			if (rcTutorialController.Instance().IsTutorialChampionshipComplete())
 			{
-				commonMicroGameUI.HideMessages(forceInstant : false);
+				commonMicroGameUI.HideMessages(title : false);
 			}
 		}
 
@@ -801,35 +801,35 @@ public class rcMicroGame_Block : rcModeBaseVehicles
 
 			if(value < 1)
 			{
-				commonMicroGameUI.ShowMessage(m_localisedRaceWin1, rcMicrogame_Common_UISettings.TitleTextStyle.Success, doAnim : true);
+				commonMicroGameUI.ShowMessage(m_localisedRaceWin1, rcMicrogame_Common_UISettings.TitleTextStyle.Success, title : true);
 			}
 			else if(value < 2)
 			{
-				commonMicroGameUI.ShowMessage(m_localisedRaceWin2, rcMicrogame_Common_UISettings.TitleTextStyle.Success, doAnim : true);
+				commonMicroGameUI.ShowMessage(m_localisedRaceWin2, rcMicrogame_Common_UISettings.TitleTextStyle.Success, title : true);
 			}
 			else
 			{
-				commonMicroGameUI.ShowMessage(m_localisedRaceWin3, rcMicrogame_Common_UISettings.TitleTextStyle.Success, doAnim : true);
+				commonMicroGameUI.ShowMessage(m_localisedRaceWin3, rcMicrogame_Common_UISettings.TitleTextStyle.Success, title : true);
 			}
 			break;
 		case EndGameState.OvertakenEarly:
-			commonMicroGameUI.ShowMessage(m_localisedRaceEarly, rcMicrogame_Common_UISettings.TitleTextStyle.Fail, doAnim : true);
+			commonMicroGameUI.ShowMessage(m_localisedRaceEarly, rcMicrogame_Common_UISettings.TitleTextStyle.Fail, title : true);
 			break;
 		case EndGameState.OvertakenLate:
-			commonMicroGameUI.ShowMessage(m_localisedRaceLate, rcMicrogame_Common_UISettings.TitleTextStyle.Fail, doAnim : true);
+			commonMicroGameUI.ShowMessage(m_localisedRaceLate, rcMicrogame_Common_UISettings.TitleTextStyle.Fail, title : true);
 			break;
 		case EndGameState.NoInput:
-			commonMicroGameUI.ShowMessage(m_localisedRaceNoSwipe, rcMicrogame_Common_UISettings.TitleTextStyle.Fail, doAnim : true);
+			commonMicroGameUI.ShowMessage(m_localisedRaceNoSwipe, rcMicrogame_Common_UISettings.TitleTextStyle.Fail, title : true);
 			break;
 		case EndGameState.Crash:
-			commonMicroGameUI.ShowMessage(m_localisedRaceCrash, rcMicrogame_Common_UISettings.TitleTextStyle.Fail, doAnim : true);
+			commonMicroGameUI.ShowMessage(m_localisedRaceCrash, rcMicrogame_Common_UISettings.TitleTextStyle.Fail, title : true);
 			break;
 		case EndGameState.Upgrade:
-			commonMicroGameUI.ShowMessage(m_localisedRaceUpgrade, rcMicrogame_Common_UISettings.TitleTextStyle.Fail, doAnim : true);
+			commonMicroGameUI.ShowMessage(m_localisedRaceUpgrade, rcMicrogame_Common_UISettings.TitleTextStyle.Fail, title : true);
 			rcObjectMgr.randomAdviceManager.IncrementPowerTooLow();
 			break;
 		case EndGameState.WrongSide:
-			commonMicroGameUI.ShowMessage(m_localisedRaceWrongSide, rcMicrogame_Common_UISettings.TitleTextStyle.Fail, doAnim : true);
+			commonMicroGameUI.ShowMessage(m_localisedRaceWrongSide, rcMicrogame_Common_UISettings.TitleTextStyle.Fail, title : true);
 			break;
 		}
 
@@ -960,7 +960,7 @@ public class rcMicroGame_Block : rcModeBaseVehicles
 		m_startedTransition = false;
 
 		commonMicroGameUI.microGameName.text = m_localisedRaceTitle;
-		commonMicroGameUI.HideMessages(forceInstant : true);
+		commonMicroGameUI.HideMessages(title : true);
 
 		m_gameOver = false;
 		m_gameEndedTime = 0;
@@ -1016,7 +1016,7 @@ public class rcMicroGame_Block : rcModeBaseVehicles
 
 		string message = m_localisedRaceUpgrade + m_localisedRaceNoSwipe + m_localisedRaceCrash + m_localisedRaceEarly + m_localisedRaceLate + m_winMessage;
 
-		commonMicroGameUI.ShowMessage(message, forceInstant : true);
+		commonMicroGameUI.ShowMessage(message, title : true);
 
 		m_warmedUpFonts = false;
 	}

@@ -117,7 +117,7 @@ public class rcMicroGame_FinishLine : rcModeBaseVehicles
 
     protected override void InitializeMicroGame(bool zFromDebugMenu, rcTrackLayout.eLayout zTrackLayout)
     {
-        PullMinigameData(zFromDebugMenu, zTrackLayout);
+        PullMinigameData(zFromDebugMenu, zTrackLayout, rcMicroGameConfigManager.MicroGameType.StartingGrid);
 
         rcMicroGameConfig_StartingGrid config = null;
 

@@ -71,7 +71,7 @@ public class rcMicroGame_HandlingTest : rcModeBaseVehicles
         // timer passes 5. Time only counts while no popup or holding screen is showing.
         if (gameTimer > 5 && !gameController.EditorTweak_MicroGameNoEndGame)
         {
-            StartAutoTrans_EndGame();
+            StartAutoTrans_EndGame(true, false);
         }
 
         gameTimer += zDT;

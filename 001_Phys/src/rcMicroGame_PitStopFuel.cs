@@ -79,6 +79,7 @@ public class rcMicroGame_PitStopFuel : rcModeBaseVehicles
 
     private State m_state;
     private bool m_isGameOver = false;
+    private float autoTransEndGameDelay = 4;
     private rcMicroGame_PitStopCommon_Logic m_commonLogic = null;
     private rcMicroGame_PitStopCommon_Logic.cCommonPitStopInput_DriveIn m_commonLogicInput_DriveIn = null;
     private rcMicroGame_PitStopCommon_Logic.cCommonPitStopInput_DriveOff m_commonLogicInput_DriveOff = null;
@@ -1606,9 +1607,9 @@ public class rcMicroGame_PitStopFuel : rcModeBaseVehicles
 
         if (!isDebug)
         {
-            aggressiveMinAmount = 6.0f * m_raceDayManager.PlayerRacer.GetFuelUsage(rcRTMRacer.DrivingStyle.Aggressive) * m_raceDayManager.PlayerRacer.FuelEfficiencyMultiplier;
-            normalMinAmount = 6.0f * m_raceDayManager.PlayerRacer.GetFuelUsage(rcRTMRacer.DrivingStyle.Normal) * m_raceDayManager.PlayerRacer.FuelEfficiencyMultiplier;
-            cautiousMinAmount = 6.0f * m_raceDayManager.PlayerRacer.GetFuelUsage(rcRTMRacer.DrivingStyle.Cautious) * m_raceDayManager.PlayerRacer.FuelEfficiencyMultiplier;
+            aggressiveMinAmount = 6.0f * m_raceDayManager.PlayerRacer.GetFuelUsage((int)rcRTMRacer.DrivingStyle.Aggressive) * m_raceDayManager.PlayerRacer.FuelEfficiencyMultiplier;
+            normalMinAmount = 6.0f * m_raceDayManager.PlayerRacer.GetFuelUsage((int)rcRTMRacer.DrivingStyle.Normal) * m_raceDayManager.PlayerRacer.FuelEfficiencyMultiplier;
+            cautiousMinAmount = 6.0f * m_raceDayManager.PlayerRacer.GetFuelUsage((int)rcRTMRacer.DrivingStyle.Cautious) * m_raceDayManager.PlayerRacer.FuelEfficiencyMultiplier;
 
         }
         else

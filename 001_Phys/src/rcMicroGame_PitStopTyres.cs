@@ -271,7 +271,7 @@ public class rcMicroGame_PitStopTyres : rcModeBaseVehicles
             }
             else if (PositionsJustLost <= 1)
             {
-                rcObjectMgr.playerSettings.IncrementStat(PlayerSettings.StatType.NumPerfectPitstops);
+                rcObjectMgr.playerSettings.IncrementStat(PlayerSettings.StatType.NumPerfectPitstops, 1);
 
                 commonMicroGameUI.ShowMessage(m_localisedRacePerfect, rcMicrogame_Common_UISettings.TitleTextStyle.Success);
             }
@@ -445,7 +445,7 @@ public class rcMicroGame_PitStopTyres : rcModeBaseVehicles
         rcMicroGameConfig_PitStopTyres config =
             (rcMicroGameConfig_PitStopTyres)rcMicroGameConfigManager.Instance().GetConfigByName(rcMicroGameConfigManager.MicroGameType.PitStop, setupName);
 
-        ConfigureMicroGame(config, loadPreviousLeaderboardData: false);
+        ConfigureMicroGame(config, null, false);
 
         rcMicroGameConfig_PitStopTyres configSettings = (rcMicroGameConfig_PitStopTyres)config;
 
@@ -545,7 +545,7 @@ public class rcMicroGame_PitStopTyres : rcModeBaseVehicles
         m_startedTransition = false;
         gameController.SetGameTimeScale_Instant(1.0f);
 
-        rcObjectMgr.playerSettings.IncrementStat(PlayerSettings.StatType.NumTyrePitstops);
+        rcObjectMgr.playerSettings.IncrementStat(PlayerSettings.StatType.NumTyrePitstops, 1);
 
         // Built here, then hidden until the bolt-removal state shows it.
         initialiseLeaderboard();

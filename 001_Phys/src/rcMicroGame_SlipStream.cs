@@ -309,7 +309,7 @@ public class rcMicroGame_SlipStream : rcModeBaseVehicles
 
                     getNumCarsOvertaken();
 
-                    StartAutoTrans_EndGameDelay(playerWon, hasPlayerCrashed, axh, Mode.Screen_PlayRace);
+                    StartAutoTrans_EndGameDelay(playerWon, hasPlayerCrashed, m_TimeToPlayAfterGameEnd, Mode.Screen_PlayRace);
                     foreach (GameObject backmarkerLabel in m_backmarkerLabels)
                         backmarkerLabel.SetActive(false);
                     m_startedTransition = true;

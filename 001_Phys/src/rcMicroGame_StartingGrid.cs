@@ -239,7 +239,7 @@ public class rcMicroGame_StartingGrid : rcModeBaseVehicles
             // Short-circuit order matters: the championship is null-checked before its track is
             // read.
             return rcQualityController.IsMetalDevice &&
-                   rcTutorialController.Instance().CurrentTutorialState > rcTutorialController.TutorialState.HudHighlighting_IntroTour &&
+                   rcTutorialController.Instance().CurrentTutorialState > rcTutorialController.TutorialState.SponsorTrial_Race2 &&
                    rtmGameData.Instance.ActiveChampionship != null &&
                    rtmGameData.Instance.ActiveChampionship.ChampionshipTrack != rcTrackFactory.eTrackType.Speedway &&
                    rcObjectMgr.playerSettings.dbgQuickRace == PlayerSettings.QuickRace.QUICK_RACE_OFF;
@@ -310,7 +310,7 @@ public class rcMicroGame_StartingGrid : rcModeBaseVehicles
                     {
                         // A car ahead that is slower than 20 mph makes this car hold back to 15
                         // mph below.
-                        isCarsInFrontBlockingRide = isCarsInFrontBlockingRide || ((rcFullVehicleAI)m_Vehicles[j].VehicleAI).CurrentKph * Phys.Math.cKPH_to_MPH < 20f;
+                        isCarsInFrontBlockingRide = isCarsInFrontBlockingRide || ((rcFullVehicleAI)m_Vehicles[j].VehicleAI).CurrentKph * PrivoLor.Phys.Math.cKPH_to_MPH < 20f;
                     }
                 }
                 rcFullVehicleAI currentAI = (rcFullVehicleAI)m_Vehicles[i].VehicleAI;
@@ -767,7 +767,7 @@ public class rcMicroGame_StartingGrid : rcModeBaseVehicles
         gameController.AddCrossData("Cars_Overtaken_On_Starting_Grid", zCarsOvertaken);
         gameController.AddCrossData("False_Start_On_Starting_Grid", isTooEarly);
 
-        rcCornerTiltIcon.HideTiltIcon();
+        rcCornerTiltIcon.HideTiltIcon(0f);
     }
 
     /// <summary>
@@ -776,7 +776,7 @@ public class rcMicroGame_StartingGrid : rcModeBaseVehicles
     /// </summary>
     public void SetGoPlayer(bool zDefault = true)
     {
-        if (!m_GoPlayer && m_LightSequence.CurrentLightState != rcMicroGame_StartingGrid_LightSequence.LightState.Off)
+        if (!m_GoPlayer && m_LightSequence.CurrentLightState != rcMicroGame_StartingGrid_LightSequence.LightState.AllOff)
         {
             // The trigger is consumed by RunLaunchLogic on the next logic pass.
             m_GoPlayer_Trg = true;
@@ -871,7 +871,7 @@ public class rcMicroGame_StartingGrid : rcModeBaseVehicles
                     // converted to kph.
                     float acceleration = isCarBehindPlayer ? 50f : 95f;
 
-                    ai.SetNewTargetSpeedKPH(acceleration * Phys.Math.cMPH_to_KPH, true, 4.0f);
+                    ai.SetNewTargetSpeedKPH(acceleration * PrivoLor.Phys.Math.cMPH_to_KPH, true, 4.0f);
                 }
                 else
                 {
@@ -955,8 +955,8 @@ public class rcMicroGame_StartingGrid : rcModeBaseVehicles
     {
         zVehicle.isPlayer = zIsPlayer;
 
-        // Only high-LOD cars may use far-away LODs and particles.
-        rcPlaceable_Vehicle.eFarAwayLOD zFarAway = zHighLOD ? rcPlaceable_Vehicle.eFarAwayLOD.LOD_Any : rcPlaceable_Vehicle.eFarAwayLOD.ForceOff;
+        // High-LOD cars stay near (full LOD, particles); the others are far away.
+        rcPlaceable_Vehicle.eFarAwayLOD zFarAway = zHighLOD ? rcPlaceable_Vehicle.eFarAwayLOD.NONE : rcPlaceable_Vehicle.eFarAwayLOD.HighPriority;
         zVehicle.ForceChangeFarAwayLOD(zFarAway);
 
         zVehicle.UseParticleSystems = zHighLOD;

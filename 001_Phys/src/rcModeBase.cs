@@ -547,7 +547,7 @@ public abstract class rcModeBase : rcMonoBehaviourManual
             for(int i = 0; i < rtmGameData.Instance.user.userCars.Count; i++)
             {
                 rtmCar car = rtmGameData.Instance.user.userCars[i];
-                if(car.carType >= rtmCar.carTypes.typeB)
+                if(car.carType >= rtmCar.CarTypes.TOURING)
                 {
                     cashInInContracts = true;
                     break;

@@ -1159,7 +1159,7 @@ public abstract class rcModeBaseVehicles : rcModeBase
 
                 for (int i = 0; i < zTrackPoints.Length; i++)
                 {
-                    if (zTrackPoints[i].m_TrackPointType == rcPlaceable_TrackPoint.eTrackPointType.kTrackPointType_SpeedChange)
+                    if (zTrackPoints[i].m_TrackPointType == rcPlaceable_TrackPoint.TrackPointType.Speed)
                         zTrackTimesMList.Add(zTrackPoints[i].m_SplineTimeM);
                 }
                 zTrackTimesM = zTrackTimesMList.ToArray();
@@ -1842,11 +1842,11 @@ public abstract class rcModeBaseVehicles : rcModeBase
         {
             configurationByAbsoluteIndex = -1;
             float upgradeMod;
-            if (rcTutorialController.Instance().CurrentTutorialState >= rcTutorialController.TutorialState.Race1_Pass)
+            if (rcTutorialController.Instance().CurrentTutorialState >= rcTutorialController.TutorialState.SponsorTrial_Race2)
             {
                 rtmGameData gameData = rtmGameData.Instance;
 
-                rtmGameData.ChampionshipData activeChampionship = rtmGameData.Instance.ActiveChampionship;
+                rtmChampionship activeChampionship = rtmGameData.Instance.ActiveChampionship;
                 rtmCar car = gameData.user.currentCar;
 
                 int zeroedChampionship = activeChampionship.ChampionshipID;

@@ -166,7 +166,7 @@ public abstract class rcModeGarage : rcModeBase {
     // The previous index tells the swipe which way to move.
     m_previousSelectedVehicleIndex = m_selectedVehicleIndex;
 
-    rcObjectMgr.eventMgr.Fire(EventID.ID_EVENT_MENU_CAR_SWOOSH);
+    rcObjectMgr.eventMgr.Fire("ID_EVENT_MENU_CAR_SWOOSH");
 
     // Leaving the last car brings back the right arrow; false means the right arrow throughout.
     if (m_selectedVehicleIndex == m_totalVehicleNumber - 1)
@@ -187,7 +187,7 @@ public abstract class rcModeGarage : rcModeBase {
   {
     m_previousSelectedVehicleIndex = m_selectedVehicleIndex;
 
-    rcObjectMgr.eventMgr.Fire(EventID.ID_EVENT_MENU_CAR_SWOOSH);
+    rcObjectMgr.eventMgr.Fire("ID_EVENT_MENU_CAR_SWOOSH");
 
     // Leaving the first car brings back the left arrow.
     if (m_selectedVehicleIndex == 0)
@@ -407,7 +407,7 @@ public abstract class rcModeGarage : rcModeBase {
         }
 
         m_GameCamera.transform.parent.gameObject.SetActive(true);
-        commonScreenUI.topSection.transform.FindChild("Stamina Display").gameObject.SetActive(rcTutorialController.Instance().CurrentTutorialState >= TutorialState.Brustolin_WinRace);
+        commonScreenUI.topSection.transform.FindChild("Stamina Display").gameObject.SetActive(rcTutorialController.Instance().CurrentTutorialState >= rcTutorialController.TutorialState.ServiceExplanation);
 
         m_garageTimeScale = 1.0f;
         Time.timeScale = m_garageTimeScale;

@@ -178,8 +178,8 @@ public class rcQualifyAnimation : MonoBehaviour
 		
 		
 		// Relies on tutorial states being declared in order. The driver, car and sponsor art only
-		// appear once the tutorial is past RACE_CAR_SELECT.
-		m_doDriverEnter = (int)rcTutorialController.Instance().CurrentTutorialState > (int)(rcTutorialController.eTutorialState.RACE_CAR_SELECT);
+		// appear once the tutorial is past BuyCar.
+		m_doDriverEnter = (int)rcTutorialController.Instance().CurrentTutorialState > (int)(rcTutorialController.TutorialState.BuyCar);
 
         m_IntroAnimContainer.SetActive(true);
         m_MainLabel.transform.localScale = m_mainTextInitialScale;

@@ -200,7 +200,7 @@ public class rcRTMCustomiseButton : MonoBehaviour
 				// told, and m_bought is set last.
 				if (ProfileManager.Instance().purseManager.PlayerSoftCurrency >= m_cost)
 				{
-					ProfileManager.Instance().purseManager.SpendSoftCurrency(m_cost, "PaintJob_" + m_factoryCarType + "-" + m_ID, zPlaySound: true);
+					ProfileManager.Instance().purseManager.SpendSoftCurrency(m_cost, "PaintJob_" + m_factoryCarType + "-" + m_ID);
 					rcObjectMgr.googleAnalyticsManager.LogEvent("GamePurchase", "PaintJob_Cash", "PaintJob_CarType_" + m_carName + "_Paint_" + m_ID, m_cost);
 					buyButtonSoft.gameObject.SetActive(value: false);
 					m_customiseCar.ButtonBought(m_ID);
@@ -209,7 +209,7 @@ public class rcRTMCustomiseButton : MonoBehaviour
 			}
 			else if (ProfileManager.Instance().purseManager.PlayerPremiumCurrency >= m_cost)
 			{
-				ProfileManager.Instance().purseManager.SpendPremiumCurrency(m_cost, "PaintJob_" + m_factoryCarType + "-" + m_ID, zPlaySound: true);
+				ProfileManager.Instance().purseManager.SpendPremiumCurrency(m_cost, "PaintJob_" + m_factoryCarType + "-" + m_ID);
 				rcObjectMgr.googleAnalyticsManager.LogEvent("GamePurchase", "PaintJob_Gold", "PaintJob_CarType_" + m_carName + "_Paint_" + m_ID, m_cost);
 				buyButtonPremium.gameObject.SetActive(value: false);
 				m_customiseCar.ButtonBought(m_ID);

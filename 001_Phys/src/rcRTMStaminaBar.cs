@@ -296,7 +296,7 @@ public class rcRTMStaminaBar : MonoBehaviour {
         }
 
         // No service offer during races, micro-games, an unset mode, or the service tutorial step.
-        if (GameContoller.CurrentMode == rcModeBase.Mode.Unset ||
+        if (GameContoller.CurrentMode == rcModeBase.Mode.NONE ||
             GameContoller.CurrentMode == rcModeBase.Mode.MicroGame_CornerOvertake ||
             GameContoller.CurrentMode == rcModeBase.Mode.MicroGame_PileUpAvoid ||
             GameContoller.CurrentMode == rcModeBase.Mode.MicroGame_PitStopFuel ||

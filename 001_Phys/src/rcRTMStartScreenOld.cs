@@ -37,7 +37,7 @@ public class rcRTMStartScreenOld : rcRTMStartScreen
 			m_enabled = true;
 			// After the first scene the player's team is shown. Before it, every child except
 			// AnchorCentre is hidden and only the background loads.
-			if(rcTutorialController.Instance().CurrentTutorialState > rcTutorialController.TutorialValue.FirstScene)
+			if(rcTutorialController.Instance().CurrentTutorialState > rcTutorialController.TutorialState.Start)
 			{
 				loadPlayerTeam();
 			}
@@ -199,8 +199,8 @@ public class rcRTMStartScreenOld : rcRTMStartScreen
 	////////////////////////////////////////////////////////////////////////////////////////
 	private void setTeamName()
 	{
-		// The team name is blank only in the NoTutorial state.
-		if(rcTutorialController.Instance().CurrentTutorialState != rcTutorialController.TutorialValue.NoTutorial) {
+		// The team name is blank only in the Start state.
+		if(rcTutorialController.Instance().CurrentTutorialState != rcTutorialController.TutorialState.Start) {
 			m_TeamName.text = rtmGameData.Instance.user.userTeam.teamName;
 		} else {
 			m_TeamName.text = string.Empty;

@@ -1,10 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// extraMessages is not initialised here. It must be assigned before AddExtraMessage is called or
-/// before the popup reads its Count.
-/// </summary>
 public class rcRTMTutorialPopupData : rcRTMOKPopupData
 {
 		public string	m_ButtonText;
@@ -25,6 +21,20 @@ public class rcRTMTutorialPopupData : rcRTMOKPopupData
 		public bool autoAttachDismiss = false;
 
         public List<string> extraMessages;
+
+		public rcRTMTutorialPopupData(string zOriginalTitleText, string zMessageText, string zButtonText, bool zDisplayButton,
+				rcRTMStaffTextureManager.StaffMember _member, int _index = 0, GameObject[] zTweenObjects = null,
+				rcRTMTutorialPopup.HitEndOfTween zHitEnd = null, bool zAutoDestroyTween = true, bool zDismissCharacterDuringTween = true)
+				: base(zOriginalTitleText, zMessageText, zButtonText, _member, _index)
+		{
+				m_ButtonText = zButtonText;
+				m_DisplayButton = zDisplayButton;
+				m_tweenObjects = zTweenObjects;
+				hitEnd = zHitEnd;
+				autoDestroyTween = zAutoDestroyTween;
+				dismissCharacterDuringTween = zDismissCharacterDuringTween;
+				extraMessages = new List<string>();
+		}
 
         public void AddExtraMessage( string message )
 		{

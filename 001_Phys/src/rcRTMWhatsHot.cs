@@ -90,18 +90,18 @@ public class rcRTMWhatsHot : MonoBehaviour
     {
         // Keyed by championship id. Dictionary.Add throws on a duplicate key, so each id may
         // appear only once.
-        unlockedChampInfo.Add((int)ChampionshipType.GroupE, new UnlockedChampInfo("UnlockedTouring", (int)ChampionshipType.GroupE, (int)ChampionshipType.GroupE, "CHAMPIONSHIP_TOURING", string.Empty, "TITLE_GO_RACE"));
-        unlockedChampInfo.Add((int)ChampionshipType.GroupGT, new UnlockedChampInfo("UnlockedGT", (int)ChampionshipType.GroupGT, (int)ChampionshipType.GroupGT, "CHAMPIONSHIP_GT", string.Empty, "TITLE_GO_RACE"));
-        unlockedChampInfo.Add((int)ChampionshipType.GroupO, new UnlockedChampInfo("UnlockedHyper", (int)ChampionshipType.GroupO, (int)ChampionshipType.GroupO, "CHAMPIONSHIP_HYPER", string.Empty, "TITLE_GO_RACE"));
-        unlockedChampInfo.Add((int)ChampionshipType.InvitationalGroupGTOne, new UnlockedChampInfo("UnlockedInvitation1", (int)ChampionshipType.InvitationalGroupGTOne, (int)ChampionshipType.InvitationalGroupGTOne, "CHAMPIONHSIP_UNLOCK_NAME_GT_INVITATION", string.Empty, "TITLE_GO_RACE"));
-        unlockedChampInfo.Add((int)ChampionshipType.InvitationalGroupGTTwo, new UnlockedChampInfo("UnlockedInvitation2", (int)ChampionshipType.InvitationalGroupGTTwo, (int)ChampionshipType.InvitationalGroupGTTwo, "CHAMPIONHSIP_UNLOCK_NAME_HYPER_INVITATION", string.Empty, "TITLE_GO_RACE"));
-        unlockedChampInfo.Add((int)ChampionshipType.OvalGTS, new UnlockedChampInfo("UnlockedSpeedwayTrucks", (int)ChampionshipType.OvalGTS, (int)ChampionshipType.OvalGTS, "OVAL_STOCK_TRUCKS_NAME_CAPS", string.Empty, "TITLE_GO_RACE"));
-        unlockedChampInfo.Add((int)ChampionshipType.OvalTouring, new UnlockedChampInfo("UnlockedSpeedwayCars", (int)ChampionshipType.OvalTouring, (int)ChampionshipType.OvalTouring, "OVAL_STOCK_CARS_NAME_CAPS", string.Empty, "TITLE_GO_RACE"));
-        unlockedChampInfo.Add((int)ChampionshipType.ClassicMiddleEastern, new UnlockedChampInfo("UnlockedClassicsME", (int)ChampionshipType.ClassicMiddleEastern, (int)ChampionshipType.ClassicMiddleEastern, "CLASSIC_ME_NAME_CAPS", string.Empty, "TITLE_GO_RACE"));
-        unlockedChampInfo.Add((int)ChampionshipType.ClassicEuropean, new UnlockedChampInfo("UnlockedClassicsEuropean", (int)ChampionshipType.ClassicEuropean, (int)ChampionshipType.ClassicEuropean, "CLASSIC_EURO_NAME_CAPS", string.Empty, "TITLE_GO_RACE"));
-        unlockedChampInfo.Add((int)ChampionshipType.ClassicUSA, new UnlockedChampInfo("UnlockedClassicsUSA", (int)ChampionshipType.ClassicUSA, (int)ChampionshipType.ClassicUSA, "CLASSIC_US_NAME_CAPS", string.Empty, "TITLE_GO_RACE"));
+        unlockedChampInfo.Add((int)rtmChampionships.Championship.Champ2_Touring, new UnlockedChampInfo("UnlockedTouring", (int)rtmChampionships.Championship.Champ2_Touring, (int)rtmChampionships.Championship.Champ2_Touring, "CHAMPIONSHIP_TOURING", string.Empty, "TITLE_GO_RACE"));
+        unlockedChampInfo.Add((int)rtmChampionships.Championship.Champ3_GT, new UnlockedChampInfo("UnlockedGT", (int)rtmChampionships.Championship.Champ3_GT, (int)rtmChampionships.Championship.Champ3_GT, "CHAMPIONSHIP_GT", string.Empty, "TITLE_GO_RACE"));
+        unlockedChampInfo.Add((int)rtmChampionships.Championship.Champ4_Hyper, new UnlockedChampInfo("UnlockedHyper", (int)rtmChampionships.Championship.Champ4_Hyper, (int)rtmChampionships.Championship.Champ4_Hyper, "CHAMPIONSHIP_HYPER", string.Empty, "TITLE_GO_RACE"));
+        unlockedChampInfo.Add((int)rtmChampionships.Championship.Champ5_BMW, new UnlockedChampInfo("UnlockedInvitation1", (int)rtmChampionships.Championship.Champ5_BMW, (int)rtmChampionships.Championship.Champ5_BMW, "CHAMPIONHSIP_UNLOCK_NAME_GT_INVITATION", string.Empty, "TITLE_GO_RACE"));
+        unlockedChampInfo.Add((int)rtmChampionships.Championship.Champ6_Mercedes, new UnlockedChampInfo("UnlockedInvitation2", (int)rtmChampionships.Championship.Champ6_Mercedes, (int)rtmChampionships.Championship.Champ6_Mercedes, "CHAMPIONHSIP_UNLOCK_NAME_HYPER_INVITATION", string.Empty, "TITLE_GO_RACE"));
+        unlockedChampInfo.Add((int)rtmChampionships.Championship.Champ11_OvalStockTrucks, new UnlockedChampInfo("UnlockedSpeedwayTrucks", (int)rtmChampionships.Championship.Champ11_OvalStockTrucks, (int)rtmChampionships.Championship.Champ11_OvalStockTrucks, "OVAL_STOCK_TRUCKS_NAME_CAPS", string.Empty, "TITLE_GO_RACE"));
+        unlockedChampInfo.Add((int)rtmChampionships.Championship.Champ15_OvalStockCars, new UnlockedChampInfo("UnlockedSpeedwayCars", (int)rtmChampionships.Championship.Champ15_OvalStockCars, (int)rtmChampionships.Championship.Champ15_OvalStockCars, "OVAL_STOCK_CARS_NAME_CAPS", string.Empty, "TITLE_GO_RACE"));
+        unlockedChampInfo.Add((int)rtmChampionships.Championship.Champ12_Classic_ME, new UnlockedChampInfo("UnlockedClassicsME", (int)rtmChampionships.Championship.Champ12_Classic_ME, (int)rtmChampionships.Championship.Champ12_Classic_ME, "CLASSIC_ME_NAME_CAPS", string.Empty, "TITLE_GO_RACE"));
+        unlockedChampInfo.Add((int)rtmChampionships.Championship.Champ13_Classic_EURO, new UnlockedChampInfo("UnlockedClassicsEuropean", (int)rtmChampionships.Championship.Champ13_Classic_EURO, (int)rtmChampionships.Championship.Champ13_Classic_EURO, "CLASSIC_EURO_NAME_CAPS", string.Empty, "TITLE_GO_RACE"));
+        unlockedChampInfo.Add((int)rtmChampionships.Championship.Champ14_Classic_US, new UnlockedChampInfo("UnlockedClassicsUSA", (int)rtmChampionships.Championship.Champ14_Classic_US, (int)rtmChampionships.Championship.Champ14_Classic_US, "CLASSIC_US_NAME_CAPS", string.Empty, "TITLE_GO_RACE"));
         // Only this entry uses a different go-race id from its champId.
-        unlockedChampInfo.Add((int)ChampionshipType.Zalneren, new UnlockedChampInfo("UnlockedZalneren", (int)ChampionshipType.Zalneren, 101, "TITLE_ZALNEREN_SERIES", string.Empty, "TITLE_GO_RACE"));
+        unlockedChampInfo.Add((int)rtmChampionships.Championship.Champ10_ZalneRenCompactRace, new UnlockedChampInfo("UnlockedZalneren", (int)rtmChampionships.Championship.Champ10_ZalneRenCompactRace, 101, "TITLE_ZALNEREN_SERIES", string.Empty, "TITLE_GO_RACE"));
     }
 
 	// Use this for initialization
@@ -153,9 +153,9 @@ public class rcRTMWhatsHot : MonoBehaviour
 
     public void DebugMenu_Whats_Unlocked()
     {
-        rcObjectMgr.playerSettings.nextChampsUnlocked.Add((int)ChampionshipType.GroupE); // Touring
-        rcObjectMgr.playerSettings.nextChampsUnlocked.Add((int)ChampionshipType.OvalGTS); // Speedway Trucks
-        rcObjectMgr.playerSettings.nextChampsUnlocked.Add((int)ChampionshipType.Zalneren); // Zalneren
+        rcObjectMgr.playerSettings.nextChampsUnlocked.Add((int)rtmChampionships.Championship.Champ2_Touring); // Touring
+        rcObjectMgr.playerSettings.nextChampsUnlocked.Add((int)rtmChampionships.Championship.Champ11_OvalStockTrucks); // Speedway Trucks
+        rcObjectMgr.playerSettings.nextChampsUnlocked.Add((int)rtmChampionships.Championship.Champ10_ZalneRenCompactRace); // Zalneren
 
         ActivateOverlay();
     }

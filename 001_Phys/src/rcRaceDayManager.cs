@@ -137,7 +137,7 @@ public class rcRaceDayManager : rcMonoBehaviourManual {
 				if (rcTutorialController.Instance().CurrentTutorialState == rcTutorialController.TutorialState.SponsorTrial_Race1 || rcTutorialController.Instance().CurrentTutorialState == rcTutorialController.TutorialState.SponsorTrial_Race2) {
 					playerRacePlanType = rcPlayRace_RacePlanList.RacePlansType.Tutorial;
 				}
-				else if (rcTutorialController.Instance().CurrentTutorialState < rcTutorialController.TutorialState.FinishedChampWindowTutorial && rtmGameData.Instance.GetCurrentCarChampionshipInfo().ChampionshipAttempt == 1) {
+				else if (rcTutorialController.Instance().CurrentTutorialState < rcTutorialController.TutorialState.IntroducePileUp && rtmGameData.Instance.GetCurrentCarChampionshipInfo().ChampionshipAttempt == 1) {
 
 					playerRacePlanType = rcPlayRace_RacePlanList.RacePlansType.PrePileUpChampionship;
 				} else if (rcObjectMgr.gameController.CurTrackType == rcTrackFactory.eTrackType.Speedway) {

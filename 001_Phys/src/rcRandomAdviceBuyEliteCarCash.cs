@@ -38,7 +38,7 @@ public class rcRandomAdviceBuyEliteCarCash : rcRandomAdviceBase
 
         // Only in championship-type events, only when not yet offered for this championship, and
         // only with internet access and the IAP product list loaded.
-        if ((champ.EventType == rtmChampionship.Type.CHAMPIONSHIP) && (!rcObjectMgr.playerSettings.OfferedCashEliteCarThisChampionship[champ.ChampionshipID]) &&
+        if ((champ.EventType == rtmChampionship.ChampionshipEventType.Standard) && (!rcObjectMgr.playerSettings.OfferedCashEliteCarThisChampionship[champ.ChampionshipID]) &&
             (UnityEngine.Application.internetReachability != UnityEngine.NetworkReachability.NotReachable) && rcObjectMgr.iapManager.ReceivedProductList)
         {
 

@@ -32,7 +32,7 @@ public class rcRandomAdviceCanAffordPremiumCar : rcRandomAdviceBase
 		// Reset on every check so a car picked by an earlier call is never offered again by
 		// mistake.
 		this.chosenCar = null;
-		if (rtmGameData.Instance.ActiveChampionship.EventType == eChampionshipType.TOUR)
+		if (rtmGameData.Instance.ActiveChampionship.EventType == rtmChampionship.ChampionshipEventType.Standard)
 		{
 			rtmCar eliteCarForTypeAndRegion = rtmGameData.Instance.cars.GetEliteCarForTypeAndRegion(rtmGameData.Instance.user.currentCar.carType, rcObjectMgr.playerSettings.Region);
 			// All three must hold: the premium balance covers the price (equal is enough), the car

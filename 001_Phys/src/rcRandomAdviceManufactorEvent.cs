@@ -55,7 +55,7 @@ public class rcRandomAdviceManufactorEvent : rcRandomAdviceBase
 		// before the checks below run.
 		if(doTest)
 		{
-			rcObjectMgr.playerSettings.UnlockChampionship((int)rtmChampionships.Championship.Champ20_ManufacturerEventCrown);
+			rcObjectMgr.playerSettings.UnlockChampionship((int)rtmChampionships.Championship.Champ20_Chevrolet);
 			rtmCar camaro = rtmGameData.Instance.cars.GetCarWithID(17);
 			rtmGameData.Instance.user.AddCarToGarage(camaro, 0);
 			rtmCar starhawk = rtmGameData.Instance.cars.GetCarWithID(18);

@@ -34,7 +34,7 @@ public class rcRandomAdviceSuggestFacility : rcRandomAdviceBase
 
 		foreach (rcFacility.FacilityType facType in Enum.GetValues(typeof(rcFacility.FacilityType)))
 		{
-			if (facType != rcFacility.FacilityType.None && facType != rcFacility.FacilityType.MAX)
+			if (facType != rcFacility.FacilityType.NONE && facType != rcFacility.FacilityType.MAX)
 			{
 				rcFacility facility = rtmGameData.Instance.facilities.FacilityDictionary[facType];
 				bool hasEnough = false;

@@ -35,7 +35,7 @@ public class rcRandomAdviceSuggestLogistics : rcRandomAdviceBase
 			foreach (rcCarUpgradeButton.UpgradeID upgradeId in Enum.GetValues(typeof(rcCarUpgradeButton.UpgradeID)))
 			{
 				// Counts only upgrades at level 2 that have a delivery waiting.
-				if (upgradeId != rcCarUpgradeButton.UpgradeID.None && upgradeId != rcCarUpgradeButton.UpgradeID.MAX && car.carUpgradesDictionary[upgradeId] == 2 && rcObjectMgr.playerSettings.CarUpgradeWaitingDelivery(upgradeId, car.carID) > 0)
+				if (upgradeId != rcCarUpgradeButton.UpgradeID.NONE && upgradeId != rcCarUpgradeButton.UpgradeID.MAX && car.carUpgradesDictionary[upgradeId] == 2 && rcObjectMgr.playerSettings.CarUpgradeWaitingDelivery(upgradeId, car.carID) > 0)
 				{
 					++parcelCount;
 				}

@@ -59,7 +59,7 @@ public class rcRandomAdviceSuggestUpgrade : rcRandomAdviceBase
 
 		foreach (rcCarUpgradeButton.UpgradeID upgrade in Enum.GetValues(typeof(rcCarUpgradeButton.UpgradeID)))
 		{
-			if (upgrade != rcCarUpgradeButton.UpgradeID.None && upgrade != rcCarUpgradeButton.UpgradeID.MAX)
+			if (upgrade != rcCarUpgradeButton.UpgradeID.NONE && upgrade != rcCarUpgradeButton.UpgradeID.MAX)
 			{
 				rcCarUpgradeData carUpgradeData = rtmGameData.Instance.carTypeUpgradeInformation.CarTypeUpgradeInfoDictionary2[car.carType].CarUpgradeInformationDictionary[upgrade];
 

@@ -131,20 +131,20 @@ public class rcScreen_Black : rcModeBase
                 this.showLoadingIcon |= this.doGamePartLoad;
                 if (this.showLoadingIcon)
                 {
-                    this.rcObjectMgr.etceteraManager.ShowActivity(Localization.Get("LABEL_LOADING"), rcEtceteraManager.ActivityPos.BOTTOM_RIGHT);
+                    rcObjectMgr.etceteraManager.ShowActivity(Localization.Get("LABEL_LOADING"), rcEtceteraManager.ActivityPos.BOTTOM_RIGHT);
                 }
                 if (this.showLoadingTip)
                 {
                     // A non-empty LoadingTipString overrides the rotating tip. The index must stay
                     // within 0..NUM_LOADING_TIPS-1, the size of localisedLoadingTips.
-                    this.LoadingTipsLabel.text = (string.IsNullOrEmpty(this.loadingTipString) ? this.localisedLoadingTips[this.rcObjectMgr.playerSettings.nextLoadingTipToDisplay] : this.loadingTipString);
-                    int num = this.rcObjectMgr.playerSettings.nextLoadingTipToDisplay;
+                    this.LoadingTipsLabel.text = (string.IsNullOrEmpty(this.loadingTipString) ? this.localisedLoadingTips[rcObjectMgr.playerSettings.nextLoadingTipToDisplay] : this.loadingTipString);
+                    int num = rcObjectMgr.playerSettings.nextLoadingTipToDisplay;
                     // Rerolls until the index differs so the same tip is never shown twice in a
                     // row. This needs NUM_LOADING_TIPS of at least 2, because Range(0, 1) can only
                     // return 0.
-                    while (this.rcObjectMgr.playerSettings.nextLoadingTipToDisplay == num)
+                    while (rcObjectMgr.playerSettings.nextLoadingTipToDisplay == num)
                     {
-                        this.rcObjectMgr.playerSettings.nextLoadingTipToDisplay = UnityEngine.Random.Range(0, this.rcObjectMgr.playerSettings.NUM_LOADING_TIPS);
+                        rcObjectMgr.playerSettings.nextLoadingTipToDisplay = UnityEngine.Random.Range(0, rcObjectMgr.playerSettings.NUM_LOADING_TIPS);
                     }
                 }
                 this.commonScreenUI.ToggleCurrentHighlight(false);
@@ -163,7 +163,7 @@ public class rcScreen_Black : rcModeBase
                 // that spinner is hidden here too.
                 if (this.showLoadingIcon)
                 {
-                    this.rcObjectMgr.etceteraManager.HideActivity();
+                    rcObjectMgr.etceteraManager.HideActivity();
                 }
                 this.LoadingTipsLabel.text = string.Empty;
                 this.commonScreenUI.ToggleCurrentHighlight(true);
@@ -217,7 +217,7 @@ public class rcScreen_Black : rcModeBase
             PlayerSettings.Challenge challenge2 = challengesToShow[j];
             base.StartCoroutine(rcRTMChallengeHelper.MoveChallengeTo(challenge2.theGameObject, new Vector3(0f, 0f, 0f), timeToLerpNew));
         }
-        this.rcObjectMgr.eventMgr.Fire("ID_EVENT_MENU_Q_SLIDE_IN");
+        rcObjectMgr.eventMgr.Fire("ID_EVENT_MENU_Q_SLIDE_IN");
         // Holds for 0.25 + 2 = 2.25 s: the slide plus two seconds on screen.
         yield return base.StartCoroutine(rcUtils.WaitForSecondsFrozen(timeToLerpNew + 2f));
         yield break;
@@ -256,7 +256,7 @@ public class rcScreen_Black : rcModeBase
             float oldDepth = this.commonScreenUI.uiCamera.GetComponent<Camera>().depth;
             this.commonScreenUI.uiRoot.gameObject.SetActive(true);
             this.commonScreenUI.uiCamera.GetComponent<Camera>().depth = -10f;
-            yield return base.StartCoroutine(this.rcObjectMgr.gameController.AdditivelyLoadNewGamePart(this.modeToSwitchTo));
+            yield return base.StartCoroutine(rcObjectMgr.gameController.AdditivelyLoadNewGamePart(this.modeToSwitchTo));
             this.commonScreenUI.uiCamera.GetComponent<Camera>().depth = oldDepth;
             this.commonScreenUI.uiRoot.gameObject.SetActive(wasUIRootActive);
             this.StartAutoTrans(this.modeToSwitchTo, false, 0.5f, false);
@@ -264,18 +264,18 @@ public class rcScreen_Black : rcModeBase
         }
         if (this.unloadAtlases)
         {
-            this.rcObjectMgr.gameDaemon.SetDummyAtlas(rcGameDaemon.AtlasType.Common, true);
-            this.rcObjectMgr.gameDaemon.SetDummyAtlas(rcGameDaemon.AtlasType.Additive, true);
-            this.rcObjectMgr.gameDaemon.SetDummyAtlas(rcGameDaemon.AtlasType.Trilinear_garage, true);
-            this.rcObjectMgr.gameDaemon.SetDummyAtlas(rcGameDaemon.AtlasType.Manufac, true);
+            rcObjectMgr.gameDaemon.SetDummyAtlas(rcGameDaemon.AtlasType.Common, true);
+            rcObjectMgr.gameDaemon.SetDummyAtlas(rcGameDaemon.AtlasType.Additive, true);
+            rcObjectMgr.gameDaemon.SetDummyAtlas(rcGameDaemon.AtlasType.Trilinear_garage, true);
+            rcObjectMgr.gameDaemon.SetDummyAtlas(rcGameDaemon.AtlasType.Manufac, true);
         }
         // When both flags are set the false calls run last and decide the final state.
         if (this.loadAtlases)
         {
-            this.rcObjectMgr.gameDaemon.SetDummyAtlas(rcGameDaemon.AtlasType.Common, false);
-            this.rcObjectMgr.gameDaemon.SetDummyAtlas(rcGameDaemon.AtlasType.Additive, false);
-            this.rcObjectMgr.gameDaemon.SetDummyAtlas(rcGameDaemon.AtlasType.Trilinear_garage, false);
-            this.rcObjectMgr.gameDaemon.SetDummyAtlas(rcGameDaemon.AtlasType.Manufac, false);
+            rcObjectMgr.gameDaemon.SetDummyAtlas(rcGameDaemon.AtlasType.Common, false);
+            rcObjectMgr.gameDaemon.SetDummyAtlas(rcGameDaemon.AtlasType.Additive, false);
+            rcObjectMgr.gameDaemon.SetDummyAtlas(rcGameDaemon.AtlasType.Trilinear_garage, false);
+            rcObjectMgr.gameDaemon.SetDummyAtlas(rcGameDaemon.AtlasType.Manufac, false);
         }
         // One frame passes after the atlas change before unused assets are unloaded.
         yield return null;
@@ -289,7 +289,7 @@ public class rcScreen_Black : rcModeBase
         // modeToSwitchTo replaces the destination at the end.
         if (this.doRandomAdvice)
         {
-            randomAdvice = this.rcObjectMgr.randomAdviceManager.CheckForRandomAdvice();
+            randomAdvice = rcObjectMgr.randomAdviceManager.CheckForRandomAdvice();
         }
         if (this.showAdvert)
         {
@@ -297,49 +297,49 @@ public class rcScreen_Black : rcModeBase
             {
                 if (!rcTutorialController.Instance().IsTutorialComplete())
                 {
-                    this.rcObjectMgr.fuseManager.PostUserFunnelEvent("Start Tutorial Advert", false);
+                    rcObjectMgr.fuseManager.PostUserFunnelEvent("Start Tutorial Advert", false);
                 }
-                this.rcObjectMgr.fuseManager.ShowStandardAd(false);
+                rcObjectMgr.fuseManager.ShowStandardAd(false);
                 // The centre spinner is shown only when none is up. Setting the flag makes the
                 // exit transition hide it.
-                if (this.rcObjectMgr.fuseManager.WaitingToShowAd && !this.showLoadingIcon)
+                if (rcObjectMgr.fuseManager.WaitingToShowAd && !this.showLoadingIcon)
                 {
-                    this.rcObjectMgr.etceteraManager.ShowActivity(Localization.Get("LABEL_LOADING"), rcEtceteraManager.ActivityPos.CENTRE);
+                    rcObjectMgr.etceteraManager.ShowActivity(Localization.Get("LABEL_LOADING"), rcEtceteraManager.ActivityPos.CENTRE);
                     this.showLoadingIcon = true;
                 }
                 // Waits for the advert, then for any purchase flow it started, before going on.
-                while (this.rcObjectMgr.fuseManager.WaitingToShowAd)
+                while (rcObjectMgr.fuseManager.WaitingToShowAd)
                 {
                     yield return null;
                 }
-                while (this.rcObjectMgr.fuseManager.WaitingForIAP)
+                while (rcObjectMgr.fuseManager.WaitingForIAP)
                 {
                     yield return null;
                 }
                 if (!rcTutorialController.Instance().IsTutorialComplete())
                 {
-                    this.rcObjectMgr.fuseManager.PostUserFunnelEvent("End Tutorial Advert", false);
+                    rcObjectMgr.fuseManager.PostUserFunnelEvent("End Tutorial Advert", false);
                 }
             }
         }
         // At most one social prompt per visit, with Facebook checked first. It appears only in
         // championship 1 at the configured race number.
         bool shownPopup = false;
-        if (this.showFacebookLike && !shownPopup && !this.rcObjectMgr.playerSettings.AskedToFacebookLike && rtmGameData.Instance.ActiveChampionship != null && rtmGameData.Instance.ActiveChampionship.ChampionshipID == 1 && rtmGameData.Instance.ActiveChampionship.GetChampionshipProgress().progressRaceNumber == this.rcObjectMgr.playerSettings.ShowLikeOnFacebookAfterRace)
+        if (this.showFacebookLike && !shownPopup && !rcObjectMgr.playerSettings.AskedToFacebookLike && rtmGameData.Instance.ActiveChampionship != null && rtmGameData.Instance.ActiveChampionship.ChampionshipID == 1 && rtmGameData.Instance.ActiveChampionship.GetChampionshipProgress().progressRaceNumber == rcObjectMgr.playerSettings.ShowLikeOnFacebookAfterRace)
         {
             // The asked flag is saved before the dialog opens, so quitting during the prompt never
             // asks again.
-            this.rcObjectMgr.playerSettings.AskedToFacebookLike = true;
+            rcObjectMgr.playerSettings.AskedToFacebookLike = true;
             shownPopup = true;
             ProfileManager.Instance().Save(false);
-            this.rcObjectMgr.fuseManager.PostUserFunnelEvent("Showing Facebook Like", false);
+            rcObjectMgr.fuseManager.PostUserFunnelEvent("Showing Facebook Like", false);
             // Both handlers unsubscribe in the click callback. Cancel routes there too.
             EtceteraAndroidManager.alertButtonClickedEvent += new System.Action<string>(this.FacebookLikeClicked);
             EtceteraAndroidManager.alertCancelledEvent += new System.Action(this.FacebookLikeCanceled);
             this.waitingForPromptClick = true;
             // Button order differs from the Twitter prompt. The handlers compare the label text,
             // not the index, so order does not matter.
-            this.rcObjectMgr.etceteraManager.ShowSystemMessage(Localization.Get("LIKE_THIS_GAME"), string.Format(Localization.Get("LIKE_ON_FACEBOOK"), this.rcObjectMgr.playerSettings.LikeOnFacebookReward), new string[]
+            rcObjectMgr.etceteraManager.ShowSystemMessage(Localization.Get("LIKE_THIS_GAME"), string.Format(Localization.Get("LIKE_ON_FACEBOOK"), rcObjectMgr.playerSettings.LikeOnFacebookReward), new string[]
             {
                 Localization.Get("NO_THANKS"),
                 Localization.Get("BUTTON_OK")
@@ -350,16 +350,16 @@ public class rcScreen_Black : rcModeBase
                 yield return null;
             }
         }
-        if (this.showTwitterFollow && !shownPopup && !this.rcObjectMgr.playerSettings.AskedToTwitterFollow && rtmGameData.Instance.ActiveChampionship != null && rtmGameData.Instance.ActiveChampionship.ChampionshipID == 1 && rtmGameData.Instance.ActiveChampionship.GetChampionshipProgress().progressRaceNumber == this.rcObjectMgr.playerSettings.ShowFollowOnTwitterAfterRace)
+        if (this.showTwitterFollow && !shownPopup && !rcObjectMgr.playerSettings.AskedToTwitterFollow && rtmGameData.Instance.ActiveChampionship != null && rtmGameData.Instance.ActiveChampionship.ChampionshipID == 1 && rtmGameData.Instance.ActiveChampionship.GetChampionshipProgress().progressRaceNumber == rcObjectMgr.playerSettings.ShowFollowOnTwitterAfterRace)
         {
-            this.rcObjectMgr.playerSettings.AskedToTwitterFollow = true;
+            rcObjectMgr.playerSettings.AskedToTwitterFollow = true;
             shownPopup = true;
             ProfileManager.Instance().Save(false);
-            this.rcObjectMgr.fuseManager.PostUserFunnelEvent("Showing Twitter Follow", false);
+            rcObjectMgr.fuseManager.PostUserFunnelEvent("Showing Twitter Follow", false);
             EtceteraAndroidManager.alertButtonClickedEvent += new System.Action<string>(this.TwitterFollowClicked);
             EtceteraAndroidManager.alertCancelledEvent += new System.Action(this.TwitterFollowCanceled);
             this.waitingForPromptClick = true;
-            this.rcObjectMgr.etceteraManager.ShowSystemMessage(Localization.Get("LIKE_THIS_GAME"), string.Format(Localization.Get("FOLLOW_ON_TWITTER"), this.rcObjectMgr.playerSettings.FollowOnTwitterReward), new string[]
+            rcObjectMgr.etceteraManager.ShowSystemMessage(Localization.Get("LIKE_THIS_GAME"), string.Format(Localization.Get("FOLLOW_ON_TWITTER"), rcObjectMgr.playerSettings.FollowOnTwitterReward), new string[]
             {
                 Localization.Get("BUTTON_OK"),
                 Localization.Get("NO_THANKS")
@@ -371,7 +371,7 @@ public class rcScreen_Black : rcModeBase
         }
         if (this.doFacebookPost)
         {
-            this.rcObjectMgr.facebookManager.PostBestTime();
+            rcObjectMgr.facebookManager.PostBestTime();
         }
         if (this.garbageCollect)
         {
@@ -380,7 +380,7 @@ public class rcScreen_Black : rcModeBase
         if (this.showChallenges)
         {
             // Kept in shownChallenges so the exit transition can destroy the created objects.
-            this.shownChallenges = this.rcObjectMgr.playerSettings.GetChangedChallenges();
+            this.shownChallenges = rcObjectMgr.playerSettings.GetChangedChallenges();
             if (this.shownChallenges.Count > 0)
             {
                 yield return base.StartCoroutine(this.DoShowChallengesAnimation(this.shownChallenges));
@@ -401,8 +401,8 @@ public class rcScreen_Black : rcModeBase
     {
         base.cacheTranslatedStrings();
         // Keys are 1-based: index 0 holds LOADING_TIP_1.
-        this.localisedLoadingTips = new string[this.rcObjectMgr.playerSettings.NUM_LOADING_TIPS];
-        for (int i = 0; i < this.rcObjectMgr.playerSettings.NUM_LOADING_TIPS; i++)
+        this.localisedLoadingTips = new string[rcObjectMgr.playerSettings.NUM_LOADING_TIPS];
+        for (int i = 0; i < rcObjectMgr.playerSettings.NUM_LOADING_TIPS; i++)
         {
             this.localisedLoadingTips[i] = Localization.Get("LOADING_TIP_" + (i + 1));
         }
@@ -415,28 +415,28 @@ public class rcScreen_Black : rcModeBase
     private IEnumerator OpenFacebookPage()
     {
         this.leftApp = false;
-        Application.OpenURL(this.rcObjectMgr.playerSettings.FacebookAppURL);
+        Application.OpenURL(rcObjectMgr.playerSettings.FacebookAppURL);
         yield return new WaitForSeconds(1f);
         if (this.leftApp)
         {
             this.leftApp = false;
             yield break;
         }
-        Application.OpenURL(this.rcObjectMgr.playerSettings.FacebookAppURLFallback);
+        Application.OpenURL(rcObjectMgr.playerSettings.FacebookAppURLFallback);
         yield break;
     }
 
     private IEnumerator OpenTwitterPage()
     {
         this.leftApp = false;
-        Application.OpenURL(this.rcObjectMgr.playerSettings.TwitterPageUrl);
+        Application.OpenURL(rcObjectMgr.playerSettings.TwitterPageUrl);
         yield return new WaitForSeconds(1f);
         if (this.leftApp)
         {
             this.leftApp = false;
             yield break;
         }
-        Application.OpenURL(this.rcObjectMgr.playerSettings.TwitterPageUrlFallback);
+        Application.OpenURL(rcObjectMgr.playerSettings.TwitterPageUrlFallback);
         yield break;
     }
 
@@ -447,12 +447,12 @@ public class rcScreen_Black : rcModeBase
     private void FacebookLikeClicked(string buttonText)
     {
         this.waitingForPromptClick = false;
-        this.rcObjectMgr.fuseManager.PostUserFunnelEvent("Dismiss Facebook Like", false);
-        this.rcObjectMgr.googleAnalyticsManager.LogEvent("PopUpWindow", "DenyButton_Clicked", "SystemMessage_FacebookLike", 0L);
+        rcObjectMgr.fuseManager.PostUserFunnelEvent("Dismiss Facebook Like", false);
+        rcObjectMgr.googleAnalyticsManager.LogEvent("PopUpWindow", "DenyButton_Clicked", "SystemMessage_FacebookLike", 0L);
         if (buttonText == Localization.Get("BUTTON_OK"))
         {
-            this.rcObjectMgr.googleAnalyticsManager.LogEvent("PopUpWindow", "ConfirmButton_Clicked", "SystemMessage_FacebookLike", 0L);
-            ProfileManager.Instance().purseManager.EarnSoftCurrency(this.rcObjectMgr.playerSettings.LikeOnFacebookReward, true, true);
+            rcObjectMgr.googleAnalyticsManager.LogEvent("PopUpWindow", "ConfirmButton_Clicked", "SystemMessage_FacebookLike", 0L);
+            ProfileManager.Instance().purseManager.EarnSoftCurrency(rcObjectMgr.playerSettings.LikeOnFacebookReward, true, true);
             base.StartCoroutine(this.OpenFacebookPage());
         }
         // Removing a new delegate instance works because delegate equality compares target and
@@ -472,12 +472,12 @@ public class rcScreen_Black : rcModeBase
     private void TwitterFollowClicked(string buttonText)
     {
         this.waitingForPromptClick = false;
-        this.rcObjectMgr.fuseManager.PostUserFunnelEvent("Dismiss Twitter Follow", false);
-        this.rcObjectMgr.googleAnalyticsManager.LogEvent("PopUpWindow", "DenyButton_Clicked", "SystemMessage_TwitterLike", 0L);
+        rcObjectMgr.fuseManager.PostUserFunnelEvent("Dismiss Twitter Follow", false);
+        rcObjectMgr.googleAnalyticsManager.LogEvent("PopUpWindow", "DenyButton_Clicked", "SystemMessage_TwitterLike", 0L);
         if (buttonText == Localization.Get("BUTTON_OK"))
         {
-            this.rcObjectMgr.googleAnalyticsManager.LogEvent("PopUpWindow", "ConfirmButton_Clicked", "SystemMessage_TwitterLike", 0L);
-            ProfileManager.Instance().purseManager.EarnSoftCurrency(this.rcObjectMgr.playerSettings.FollowOnTwitterReward, true, true);
+            rcObjectMgr.googleAnalyticsManager.LogEvent("PopUpWindow", "ConfirmButton_Clicked", "SystemMessage_TwitterLike", 0L);
+            ProfileManager.Instance().purseManager.EarnSoftCurrency(rcObjectMgr.playerSettings.FollowOnTwitterReward, true, true);
             base.StartCoroutine(this.OpenTwitterPage());
         }
         EtceteraAndroidManager.alertButtonClickedEvent -= new System.Action<string>(this.TwitterFollowClicked);

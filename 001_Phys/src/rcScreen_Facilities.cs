@@ -388,7 +388,7 @@ public class rcScreen_Facilities : rcModeBase
 			}
 			else
 			{
-				commonScreenUI.mainButtonGrid.SelectButton((int)CommonScreenUI.MainBottomBarButtonTypes.Menu);
+				commonScreenUI.mainButtonGrid.SelectButton((int)rcRTMMainButtonGrid.MainMenuBarButtons.Facilities);
 			}
 		}
 		else
@@ -398,19 +398,19 @@ public class rcScreen_Facilities : rcModeBase
 	}
 	
 	/// <summary>
-	/// During the facilities tutorial, every bottom-bar button is disabled and Menu is kept
+	/// During the facilities tutorial, every bottom-bar button is disabled and Facilities is kept
 	/// selected.
 	/// </summary>
 	private void disableMainButtons()
 	{
-		int[] disabledButtons = new int[]{(int)CommonScreenUI.MainBottomBarButtonTypes.BuyCars,
-											(int)CommonScreenUI.MainBottomBarButtonTypes.HomeGarage,
-											(int)CommonScreenUI.MainBottomBarButtonTypes.GoRace,
-											(int)CommonScreenUI.MainBottomBarButtonTypes.Upgrades,
-											(int)CommonScreenUI.MainBottomBarButtonTypes.HQ,
-											(int)CommonScreenUI.MainBottomBarButtonTypes.Menu};
+		int[] disabledButtons = new int[]{(int)rcRTMMainButtonGrid.MainMenuBarButtons.BuyCars,
+											(int)rcRTMMainButtonGrid.MainMenuBarButtons.HomeGarage,
+											(int)rcRTMMainButtonGrid.MainMenuBarButtons.GoRace,
+											(int)rcRTMMainButtonGrid.MainMenuBarButtons.Upgrades,
+											(int)rcRTMMainButtonGrid.MainMenuBarButtons.Staff,
+											(int)rcRTMMainButtonGrid.MainMenuBarButtons.Facilities};
 		commonScreenUI.mainButtonGrid.SetButtonsEnabled(false, disabledButtons);
-		commonScreenUI.mainButtonGrid.SelectButton((int)CommonScreenUI.MainBottomBarButtonTypes.Menu);
+		commonScreenUI.mainButtonGrid.SelectButton((int)rcRTMMainButtonGrid.MainMenuBarButtons.Facilities);
 	}
 	
 	/// <summary>
@@ -524,7 +524,7 @@ public class rcScreen_Facilities : rcModeBase
 					scrollView.ResetPosition();
 				}
 				
-				commonScreenUI.mainButtonGrid.SelectButton((int)CommonScreenUI.MainBottomBarButtonTypes.Menu);
+				commonScreenUI.mainButtonGrid.SelectButton((int)rcRTMMainButtonGrid.MainMenuBarButtons.Facilities);
 				// On the first visit, both panels are hidden during the transition. Their resting
 				// positions are recorded at zDone instead.
 				if (!m_screenPosSetUp)

@@ -302,7 +302,7 @@ public class rcScreen_GoRace : rcModeBase
             float minimumConditionForDamaged = 0.45f;
             // Declining the loan leads to qualifying only when the current car's repair state is
             // above 0.45, otherwise to the garage. Example: exactly 0.45 goes to the garage.
-            GotoCarLoan( rtmGameData.Instance.ActiveChampionship, carFirstTime.carID, (rtmGameData.Instance.user.currentCar.RepairState > minimumConditionForDamaged) ? Mode.Screen_Qualify : Mode.Screen_Garage );
+            GotoCarLoan( rtmGameData.Instance.ActiveChampionship, carFirstTime.carID, (rtmGameData.Instance.user.currentCar.RepairState > minimumConditionForDamaged) ? Mode.Screen_Qualify : Mode.Screen_HomeGarage );
         }
         else
         {
@@ -1049,8 +1049,8 @@ public class rcScreen_GoRace : rcModeBase
                 commonScreenUI.mainButtonGrid.SelectButton((int)Mode.Screen_GoRace);
 
                 // The stamina meter only appears once the tutorial is past the
-                // ChampionshipExplanation stage.
-                serviceMeter.gameObject.SetActive(rcTutorialController.Instance().CurrentTutorialState > rcTutorialController.TutorialState.ChampionshipExplanation);
+                // ServiceExplanation stage.
+                serviceMeter.gameObject.SetActive(rcTutorialController.Instance().CurrentTutorialState > rcTutorialController.TutorialState.ServiceExplanation);
 
                 facebookChallengesRecieved = 0;
                 waitingToGoRace = false;
@@ -1166,11 +1166,11 @@ public class rcScreen_GoRace : rcModeBase
         {
             rtmStaffEvents.StaffEvent lcEvent = rtmGameData.Instance.GetNextStaffEvent();
             // The countdown advances as soon as an event is taken, whatever its type. Types other
-            // than accident and dilemna show no popup.
+            // than incident and dilemna show no popup.
             rcObjectMgr.playerSettings.staffEventManager.IncCountdown();
 
 
-            if (lcEvent.eventType == rtmStaffEvents.StaffEventType.accident)
+            if (lcEvent.eventType == rtmStaffEvents.StaffEventType.incident)
             {
                 // Both popup IDs have empty cases in UpdateManual, so no button handling for them
                 // runs on this screen.
@@ -1300,28 +1300,28 @@ public class rcScreen_GoRace : rcModeBase
                         
                     break;
                 case (int)Championship.Champ3_GT:
-                    if(rcObjectMgr.playerSettings.carChampionships[(int)Championship.Champ4_Open].RaceNumber == 1 && !HasUnlockAnimationBeenRun( (int)Championship.Champ4_Open ))
+                    if(rcObjectMgr.playerSettings.carChampionships[(int)Championship.Champ4_Hyper].RaceNumber == 1 && !HasUnlockAnimationBeenRun( (int)Championship.Champ4_Hyper ))
                     {
-                        ((rcGoRace_ChampsCarouselManager)m_CarouselManager.m_Carousels[this.GetCarouselNumber( (int)Championship.Champ3_GT )]).DoChampionshipUnlockAnim( (int)Championship.Champ4_Open );
+                        ((rcGoRace_ChampsCarouselManager)m_CarouselManager.m_Carousels[this.GetCarouselNumber( (int)Championship.Champ3_GT )]).DoChampionshipUnlockAnim( (int)Championship.Champ4_Hyper );
                     }
                     break;
-                case (int)Championship.Champ11_Zalneren_Compact:
-                    if(rcObjectMgr.playerSettings.carChampionships[(int)Championship.Champ15_BuildabEvent].RaceNumber == 1 && !HasUnlockAnimationBeenRun( (int)Championship.Champ15_BuildabEvent ))
+                case (int)Championship.Champ10_ZalneRenCompactRace:
+                    if(rcObjectMgr.playerSettings.carChampionships[(int)Championship.Champ17_ZalneRenTouringRace].RaceNumber == 1 && !HasUnlockAnimationBeenRun( (int)Championship.Champ17_ZalneRenTouringRace ))
                     {
-                        ((rcGoRace_ChampsCarouselManager)m_CarouselManager.m_Carousels[this.GetCarouselNumber( (int)Championship.Champ15_BuildabEvent )]).DoChampionshipUnlockAnim( 2 );
+                        ((rcGoRace_ChampsCarouselManager)m_CarouselManager.m_Carousels[this.GetCarouselNumber( (int)Championship.Champ17_ZalneRenTouringRace )]).DoChampionshipUnlockAnim( 2 );
                     }
                     break; 
-                case (int)Championship.Champ12_Zalneren_Touring:
-                    if(rcObjectMgr.playerSettings.carChampionships[(int)Championship.Champ13_Zalneren_GT].RaceNumber == 1 && !HasUnlockAnimationBeenRun( (int)Championship.Champ13_Zalneren_GT ))
+                case (int)Championship.Champ17_ZalneRenTouringRace:
+                    if(rcObjectMgr.playerSettings.carChampionships[(int)Championship.Champ18_ZalneRenGTRace].RaceNumber == 1 && !HasUnlockAnimationBeenRun( (int)Championship.Champ18_ZalneRenGTRace ))
                     {
-                        ((rcGoRace_ChampsCarouselManager)m_CarouselManager.m_Carousels[this.GetCarouselNumber( (int)Championship.Champ13_Zalneren_GT )]).DoChampionshipUnlockAnim( 2 );
+                        ((rcGoRace_ChampsCarouselManager)m_CarouselManager.m_Carousels[this.GetCarouselNumber( (int)Championship.Champ18_ZalneRenGTRace )]).DoChampionshipUnlockAnim( 2 );
                     }
                         
                     break;
-                case (int)Championship.Champ13_Zalneren_GT:
-                    if(rcObjectMgr.playerSettings.carChampionships[(int)Championship.Champ14_Zalneren_Open].RaceNumber == 1 && !HasUnlockAnimationBeenRun( (int)Championship.Champ14_Zalneren_Open ))
+                case (int)Championship.Champ18_ZalneRenGTRace:
+                    if(rcObjectMgr.playerSettings.carChampionships[(int)Championship.Champ19_ZalneRenHyperRace].RaceNumber == 1 && !HasUnlockAnimationBeenRun( (int)Championship.Champ19_ZalneRenHyperRace ))
                     {
-                        ((rcGoRace_ChampsCarouselManager)m_CarouselManager.m_Carousels[this.GetCarouselNumber( (int)Championship.Champ14_Zalneren_Open )]).DoChampionshipUnlockAnim( 3 );
+                        ((rcGoRace_ChampsCarouselManager)m_CarouselManager.m_Carousels[this.GetCarouselNumber( (int)Championship.Champ19_ZalneRenHyperRace )]).DoChampionshipUnlockAnim( 3 );
                     }
                     break;
             }

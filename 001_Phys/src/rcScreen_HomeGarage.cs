@@ -661,8 +661,8 @@ public class rcScreen_HomeGarage : rcModeGarage
 					m_LeaderboardButton.SetActive(false);
 					m_InviteFriendsButton.SetActive(false);
 
-					// A new profile moves on past the NewProfile step here.
-					if (rcTutorialController.Instance().CurrentTutorialState == rcTutorialController.TutorialState.NewProfile)
+					// A new profile moves on past the Start step here.
+					if (rcTutorialController.Instance().CurrentTutorialState == rcTutorialController.TutorialState.Start)
 					{
 						// user has created a new profile
 						rcTutorialController.Instance().CompleteCurrentTutorial();
@@ -710,7 +710,7 @@ public class rcScreen_HomeGarage : rcModeGarage
 				//only show the tutorilal highlight if the championship is complete. Do not show for the 
 				//pre-champion races as they are setup for you
 				if(rcTutorialController.Instance().IsTutorialChampionshipComplete() && rcTutorialController.Instance().CurrentTutorialState >
-						rcTutorialController.TutorialState.GoToPlayRace &&
+						rcTutorialController.TutorialState.BuyCar &&
 						rcTutorialController.Instance().IsTutorialComplete() == false &&
 						rcTutorialController.Instance().IsOnTutorial(rcTutorialController.TutorialState.ServiceExplanation) == false)
 				{

@@ -253,8 +253,8 @@ public class rcScreen_PlayRace_NEW : rcModeBase
 		GameObject cautiousButton = commonScreenUI.bottomElements[3].Find("Driver Style/d_Button_Cautious_Widget/d_Button_Cautious").gameObject.GetComponent<rtmNGUIGridButton>().gameObject;
 		m_TutorialLogic.Initialise(commonScreenUI, m_RaceDayManager, m_DisplayEventManager, m_LapLabel.gameObject, m_PositionDisplayManagerNew.PlayerMarker.m_PositionLabel.gameObject, fuelAndTyreObject, aggressiveButton, cautiousButton, this, m_driveStyleManager, m_PitDisplayManager);
 		m_TutorialLogic.SetupScreenForTutorial();
-		// The stamina display is shown only after the tutorial state has passed Started.
-		commonScreenUI.topSection.transform.FindChild("Stamina Display").gameObject.SetActive(rcTutorialController.Instance().CurrentTutorialState > rcTutorialController.TutorialState.Started);
+		// The stamina display is shown only after the tutorial state has passed Start.
+		commonScreenUI.topSection.transform.FindChild("Stamina Display").gameObject.SetActive(rcTutorialController.Instance().CurrentTutorialState > rcTutorialController.TutorialState.Start);
 		rcMicroGameConfigManager.Instance().Initialise();
 		rcObjectMgr.audioManager.StopMenuMusic();
 		m_hasDisplayedStartEvents = false;

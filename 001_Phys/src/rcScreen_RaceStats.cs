@@ -690,10 +690,10 @@ public class rcScreen_RaceStats : rcModeBase
     IEnumerator wipeOnSummaryContainer_Coroutine()
     {
         // These compare tutorial states as integers, so they depend on the TutorialState
-        // declaration order. The driver row appears only after ChooseChallenge. The sponsor row
+        // declaration order. The driver row appears only after ChooseSponsor. The sponsor row
         // also appears once the challenge has been seen. The mechanic row is always shown.
-        var useDriver = ((int)rcTutorialController.Instance().CurrentTutorialState > (int)(rcTutorialController.TutorialState.ChooseChallenge));
-        var useSponsor = rcObjectMgr.playerSettings.SeenChallenge || ((int)rcTutorialController.Instance().CurrentTutorialState > (int)(rcTutorialController.TutorialState.ChooseChallenge));
+        var useDriver = ((int)rcTutorialController.Instance().CurrentTutorialState > (int)(rcTutorialController.TutorialState.ChooseSponsor));
+        var useSponsor = rcObjectMgr.playerSettings.SeenChallenge || ((int)rcTutorialController.Instance().CurrentTutorialState > (int)(rcTutorialController.TutorialState.ChooseSponsor));
         m_summaryContainer.SetStaffContainers(useDriver, useSponsor);
         gameController.CommonScreenUI.composedButton.gameObject.SetActive(false);
         

@@ -530,10 +530,10 @@ public class rcScreen_StandingsChampionship : rcModeBase
                                     // visits within the same second get the same choice. This also
                                     // reseeds the shared Unity generator. Range(0, 2) returns 0 or
                                     // 1, so the mini game comes up about half the time once the
-                                    // tutorial is past RaceStatsCar.
+                                    // tutorial is past RaceReport.
                                     UnityEngine.Random.seed = (int)Time.time;
                                     int show = UnityEngine.Random.Range(0, 2);
-                                    if (show == 0 && (int)rcTutorialController.Instance().CurrentTutorialState > (int)rcTutorialController.TutorialState.RaceStatsCar)
+                                    if (show == 0 && (int)rcTutorialController.Instance().CurrentTutorialState > (int)rcTutorialController.TutorialState.RaceReport)
                                     {
                                         //do reaction mini game
                                         StartAutoTrans(Mode.Screen_Reaction, false, 0.5f, false);
@@ -721,7 +721,7 @@ public class rcScreen_StandingsChampionship : rcModeBase
                 rcObjectMgr.facebookManager.TurnOnRefresh();
                 rcObjectMgr.notificationsManager.AllowScheduling = true;
 
-                m_displayDriverCelebration = (rcTutorialController.Instance().CurrentTutorialState > rcTutorialController.TutorialState.RaceStatsCar);
+                m_displayDriverCelebration = (rcTutorialController.Instance().CurrentTutorialState > rcTutorialController.TutorialState.RaceReport);
 
                 rcObjectMgr.audioManager.StartMenuMusic();
                 // Cleared before doEndOfRace, which replaces it only when a championship is
@@ -751,7 +751,7 @@ public class rcScreen_StandingsChampionship : rcModeBase
                 
                 // set up textures
                 // laurels and roundel
-                if (rtmGameData.Instance.ActiveChampionship.EventType == rtmChampionship.ChampionshipEventType.ChampionsEvent)
+                if (rtmGameData.Instance.ActiveChampionship.EventType == rtmChampionship.ChampionshipEventType.Standard)
                 {
                     m_WreathTexLoader.gameObject.SetActive(true);
                     m_ManufacSprite.gameObject.SetActive(false);
@@ -831,7 +831,7 @@ public class rcScreen_StandingsChampionship : rcModeBase
                     showingRaceStandings = true;
                     standings = new rcRTMStandingsBase(thisUI.uiPanel.transform.Find("Anchor Centre/Scroll View/Grid"));
 
-                    standings.Init(raceStandings, true, m_Grid.cellHeight);
+                    standings.Init(raceStandings, true, m_Grid.cellHeight, false);
                 }
                 else if (preRaceStandings != null && postRaceStandings != null)
                 {
@@ -913,11 +913,11 @@ public class rcScreen_StandingsChampionship : rcModeBase
 
 
                 // fix for not showing touch and next button in the tutorial
-                if (rcTutorialController.Instance().CurrentTutorialState < rcTutorialController.TutorialState.MenuCar)
+                if (rcTutorialController.Instance().CurrentTutorialState < rcTutorialController.TutorialState.BuyCar)
                 {
                     commonScreenUI.DisplayBackbutton(false);
                 }
-                else if (rcTutorialController.Instance().CurrentTutorialState < rcTutorialController.TutorialState.MenuCar)
+                else if (rcTutorialController.Instance().CurrentTutorialState < rcTutorialController.TutorialState.BuyCar)
                 {
                     commonScreenUI.DisplayBackbutton(hasBackButton);
                 }

@@ -470,8 +470,8 @@ public class rcScreen_TierGarage : rcModeGarage
                 }
 
                 // This compares the tutorial states by their enum order. Every state before
-                // TurnOff_BackButton hides the back button, so reordering that enum changes this.
-                if ((int)rcTutorialController.Instance().CurrentTutorialState < (int)rcTutorialController.TutorialState.TurnOff_BackButton)
+                // ServiceExplanation hides the back button, so reordering that enum changes this.
+                if ((int)rcTutorialController.Instance().CurrentTutorialState < (int)rcTutorialController.TutorialState.ServiceExplanation)
                 {
                     hasBackButton = false;
                 }
@@ -505,7 +505,7 @@ public class rcScreen_TierGarage : rcModeGarage
                 commonScreenUI.SetPageTitle(m_localisedPageTitle);
 
                 // Sort out camera move in here
-                bool zMoveCameraUp = (int)rcTutorialController.Instance().CurrentTutorialState >= (int)rcTutorialController.TutorialState.Menu_TradeShow ? true : false;
+                bool zMoveCameraUp = (int)rcTutorialController.Instance().CurrentTutorialState >= (int)rcTutorialController.TutorialState.BuyCar ? true : false;
 
                 if (gameController.GetCrossData("LOANOFFER") != null)
                 {
@@ -608,9 +608,9 @@ public class rcScreen_TierGarage : rcModeGarage
                 // cleared here. None of these values reach the next time the screen is entered.
                 gameController.ClearCrossData();
 
-                // Uses > while the back-button test above uses >=. In the TurnOff_BackButton state
+                // Uses > while the back-button test above uses >=. In the ServiceExplanation state
                 // itself the back button is on and the stamina display is still hidden.
-                commonScreenUI.topRightGroup.parent.FindChild("Stamina Display").gameObject.SetActive((int)rcTutorialController.Instance().CurrentTutorialState > (int)rcTutorialController.TutorialState.TurnOff_BackButton);
+                commonScreenUI.topRightGroup.parent.FindChild("Stamina Display").gameObject.SetActive((int)rcTutorialController.Instance().CurrentTutorialState > (int)rcTutorialController.TutorialState.ServiceExplanation);
 
                 if (rcTutorialController.Instance().IsOnTutorial(rcTutorialController.TutorialState.SponsorTrialReward))
                 {

@@ -239,7 +239,7 @@ public class rcVehicleShaderConfig : MonoBehaviour
             Rotation = new Quat(zInfo.Rotation);
             Scale = zInfo.Scale;
             DecalTexName = zInfo.DecalTexName;
-            DecalType = zInfo.DecalType;
+            DecalType = (DecalType)zInfo.DecalType;
         }
         
         public void SetNewDecal(string zNewTexName, DecalType zType)
@@ -256,7 +256,7 @@ public class rcVehicleShaderConfig : MonoBehaviour
             output.Rotation = Rotation.ToProtoBuf();
             output.Scale = Scale;
             output.DecalTexName = DecalTexName;
-            output.DecalType = DecalType;
+            output.DecalType = (ProtoBufDataModel.DecalType)DecalType;
             
             return output;
         }
@@ -455,7 +455,7 @@ public class rcVehicleShaderConfig : MonoBehaviour
             m_PaintAreaRoof = new PaintArea(zAll.m_PaintAreaRoof);
             m_PaintAreaRearSpoiler = new PaintArea(zAll.m_PaintAreaRearSpoiler);
             m_DecalExclusions = zAll.m_DecalExclusions;
-            NumberPattern = zAll.NumberPattern;
+            NumberPattern = (NumberPatternType)zAll.NumberPattern;
         }
 
         public ProtoBufDataModel.All ToProtoBuf()
@@ -471,7 +471,7 @@ public class rcVehicleShaderConfig : MonoBehaviour
 			output.m_PaintAreaRoof = m_PaintAreaRoof.ToProtoBuf();
 			output.m_PaintAreaRearSpoiler = m_PaintAreaRearSpoiler.ToProtoBuf();
 			output.m_DecalExclusions = m_DecalExclusions;
-			output.NumberPattern = NumberPattern;
+			output.NumberPattern = (ProtoBufDataModel.NumberPatternType)NumberPattern;
             
 			return output;
         }

@@ -133,8 +133,6 @@ public class rtmCars
 		for (int i = 0; i < cars.Count; i++)
 		{
 			rtmCar c = cars[i];
-			// PAYTOPLAY cars are never added by this.
-			if (c.carType != rtmCar.CarTypes.PAYTOPLAY)
 			{
 				rtmGameData.Instance.user.AddCarToGarage(cars[i], 0); 
 			}

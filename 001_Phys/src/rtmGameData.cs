@@ -922,9 +922,9 @@ public class rtmGameData : rcMonoBehaviourManual
 		}
 
         rtmChampionships.Championship champEnum = instance.ActiveChampionship.GetChampEnum();
-		// Championships mapped to NONE give no temporary XP and no event or level-up data. The
+		// Championships mapped to MAX_CHAMPIONSHIPS give no temporary XP and no event or level-up data. The
 		// profile is still saved.
-		if (champEnum != rtmChampionships.Championship.NONE) {
+		if (champEnum != rtmChampionships.Championship.MAX_CHAMPIONSHIPS) {
 			rtmGameData.Instance.user.AddExperience_Temp (rtmGameData.Instance.gameValues.champExperienceReward);
 
             rcObjectMgr.eventHub.FinishedAChampionship(champEnum, position, points, hasUnlockedChampionship);
@@ -1142,9 +1142,9 @@ public class rtmGameData : rcMonoBehaviourManual
 		int raceExperience = 0;
 		if( !racer.KickedOut ) {
             // Driver XP is only earned once the tutorial has passed the
-            // TUT9_CHECK_FOR_NEXT_MECHANIC state. The gym bonus below is still added during the
+            // HireDriver state. The gym bonus below is still added during the
             // tutorial.
-            if (rcTutorialController.Instance().CurrentTutorialState > rcTutorialController.TutorialState.TUT9_CHECK_FOR_NEXT_MECHANIC)
+            if (rcTutorialController.Instance().CurrentTutorialState > rcTutorialController.TutorialState.HireDriver)
             {
                 driverXP = user.GetDriverRaceXP(racer);
             }

@@ -644,8 +644,8 @@ public class rtmUser {
 
 	#region "Modifiers"
     public int GetDriverModifier() {
-        // The driver modifier stays 0 until the tutorial reaches FreeMode.
-        if( rcTutorialController.Instance().CurrentTutorialState < rcTutorialController.TutorialState.FreeMode )
+        // The driver modifier stays 0 until the tutorial reaches Complete.
+        if( rcTutorialController.Instance().CurrentTutorialState < rcTutorialController.TutorialState.Complete )
             return 0;
 
         return GetStaffModifier( userTeam.Driver );

@@ -29,10 +29,6 @@ namespace UnityEngine
 			}
 		}
 
-		public int length { get { return m_Keys.Length; } }
-
-		public Keyframe this[int index] { get { return m_Keys[index]; } }
-
 		/// <summary>Value at a time; before the first key or after the last the end value is held.</summary>
 		public float Evaluate(float time)
 		{

@@ -72,7 +72,7 @@ namespace UnityEngine
 
 		public float pixelWidth { get { return TargetWidth * rect.width; } }
 		public float pixelHeight { get { return TargetHeight * rect.height; } }
-		public float aspect { get { return pixelHeight > 0f ? pixelWidth / pixelHeight : 1f; } }
+		float aspect { get { return pixelHeight > 0f ? pixelWidth / pixelHeight : 1f; } }
 
 		/// <summary>The set matrix, or one built from fieldOfView/orthographicSize, aspect and clip planes.</summary>
 		public Matrix4x4 projectionMatrix
@@ -101,7 +101,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>World to camera space: the camera looks down its -z, as in the engine.</summary>
-		public Matrix4x4 worldToCameraMatrix
+		Matrix4x4 worldToCameraMatrix
 		{
 			get
 			{

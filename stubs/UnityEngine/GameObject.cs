@@ -119,6 +119,7 @@ namespace UnityEngine
 				}
 			}
 			Component c = (Component)Activator.CreateInstance(componentType, true);
+			FillSerializedFields(c, 0);
 			AttachComponent(c);
 			MonoBehaviour mb = c as MonoBehaviour;
 			if ((object)mb != null && activeInHierarchy)
@@ -126,6 +127,41 @@ namespace UnityEngine
 				mb.Refresh();
 			}
 			return c;
+		}
+
+		// As the engine's serializer does, a script's serialized fields of a [Serializable] class, a
+		// list or an array type are never null: a null one gets a new, empty value (to a depth of 7).
+		static void FillSerializedFields(object zTarget, int zDepth)
+		{
+			if (zDepth > 7)
+			{
+				return;
+			}
+			for (Type t = zTarget.GetType(); t != null && t.Assembly != typeof(GameObject).Assembly; t = t.BaseType)
+			{
+				foreach (System.Reflection.FieldInfo f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+				{
+					Type ft = f.FieldType;
+					if (f.IsInitOnly || f.GetValue(zTarget) != null || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
+					{
+						continue;
+					}
+					if (ft.IsArray && ft.GetArrayRank() == 1)
+					{
+						f.SetValue(zTarget, Array.CreateInstance(ft.GetElementType(), 0));
+					}
+					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
+					{
+						f.SetValue(zTarget, Activator.CreateInstance(ft));
+					}
+					else if (ft.IsClass && ft.IsSerializable && !ft.IsAbstract && !typeof(Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft) && ft != typeof(string) && ft.GetConstructor(Type.EmptyTypes) != null)
+					{
+						object value = Activator.CreateInstance(ft);
+						f.SetValue(zTarget, value);
+						FillSerializedFields(value, zDepth + 1);
+					}
+				}
+			}
 		}
 
 		// Adds without running any message (AddComponent and Instantiate).

@@ -9,11 +9,6 @@ namespace UnityEngine
 		{
 		}
 
-		public PhysicMaterial(string name)
-		{
-			this.name = name;
-		}
-
 		public float dynamicFriction { get; set; } = 0.6f;
 		public float staticFriction { get; set; } = 0.6f;
 		public float dynamicFriction2 { get; set; }

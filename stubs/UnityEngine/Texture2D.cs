@@ -14,24 +14,18 @@ namespace UnityEngine
 		{
 		}
 
-		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true)
-		{
-		}
-
-		public Texture2D(int width, int height, TextureFormat format, bool mipmap)
+		/// <summary>ARGB32 with a full mipmap chain, as in the engine.</summary>
+		public Texture2D(int width, int height)
 		{
 			this.width = width;
 			this.height = height;
-			m_Format = format;
+			m_Format = TextureFormat.ARGB32;
 			m_MipmapCount = 1;
-			if (mipmap)
+			int size = Math.Max(width, height);
+			while (size > 1)
 			{
-				int size = Math.Max(width, height);
-				while (size > 1)
-				{
-					size >>= 1;
-					m_MipmapCount++;
-				}
+				size >>= 1;
+				m_MipmapCount++;
 			}
 			m_Pixels = new Color[Math.Max(0, width * height)];
 		}
@@ -57,7 +51,7 @@ namespace UnityEngine
 
 		public Color GetPixel(int x, int y)
 		{
-			if (m_Pixels.Length == 0) return Color.clear;
+			if (m_Pixels.Length == 0) return new Color(0f, 0f, 0f, 0f);
 			return m_Pixels[Index(x, y)];
 		}
 
