@@ -127,9 +127,19 @@ public class rcObjectMgr : MonoBehaviour
 		get { return GetService(ref s_EventMgr); }
 	}
 
+	/// <summary>
+	/// The init scene held the analytics plug-in's tracker beside the manager; it is added with it.
+	/// </summary>
 	public static rcGoogleAnalyticsManager googleAnalyticsManager
 	{
-		get { return GetService(ref s_GoogleAnalyticsManager); }
+		get
+		{
+			if (s_GoogleAnalyticsManager == null && GetService(ref s_GoogleAnalyticsManager).googleAnalytics == null)
+			{
+				s_GoogleAnalyticsManager.googleAnalytics = s_GoogleAnalyticsManager.gameObject.AddComponent<GoogleAnalyticsV3>();
+			}
+			return GetService(ref s_GoogleAnalyticsManager);
+		}
 	}
 
 	/// <summary>
@@ -165,9 +175,21 @@ public class rcObjectMgr : MonoBehaviour
 		get { return GetService(ref s_RandomAdviceManager); }
 	}
 
+	/// <summary>
+	/// The timed offers were named in the init scene; they get the names the game asks for
+	/// (PlayerSettings' offer list, rcRTMEventHub).
+	/// </summary>
 	public static rcIAPOfferManager IAPOfferManager
 	{
-		get { return GetService(ref s_IAPOfferManager); }
+		get
+		{
+			if (s_IAPOfferManager == null && string.IsNullOrEmpty(GetService(ref s_IAPOfferManager).FirstTimeIAPOffer.name))
+			{
+				s_IAPOfferManager.FirstTimeIAPOffer.name = "First Time IAP Offer";
+				s_IAPOfferManager.StarterMultipackIAPOffer.name = "Starter Multipack IAP Offer";
+			}
+			return GetService(ref s_IAPOfferManager);
+		}
 	}
 
 	public static rcRTMNotificationsManager notificationsManager
@@ -299,12 +321,12 @@ public class rcObjectMgr : MonoBehaviour
 	{
 		GetService(ref s_EventMgr);
 		GetService(ref s_AudioManager);
-		GetService(ref s_GoogleAnalyticsManager);
+		rcGoogleAnalyticsManager analytics = googleAnalyticsManager;
 		GetService(ref s_EtceteraManager);
 		GetService(ref s_FuseManager);
 		GetService(ref s_FacebookManager);
 		GetService(ref s_IAPManager);
-		GetService(ref s_IAPOfferManager);
+		rcIAPOfferManager offers = IAPOfferManager;
 		GetService(ref s_RandomAdviceManager);
 		GetService(ref s_GameDaemon);
 		GetService(ref s_CashPlayManager);

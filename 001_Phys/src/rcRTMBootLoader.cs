@@ -1,4 +1,5 @@
 using System.Collections;
+using System.IO;
 using UnityEngine;
 
 /// <summary>
@@ -45,7 +46,7 @@ public class rcRTMBootLoader : MonoBehaviour
 		Debug.Log("rcRTMBootLoader : loading tables");
 		rtmGameData.Instance.LoadData();
 
-		Debug.Log("rcRTMBootLoader : loading profile");
+		Debug.Log("rcRTMBootLoader : " + (File.Exists(ProfileManager.ProfileFilename) ? "loading profile " : "creating profile ") + ProfileManager.ProfileFilename);
 		ProfileManager.Instance().Init(new SavedGameData());
 		while (!rtmGameData.Instance.profileLoaded)
 		{

@@ -223,8 +223,8 @@ public enum CurrencyType
     }
 
     /// <summary>
-    /// zAmount is added to the balance as given, and the spend sound plays only when it is
-    /// positive. The profile is saved on every call.
+    /// zAmount is taken off the balance, and the spend sound plays only when it is positive. The
+    /// profile is saved on every call.
     /// </summary>
     public void SpendSoftCurrency(int zAmount, string zPurchased, bool zAutoRollDown = true)
     {
@@ -233,7 +233,7 @@ public enum CurrencyType
         	rcObjectMgr.eventMgr.Fire("ID_EVENT_MENU_SPEND_CURRENCY");
 		}
 
-        m_softCurrency += zAmount;
+        m_softCurrency -= zAmount;
         m_softCurrencyTemp = m_softCurrency;
         ProfileManager.Instance().Save();
         rcObjectMgr.eventHub.RegisterSoftCurrencySpend(m_softCurrency, zAmount, zPurchased);
@@ -249,7 +249,7 @@ public enum CurrencyType
         	rcObjectMgr.eventMgr.Fire("ID_EVENT_MENU_SPEND_CURRENCY");
 		}
 
-        m_premiumCurrency += zAmount;
+        m_premiumCurrency -= zAmount;
         m_premiumCurrencyTemp = m_premiumCurrency;
         ProfileManager.Instance().Save();
         rcObjectMgr.eventHub.RegisterPremiumCurrencySpend(m_premiumCurrency, zAmount, zPurchased);

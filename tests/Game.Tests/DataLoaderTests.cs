@@ -18,7 +18,7 @@ namespace Game.Tests
 		[Fact]
 		public void GenericLoaderReadsHeaderCrlfAndShortRows()
 		{
-			WriteTable("Cars", "Id\tName\tPrice\r\n1\tCompact\t1500\r\n\r\n2\tSaloon\n");
+			WriteTable("Cars", "Id\tName\tPrice\r\n1\tCompact\t1500\r\n\n2\tSaloon\n");
 
 			rcGenericDataLoader loader = new rcGenericDataLoader();
 			loader.Load("Cars");
