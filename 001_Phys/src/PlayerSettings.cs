@@ -2972,7 +2972,8 @@ public class PlayerSettings
     // Each migration will only migrate one version, so the migration code needs to be able to call this to upgrade all the way through
     void doProfileMigration(int zOldVersion)
     {
-        // A backup is made before each step, so going from version 3 to 6 makes three backups.
+        // A backup is made before each step, named after the version it holds, so going from version
+        // 3 to 6 makes three backups (Migration_Profile3, 4 and 5).
         ProfileManager.Instance().MakeBackUp(true);
 
         // Instantiate migration version and call it
@@ -2987,6 +2988,7 @@ public class PlayerSettings
         // rcIPlayerSettingsVersionMigrator.
         rcIPlayerSettingsVersionMigrator migrator = (rcIPlayerSettingsVersionMigrator)Activator.CreateInstance(type);
         migrator.MigrateVersion();
+        this.m_loadedProfileVersion = newVersion;
 
         // We can do a full save now to update the local profile with the new values
         rcObjectMgr.playerSettings.DoFullRaceSaveData();

@@ -30,7 +30,19 @@ public class rcFacebookController : MonoBehaviour
 
 	private void Awake()
 	{
-		rcFacebookManager facebook = FacebookManager;
+		FacebookManager.onFacebookLoginSuccess += OnLoginSucceeded;
+	}
+
+	/// <summary>
+	/// Remembers that the player is logged in, so the next start logs in again on its own
+	/// (rcGameController reads the flag).
+	/// </summary>
+	private void OnLoginSucceeded()
+	{
+		if (rcObjectMgr.playerSettings != null)
+		{
+			rcObjectMgr.playerSettings.loggedIntoFacebook = true;
+		}
 	}
 
 	/// <summary>

@@ -117,7 +117,8 @@ public class rcRTMEventHub
     public rcRTMEventHub()
     {
         gameController = rcObjectMgr.FindObjectOfType<rcGameController>();
-        commonScreenUI = gameController.CommonScreenUI;
+        // Before the game scene is loaded (the boot, headless) there is no controller and no popup UI.
+        commonScreenUI = gameController != null ? gameController.CommonScreenUI : null;
 
         for (int i = 0; i < rtmChampionships.NUM_CHAMPIONSHIPS; ++i)
         {

@@ -201,7 +201,7 @@ public class rtmGameData : rcMonoBehaviourManual
 				// The stage is chosen from the upgrade level already installed: level 1 waits for
 				// the stage 1 time, level 2 for the stage 2 time. Any other level never completes
 				// here, so its delivery stays queued.
-				if( user.currentCar.carUpgradesDictionary[deliveryInfo.UpgradeID] == 1 ) {
+				if( car.carUpgradesDictionary[deliveryInfo.UpgradeID] == 1 ) {
 					// Delivery times are indexed by CarType - 1, so the first car type must have
 					// value 1; a zero value would index -1 and throw. The logistics factor halves
 					// the wait, and the (long) cast drops the fraction: a 91-second stage time
@@ -210,7 +210,7 @@ public class rtmGameData : rcMonoBehaviourManual
 					{
 						completedUpgrades.Add(deliveryInfo);
 					}
-				} else if( user.currentCar.carUpgradesDictionary[deliveryInfo.UpgradeID] == 2 ) {
+				} else if( car.carUpgradesDictionary[deliveryInfo.UpgradeID] == 2 ) {
 					if (secondsPast > (long)(rcObjectMgr.playerSettings.Stage2DeliveryTimes[(int)upgradeInformation.CarType - 1] * logisticsFactor))
                     {
                         completedUpgrades.Add(deliveryInfo);
