@@ -84,11 +84,11 @@ public class ProfileManager : MonoBehaviour
         rcObjectMgr.playerSettings = playerSettings;
         purseManager = GetComponent<rcRTMPurseManager>();
 
-        profileFilename = Path.Combine(Application.persistentDataPath, Path.GetFileName(profileFilename));
-        backupFilename = Path.Combine(Application.persistentDataPath, Path.GetFileName(backupFilename));
+        profileFilename = Path.Combine(Application.persistentDataPath, profileFilename);
+        backupFilename = Path.Combine(Application.persistentDataPath, backupFilename);
 
 		// Remember to update the B0_InitScene scene so this string matches the one in there to compare with.
-		migrationBackUpFilename = Path.Combine(Application.persistentDataPath, Path.GetFileName(migrationBackUpFilename));
+		migrationBackUpFilename = Path.Combine(Application.persistentDataPath, migrationBackUpFilename);
 
         checkFileExists();
     }

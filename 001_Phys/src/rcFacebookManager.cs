@@ -457,7 +457,7 @@ public class rcFacebookManager : MonoBehaviour
 					}
 				}
 			}
-			else if( actionList.Count > 0)
+			else if( actionList.Count > 0 && isLoggedIn)
 			{
 				// Queued actions start only while logged in, so anything queued while logged out
 				// waits for login.

@@ -419,7 +419,7 @@ public class rcFuseManager : MonoBehaviour
 		}
 		rcObjectMgr.playerSettings.initialZalneRenFastestLapEvents = this.GetConfigValueInt("ZalneRenInitialFastestLapEvents", rcObjectMgr.playerSettings.initialZalneRenFastestLapEvents);
 		rcObjectMgr.playerSettings.newZalneRenFastestLapEventsPerDay = this.GetConfigValueInt("ZalneRenNewFastestLapEventsPerDay", rcObjectMgr.playerSettings.newZalneRenFastestLapEventsPerDay);
-		if (true)
+		if (!rcObjectMgr.playerSettings.hasPlayedZalneRenFastestLap)
 		{
 			rcObjectMgr.playerSettings.numZalneRenFastestLapEventsRemaining = rcObjectMgr.playerSettings.initialZalneRenFastestLapEvents;
 		}

@@ -152,7 +152,7 @@ public class rcRTMNotificationsManager : MonoBehaviour
     {
         // Only at or below half repair. The rate is treated as per minute. Example: RepairState
         // 0.4 at 0.06 per minute is 0.001 per second, so 600 seconds.
-        if (rtmGameData.Instance.user.currentCar.RepairState <= 0.5f && false)
+        if (rtmGameData.Instance.user.currentCar.RepairState <= 0.5f)
         {
             zTitle = Localization.Get("TITLE_RACE_TEAM_MANAGER");
             zMessage = string.Format(Localization.Get("NOTE_SERVICE_FULL"), rtmGameData.Instance.user.userTeam.Mechanic.Name, rtmGameData.Instance.user.currentCar.localisedCarName);

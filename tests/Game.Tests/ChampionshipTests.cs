@@ -7,6 +7,17 @@ namespace Game.Tests
 	public class ChampionshipTests
 	{
 		/// <summary>
+		/// A fresh profile. The tutorial controller is a process-wide singleton that a new profile
+		/// does not reset (a new process would), so it is put back to its start here.
+		/// </summary>
+		static string Boot()
+		{
+			string folder = GameBoot.Start();
+			rcTutorialController.Instance().Reset();
+			return folder;
+		}
+
+		/// <summary>
 		/// A championship under way as the profile keeps it: car numbers, points and looks per car.
 		/// Headless there is no rcGameController, so the championship never loads its own progress
 		/// (rtmChampionship.LoadProgress); the progress is loaded from the same lists and handed over
@@ -41,7 +52,7 @@ namespace Game.Tests
 		[Fact]
 		public void UnlockedChampionshipIsKeptAcrossReload()
 		{
-			string folder = GameBoot.Start();
+			string folder = Boot();
 			Assert.False(rcObjectMgr.playerSettings.IsChampionshipUnlocked(2));
 
 			Assert.True(rcObjectMgr.playerSettings.UnlockChampionship(2));
@@ -54,7 +65,7 @@ namespace Game.Tests
 		[Fact]
 		public void UnlockIsOnceFixesStaffLevelInUnlockModeAndLinearHighestSkipsSideEvents()
 		{
-			GameBoot.Start();
+			Boot();
 			PlayerSettings settings = rcObjectMgr.playerSettings;
 
 			// Championship 10 is a side event: it does not count as linear progress.
@@ -76,7 +87,7 @@ namespace Game.Tests
 		[Fact]
 		public void OrdinarySaveKeepsChampionshipStateOfTheLastFullSave()
 		{
-			string folder = GameBoot.Start();
+			string folder = Boot();
 			rcObjectMgr.playerSettings.UnlockChampionship(2);
 			rcObjectMgr.playerSettings.DoFullRaceSaveData();
 			Host.RunFrames(2);
@@ -94,7 +105,7 @@ namespace Game.Tests
 		[Fact]
 		public void WinningChampionshipPaysIntoTempPurseUnlocksNextAndRecordsTheWin()
 		{
-			GameBoot.Start();
+			Boot();
 			rtmGameData data = rtmGameData.Instance;
 			PlayerSettings settings = rcObjectMgr.playerSettings;
 			rcRTMPurseManager purse = ProfileManager.Instance().purseManager;
@@ -125,7 +136,7 @@ namespace Game.Tests
 		[Fact]
 		public void FinishBelowTheUnlockPlaceOnlyRecordsTheAttempt()
 		{
-			GameBoot.Start();
+			Boot();
 			PlayerSettings settings = rcObjectMgr.playerSettings;
 			rtmGameData.Instance.SetActiveChampionship(1);
 			PlayerSettings.CarChampionshipInfo before = settings.carChampionships[1];
@@ -148,7 +159,7 @@ namespace Game.Tests
 		[Fact]
 		public void ChampionshipPrizeFollowsFinishingBand()
 		{
-			GameBoot.Start();
+			Boot();
 			rtmGameData data = rtmGameData.Instance;
 
 			Assert.Equal(10500, data.GetChampionshipPositionReward(2, 2));
@@ -163,7 +174,7 @@ namespace Game.Tests
 		[Fact]
 		public void RaceResultScoresPointsAndAdvancesTheChampionshipAcrossReload()
 		{
-			string folder = GameBoot.Start();
+			string folder = Boot();
 			PlayerSettings settings = rcObjectMgr.playerSettings;
 			int races = settings.numRacesCompleted;
 			rtmChampionship champ = UnderWay(2, new[] { 7, 98, 5, 14 }, new[] { 10, 25, 0, 0 });
@@ -199,13 +210,12 @@ namespace Game.Tests
 		[Fact]
 		public void QualifyingPlacesTheCarBehindFasterOpponentsOnTheGrid()
 		{
-			GameBoot.Start();
+			Boot();
 			rtmGameData data = rtmGameData.Instance;
 			rtmChampionship champ = UnderWay(2, new[] { 7, 98, 5, 14, 18, 20, 23, 26 }, new int[8]);
 
 			// Touring race 1 (QualifyingData3): five opponents are above the starting car's 57.
 			Assert.Equal(57, data.GetPlayerPerformance());
-			System.Console.WriteLine("GRID " + string.Join(",", data.qualificationGrids.GetRaceGrid_NEW(2, 1).OppositonDriverOrder) + " race " + data.GetCurrentCarChampionshipInfo().RaceNumber);
 			Assert.Equal(5, data.getCurrentQualifyPos());
 			Assert.Equal(5, data.getCurrentQualifyPos(false));
 
@@ -219,7 +229,7 @@ namespace Game.Tests
 		[Fact]
 		public void QualifyingReadsTheRaceColumnAndShiftsByDriverLevelWithinTheGrid()
 		{
-			GameBoot.Start();
+			Boot();
 			rtmGameData data = rtmGameData.Instance;
 			PlayerSettings settings = rcObjectMgr.playerSettings;
 			settings.UnlockChampionship(2);

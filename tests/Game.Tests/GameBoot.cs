@@ -17,11 +17,12 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// A process runs ProfileManager.Awake once, and Awake keeps the full paths in its static
-		/// file names; each boot here starts again from the bare names, as a new process would.
+		/// Each boot starts as a new process would: ProfileManager.Awake keeps the full paths in its
+		/// static file names, so they go back to the bare names, and the tutorial singleton goes.
 		/// </summary>
-		static void ForgetProfilePaths()
+		static void ForgetProcessState()
 		{
+			typeof(rcTutorialController).GetField("m_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 			foreach (string name in new[] { "profileFilename", "backupFilename", "migrationBackUpFilename" })
 			{
 				FieldInfo field = typeof(ProfileManager).GetField(name, BindingFlags.NonPublic | BindingFlags.Static);
@@ -32,7 +33,7 @@ namespace Game.Tests
 		public static string Start(string zDataFolder = null)
 		{
 			Host.Reset();
-			ForgetProfilePaths();
+			ForgetProcessState();
 			string folder = zDataFolder ?? NewDataFolder();
 			Assert.Equal(0, Program.Main(new[] { folder }));
 			return folder;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -8,21 +7,6 @@ namespace Game.Tests
 {
 	public class GarageTests
 	{
-		/// <summary>
-		/// GameBoot.Start, after pointing ProfileManager's file names back at the bare names: its
-		/// Awake joins them to the data folder of the first boot and keeps them in statics, so a
-		/// later boot in another folder would load the first test's profile.
-		/// </summary>
-		internal static string Boot(string zFolder = null)
-		{
-			string[] names = { "profileFilename", "Profile1.sav", "backupFilename", "Profile1.bak", "migrationBackUpFilename", "Migration_Profile{0}.bak" };
-			for (int i = 0; i < names.Length; i += 2)
-			{
-				typeof(ProfileManager).GetField(names[i], BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, names[i + 1]);
-			}
-			return GameBoot.Start(zFolder);
-		}
-
 		static rcRTMPurseManager Purse
 		{
 			get { return ProfileManager.Instance().purseManager; }
@@ -37,7 +21,7 @@ namespace Game.Tests
 		{
 			ProfileManager.Instance().Save();
 			Host.RunFrames(5);
-			Boot(zFolder);
+			GameBoot.Start(zFolder);
 		}
 
 		// Queues a delivery of zUpgrade for zCar, ordered zSecondsAgo seconds ago.
@@ -54,13 +38,12 @@ namespace Game.Tests
 		[Fact]
 		public void BuyingACarSpendsItsPriceAndTheCarStaysAfterReload()
 		{
-			string folder = Boot();
+			string folder = GameBoot.Start();
 			rtmCar car = Car(1);
 			Purse.EarnSoftCurrency(car.carPriceSoft + 500, false, true);
 			Assert.True(rtmGameData.Instance.IsCarAffordable(car, true));
 
 			rtmGameData.Instance.PurchaseCar(car, true, 0);
-			Host.RunFrames(120);
 
 			SaveAndReload(folder);
 			Assert.Equal(500, Purse.PlayerSoftCurrency);
@@ -70,7 +53,7 @@ namespace Game.Tests
 		[Fact]
 		public void AnUnaffordableCarIsRefusedAndAStoreCarComesBackUnpaid()
 		{
-			Boot();
+			GameBoot.Start();
 			rtmCar car = Car(1);
 			Purse.EarnSoftCurrency(car.carPriceSoft - 1, false, true);
 			Assert.False(rtmGameData.Instance.IsCarAffordable(car, true));
@@ -93,7 +76,7 @@ namespace Game.Tests
 		[Fact]
 		public void ALoanedCarIsDrivenThenTakenBackUnlessBought()
 		{
-			string folder = Boot();
+			string folder = GameBoot.Start();
 			rtmUser user = rtmGameData.Instance.user;
 			user.AddCarToGarage(Car(1), 0);
 			user.SetCarIdLoaned(8, 0);
@@ -120,9 +103,9 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ADueUpgradeIsDeliveredAndSavedOnce()
+		public void ADueUpgradeIsDeliveredAndKeptAfterReload()
 		{
-			string folder = Boot();
+			string folder = GameBoot.Start();
 			rtmUser user = rtmGameData.Instance.user;
 			user.AddCarToGarage(Car(1), 0);
 			user.SetCurrentCar_NEW(Car(1));
@@ -136,14 +119,14 @@ namespace Game.Tests
 			Assert.True(rtmGameData.Instance.CarUpgradeWaitingToBeProcessed);
 
 			Host.RunFrames(5);
-			Boot(folder);
+			GameBoot.Start(folder);
 			Assert.Equal(2, Car(1).carUpgradesDictionary[upgrade]);
 		}
 
 		[Fact]
 		public void AnUpgradeNotDueStaysQueuedAndLogisticsHalvesTheWait()
 		{
-			Boot();
+			GameBoot.Start();
 			rtmUser user = rtmGameData.Instance.user;
 			user.AddCarToGarage(Car(1), 0);
 			user.AddCarToGarage(Car(2), 0);
@@ -171,7 +154,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheServiceRegeneratesAtTheTableRateAndKeepsTheStateOnReload()
 		{
-			string folder = Boot();
+			string folder = GameBoot.Start();
 			rtmCar car = rtmGameData.Instance.user.currentCar;
 			rcObjectMgr.playerSettings.MinsToRegenStamina = 50;
 			float rate = rtmGameData.Instance.GetServiceRegenerationRate();
@@ -188,7 +171,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheControlCentreDoublesTheRateAndTheServiceStaysWithinEmptyAndFull()
 		{
-			Boot();
+			GameBoot.Start();
 			rtmCar car = rtmGameData.Instance.user.currentCar;
 			float rate = rtmGameData.Instance.GetServiceRegenerationRate();
 			rtmGameData.Instance.UnlockFacility(rcFacility.FacilityType.FAC_CONTROL_CENTRE);
@@ -203,7 +186,7 @@ namespace Game.Tests
 		[Fact]
 		public void OwningEveryCarOfAMakerSetsItsFlagWhichIsSavedAndReset()
 		{
-			string folder = Boot();
+			string folder = GameBoot.Start();
 			foreach (rtmCar car in rtmGameData.Instance.cars.GetValidCarsList())
 			{
 				if (car.manufacturer == rtmCar.Manufacturer.Mercedes)
@@ -225,7 +208,7 @@ namespace Game.Tests
 		[Fact]
 		public void TutorialAndExcludedCarsAreNotNeededForTheFlags()
 		{
-			Boot();
+			GameBoot.Start();
 			rtmUser user = rtmGameData.Instance.user;
 			foreach (rtmCar car in rtmGameData.Instance.cars.GetValidCarsList())
 			{
@@ -251,12 +234,11 @@ namespace Game.Tests
 		[Fact]
 		public void EarningAndSpendingMoveTheBalancesAndSurviveAReload()
 		{
-			string folder = Boot();
+			string folder = GameBoot.Start();
 			Purse.EarnSoftCurrency(1000, true, true);
 			Purse.EarnPremiumCurrency(50, true, true);
 			Purse.SpendSoftCurrency(300, "test");
 			Purse.SpendPremiumCurrency(20, "test");
-			Host.RunFrames(240);
 
 			SaveAndReload(folder);
 			Assert.Equal(700, Purse.PlayerSoftCurrency);
@@ -268,7 +250,7 @@ namespace Game.Tests
 		[Fact]
 		public void PendingEarningsCountOnlyOnceSavedAndAreDroppedByClearOrReload()
 		{
-			string folder = Boot();
+			string folder = GameBoot.Start();
 			Purse.EarnSoftCurrency(100, false, true);
 			Purse.EarnSoftCurrencyTemp(40, false);
 			Purse.EarnPremiumCurrencyTemp(5, false);

@@ -85,7 +85,6 @@ namespace Game.Tests
 			rcTutorialController.Instance().ForceChangeTutorial(rcTutorialController.TutorialState.SponsorTrialReward);
 			rcObjectMgr.playerSettings.seenPitstopTutorial = false;
 			WriteOlderProfile(2);
-			rcTutorialController.Instance().Initialise();
 
 			GameBoot.Start(folder);
 			Assert.Equal(70, ProfileManager.Instance().purseManager.PlayerPremiumCurrency);
@@ -133,7 +132,6 @@ namespace Game.Tests
 			finally
 			{
 				PlayerSettings.ExitSafeMode();
-				rcTutorialController.Instance().Initialise();
 				File.Delete(ProfileManager.ProfileFilename);
 			}
 		}

@@ -18,7 +18,6 @@ namespace Game.Tests
 		/// </summary>
 		private static string StartFresh()
 		{
-			rcTutorialController.Instance().Initialise();
 			Prime31.Facebook.Reset();
 			return GameBoot.Start();
 		}
@@ -171,11 +170,11 @@ namespace Game.Tests
 			StartFresh();
 			rcFuseManager fuse = rcObjectMgr.fuseManager;
 
+			rcTutorialController.Instance().ForceChangeTutorial(rcTutorialController.TutorialState.Complete);
 			fuse.ShowStandardAd();
 			Host.RunFrames(1);
 			Assert.False(fuse.WaitingToShowAd);
 
-			rcTutorialController.Instance().ForceChangeTutorial(rcTutorialController.TutorialState.Complete);
 			fuse.FinishedARace();
 			fuse.ShowStandardAd();
 			Host.RunFrames(1);

@@ -28,9 +28,9 @@ namespace Game.Tests
 			tutorial.CompleteCurrentTutorial();
 			tutorial.UserSeenCurrentTutorial();
 			Host.RunFrames(2);
-			tutorial.Initialise();
 
 			GameBoot.Start(folder);
+			tutorial = rcTutorialController.Instance();
 			Assert.Equal(rcTutorialController.TutorialState.SponsorTrial_Race2, tutorial.CurrentTutorialState);
 			Assert.True(tutorial.HasUserSeenCurrentTutorial());
 		}
@@ -46,9 +46,8 @@ namespace Game.Tests
 
 			tutorial.ForceChangeTutorial(rcTutorialController.TutorialState.StaffExplanation);
 			Host.RunFrames(2);
-			tutorial.Initialise();
 			GameBoot.Start(folder);
-			Assert.True(tutorial.IsTutorialComplete());
+			Assert.True(rcTutorialController.Instance().IsTutorialComplete());
 		}
 
 		[Fact]

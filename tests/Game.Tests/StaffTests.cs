@@ -19,7 +19,7 @@ namespace Game.Tests
 		{
 			ProfileManager.Instance().Save();
 			Host.RunFrames(5);
-			GarageTests.Boot(zFolder);
+			GameBoot.Start(zFolder);
 		}
 
 		static int XP(string zTarget)
@@ -41,7 +41,7 @@ namespace Game.Tests
 		[Fact]
 		public void HiredStaffArePaidForAndStayAfterReload()
 		{
-			string folder = GarageTests.Boot();
+			string folder = GameBoot.Start();
 			rcRTMPurseManager purse = ProfileManager.Instance().purseManager;
 			purse.EarnSoftCurrency(15000, false, true);
 			purse.EarnPremiumCurrency(10, false, true);
@@ -49,7 +49,6 @@ namespace Game.Tests
 			Data.HireDriver(Data.drivers.GetDriver(2), 10000, 0, 30);
 			Data.HireMechanic(Data.mechanics.GetMechanic(2), 1250, 4, 14);
 			Data.HireSponsor(Data.sponsors.GetSponsor(6), 48);
-			Host.RunFrames(120);
 
 			SaveAndReload(folder);
 			Assert.Equal(3750, purse.PlayerSoftCurrency);
@@ -63,7 +62,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheSponsorTargetIsSetByQualifyingAndPaysFromThePayoutTable()
 		{
-			GarageTests.Boot();
+			GameBoot.Start();
 			TeamForChampionship1(12, 30);
 			Assert.Equal(rtmTeamMember.ExperienceLevel.Rookie, Data.GetSponsorPickLevel());
 
@@ -78,7 +77,7 @@ namespace Game.Tests
 		[Fact]
 		public void ASponsorAboveOrBelowTheChampionshipShiftsThePickAndThePayoutRow()
 		{
-			GarageTests.Boot();
+			GameBoot.Start();
 			TeamForChampionship1(12, 90);
 			Assert.Equal(rtmTeamMember.ExperienceLevel.Intermediate, Data.GetSponsorPickLevel());
 			// Three levels above par reads the row three places up (8th reads 5th), clamped at 1st.
@@ -99,7 +98,7 @@ namespace Game.Tests
 		[Fact]
 		public void AStaffEventIsDrawnRememberedAndAppliedToItsTargets()
 		{
-			GarageTests.Boot();
+			GameBoot.Start();
 			Data.user.userTeam.Driver.SetActiveXP(50);
 			Data.user.userTeam.Mechanic.SetActiveXP(50);
 			Data.user.userTeam.Sponsor.SetActiveXP(50);
@@ -126,7 +125,7 @@ namespace Game.Tests
 		[Fact]
 		public void NoBadNewsBeforeChampionship3AndLostXPStopsAtZero()
 		{
-			GarageTests.Boot();
+			GameBoot.Start();
 			Assert.False(Settings.IsChampionshipUnlocked(3));
 			for (int i = 0; i < 60; i++)
 			{
@@ -144,7 +143,7 @@ namespace Game.Tests
 		[Fact]
 		public void ABuiltFacilityRaisesItsStaffAndStaysBuiltAfterReload()
 		{
-			string folder = GarageTests.Boot();
+			string folder = GameBoot.Start();
 			float before = Data.GetDriverRelationship();
 			Assert.Equal(100 - Data.gameValues.facilityGymBonus, Data.GetDriverMaxRelationship());
 
@@ -162,7 +161,7 @@ namespace Game.Tests
 		[Fact]
 		public void OneBonusACategoryIsUsedUpRaceByRaceAndKeptAcrossReload()
 		{
-			string folder = GarageTests.Boot();
+			string folder = GameBoot.Start();
 			Data.UnlockFacility(rcFacility.FacilityType.FAC_GYM);
 			Data.AddUserBonus(new rcUserBonus(3, 5, rcUserBonus.Category.Driver, rcFacility.FacilityType.FAC_GYM));
 			Data.AddUserBonus(new rcUserBonus(3, 9, rcUserBonus.Category.Driver, rcFacility.FacilityType.FAC_TRACK));
