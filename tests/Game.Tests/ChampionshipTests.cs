@@ -7,17 +7,6 @@ namespace Game.Tests
 	public class ChampionshipTests
 	{
 		/// <summary>
-		/// A fresh profile. The tutorial controller is a process-wide singleton that a new profile
-		/// does not reset (a new process would), so it is put back to its start here.
-		/// </summary>
-		static string Boot()
-		{
-			string folder = GameBoot.Start();
-			rcTutorialController.Instance().Reset();
-			return folder;
-		}
-
-		/// <summary>
 		/// A championship under way as the profile keeps it: car numbers, points and looks per car.
 		/// Headless there is no rcGameController, so the championship never loads its own progress
 		/// (rtmChampionship.LoadProgress); the progress is loaded from the same lists and handed over
@@ -52,7 +41,7 @@ namespace Game.Tests
 		[Fact]
 		public void UnlockedChampionshipIsKeptAcrossReload()
 		{
-			string folder = Boot();
+			string folder = GameBoot.Start();
 			Assert.False(rcObjectMgr.playerSettings.IsChampionshipUnlocked(2));
 
 			Assert.True(rcObjectMgr.playerSettings.UnlockChampionship(2));
@@ -65,7 +54,7 @@ namespace Game.Tests
 		[Fact]
 		public void UnlockIsOnceFixesStaffLevelInUnlockModeAndLinearHighestSkipsSideEvents()
 		{
-			Boot();
+			GameBoot.Start();
 			PlayerSettings settings = rcObjectMgr.playerSettings;
 
 			// Championship 10 is a side event: it does not count as linear progress.
@@ -87,7 +76,7 @@ namespace Game.Tests
 		[Fact]
 		public void OrdinarySaveKeepsChampionshipStateOfTheLastFullSave()
 		{
-			string folder = Boot();
+			string folder = GameBoot.Start();
 			rcObjectMgr.playerSettings.UnlockChampionship(2);
 			rcObjectMgr.playerSettings.DoFullRaceSaveData();
 			Host.RunFrames(2);
@@ -105,7 +94,7 @@ namespace Game.Tests
 		[Fact]
 		public void WinningChampionshipPaysIntoTempPurseUnlocksNextAndRecordsTheWin()
 		{
-			Boot();
+			GameBoot.Start();
 			rtmGameData data = rtmGameData.Instance;
 			PlayerSettings settings = rcObjectMgr.playerSettings;
 			rcRTMPurseManager purse = ProfileManager.Instance().purseManager;
@@ -136,7 +125,7 @@ namespace Game.Tests
 		[Fact]
 		public void FinishBelowTheUnlockPlaceOnlyRecordsTheAttempt()
 		{
-			Boot();
+			GameBoot.Start();
 			PlayerSettings settings = rcObjectMgr.playerSettings;
 			rtmGameData.Instance.SetActiveChampionship(1);
 			PlayerSettings.CarChampionshipInfo before = settings.carChampionships[1];
@@ -159,7 +148,7 @@ namespace Game.Tests
 		[Fact]
 		public void ChampionshipPrizeFollowsFinishingBand()
 		{
-			Boot();
+			GameBoot.Start();
 			rtmGameData data = rtmGameData.Instance;
 
 			Assert.Equal(10500, data.GetChampionshipPositionReward(2, 2));
@@ -174,7 +163,7 @@ namespace Game.Tests
 		[Fact]
 		public void RaceResultScoresPointsAndAdvancesTheChampionshipAcrossReload()
 		{
-			string folder = Boot();
+			string folder = GameBoot.Start();
 			PlayerSettings settings = rcObjectMgr.playerSettings;
 			int races = settings.numRacesCompleted;
 			rtmChampionship champ = UnderWay(2, new[] { 7, 98, 5, 14 }, new[] { 10, 25, 0, 0 });
@@ -210,7 +199,7 @@ namespace Game.Tests
 		[Fact]
 		public void QualifyingPlacesTheCarBehindFasterOpponentsOnTheGrid()
 		{
-			Boot();
+			GameBoot.Start();
 			rtmGameData data = rtmGameData.Instance;
 			rtmChampionship champ = UnderWay(2, new[] { 7, 98, 5, 14, 18, 20, 23, 26 }, new int[8]);
 
@@ -229,7 +218,7 @@ namespace Game.Tests
 		[Fact]
 		public void QualifyingReadsTheRaceColumnAndShiftsByDriverLevelWithinTheGrid()
 		{
-			Boot();
+			GameBoot.Start();
 			rtmGameData data = rtmGameData.Instance;
 			PlayerSettings settings = rcObjectMgr.playerSettings;
 			settings.UnlockChampionship(2);

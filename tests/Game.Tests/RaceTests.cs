@@ -7,17 +7,6 @@ namespace Game.Tests
 {
 	public class RaceTests
 	{
-		/// <summary>
-		/// A fresh profile. The tutorial controller is a process-wide singleton that a new profile
-		/// does not reset (a new process would), so it is put back to its start here.
-		/// </summary>
-		static string Boot()
-		{
-			string folder = GameBoot.Start();
-			rcTutorialController.Instance().Reset();
-			return folder;
-		}
-
 		static rcRTMPlayerRacer PlayerFinishing(int zPosition)
 		{
 			rcRTMPlayerRacer racer = new rcRTMPlayerRacer(zPosition, 1, 7, null, new float[0], new[] { 100f, 100f, 100f }, 3);
@@ -50,7 +39,7 @@ namespace Game.Tests
 		[Fact]
 		public void FinishedRaceEarnsCashForThePlaceAndRaceXpHeldUntilCommitted()
 		{
-			Boot();
+			GameBoot.Start();
 			rtmGameData data = rtmGameData.Instance;
 			rcTutorialController.Instance().ForceChangeTutorial(rcTutorialController.TutorialState.Complete);
 			data.SetActiveChampionship(2);
@@ -79,7 +68,7 @@ namespace Game.Tests
 		[Fact]
 		public void RaceXpRulesForTutorialFacilitiesServiceOutAndLoanedCar()
 		{
-			Boot();
+			GameBoot.Start();
 			rtmGameData data = rtmGameData.Instance;
 			PlayerSettings settings = rcObjectMgr.playerSettings;
 			data.SetActiveChampionship(2);
@@ -114,7 +103,7 @@ namespace Game.Tests
 		[Fact]
 		public void RaceRatingRewardsTheSponsorTargetCostsCollisionsAndStaysAtLeastZero()
 		{
-			Boot();
+			GameBoot.Start();
 			rtmGameData data = rtmGameData.Instance;
 			float clean = data.GetRaceRating(PlayerFinishing(5), false);
 			Assert.Equal(0.5f, data.GetRaceRating(PlayerFinishing(5), true) - clean, 3);
@@ -127,7 +116,7 @@ namespace Game.Tests
 		[Fact]
 		public void FastestLapAllowanceIsSpentAndStaysSpentAcrossReload()
 		{
-			string folder = Boot();
+			string folder = GameBoot.Start();
 			PlayerSettings settings = rcObjectMgr.playerSettings;
 			for (int i = 0; i < 3; i++)
 			{
@@ -145,7 +134,7 @@ namespace Game.Tests
 		[Fact]
 		public void OwnedFastestLapCarPlaysWithoutAllowanceButALoanedOneDoesNot()
 		{
-			Boot();
+			GameBoot.Start();
 			PlayerSettings settings = rcObjectMgr.playerSettings;
 			settings.numZalneRenFastestLapEventsRemaining = 0;
 			settings.dateLastZalneRenFastestLapEvent = DateTime.Now.ToString("yyyyMMdd");
@@ -164,7 +153,7 @@ namespace Game.Tests
 		[Fact]
 		public void CompetitionShowsFromOpeningInListedRegionsAndIsOpenUntilClose()
 		{
-			Boot();
+			GameBoot.Start();
 			PlayerSettings settings = rcObjectMgr.playerSettings;
 			settings.ZalneRenFastestLapShowCompetition = true;
 			settings.ZalneRenFastestLapGloablLeaderboardOpenDateTimeStr = "20150101:0000";
@@ -187,7 +176,7 @@ namespace Game.Tests
 		[Fact]
 		public void SlalomAllowanceIsSpentAndStaysSpentAcrossReload()
 		{
-			string folder = Boot();
+			string folder = GameBoot.Start();
 			PlayerSettings settings = rcObjectMgr.playerSettings;
 			for (int i = 0; i < 3; i++)
 			{
@@ -205,7 +194,7 @@ namespace Game.Tests
 		[Fact]
 		public void NewDayRefillsSlalomAllowanceOnlyUpToTheDailyNumber()
 		{
-			Boot();
+			GameBoot.Start();
 			PlayerSettings settings = rcObjectMgr.playerSettings;
 			settings.numZalneRenGateEventsRemaining = 0;
 			settings.dateLastZalneRenGateEvent = Yesterday();
@@ -228,7 +217,7 @@ namespace Game.Tests
 		[Fact]
 		public void CashPlayEntryIsCancelledUnlessPaidAndAPaidMatchRunsToItsEnd()
 		{
-			Boot();
+			GameBoot.Start();
 			rcCashPlayManager cashPlay = rcObjectMgr.cashPlayManager;
 			List<string> calls = new List<string>();
 			rcCashPlayManager.CashPlayCallback started = () => calls.Add("started");
@@ -269,7 +258,7 @@ namespace Game.Tests
 		[Fact]
 		public void FirstDailyChallengeIsTheShortRacesWonOneAndItsProgressIsKept()
 		{
-			string folder = Boot();
+			string folder = GameBoot.Start();
 			PlayerSettings settings = rcObjectMgr.playerSettings;
 
 			PlayerSettings.Challenge challenge = settings.CreateDailyChallenge();
@@ -295,7 +284,7 @@ namespace Game.Tests
 		[Fact]
 		public void MissedDaysAddChallengesUpToTheMaximumWithoutRepeats()
 		{
-			Boot();
+			GameBoot.Start();
 			PlayerSettings settings = rcObjectMgr.playerSettings;
 			settings.CreateDailyChallenge();
 			settings.lastDailyChallengeCreateTime = DateTime.Now.AddDays(-3);
@@ -312,7 +301,7 @@ namespace Game.Tests
 		[Fact]
 		public void StatProgressIsCappedAtTheTargetAndOnlyItsOwnStatCounts()
 		{
-			Boot();
+			GameBoot.Start();
 			PlayerSettings settings = rcObjectMgr.playerSettings;
 			PlayerSettings.Challenge challenge = settings.CreateDailyChallenge();
 
@@ -332,7 +321,7 @@ namespace Game.Tests
 		[Fact]
 		public void ChallengePayoutFollowsTheHighestChampionshipAndTheSponsorLevelGap()
 		{
-			Boot();
+			GameBoot.Start();
 			PlayerSettings settings = rcObjectMgr.playerSettings;
 			Assert.Equal(1000, settings.CalculateMinChallengePayout(1));
 
