@@ -460,6 +460,7 @@ public class rtmGameData : rcMonoBehaviourManual
 
 
 	public void AddUserXP( float bonusXP ) {
+		user.AddExperience_Save( (int)bonusXP );
     }
     
     public float GetCarRepairDelay() {
