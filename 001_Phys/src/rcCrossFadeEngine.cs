@@ -75,11 +75,6 @@ public class rcCrossFadeEngine
 		m_LoopRpms = zLoopRpms != null ? zLoopRpms : new float[0];
 	}
 
-	public int LoopCount
-	{
-		get { return m_LoopRpms.Length; }
-	}
-
 	/// <summary>
 	/// Back to idle in first gear, off throttle.
 	/// </summary>

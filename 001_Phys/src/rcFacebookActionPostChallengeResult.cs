@@ -4,7 +4,6 @@ using UnityEngine;
 using Prime31;
 
 
-using static rcSerialiser;
 
 
 //

@@ -1,5 +1,4 @@
 using UnityEngine;
-using static rtmChampionships;
 
 /// <summary>
 /// Card face for an unlocked championship that has a car. It shows a cup and cup markers once the

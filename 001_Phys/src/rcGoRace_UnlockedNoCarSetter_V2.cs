@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using static rtmChampionships;
 
 /// <summary>
 /// Card face for an unlocked championship where the player owns no car. A big button offers buy or

@@ -1,5 +1,4 @@
 using UnityEngine;
-using static rtmChampionships;
 
 /// <summary>
 /// Card face for an unlocked championship that has not been started yet. It shows the tinted car

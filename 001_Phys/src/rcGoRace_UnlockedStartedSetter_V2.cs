@@ -1,5 +1,4 @@
 using UnityEngine;
-using static rtmChampionships;
 
 /// <summary>
 /// Card face for a championship in progress. It shows the position, the attempt number, one block

@@ -20,8 +20,6 @@ public class rcSkidmarks : MonoBehaviour
 
 	List<Mark> m_Marks = new List<Mark>();
 
-	public int NumMarks { get { return m_Marks.Count; } }
-
 	public void AddMark(Vector3 zPos, float zIntensity)
 	{
 		if (m_Marks.Count >= maxMarks && m_Marks.Count > 0)

@@ -41,8 +41,6 @@ public class rcVehicleParams : MonoBehaviour
 	public rcDownforce.cParams				DownforceParams;
 	public float							MaxSpeedOffTrackKph;
 
-	public Setups CurrentSetup { get { return m_CurrentSetup; } }
-
 	Dictionary<Setups, cSetup>	m_Setups		= new Dictionary<Setups, cSetup>();
 	Setups						m_CurrentSetup	= Setups.Normal;
 

@@ -32,8 +32,6 @@ namespace PrivoLor.Phys.Vehicle
 
 		public Transform Transform { get { return m_Transform; } }
 
-		public cParams Params { get { return m_Params; } }
-
 		Transform	m_Transform;
 		rcRBody		m_RBody;
 		cParams		m_Params = new cParams();

@@ -83,8 +83,6 @@ namespace PrivoLor.Phys.Vehicle
 			Configure(m_Params, 4);
 		}
 
-		public bool IsDriven { get { return m_Params.drive; } }
-
 		public void Configure(cParams zParams, int zNumWheels)
 		{
 			m_Params = zParams;
