@@ -1,32 +1,39 @@
 using System;
+using System.Collections;
+using System.IO;
 using UnityEngine;
 
 /// <summary>
-/// Uploads a file to a web server (the settings screen sends save files for support). This
-/// build makes no network connections, so every upload reports failure to its callback on the
-/// next frame.
+/// Uploads a file to a web server (the settings screen sends save files for support): the file
+/// goes up as a form post, and the callback hears whether the server took it.
 /// </summary>
 public class rcHttpUploader : MonoBehaviour
 {
-	private Action<bool> m_PendingCallback;
-
 	/// <summary>
 	/// zUploadURL takes the file zFilePath under the name zUploadName with type zMimeType;
 	/// zResultURL is where the uploaded file can be fetched. zCallback is told whether it worked.
 	/// </summary>
 	public void StartUpload(string zUploadURL, string zFilePath, string zUploadName, string zMimeType, string zResultURL, Action<bool> zCallback)
 	{
-		Debug.Log("rcHttpUploader: no network in this build, not uploading " + zUploadName + " to " + zUploadURL);
-		m_PendingCallback = zCallback;
+		StartCoroutine(Upload_Coroutine(zUploadURL, zFilePath, zUploadName, zMimeType, zResultURL, zCallback));
 	}
 
-	private void Update()
+	private IEnumerator Upload_Coroutine(string zUploadURL, string zFilePath, string zUploadName, string zMimeType, string zResultURL, Action<bool> zCallback)
 	{
-		if (m_PendingCallback != null)
+		WWWForm form = new WWWForm();
+		form.AddBinaryData(zUploadName, File.ReadAllBytes(zFilePath), zUploadName, zMimeType);
+
+		WWW www = new WWW(zUploadURL, form);
+		yield return www;
+
+		if (www.error == null)
 		{
-			Action<bool> callback = m_PendingCallback;
-			m_PendingCallback = null;
-			callback(false);
+			Debug.Log("rcHttpUploader: sent " + zUploadName + " to " + zResultURL + zUploadName + " (" + www.text + ")");
 		}
+		else
+		{
+			Debug.LogWarning("rcHttpUploader: could not send " + zUploadName + " to " + zUploadURL + ": " + www.error);
+		}
+		zCallback(www.error == null);
 	}
 }

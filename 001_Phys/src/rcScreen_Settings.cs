@@ -314,7 +314,7 @@ public class rcScreen_Settings : rcModeBase {
 		PlayerSettings.ExitSafeMode();
 
 		bool isLoading = true;
-		ProfileManager.Instance().Load_Coroutine((bool loaded) => { isLoading = false; });
+		ProfileManager.Instance().StartCoroutine(ProfileManager.Instance().Load_Coroutine((bool loaded) => { isLoading = false; }));
 
 		while (isLoading)
 		{
