@@ -1,14 +1,13 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
 /// In-app purchases: the catalogue of products (m_iapProductInfo, one entry per store product
-/// with the currency it gives), their prices as the store reports them, and the purchases.
-/// This build has no store plug-in, so the store never answers with a product list (the prices
-/// stay at the "£££" placeholder and ReceivedProductList stays false) and every purchase is
-/// reported to its callback, on the next frame, as not completed. Nothing is ever awarded here.
+/// with what it gives), their prices as the store reports them, and the purchases. The store is
+/// reached only through an rcIAPBase: at start it is given the catalogue's product ids and
+/// answers with the product list; a purchase it reports paid gives what the product gives and
+/// saves the profile, one it reports failed or cancelled gives nothing.
 /// </summary>
 public class rcIAPManager : MonoBehaviour
 {
@@ -19,9 +18,11 @@ public class rcIAPManager : MonoBehaviour
 
 	/// <summary>
 	/// One product of the catalogue. m_Name is the game's name for it, m_StoreProductName the
-	/// store's product id; the currency values are what it gives, the sale values what it gives
-	/// during a sale (0 outside one). m_RealCost is the price text from the store, m_EditorCost,
-	/// m_price and m_currencyCode the price used when testing without a store.
+	/// store's product id; the currency values and m_Stigs are what it gives, the sale values what
+	/// it gives during a sale (0 outside one). A car product gives the car whose iap_id in the Cars
+	/// table names it, a bundle ("&lt;Manufacturer&gt; Car Bundle") the bundle's cars. m_RealCost,
+	/// m_price and m_currencyCode are the price from the store's product list, m_EditorCost the
+	/// price the editor store (rcIAPDummy) shows.
 	/// </summary>
 	[Serializable]
 	public class rcIAPProductInfo
@@ -38,6 +39,8 @@ public class rcIAPManager : MonoBehaviour
 		public int m_CurrencyGoldValue;
 		public int m_CurrencyCashSaleValue;
 		public int m_CurrencyGoldSaleValue;
+		public int m_Stigs;
+		public bool m_Consumable;
 
 		public string m_RealCost = c_PriceUnknown;
 		public string m_EditorCost;
@@ -52,8 +55,14 @@ public class rcIAPManager : MonoBehaviour
 
 	public List<rcIAPProductInfo> m_iapProductInfo = new List<rcIAPProductInfo>();
 
+	private const string c_ZalneRenBundleName = "ZalneRen Car Bundle";
+
+	private rcIAPBase m_Store;
+
 	private PurchaseFinishedCallback m_PendingCallback;
-	private string m_PendingProductID;
+	private int m_PendingQuantity;
+	private bool m_PendingAwardCurrency;
+	private float m_PendingFactor;
 
 	/// <summary>
 	/// True once the store has been reached and has answered.
@@ -65,13 +74,38 @@ public class rcIAPManager : MonoBehaviour
 	/// </summary>
 	public bool ReceivedProductList { get; private set; }
 
+	/// <summary>
+	/// The catalogue ships with the game as the table ExcelData/IAPProducts.
+	/// </summary>
+	private void Awake()
+	{
+		foreach (rcGenericDataLoader.DataCluster data in DataManager.Instance().GetDataForKey("IAPProducts").DataLoaded)
+		{
+			rcIAPProductInfo info = new rcIAPProductInfo();
+			info.m_Name = data.GetValueForKey("name");
+			info.m_StoreProductName = data.GetValueForKey("store_id");
+			info.m_DisplayID = Convert.ToInt32(data.GetValueForKey("display_id"));
+			info.m_CurrencyCashValue = Convert.ToInt32(data.GetValueForKey("cash"));
+			info.m_CurrencyGoldValue = Convert.ToInt32(data.GetValueForKey("gold"));
+			info.m_Stigs = Convert.ToInt32(data.GetValueForKey("stigs"));
+			info.m_Consumable = data.GetValueForKey("consumable").Trim() == "1";
+			m_iapProductInfo.Add(info);
+		}
+
+		m_Store = new rcIAPAndroid();
+		m_Store.onInitSuccessful += productListReceived;
+		m_Store.onPurchaseSuccessful += purchaseSuccessful;
+		m_Store.onPurchaseFailed += purchaseFailed;
+		m_Store.onPurchaseCancelled += purchaseFailed;
+	}
+
 	private void Start()
 	{
 		ReInitialiseIfNecessary();
 	}
 
 	/// <summary>
-	/// Asks the store again for the product list when it has not answered yet.
+	/// Asks the store for the product list when it has not answered yet.
 	/// </summary>
 	public void ReInitialiseIfNecessary()
 	{
@@ -79,7 +113,31 @@ public class rcIAPManager : MonoBehaviour
 		{
 			return;
 		}
-		Debug.Log("rcIAPManager: no store in this build, product list not available");
+		List<string> productIDs = new List<string>();
+		List<bool> isConsumable = new List<bool>();
+		for (int i = 0; i < m_iapProductInfo.Count; i++)
+		{
+			productIDs.Add(m_iapProductInfo[i].m_StoreProductName);
+			isConsumable.Add(m_iapProductInfo[i].m_Consumable);
+		}
+		m_Store.Init(productIDs, isConsumable);
+	}
+
+	private void productListReceived(List<rcIAPProduct> zProductList)
+	{
+		foreach (rcIAPProduct product in zProductList)
+		{
+			rcIAPProductInfo info = GetIAPByProductId(product.m_ProductID);
+			if (info != null)
+			{
+				info.m_RealCost = product.m_FormattedPrice;
+				info.m_price = product.m_price;
+				info.m_currencyCode = product.m_currencyCode;
+			}
+		}
+		Initialised = true;
+		ReceivedProductList = true;
+		Debug.Log("rcIAPManager: product list received, " + zProductList.Count + " products");
 	}
 
 	#region Catalogue
@@ -193,22 +251,22 @@ public class rcIAPManager : MonoBehaviour
 	#region Purchases
 
 	/// <summary>
-	/// Buys zQuantity of the store product zProductID. zAwardCurrency says whether the
-	/// product's currency (scaled by zFactor, for offers that give more) is paid into the purse
-	/// on success. With no store every purchase ends unpaid: zCallback hears false a frame later.
+	/// Buys zQuantity of the store product zProductID. On the store's success the product's
+	/// stigs and cars are given, and, when zAwardCurrency is set, its currency (the sale amount
+	/// when larger and zFactor is 1, scaled by zFactor for offers that give more) is paid into the
+	/// purse; the profile is saved and zCallback hears true. A failure or cancel gives nothing and
+	/// zCallback hears false.
 	/// </summary>
 	public void StartPurchase(string zProductID, int zQuantity, bool zAwardCurrency, PurchaseFinishedCallback zCallback, float zFactor = 1f)
 	{
-		if (m_PendingCallback != null)
-		{
-			// One purchase at a time: the earlier one is over.
-			finishPendingPurchase();
-		}
-
-		Debug.Log("rcIAPManager: no store in this build, purchase of " + zProductID + " not completed");
-		m_PendingProductID = zProductID;
+		m_PendingQuantity = zQuantity;
+		m_PendingAwardCurrency = zAwardCurrency;
+		m_PendingFactor = zFactor;
 		m_PendingCallback = zCallback;
-		StartCoroutine(failPurchase_Coroutine());
+		if (!m_Store.StartPurchase(zProductID, zQuantity))
+		{
+			purchaseFailed(zProductID, "not started");
+		}
 	}
 
 	/// <summary>
@@ -221,21 +279,82 @@ public class rcIAPManager : MonoBehaviour
 		StartPurchase(productID, zQuantity, zAwardCurrency, zCallback);
 	}
 
-	private IEnumerator failPurchase_Coroutine()
+	private void purchaseSuccessful(string zProductID, string zTransactionID)
 	{
-		yield return null;
-		finishPendingPurchase();
+		// The store's product ids are the catalogue's, so the product is always found.
+		rcIAPProductInfo info = GetIAPByProductId(zProductID);
+		if (m_PendingAwardCurrency)
+		{
+			int cash = info.m_CurrencyCashValue;
+			int gold = info.m_CurrencyGoldValue;
+			if (m_PendingFactor == 1f)
+			{
+				cash = Mathf.Max(cash, info.m_CurrencyCashSaleValue);
+				gold = Mathf.Max(gold, info.m_CurrencyGoldSaleValue);
+			}
+			cash = (int)(cash * m_PendingFactor) * m_PendingQuantity;
+			gold = (int)(gold * m_PendingFactor) * m_PendingQuantity;
+			if (cash > 0)
+			{
+				ProfileManager.Instance().purseManager.EarnSoftCurrency(cash, true, false);
+			}
+			if (gold > 0)
+			{
+				ProfileManager.Instance().purseManager.EarnPremiumCurrency(gold, true, false);
+			}
+		}
+		rcObjectMgr.playerSettings.NumStigs += info.m_Stigs * m_PendingQuantity;
+		foreach (rtmCar car in getCarsForProduct(info))
+		{
+			rtmGameData.Instance.user.SetCarIdBought(car.carID, car.userPaintJob);
+		}
+		ProfileManager.Instance().Save();
+		finishPurchase(true);
 	}
 
-	private void finishPendingPurchase()
+	private void purchaseFailed(string zProductID, string zError)
+	{
+		Debug.Log("rcIAPManager: purchase of " + zProductID + " not completed: " + zError);
+		finishPurchase(false);
+	}
+
+	private void finishPurchase(bool zSuccess)
 	{
 		PurchaseFinishedCallback callback = m_PendingCallback;
 		m_PendingCallback = null;
-		m_PendingProductID = null;
 		if (callback != null)
 		{
-			callback(false);
+			callback(zSuccess);
 		}
+	}
+
+	/// <summary>
+	/// The cars a product gives: the car whose iap_id names it, or the cars of its bundle.
+	/// </summary>
+	private List<rtmCar> getCarsForProduct(rcIAPProductInfo zInfo)
+	{
+		List<rtmCar> cars = new List<rtmCar>();
+		if (zInfo.m_Name == c_ZalneRenBundleName)
+		{
+			cars.AddRange(rtmCars.GetZalneRenCars());
+		}
+		foreach (rcManufacBundleDisplay.DisplayInfoManufacturer manufacturer in Enum.GetValues(typeof(rcManufacBundleDisplay.DisplayInfoManufacturer)))
+		{
+			rcManufacBundleInfo bundle = new rcManufacBundleInfo(manufacturer);
+			if (bundle.GetIAPName() == zInfo.m_Name)
+			{
+				cars.AddRange(bundle.GetCarsForBundle());
+			}
+		}
+		foreach (rtmCar car in rtmGameData.Instance.cars.GetCarList())
+		{
+			if (car.isCarIap && (car.carIapId == zInfo.m_Name || car.carIapId == zInfo.m_StoreProductName))
+			{
+				cars.Add(car);
+			}
+		}
+		cars.RemoveAll(zCar => zCar == null);
+		return cars;
 	}
 
 	#endregion
