@@ -451,7 +451,7 @@ public class CommonScreenUI : BaseUI
     /// </summary>
     public void SetBottomBar(eBottomBarTypes bType)
     {
-        // Until the tutorial reaches its second step the menu bar is never shown, and a Menu
+        // Until the tutorial reaches BuyCar the menu bar is never shown, and a Menu
         // request becomes None. ShowCurrencyGroup holds back the currency group by the same rule.
         if (bType == eBottomBarTypes.Menu && rcTutorialController.Instance().CurrentTutorialState < rcTutorialController.TutorialState.BuyCar)
             bType = eBottomBarTypes.None;
@@ -577,7 +577,7 @@ public class CommonScreenUI : BaseUI
     }
 
     /// <summary>
-    /// Before the second tutorial step this does nothing, so the group stays hidden.
+    /// Before the tutorial reaches BuyCar this does nothing, so the group stays hidden.
     /// </summary>
     public void ShowCurrencyGroup()
     {

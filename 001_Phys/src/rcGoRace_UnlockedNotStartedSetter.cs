@@ -32,7 +32,7 @@ public class rcGoRace_UnlockedNotStartedSetter : rcGoRace_BaseSetter_Standard
 			
 			// Again, Completed Siler won't use this, so just 0-9 catered for.
 			// Set the secondary colours up for the next championship tier - useful during transition states.
-			if((int)ChampionshipID + 1 < (int)rtmChampionships.Championship.Champ5_BMW)
+			if((int)ChampionshipID + 1 < (int)rtmChampionships.Championship.Champ10_ZalneRenCompactRace)
 			{
 				// The index used here is this tier's own, not the next one's.
 				m_NextChampLabel.color = m_colourPicker.GetPrimaryColours()[(int)ChampionshipID];
@@ -50,7 +50,7 @@ public class rcGoRace_UnlockedNotStartedSetter : rcGoRace_BaseSetter_Standard
 			m_CarTexture.color			= m_primaryColour;
 			
 			// The following will check for Completed Silver being in the state and preventing those causing invalid index loading errors
-			if((int)ChampionshipID + 1 < (int)rtmChampionships.Championship.Champ5_BMW)
+			if((int)ChampionshipID + 1 < (int)rtmChampionships.Championship.Champ10_ZalneRenCompactRace)
 			{
 				m_UnlocksAtPosLabel.text 	= ((rcGoRace_CommonState)m_Common).GetUnlockPosString(ChampionshipID);
 				m_UnlocksLabel.text			= m_localisedUnlocks;

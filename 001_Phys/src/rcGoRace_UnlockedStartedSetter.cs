@@ -54,7 +54,7 @@ public class rcGoRace_UnlockedStartedSetter : rcGoRace_BaseSetter_Standard
 			
 			// Again, Completed Siler won't use this, so just 0-9 catered for.
 			// Set the secondary colours up for the next championship tier - useful during transition states.
-			if((int)ChampionshipID + 1 < (int)rtmChampionships.Championship.Champ5_BMW)
+			if((int)ChampionshipID + 1 < (int)rtmChampionships.Championship.Champ10_ZalneRenCompactRace)
 			{
 				m_NextChampLabel.color = m_colourPicker.GetPrimaryColours()[(int)ChampionshipID];
 			}
@@ -84,12 +84,12 @@ public class rcGoRace_UnlockedStartedSetter : rcGoRace_BaseSetter_Standard
 
 			
 			// Again, Completed Siler won't use this, so just 0-9 catered for.
-			if((int)ChampionshipID + 1 < (int)rtmChampionships.Championship.Champ5_BMW)
+			if((int)ChampionshipID + 1 < (int)rtmChampionships.Championship.Champ10_ZalneRenCompactRace)
 			{
 				createRaceBlocks();
 			}
 			
-			if((int)ChampionshipID + 1 < (int)rtmChampionships.Championship.Champ5_BMW)
+			if((int)ChampionshipID + 1 < (int)rtmChampionships.Championship.Champ10_ZalneRenCompactRace)
 			{
 				m_NextChampLabel.text 		= ((rcGoRace_CommonState)m_Common).GetChampName(ChampionshipID + 1, false);	
 				m_UnlockAtPosLabel.text 	= ((rcGoRace_CommonState)m_Common).GetUnlockPosString(ChampionshipID);

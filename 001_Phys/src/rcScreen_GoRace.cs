@@ -1059,7 +1059,7 @@ public class rcScreen_GoRace : rcModeBase
                 sponsershipEvent.gameObject.SetActive(!hideSocial);
 
                 // refresh facebook data
-                if (rcObjectMgr.playerSettings.LoggedIntoFacebook)
+                if (rcObjectMgr.playerSettings.loggedIntoFacebook)
                 {
                     rcObjectMgr.facebookManager.FacebookManager.RefreshData();
                     rcObjectMgr.facebookManager.FacebookManager.RefreshChallenges();

@@ -304,7 +304,7 @@ public class rcScreen_SlalomChallengeResults : rcModeBase {
 			rcObjectMgr.gameController.CommonScreenUI.ActivatePopupWindow(BaseUI.ePopupWindowType.OK, zData, 0);			
 		}
 
-		rcObjectMgr.playerSettings.hasPlayedZalneRenFastestLap = true;
+		rcObjectMgr.playerSettings.hasPlayedZalneRenSlalomChallenge = true;
 		ProfileManager.Instance().Save();
 
 		rcObjectMgr.audioManager.StartMenuMusic();
