@@ -123,6 +123,8 @@ namespace Game.Tests
 				Assert.True(settings.CanPlayZalneRenFastestLapEvent());
 				settings.PlayedZalneRenFastestLapEvent();
 			}
+			// As the results screen marks it after a play, so remote config does not refill it.
+			settings.hasPlayedZalneRenFastestLap = true;
 			Assert.False(settings.CanPlayZalneRenFastestLapEvent());
 			ProfileManager.Instance().Save();
 			Host.RunFrames(2);
@@ -183,6 +185,8 @@ namespace Game.Tests
 				Assert.True(settings.CanPlayZalneRenGateEvent());
 				settings.PlayedZalneRenGateEvent();
 			}
+			// As the results screen marks it after a play, so remote config does not refill it.
+			settings.hasPlayedZalneRenSlalomChallenge = true;
 			Assert.False(settings.CanPlayZalneRenGateEvent());
 			ProfileManager.Instance().Save();
 			Host.RunFrames(2);
@@ -212,8 +216,6 @@ namespace Game.Tests
 		}
 
 		// Job 33: cash play. The stand-in client answers unpaid unless this test sets it to pay.
-		// Unpaid and paid share one boot: the client's events outlive a boot, so a second boot's
-		// manager would share them with the first one's.
 		[Fact]
 		public void CashPlayEntryIsCancelledUnlessPaidAndAPaidMatchRunsToItsEnd()
 		{
