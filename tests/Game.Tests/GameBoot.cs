@@ -18,11 +18,16 @@ namespace Game.Tests
 
 		/// <summary>
 		/// Each boot starts as a new process would: ProfileManager.Awake keeps the full paths in its
-		/// static file names, so they go back to the bare names, and the tutorial singleton goes.
+		/// static file names, so they go back to the bare names, the tutorial singleton goes, and the
+		/// CashPlay client's events drop the last boot's manager.
 		/// </summary>
 		static void ForgetProcessState()
 		{
 			typeof(rcTutorialController).GetField("m_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			foreach (string name in new[] { "OnGameStarted", "OnGameFinished", "OnCanceled", "OnError" })
+			{
+				typeof(Cashplay.Client).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			}
 			foreach (string name in new[] { "profileFilename", "backupFilename", "migrationBackUpFilename" })
 			{
 				FieldInfo field = typeof(ProfileManager).GetField(name, BindingFlags.NonPublic | BindingFlags.Static);

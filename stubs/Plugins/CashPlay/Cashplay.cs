@@ -12,8 +12,10 @@ public class Cashplay
 
 	/// <summary>
 	/// The paid-match client. Entry is never paid on its own: FindGame closes the menu
-	/// (OnCanceled) unless a test has set TestEntryPaid, in which case a match starts.
-	/// Replies are delivered straight away through the static events.
+	/// (OnCanceled) unless a test has set TestEntryPaid, in which case a match starts. After a
+	/// match is reported or forfeited the results menu shows and the player leaves it, so
+	/// OnGameFinished is followed by OnCanceled. Replies are delivered straight away through the
+	/// static events.
 	/// </summary>
 	public static class Client
 	{
@@ -91,6 +93,11 @@ public class Cashplay
 			if (OnGameFinished != null)
 			{
 				OnGameFinished(id);
+			}
+			Debug.Log("[Cashplay stand-in] results menu closed");
+			if (OnCanceled != null)
+			{
+				OnCanceled();
 			}
 		}
 
