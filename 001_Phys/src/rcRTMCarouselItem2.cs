@@ -30,16 +30,6 @@ public class rcRTMCarouselItem2 : MonoBehaviour
 	/// </summary>
 	public bool ForceUnlockStarted;
 
-	private bool m_isActive;
-
-	/// <summary>
-	/// True for the card in focus.
-	/// </summary>
-	public bool IsActive
-	{
-		get { return m_isActive; }
-	}
-
 	/// <summary>
 	/// A card only shown for a look (nothing can be bought or raced from it).
 	/// </summary>
@@ -54,7 +44,6 @@ public class rcRTMCarouselItem2 : MonoBehaviour
 	/// </summary>
 	public virtual void SetActive(bool zActive, int zDepth)
 	{
-		m_isActive = zActive;
 	}
 
 	public void OnClick()

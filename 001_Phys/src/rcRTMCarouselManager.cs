@@ -30,9 +30,6 @@ public class rcRTMCarouselManager : MonoBehaviour
 	[HideInInspector]
 	public int previousFocusItemIndex;
 
-	protected rcGameController m_controller;
-	protected Camera m_camera;
-
 	/// <summary>
 	/// The card nearest the centre.
 	/// </summary>
@@ -43,8 +40,6 @@ public class rcRTMCarouselManager : MonoBehaviour
 
 	public virtual void Initialise(rcGameController zController, Camera zCamera)
 	{
-		m_controller = zController;
-		m_camera = zCamera;
 		findCarousel();
 		m_Carousel.InputCamera = zCamera;
 		m_Carousel.Initialise();

@@ -33,7 +33,6 @@ public class rcRacePlan
 		}
 	}
 
-	public string name = string.Empty;
 	public RaceEvent[] events = new RaceEvent[0];
 	public rcRacePlanCondition_Position[] positionConditions = new rcRacePlanCondition_Position[0];
 

@@ -34,11 +34,6 @@ public class rcUpgradeSVButton : MonoBehaviour
 
 	private bool m_selected;
 
-	public bool IsSelected
-	{
-		get { return m_selected; }
-	}
-
 	public void SelectButton()
 	{
 		m_selected = true;

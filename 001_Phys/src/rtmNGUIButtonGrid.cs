@@ -7,11 +7,6 @@ using UnityEngine;
 /// </summary>
 public class rtmNGUIButtonGrid : MonoBehaviour
 {
-	/// <summary>
-	/// The selected button, or null.
-	/// </summary>
-	public rtmNGUIGridButton SelectedButton { get; private set; }
-
 	public void OnClick(rtmNGUIGridButton zButton, bool zForce)
 	{
 		if (!zForce && !enabled)
@@ -27,7 +22,6 @@ public class rtmNGUIButtonGrid : MonoBehaviour
 			}
 		}
 		zButton.SetSelected();
-		SelectedButton = zButton;
 	}
 
 	public void DeselectAllButtons()
@@ -36,7 +30,6 @@ public class rtmNGUIButtonGrid : MonoBehaviour
 		{
 			button.SetUnselected();
 		}
-		SelectedButton = null;
 	}
 
 	private rtmNGUIGridButton[] getButtons()

@@ -25,11 +25,6 @@ public class rtmNGUIGridButton : MonoBehaviour
 		get { return m_selected; }
 	}
 
-	public bool Disabled
-	{
-		get { return m_disabled; }
-	}
-
 	public void SetSelected()
 	{
 		m_selected = true;

@@ -73,11 +73,6 @@ namespace PrivoLor
 			m_ReverseMode = false;
 		}
 
-		public override void StartManual()
-		{
-			base.StartManual();
-		}
-
 		public void SetReverseMode(bool zReverse)
 		{
 			m_ReverseMode = zReverse;
@@ -149,11 +144,6 @@ namespace PrivoLor
 						(lGears != null) ? lGears.State.gear : -1, (lGears != null) ? lGears.State.rpm : 0.0f, lAnyGrounded));
 				}
 			}
-		}
-
-		public override void UpdateManual(float zRealDT, float zDT)
-		{
-			base.UpdateManual(zRealDT, zDT);
 		}
 	}
 }

@@ -10,14 +10,6 @@ namespace PrivoLor.Phys
 	/// </summary>
 	public class rcBodyBase : rcMonoBehaviourManual
 	{
-		public int NumIts { get { return m_NumIts; } }
-
-		public int PhysicsUpdateCount { get { return m_PhysicsUpdateCount; } }
-
-		public int FixedUpdateCount { get { return m_FixedUpdateCount; } }
-
-		public int UpdateCount { get { return m_UpdateCount; } }
-
 		protected rcRBody	m_RBody;
 		protected int		m_NumIts				= 1;
 		protected int		m_PhysicsUpdateCount;
@@ -31,11 +23,6 @@ namespace PrivoLor.Phys
 			m_PhysicsUpdateCount = 0;
 			m_FixedUpdateCount = 0;
 			m_UpdateCount = 0;
-		}
-
-		public override void StartManual()
-		{
-			base.StartManual();
 		}
 
 		/// <summary>
@@ -69,11 +56,6 @@ namespace PrivoLor.Phys
 			base.UpdateManual(zRealDT, zDT);
 
 			m_UpdateCount++;
-		}
-
-		public override void LateUpdateManual()
-		{
-			base.LateUpdateManual();
 		}
 	}
 }

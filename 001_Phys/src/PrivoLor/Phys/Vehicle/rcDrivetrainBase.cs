@@ -27,12 +27,10 @@ namespace PrivoLor.Phys.Vehicle
 
 		public cInput Input = new cInput();
 
-		protected rcChassis		m_Chassis;
 		protected rcWheelBase[]	m_DrivenWheels	= new rcWheelBase[0];
 
 		protected rcDrivetrainBase(rcChassis zChassis)
 		{
-			m_Chassis = zChassis;
 		}
 
 		/// <summary>

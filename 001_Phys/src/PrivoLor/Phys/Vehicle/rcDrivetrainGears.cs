@@ -43,7 +43,6 @@ namespace PrivoLor.Phys.Vehicle
 		{
 			public int		gear				= 2;
 			public float	rpm;
-			public float	engineTorque;
 		}
 
 		public cState State = new cState();
@@ -113,7 +112,6 @@ namespace PrivoLor.Phys.Vehicle
 			// it; a car at rest is not pulled either way.
 			float lTurnedRpm = Mathf.Abs(lWheelRpm * lOverallRatio);
 			lEngineTorque -= (1.0f - Input.throttle) * m_Params.engineBrakeTorque * Mathf.Clamp01(lTurnedRpm / m_Params.maxRpm);
-			State.engineTorque = lEngineTorque;
 
 			// Engine braking acts against the wheels' turning, whichever way that is.
 			float lWheelTorque;

@@ -226,19 +226,6 @@ namespace PrivoLor.Phys.Vehicle
 			}
 
 			Output.newWheelVelocity = AngularVelocity * Radius;
-			Output.longitudinalForce = lLongForce;
-			Output.lateralForce = lLatForce;
-			Output.suspensionForce = lSuspensionForce;
-
-			// A sliding tyre on the ground leaves a mark on the track.
-			if (zLastIt && IsGrounded && SkiddingLevel != eSkiddingLevel.None && !(m_Vehicle != null && m_Vehicle.IsFarAway))
-			{
-				rcGameController lGameController = rcObjectMgr.gameController;
-				if (lGameController != null && lGameController.SkidMarks != null)
-				{
-					lGameController.SkidMarks.AddMark(ContactPoint, ((int)SkiddingLevel + 1) / 3.0f);
-				}
-			}
 
 			m_SpinDegs = Math.Wrap(m_SpinDegs + AngularVelocity * zDT * Mathf.Rad2Deg, 0.0f, 360.0f);
 			if (zLastIt && m_Model != null && !(m_Vehicle != null && m_Vehicle.IsFarAway))

@@ -29,12 +29,6 @@ namespace PrivoLor.Phys.Vehicle
 			/// Rim speed (angular velocity times radius) after the last step, metres per second.
 			/// </summary>
 			public float newWheelVelocity;
-			/// <summary>
-			/// Tyre force on the road in the last step, newtons, along the wheel's heading.
-			/// </summary>
-			public float longitudinalForce;
-			public float lateralForce;
-			public float suspensionForce;
 		}
 
 		/// <summary>
