@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Application (headless): paths and platform from Host, no network, scene loads only logged.
+// Stand-in for the Unity engine's Application (headless): the persistent data path from Host, no network, scene loads only logged.
 using System;
 using System.IO;
 
@@ -6,8 +6,6 @@ namespace UnityEngine
 {
 	public static class Application
 	{
-		private static string s_LoadedLevelName = "";
-
 		public static string persistentDataPath
 		{
 			get
@@ -15,16 +13,6 @@ namespace UnityEngine
 				Directory.CreateDirectory(Host.PersistentDataPath);
 				return Host.PersistentDataPath;
 			}
-		}
-
-		public static string dataPath
-		{
-			get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); }
-		}
-
-		public static RuntimePlatform platform
-		{
-			get { return Host.Platform; }
 		}
 
 		public static bool isEditor
@@ -44,22 +32,10 @@ namespace UnityEngine
 
 		public static int targetFrameRate { get; set; } = -1;
 
-		public static string loadedLevelName
-		{
-			get { return s_LoadedLevelName; }
-		}
-
 		// Scenes are not part of this build: a load names the scene in a warning, creates nothing and is done at once.
 		public static void LoadLevel(string name)
 		{
 			NoScene("LoadLevel", name);
-			s_LoadedLevelName = name;
-		}
-
-		public static AsyncOperation LoadLevelAsync(string levelName)
-		{
-			LoadLevel(levelName);
-			return new AsyncOperation();
 		}
 
 		public static void LoadLevelAdditive(string name)
@@ -95,7 +71,6 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			s_LoadedLevelName = "";
 			targetFrameRate = -1;
 		}
 	}

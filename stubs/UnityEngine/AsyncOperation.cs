@@ -3,18 +3,9 @@ namespace UnityEngine
 {
 	public class AsyncOperation : YieldInstruction
 	{
-		internal bool m_Done = true;
-
 		public bool isDone
 		{
-			get { return m_Done; }
+			get { return true; }
 		}
-
-		public float progress
-		{
-			get { return m_Done ? 1f : 0f; }
-		}
-
-		public bool allowSceneActivation { get; set; } = true;
 	}
 }

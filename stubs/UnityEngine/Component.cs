@@ -17,12 +17,6 @@ namespace UnityEngine
 			get { return (object)m_GameObject == null ? null : m_GameObject.m_Transform; }
 		}
 
-		public string tag
-		{
-			get { return m_GameObject.tag; }
-			set { m_GameObject.tag = value; }
-		}
-
 		internal override string GetName()
 		{
 			return (object)m_GameObject == null ? base.GetName() : m_GameObject.name;
@@ -38,11 +32,6 @@ namespace UnityEngine
 			{
 				m_GameObject.name = zName;
 			}
-		}
-
-		public bool CompareTag(string zTag)
-		{
-			return m_GameObject.tag == zTag;
 		}
 
 		public T GetComponent<T>()
@@ -78,36 +67,6 @@ namespace UnityEngine
 		public T GetComponentInParent<T>()
 		{
 			return m_GameObject.GetComponentInParent<T>();
-		}
-
-		public void SendMessage(string zMethodName)
-		{
-			m_GameObject.SendMessage(zMethodName, null, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessage(string zMethodName, object zValue)
-		{
-			m_GameObject.SendMessage(zMethodName, zValue, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessage(string zMethodName, object zValue, SendMessageOptions zOptions)
-		{
-			m_GameObject.SendMessage(zMethodName, zValue, zOptions);
-		}
-
-		public void SendMessage(string zMethodName, SendMessageOptions zOptions)
-		{
-			m_GameObject.SendMessage(zMethodName, null, zOptions);
-		}
-
-		public void BroadcastMessage(string zMethodName, SendMessageOptions zOptions)
-		{
-			m_GameObject.BroadcastMessage(zMethodName, null, zOptions);
-		}
-
-		public void BroadcastMessage(string zMethodName, object zParameter, SendMessageOptions zOptions)
-		{
-			m_GameObject.BroadcastMessage(zMethodName, zParameter, zOptions);
 		}
 
 		// Removes this component from its GameObject (Destroy / DestroyImmediate).

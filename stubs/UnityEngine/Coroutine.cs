@@ -104,11 +104,6 @@ namespace UnityEngine
 				m_Phase = Wait.EndOfFrame;
 				m_ReadyFrame = EngineLoop.InFrame ? Time.s_FrameCount : Time.s_FrameCount + 1;
 			}
-			else if (y is WaitForFixedUpdate)
-			{
-				m_Phase = Wait.FixedUpdate;
-				m_ReadyFrame = Time.s_FrameCount;
-			}
 			else if (y is Coroutine || y is IEnumerator)
 			{
 				Coroutine nested = y as Coroutine;

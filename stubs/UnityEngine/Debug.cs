@@ -55,15 +55,7 @@ namespace UnityEngine
 			Write("Exception", exception, context);
 		}
 
-		public static void DrawLine(Vector3 start, Vector3 end)
-		{
-		}
-
 		public static void DrawLine(Vector3 start, Vector3 end, Color color)
-		{
-		}
-
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration)
 		{
 		}
 	}

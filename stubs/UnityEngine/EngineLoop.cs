@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's player loop (headless, internal): the object registry, script messages, coroutines, Invoke and the frame order.
+// Stand-in for the Unity engine's player loop (headless, internal): the object registry, script messages, coroutines and the frame order.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,19 +12,10 @@ namespace UnityEngine
 		internal static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
 		internal static readonly List<ScriptableObject> s_ScriptableObjects = new List<ScriptableObject>();
 		private static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
-		private static readonly List<InvokeEntry> s_Invokes = new List<InvokeEntry>();
 		private static readonly List<KeyValuePair<Object, float>> s_DestroyQueue = new List<KeyValuePair<Object, float>>();
 		private static readonly Dictionary<(Type, string, Type), MethodInfo> s_MethodCache = new Dictionary<(Type, string, Type), MethodInfo>();
 
 		internal static bool InFrame;
-
-		private class InvokeEntry
-		{
-			public MonoBehaviour m_Owner;
-			public string m_MethodName;
-			public float m_Time;
-			public float m_Rate;
-		}
 
 		#region registry
 		internal static void CollectHierarchy(GameObject zRoot, List<GameObject> zList)
@@ -58,7 +49,6 @@ namespace UnityEngine
 		{
 			s_Behaviours.Remove(zBehaviour);
 			StopCoroutines(zBehaviour, c => true);
-			CancelInvokes(zBehaviour, null);
 		}
 
 		// Live objects of a type, in creation order: components and GameObjects (active ones unless zAll), ScriptableObjects.
@@ -229,59 +219,6 @@ namespace UnityEngine
 		}
 		#endregion
 
-		#region invoke
-		internal static void AddInvoke(MonoBehaviour zOwner, string zMethodName, float zDelay, float zRate)
-		{
-			InvokeEntry e = new InvokeEntry();
-			e.m_Owner = zOwner;
-			e.m_MethodName = zMethodName;
-			e.m_Time = Time.s_Time + Math.Max(0f, zDelay);
-			e.m_Rate = zRate;
-			s_Invokes.Add(e);
-		}
-
-		internal static void CancelInvokes(MonoBehaviour zOwner, string zMethodName)
-		{
-			s_Invokes.RemoveAll(e => ReferenceEquals(e.m_Owner, zOwner) && (zMethodName == null || e.m_MethodName == zMethodName));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour zOwner, string zMethodName)
-		{
-			return s_Invokes.Exists(e => ReferenceEquals(e.m_Owner, zOwner) && (zMethodName == null || e.m_MethodName == zMethodName));
-		}
-
-		private static void RunInvokes()
-		{
-			foreach (InvokeEntry e in s_Invokes.ToArray())
-			{
-				if (e.m_Time > Time.s_Time || !s_Invokes.Contains(e))
-				{
-					continue;
-				}
-				if (e.m_Rate > 0f)
-				{
-					e.m_Time += e.m_Rate;
-				}
-				else
-				{
-					s_Invokes.Remove(e);
-				}
-				if (e.m_Owner.m_Destroyed)
-				{
-					s_Invokes.Remove(e);
-					continue;
-				}
-				MethodInfo m = FindMethod(e.m_Owner.GetType(), e.m_MethodName, null);
-				if (m == null || m.GetParameters().Length != 0)
-				{
-					Debug.LogError("Trying to Invoke method: " + e.m_Owner.GetType().Name + "." + e.m_MethodName + " couldn't be called.");
-					continue;
-				}
-				Call(e.m_Owner, m, null);
-			}
-		}
-		#endregion
-
 		#region destroy queue
 		internal static void QueueDestroy(Object zObj, float zDelay)
 		{
@@ -345,7 +282,6 @@ namespace UnityEngine
 					Time.s_InFixedStep = false;
 				}
 				RunPhase("Update");
-				RunInvokes();
 				ResumeCoroutines(Coroutine.Wait.Frame);
 				RunPhase("LateUpdate");
 				RunDestroyQueue();
@@ -360,7 +296,7 @@ namespace UnityEngine
 			}
 		}
 
-		// Host.Reset: every object goes without messages; time, coroutines, invokes and caches start afresh.
+		// Host.Reset: every object goes without messages; time, coroutines and caches start afresh.
 		internal static void Reset()
 		{
 			foreach (GameObject go in s_GameObjects.ToArray())
@@ -378,7 +314,6 @@ namespace UnityEngine
 			s_Behaviours.Clear();
 			s_ScriptableObjects.Clear();
 			s_Coroutines.Clear();
-			s_Invokes.Clear();
 			s_DestroyQueue.Clear();
 			InFrame = false;
 			Time.Reset();

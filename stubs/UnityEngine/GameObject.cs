@@ -54,11 +54,6 @@ namespace UnityEngine
 
 		public int layer { get; set; }
 
-		public bool CompareTag(string zTag)
-		{
-			return m_Tag == zTag;
-		}
-
 		#region active state
 		public bool activeSelf
 		{
@@ -321,47 +316,7 @@ namespace UnityEngine
 		#endregion
 
 		#region messages
-		public void SendMessage(string methodName)
-		{
-			SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessage(string methodName, object value)
-		{
-			SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessage(string methodName, SendMessageOptions options)
-		{
-			SendMessage(methodName, null, options);
-		}
-
-		public void SendMessage(string methodName, object value, SendMessageOptions options)
-		{
-			// messages are not sent to inactive objects
-			bool received = activeInHierarchy && !m_Destroyed && DeliverMessage(methodName, value);
-			if (!received && options == SendMessageOptions.RequireReceiver)
-			{
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-			}
-		}
-
-		public void BroadcastMessage(string methodName)
-		{
-			BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		}
-
 		public void BroadcastMessage(string methodName, SendMessageOptions options)
-		{
-			BroadcastMessage(methodName, null, options);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter)
-		{
-			BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
 		{
 			List<GameObject> list = new List<GameObject>();
 			EngineLoop.CollectHierarchy(this, list);
@@ -370,7 +325,7 @@ namespace UnityEngine
 			{
 				if (go.activeInHierarchy && !go.m_Destroyed)
 				{
-					received |= go.DeliverMessage(methodName, parameter);
+					received |= go.DeliverMessage(methodName);
 				}
 			}
 			if (!received && options == SendMessageOptions.RequireReceiver)
@@ -379,7 +334,7 @@ namespace UnityEngine
 			}
 		}
 
-		private bool DeliverMessage(string zMethodName, object zValue)
+		private bool DeliverMessage(string zMethodName)
 		{
 			bool received = false;
 			foreach (Component c in m_Components.ToArray())
@@ -389,13 +344,13 @@ namespace UnityEngine
 				{
 					continue;
 				}
-				MethodInfo m = EngineLoop.FindMethod(mb.GetType(), zMethodName, zValue);
+				MethodInfo m = EngineLoop.FindMethod(mb.GetType(), zMethodName, null);
 				if (m == null)
 				{
 					continue;
 				}
 				received = true;
-				EngineLoop.Call(mb, m, m.GetParameters().Length == 0 ? null : new object[] { zValue });
+				EngineLoop.Call(mb, m, m.GetParameters().Length == 0 ? null : new object[] { null });
 			}
 			return received;
 		}

@@ -66,12 +66,6 @@ namespace UnityEngine
 
 		public void SetFloat(string propertyName, float value) { m_Floats[propertyName] = value; }
 
-		public float GetFloat(string propertyName)
-		{
-			float f;
-			return m_Floats.TryGetValue(propertyName, out f) ? f : 0f;
-		}
-
 		public void SetVector(string propertyName, Vector4 vector) { m_Vectors[propertyName] = vector; }
 
 		public void SetMatrix(string propertyName, Matrix4x4 matrix) { m_Matrices[propertyName] = matrix; }

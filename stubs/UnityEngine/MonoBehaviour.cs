@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's MonoBehaviour (headless): script messages (found by name), coroutines and Invoke.
+// Stand-in for the Unity engine's MonoBehaviour (headless): script messages (found by name) and coroutines.
 using System;
 using System.Collections;
 using System.Reflection;
@@ -73,11 +73,6 @@ namespace UnityEngine
 			EngineLoop.Forget(this);
 		}
 
-		public static void print(object message)
-		{
-			Debug.Log(message);
-		}
-
 		#region coroutines
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
@@ -133,38 +128,6 @@ namespace UnityEngine
 		public void StopAllCoroutines()
 		{
 			EngineLoop.StopCoroutines(this, c => true);
-		}
-		#endregion
-
-		#region invoke
-		public void Invoke(string methodName, float time)
-		{
-			EngineLoop.AddInvoke(this, methodName, time, -1f);
-		}
-
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
-		{
-			EngineLoop.AddInvoke(this, methodName, time, repeatRate);
-		}
-
-		public void CancelInvoke()
-		{
-			EngineLoop.CancelInvokes(this, null);
-		}
-
-		public void CancelInvoke(string methodName)
-		{
-			EngineLoop.CancelInvokes(this, methodName);
-		}
-
-		public bool IsInvoking()
-		{
-			return EngineLoop.IsInvoking(this, null);
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return EngineLoop.IsInvoking(this, methodName);
 		}
 		#endregion
 	}

@@ -31,11 +31,6 @@ namespace UnityEngine
 			m_Name = zName;
 		}
 
-		public int GetInstanceID()
-		{
-			return m_InstanceID;
-		}
-
 		#region identity and null
 		private static bool IsNull(Object zObj)
 		{
@@ -114,19 +109,9 @@ namespace UnityEngine
 			}
 		}
 
-		public static void DestroyImmediate(Object zObj, bool zAllowDestroyingAssets)
-		{
-			DestroyImmediate(zObj);
-		}
-
 		public static void DestroyObject(Object zObj)
 		{
 			Destroy(zObj, 0f);
-		}
-
-		public static void DestroyObject(Object zObj, float zDelay)
-		{
-			Destroy(zObj, zDelay);
 		}
 
 		// Destroys at once; zCallbacks false skips OnDisable/OnDestroy (Host.Reset).

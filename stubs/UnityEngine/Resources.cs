@@ -72,11 +72,6 @@ namespace UnityEngine
 			return placeholder;
 		}
 
-		public static Object[] LoadAll(string path)
-		{
-			return LoadAll(path, typeof(Object));
-		}
-
 		public static T[] LoadAll<T>(string path) where T : Object
 		{
 			return (T[])LoadAll(path, typeof(T));

@@ -40,16 +40,6 @@ namespace UnityEngine
 			get { return s_Realtime; }
 		}
 
-		public static float fixedTime
-		{
-			get { return s_FixedTime; }
-		}
-
-		public static int frameCount
-		{
-			get { return s_FrameCount; }
-		}
-
 		public static float timeScale
 		{
 			get { return s_TimeScale; }

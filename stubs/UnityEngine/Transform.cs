@@ -21,15 +21,11 @@ namespace UnityEngine
 		public Transform parent
 		{
 			get { return m_Parent; }
-			set { SetParent(value, true); }
+			set { SetParent(value); }
 		}
 
-		public void SetParent(Transform parent)
-		{
-			SetParent(parent, true);
-		}
-
-		public void SetParent(Transform parent, bool worldPositionStays)
+		// The world position, rotation and scale stay as they were.
+		private void SetParent(Transform parent)
 		{
 			if (ReferenceEquals(parent, m_Parent))
 			{
@@ -56,13 +52,10 @@ namespace UnityEngine
 			{
 				parent.m_Children.Add(this);
 			}
-			if (worldPositionStays)
-			{
-				position = worldPos;
-				rotation = worldRot;
-				Vector3 ps = (object)parent == null ? Vector3.one : parent.lossyScale;
-				m_LocalScale = new Vector3(Div(worldScale.x, ps.x), Div(worldScale.y, ps.y), Div(worldScale.z, ps.z));
-			}
+			position = worldPos;
+			rotation = worldRot;
+			Vector3 ps = (object)parent == null ? Vector3.one : parent.lossyScale;
+			m_LocalScale = new Vector3(Div(worldScale.x, ps.x), Div(worldScale.y, ps.y), Div(worldScale.z, ps.z));
 			if (wasActive != m_GameObject.activeInHierarchy)
 			{
 				EngineLoop.RefreshHierarchy(m_GameObject);
@@ -72,19 +65,6 @@ namespace UnityEngine
 		private static float Div(float zA, float zB)
 		{
 			return zB == 0f ? zA : zA / zB;
-		}
-
-		public Transform root
-		{
-			get
-			{
-				Transform t = this;
-				while ((object)t.m_Parent != null)
-				{
-					t = t.m_Parent;
-				}
-				return t;
-			}
 		}
 
 		public int childCount
@@ -99,18 +79,6 @@ namespace UnityEngine
 				throw new UnityException("Transform child out of bounds");
 			}
 			return m_Children[index];
-		}
-
-		public bool IsChildOf(Transform parent)
-		{
-			for (Transform t = this; (object)t != null; t = t.m_Parent)
-			{
-				if (ReferenceEquals(t, parent))
-				{
-					return true;
-				}
-			}
-			return false;
 		}
 
 		// A child by name or by a path of names ("A/B/C"), inactive children included.
@@ -267,16 +235,6 @@ namespace UnityEngine
 			{
 				rotation = Quaternion.LookRotation(dir, worldUp);
 			}
-		}
-
-		public void LookAt(Transform target)
-		{
-			LookAt(target.position, Vector3.up);
-		}
-
-		public void LookAt(Transform target, Vector3 worldUp)
-		{
-			LookAt(target.position, worldUp);
 		}
 
 		public void Rotate(Vector3 eulerAngles)

@@ -1,22 +1,15 @@
-// Stand-in for the App42 back-end SDK's leaderboard result (headless stand-in): a board name and its list of scores.
+// Stand-in for the App42 back-end SDK's leaderboard result (headless stand-in): a board's list of scores.
 using System.Collections.Generic;
 
 namespace com.shephertz.app42.paas.sdk.csharp.game
 {
 	public class Game
 	{
-		private readonly string m_Name;
 		private readonly IList<Score> m_Scores;
 
-		public Game(string zName, IList<Score> zScores)
+		public Game(IList<Score> zScores)
 		{
-			m_Name = zName;
 			m_Scores = zScores;
-		}
-
-		public string GetName()
-		{
-			return m_Name;
 		}
 
 		public IList<Score> GetScoreList()

@@ -15,12 +15,6 @@ namespace com.shephertz.app42.paas.sdk.csharp.game
 	{
 		private static readonly Dictionary<string, List<KeyValuePair<string, double>>> s_Boards = new Dictionary<string, List<KeyValuePair<string, double>>>();
 
-		/// <summary>Forgets every posted score (for tests).</summary>
-		public static void Clear()
-		{
-			s_Boards.Clear();
-		}
-
 		public void SaveUserScore(string zGameName, string zUserName, double zScore, App42CallBack zCallBack)
 		{
 			List<KeyValuePair<string, double>> board;
@@ -33,7 +27,7 @@ namespace com.shephertz.app42.paas.sdk.csharp.game
 			Debug.Log("[App42 stand-in] " + zGameName + ": " + zUserName + " scored " + zScore);
 			List<Game.Score> saved = new List<Game.Score>();
 			saved.Add(new Game.Score(zUserName, zScore, string.Empty));
-			zCallBack.OnSuccess(new Game(zGameName, saved));
+			zCallBack.OnSuccess(new Game(saved));
 		}
 
 		/// <summary>The best score of each player, ranked, from place zOffset+1 on, at most zMax of them.</summary>
@@ -45,7 +39,7 @@ namespace com.shephertz.app42.paas.sdk.csharp.game
 			{
 				page.Add(ranked[i]);
 			}
-			zCallBack.OnSuccess(new Game(zGameName, page));
+			zCallBack.OnSuccess(new Game(page));
 		}
 
 		/// <summary>The player's best score with its rank; fails when the player has none on the board.</summary>
@@ -59,7 +53,7 @@ namespace com.shephertz.app42.paas.sdk.csharp.game
 			}
 			List<Game.Score> result = new List<Game.Score>();
 			result.Add(found);
-			zCallBack.OnSuccess(new Game(zGameName, result));
+			zCallBack.OnSuccess(new Game(result));
 		}
 
 		/// <summary>The player's best score; fails when the player has none on the board.</summary>

@@ -1,4 +1,4 @@
-// Stand-in for the Prime31 Etcetera Android device plug-in (headless): prints the alerts, progress dialogs, review and web pages it would show; keeps scheduled notifications in memory.
+// Stand-in for the Prime31 Etcetera Android device plug-in (headless): prints the alerts (no button is ever pressed), progress dialogs, review and web pages it would show; keeps scheduled notifications in memory.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -10,59 +10,13 @@ public class EtceteraAndroid
 	public const int GRAVITY_CENTRE = 17;
 	public const int GRAVITY_BOTTOM = 80;
 
-	private static string[] s_AlertButtons;
 	private static int s_NextNotificationId = 1;
 	private static readonly Dictionary<int, string> s_Notifications = new Dictionary<int, string>();
-
-	/// <summary>True while an alert is on screen waiting for a button.</summary>
-	public static bool IsAlertShowing
-	{
-		get { return s_AlertButtons != null; }
-	}
-
-	/// <summary>The buttons of the alert on screen (empty when none).</summary>
-	public static string[] AlertButtons
-	{
-		get { return s_AlertButtons != null ? (string[])s_AlertButtons.Clone() : new string[0]; }
-	}
-
-	/// <summary>True while the activity indicator is on screen.</summary>
-	public static bool IsProgressDialogShowing { get; private set; }
 
 	/// <summary>Notifications scheduled and not cancelled, by id (text of each).</summary>
 	public static Dictionary<int, string> ScheduledNotifications
 	{
 		get { return new Dictionary<int, string>(s_Notifications); }
-	}
-
-	/// <summary>
-	/// Host/test call: presses the button of the alert on screen with this text. The alert
-	/// closes and the game hears about it through EtceteraAndroidManager. Returns false when
-	/// no alert is showing or it has no such button.
-	/// </summary>
-	public static bool PressAlertButton(string zButton)
-	{
-		if (s_AlertButtons == null || System.Array.IndexOf(s_AlertButtons, zButton) < 0)
-		{
-			return false;
-		}
-		s_AlertButtons = null;
-		Debug.Log("[Etcetera stand-in] alert button pressed: " + zButton);
-		EtceteraAndroidManager.RaiseAlertButtonClicked(zButton);
-		return true;
-	}
-
-	/// <summary>Host/test call: dismisses the alert on screen without a button (back key).</summary>
-	public static bool CancelAlert()
-	{
-		if (s_AlertButtons == null)
-		{
-			return false;
-		}
-		s_AlertButtons = null;
-		Debug.Log("[Etcetera stand-in] alert cancelled");
-		EtceteraAndroidManager.RaiseAlertCancelled();
-		return true;
 	}
 
 	public static void setAlertDialogTheme(int zTheme)
@@ -82,19 +36,16 @@ public class EtceteraAndroid
 
 	private static void ShowAlert(string zTitle, string zMessage, string[] zButtons)
 	{
-		s_AlertButtons = zButtons;
 		Debug.Log("[Etcetera stand-in] alert \"" + zTitle + "\": " + zMessage + " [" + string.Join("] [", zButtons) + "]");
 	}
 
 	public static void showProgressDialog(string zTitle, string zMessage, int zGravity, int zTheme, int zWidth, int zHeight)
 	{
-		IsProgressDialogShowing = true;
 		Debug.Log("[Etcetera stand-in] activity indicator \"" + zTitle + "\" " + zMessage + " (gravity " + zGravity + ", " + zWidth + "x" + zHeight + ")");
 	}
 
 	public static void hideProgressDialog()
 	{
-		IsProgressDialogShowing = false;
 		Debug.Log("[Etcetera stand-in] activity indicator hidden");
 	}
 

@@ -23,14 +23,6 @@ namespace Prime31
 			}
 		}
 
-		internal static void RaiseLoginFailed(P31Error zArg)
-		{
-			if (loginFailedEvent != null)
-			{
-				loginFailedEvent(zArg);
-			}
-		}
-
 		internal static void RaiseDialogCompletedWithUrl(string zArg)
 		{
 			if (dialogCompletedWithUrlEvent != null)
@@ -52,14 +44,6 @@ namespace Prime31
 			if (shareDialogSucceededEvent != null)
 			{
 				shareDialogSucceededEvent(zArg);
-			}
-		}
-
-		internal static void RaiseShareDialogFailed(P31Error zArg)
-		{
-			if (shareDialogFailedEvent != null)
-			{
-				shareDialogFailedEvent(zArg);
 			}
 		}
 

@@ -1,4 +1,4 @@
-// Stand-in for the Prime31 Twitter (Android) plug-in (headless): no network; login completes as a local user and posted tweets are kept in memory.
+// Stand-in for the Prime31 Twitter (Android) plug-in (headless): no network; login completes as a local user and a post completes at once (nothing is kept).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -11,14 +11,7 @@ namespace Prime31
 
 		private static bool s_Initialised;
 		private static bool s_LoggedIn;
-		private static readonly List<string> s_Posts = new List<string>();
 		private static int s_NextPostId = 1;
-
-		/// <summary>Everything posted so far, oldest first (for tests).</summary>
-		public static List<string> Posts
-		{
-			get { return new List<string>(s_Posts); }
-		}
 
 		public static void init(string zConsumerKey, string zConsumerSecret, string zCallbackScheme)
 		{
@@ -60,7 +53,6 @@ namespace Prime31
 				TwitterManager.RaiseRequestDidFail("not logged in");
 				return;
 			}
-			s_Posts.Add(zStatus);
 			string id = (s_NextPostId++).ToString();
 			Debug.Log("[Twitter stand-in] posted " + id + ": " + zStatus + (zImage != null ? " (image " + zImage.Length + " bytes)" : string.Empty));
 			Dictionary<string, object> result = new Dictionary<string, object>();
