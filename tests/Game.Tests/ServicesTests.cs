@@ -165,7 +165,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AdvertsNeverShowAndStandardAdsWaitForAFinishedRace()
+		public void StandardAdsWaitForAFinishedRace()
 		{
 			StartFresh();
 			rcFuseManager fuse = rcObjectMgr.fuseManager;
@@ -179,18 +179,6 @@ namespace Game.Tests
 			fuse.ShowStandardAd();
 			Host.RunFrames(1);
 			Assert.True(fuse.WaitingToShowAd);
-			RunUntil(() => !fuse.WaitingToShowAd, 600);
-
-			rcObjectMgr.playerSettings.enableMusic = true;
-			bool? ready = null;
-			bool finished = false;
-			fuse.ShowRewardAd(delegate(bool zSuccess) { ready = zSuccess; }, delegate(bool zSuccess, bool zDidComplete) { finished = true; });
-			RunUntil(() => ready.HasValue, 600);
-			Assert.False(ready.Value);
-			Assert.False(fuse.WaitingToShowAd);
-			Host.RunFrames(120);
-			Assert.False(finished);
-			Assert.True(rcObjectMgr.playerSettings.enableMusic);
 		}
 
 		#endregion

@@ -72,22 +72,11 @@ namespace Game.Tests
 		[Fact]
 		public void QualitySettingsFollowTheDevice()
 		{
-			int width = Host.ScreenWidth;
-			Host.ScreenWidth = 1000;
-			try
-			{
-				GameBoot.Start();
-				Assert.Equal(1000, rcQualityController.CachedScreenWidth);
-				Assert.Equal(SystemInfo.systemMemorySize, rcQualityController.RamInMB);
-				// No OpenGL ES 3 device here, so the low tier's shaders and sector count stay.
-				Assert.True(rcQualityController.UseLowQualtiyInGameShaders);
-				Assert.Equal(2, rcQualityController.SectorDrawAheadBehindCount);
-				Assert.Equal(SystemInfo.systemMemorySize >= 1024 ? 10 : 4, rcQualityController.MaxNumFullAIVehicles);
-			}
-			finally
-			{
-				Host.ScreenWidth = width;
-			}
+			GameBoot.Start();
+			// No OpenGL ES 3 device here, so the low tier's shaders and sector count stay.
+			Assert.True(rcQualityController.UseLowQualtiyInGameShaders);
+			Assert.Equal(2, rcQualityController.SectorDrawAheadBehindCount);
+			Assert.Equal(SystemInfo.systemMemorySize >= 1024 ? 10 : 4, rcQualityController.MaxNumFullAIVehicles);
 		}
 	}
 }

@@ -127,11 +127,18 @@ namespace Game.Tests
 		{
 			GameBoot.Start();
 			Assert.False(Settings.IsChampionshipUnlocked(3));
-			for (int i = 0; i < 60; i++)
+			// Draws until 20 accidents have come (dilemmas come in between), so the check always runs.
+			int accidents = 0;
+			for (int i = 0; i < 500 && accidents < 20; i++)
 			{
 				rtmStaffEvents.StaffAccident accident = Data.GetNextStaffEvent() as rtmStaffEvents.StaffAccident;
-				Assert.True(accident == null || accident.rating > 0, "negative accident drawn");
+				if (accident != null)
+				{
+					Assert.True(accident.rating > 0, "negative accident drawn");
+					accidents++;
+				}
 			}
+			Assert.Equal(20, accidents);
 
 			rtmStaffEvents.StaffAccident fall = new rtmStaffEvents.StaffAccident();
 			fall.target = "mechanic";
