@@ -163,7 +163,7 @@ namespace UnityEngine
 			}
 		}
 
-		// OnApplicationPause(bool) / OnApplicationFocus(bool) to every live script.
+		// A message (OnApplicationQuit) to every live script.
 		internal static void SendToAll(string zName, object zArg)
 		{
 			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
