@@ -9,7 +9,6 @@ namespace UnityEngine
 		internal enum Wait
 		{
 			Frame,
-			FixedUpdate,
 			EndOfFrame
 		}
 

@@ -271,14 +271,12 @@ namespace UnityEngine
 			try
 			{
 				Time.BeginFrame(Host.FrameTime);
-				Input.BeginFrame();
 				RunStarts();
 				while (Time.s_FixedTime + Time.fixedDeltaTime <= Time.s_Time + 1e-5f && Time.fixedDeltaTime > 0f)
 				{
 					Time.s_FixedTime += Time.fixedDeltaTime;
 					Time.s_InFixedStep = true;
 					RunPhase("FixedUpdate");
-					ResumeCoroutines(Coroutine.Wait.FixedUpdate);
 					Time.s_InFixedStep = false;
 				}
 				RunPhase("Update");
@@ -291,7 +289,6 @@ namespace UnityEngine
 			finally
 			{
 				Time.s_InFixedStep = false;
-				Input.EndFrame();
 				InFrame = false;
 			}
 		}

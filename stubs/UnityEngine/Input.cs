@@ -42,15 +42,6 @@ namespace UnityEngine
 			return 0f;
 		}
 
-		// The frame loop calls these around each frame; with nothing fed there is nothing to change.
-		internal static void BeginFrame()
-		{
-		}
-
-		internal static void EndFrame()
-		{
-		}
-
 		internal static void Reset()
 		{
 			s_Gyro = null;

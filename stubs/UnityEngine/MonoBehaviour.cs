@@ -79,11 +79,6 @@ namespace UnityEngine
 			return StartRoutine(routine, null);
 		}
 
-		public Coroutine StartCoroutine(string methodName)
-		{
-			return StartCoroutine(methodName, null);
-		}
-
 		public Coroutine StartCoroutine(string methodName, object value)
 		{
 			MethodInfo m = EngineLoop.FindMethod(GetType(), methodName, value);
@@ -113,16 +108,6 @@ namespace UnityEngine
 		public void StopCoroutine(string methodName)
 		{
 			EngineLoop.StopCoroutines(this, c => c.m_MethodName == methodName);
-		}
-
-		public void StopCoroutine(IEnumerator routine)
-		{
-			EngineLoop.StopCoroutines(this, c => c.m_Routine == routine);
-		}
-
-		public void StopCoroutine(Coroutine routine)
-		{
-			EngineLoop.StopCoroutines(this, c => c == routine);
 		}
 
 		public void StopAllCoroutines()
