@@ -19,14 +19,20 @@ namespace Game.Tests
 		/// <summary>
 		/// Each boot starts as a new process would: ProfileManager.Awake keeps the full paths in its
 		/// static file names, so they go back to the bare names, the tutorial singleton goes, and the
-		/// CashPlay client's events drop the last boot's manager.
+		/// static events of the CashPlay and Fuse plug-ins drop the last boot's managers.
 		/// </summary>
 		static void ForgetProcessState()
 		{
 			typeof(rcTutorialController).GetField("m_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-			foreach (string name in new[] { "OnGameStarted", "OnGameFinished", "OnCanceled", "OnError" })
+			foreach (Type plugin in new[] { typeof(Cashplay.Client), typeof(FuseSDK) })
 			{
-				typeof(Cashplay.Client).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+				foreach (FieldInfo field in plugin.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static))
+				{
+					if (typeof(Delegate).IsAssignableFrom(field.FieldType))
+					{
+						field.SetValue(null, null);
+					}
+				}
 			}
 			foreach (string name in new[] { "profileFilename", "backupFilename", "migrationBackUpFilename" })
 			{

@@ -66,9 +66,8 @@ namespace Game.Tests
 			rcIAPAndroid.Current.TestPurchasesPaid = true;
 
 			PressYesToBuy(c_SoftPack);
-			// The timed offer's handler on this boot's Fuse manager (the SDK's static event still
-			// holds the managers of earlier boots in this process).
-			typeof(rcFuseManager).GetMethod("HandleIAPOfferAcceptedWithObject", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(rcObjectMgr.fuseManager, new object[] { new IAPOfferInfo { ProductId = c_ThreeStigs } });
+			// A timed offer for stigs, accepted as the Fuse SDK reports it.
+			FuseSDK.IAPOfferAcceptedWithObject(new IAPOfferInfo { ProductId = c_ThreeStigs });
 			Assert.Equal(cash + 5000, Purse.PlayerSoftCurrency);
 			Assert.Equal(stigs + 3, rcObjectMgr.playerSettings.NumStigs);
 			Assert.False(rcObjectMgr.fuseManager.WaitingForIAP);
