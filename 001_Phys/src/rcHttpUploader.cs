@@ -28,7 +28,7 @@ public class rcHttpUploader : MonoBehaviour
 
 		if (www.error == null)
 		{
-			Debug.Log("rcHttpUploader: sent " + zUploadName + " to " + zResultURL + zUploadName + " (" + www.text + ")");
+			Debug.Log("rcHttpUploader: sent " + zUploadName + " to " + zResultURL + zUploadName);
 		}
 		else
 		{

@@ -59,11 +59,6 @@ namespace UnityEngine
 			get { return isDone ? m_Bytes : new byte[0]; }
 		}
 
-		public string text
-		{
-			get { return System.Text.Encoding.UTF8.GetString(bytes); }
-		}
-
 		public Texture2D texture
 		{
 			get
