@@ -398,6 +398,9 @@ public class CommonScreenUI : BaseUI
         // then recorded so ToggleCurrentHighlight can act on it.
         buttonHighlightDictionary[zBarType][zButtonGlowID].ActivateHighlight();
 
+        if (currentHighlightId != -1 && (currentHighlightBar != zBarType || currentHighlightId != zButtonGlowID))
+            buttonHighlightDictionary[currentHighlightBar][currentHighlightId].DeactivateHighlight();
+
         currentHighlightBar = zBarType;
         currentHighlightId = zButtonGlowID;
     }
