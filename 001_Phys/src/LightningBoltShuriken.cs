@@ -108,7 +108,7 @@ public class LightningBoltShuriken : MonoBehaviour
 				GetComponent<ParticleSystem>().Emit(zigs - particleCount);
 			}
 			
-			particles = new ParticleSystem.Particle[100];		
+			particles = new ParticleSystem.Particle[zigs];		
 			particleCount = GetComponent<ParticleSystem>().GetParticles(particles);
 		}
 		
@@ -187,12 +187,12 @@ public class LightningBoltShuriken : MonoBehaviour
 		
 		
 		// check to see if we need to update lights
-		if ( particles != null && particles.Length >= 2 ) {
+		if ( particles != null && particleCount >= 2 ) {
 			if ( startLight ) {
 				startLight.transform.position = particles[0].position;
 			}
 			if ( endLight ) {
-				endLight.transform.position = particles[particles.Length - 1].position;
+				endLight.transform.position = particles[particleCount - 1].position;
 			}
 		}
 		
