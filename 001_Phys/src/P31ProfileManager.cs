@@ -174,12 +174,22 @@ public class ProfileManager : MonoBehaviour
 
         ProfileData data = new ProfileData(versionNumber, this);
 
-        Stream saveStream = File.Open(profileFilePath, FileMode.Create);
-        BinaryFormatter bf = new BinaryFormatter();
+        try
+        {
+            using (Stream saveStream = File.Open(profileFilePath, FileMode.Create))
+            {
+                BinaryFormatter bf = new BinaryFormatter();
 
-        bf.Binder = new VersionDeserializationBinder();
-        bf.Serialize(saveStream, data);
-        saveStream.Close();
+                bf.Binder = new VersionDeserializationBinder();
+                bf.Serialize(saveStream, data);
+                saveStream.Close();
+            }
+        }
+        catch
+        {
+            s_isAcessingSaveFile = false;
+            throw;
+        }
 
         profileExists = true;
 
