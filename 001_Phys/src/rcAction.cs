@@ -320,8 +320,10 @@ public class rcAction
 			if (userParams.IsDefaultType () == true) {
 				initialVolume = userParams.playbackVolume;
 			} else {
-				// Custom types use the volume the source already has as their base.
-				initialVolume = currentSrc.volume;
+				// Custom types use the volume of their template source as their base.
+				initialVolume = userParams.playbackPrefab != null
+					? userParams.playbackPrefab.GetComponent<AudioSource>().volume
+					: userParams.volume;
 			}
 			
 			if (userParams.IsLooping3DDefaultType ()) {
