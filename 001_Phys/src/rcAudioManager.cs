@@ -428,6 +428,8 @@ public class rcAudioManager : MonoBehaviour
         {
             //on no, scrugggo... just pray
             tempListener = gameObject.GetComponent<AudioListener>();
+            activeListener = tempListener;
+            activeListener.enabled = true;
         }
     }
 
