@@ -131,15 +131,15 @@ public class rcBuyCars_ChampionshipBtnManager_V2 : rcRTMCarouselManager
             
           }
           
-          // Appends the classic button only while the carousel holds exactly NUM_CHAMPIONSHIPS
-          // items, so it is added at most once.
+          // Inserts the classic button after the championships (before any offer tab) only while
+          // the carousel holds no classic button yet, so it is added at most once.
           if(rcObjectMgr.playerSettings.IsChampionshipUnlocked(rtmChampionships.NUM_CHAMPIONSHIPS) &&
-             m_Carousel.m_CarouselItems.Length == rtmChampionships.NUM_CHAMPIONSHIPS)
+             m_Carousel.m_CarouselItems.Length == rtmChampionships.NUM_CHAMPIONSHIPS + (m_hasAddedOfferTab ? 1 : 0))
           {
-            rcRTMCarouselItem2[] champBtns = new rcRTMCarouselItem2[rtmChampionships.NUM_CHAMPIONSHIPS + 1];
-            for(int ii=0; ii<rtmChampionships.NUM_CHAMPIONSHIPS ;++ii)
+            rcRTMCarouselItem2[] champBtns = new rcRTMCarouselItem2[m_Carousel.m_CarouselItems.Length + 1];
+            for(int ii=0; ii<m_Carousel.m_CarouselItems.Length ;++ii)
             {
-              champBtns[ii] = m_Carousel.m_CarouselItems[ii];
+              champBtns[ii < rtmChampionships.NUM_CHAMPIONSHIPS ? ii : ii + 1] = m_Carousel.m_CarouselItems[ii];
             }
             
             m_ClassicChampBtn.gameObject.SetActive(true);
