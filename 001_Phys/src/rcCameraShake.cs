@@ -55,7 +55,7 @@ public class rcCameraShake : MonoBehaviour
 				}
 
 				float amplitude = 1f;
-				if (relaxWithTime) {
+				if (relaxWithTime && !float.IsPositiveInfinity (globalShakeDuration)) {
 					// Fades linearly from 1 to 0 over the timeout; e.g. 1 s into a 2 s shake the
 					// amplitude is 0.5.
 					amplitude = globalShakeTimer / globalShakeDuration;
