@@ -87,7 +87,7 @@ public class rcCornerOvertakeSteeringWheel : rcMonoBehaviourManual {
 			// across the bottom.
 			if((euler.z > 90 && euler.z < 180 && dirDot < 0)||
 			   (euler.z < 270 && euler.z > 180 && dirDot > 0)) {
-				dirDot = euler.z;
+				dirDot = Mathf.DeltaAngle(0.0f, euler.z);
 			}
 			
 			euler.z = dirDot;
