@@ -558,6 +558,7 @@ public class rcDebug
 		/////////////////////////////////////////////////////////////
 		// 3d wireline with z test OFF
 		{
+			rcGL.Begin(false, false);
 			rcGL.SetMaterialSolidColorZTestOff();
 			
 			DrawWireframe3D(lines_Wireframe3D[1], cubes_Wireframe3D[1], circles_Wireframe3D[1], spheres_Wireframe3D[1]);
@@ -577,6 +578,7 @@ public class rcDebug
 		/////////////////////////////////////////////////////////////
 		// 3d solid with z test OFF
 		{
+			rcGL.Begin(false, false);
 			rcGL.SetMaterialSolidColorZTestOff();
 			
 			DrawFilled3D(cubes_Filled3D[1], circles_Filled3D[1], spheres_Filled3D[1]);
