@@ -177,12 +177,13 @@ public class rcDynamicEnvMap : MonoBehaviour {
             if (m_FaceDP == 0)
             {
                 m_CameraDualParaboloid.targetTexture = m_DualParaboloidRt1;
+                m_CameraDualParaboloid.transform.forward = cameraForward;
             }
             else
             {
                 m_CameraDualParaboloid.targetTexture = m_DualParaboloidRt2;
-                // The second hemisphere renders looking backwards, and forward is restored after
-                // the loop, so face 0 always uses the original direction.
+                // The second hemisphere renders looking backwards, face 0 sets the original
+                // direction, and forward is restored after the loop.
                 m_CameraDualParaboloid.transform.forward = -cameraForward;
             }
             m_CameraDualParaboloid.Render();
