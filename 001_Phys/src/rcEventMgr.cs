@@ -536,6 +536,11 @@ public class rcEventMgr : MonoBehaviour
             return true;
         }
 
+        if ( canStartSpecificActionList.Contains( actionListName ) )
+        {
+            return true;
+        }
+
         return false;
     }
 
