@@ -67,9 +67,9 @@ public class rcFacebookActionAcceptChallenge : rcFacebookAction
 		if ( !isError ) {
 			waitingForChallengeResultResponse = true;
 
-			// Placeholder 4 is the API version prefix, giving
+			// Placeholder 3 is the API version prefix, giving
 			// {version}/me/ns:action/object?limit=5000.
-			var url = string.Format("{4}/me/{0}:{1}/{2}?limit=5000", appNamespace, challengeEndActionName, challengeResultObjectName, facebookManager.facebookGraphApiVersion );
+			var url = string.Format("{3}/me/{0}:{1}/{2}?limit=5000", appNamespace, challengeEndActionName, challengeResultObjectName, facebookManager.facebookGraphApiVersion );
 			if (verbose) {
 			}
 			Facebook.instance.graphRequest( url, HTTPVerb.GET, null, challengeResultHandler );
