@@ -50,7 +50,7 @@ public class rcFacebookActionGetChallengeResults : rcFacebookAction
 			challengeResultIds.Clear();
 			
 			// Get all challenge response actions...
-			string senderString = (poster == facebookManager.Me ? "me" : String.Format( "/{0}", poster.id ) );
+			string senderString = (poster == facebookManager.Me ? "me" : String.Format( "{0}", poster.id ) );
 			
 			// find out id's of the challenge ends, to request later
 			string url = String.Format( "{3}/{0}/{1}:{2}", senderString, appNamespace, challengeEndActionName, facebookManager.facebookGraphApiVersion );
