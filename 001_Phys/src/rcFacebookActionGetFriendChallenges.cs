@@ -88,6 +88,7 @@ public class rcFacebookActionGetFriendChallenges : rcFacebookAction
 					if (waitingForChallengeResponse)
 					{
 						isError = true;
+						break;
 					}
 				}
 			}
@@ -119,6 +120,10 @@ public class rcFacebookActionGetFriendChallenges : rcFacebookAction
 	/// </summary>
 	protected void challengeHandler(string error, object result)
 	{
+		if (hasFinished)
+		{
+			return;
+		}
 		if (error != null)
 		{
 			waitingForChallengeResponse = false;
