@@ -75,6 +75,10 @@ public class rcFacebookActionGetMyInfo : rcFacebookAction
 			}
 		}
 		
+		if (isError)
+		{
+			didSucceed = false;
+		}
 		hasFinished = true;
 	}
 	
