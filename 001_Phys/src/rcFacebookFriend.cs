@@ -102,7 +102,7 @@ public class rcFacebookFriend
 	
 	public void EndChallengeResultNotificationsGet()
 	{
-		challengeResultNotifications = tempChallengeResultNotifications;
+		challengeResultNotifications = new List<rcChallengeResultNotification>(tempChallengeResultNotifications);
 	}
 	
 	public List<rcChallengeResultNotification> ChallengeResultNotifications
