@@ -495,7 +495,7 @@ public class rcFacebookManager : MonoBehaviour
 		doingRefresh = true;
 		yield return null;
 
-		while( actionInProgress != null)
+		while( actionInProgress != null && !actionInProgress.HasFinished)
 		{
 			yield return null;	// Don't start a refresh whilst another action is in progress
 		}
