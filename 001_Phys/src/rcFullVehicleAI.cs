@@ -392,7 +392,7 @@ public class rcFullVehicleAI : rcIVehicleAI
                     }
                     else
                     {
-                        applyBrakingLockup = (speed * 3.6f) > zCarInput.InputPileUpAvoid.ai.doBrakingLockupUntilKPH;
+                        applyBrakingLockup = (rb.velocity.magnitude * 3.6f) > zCarInput.InputPileUpAvoid.ai.doBrakingLockupUntilKPH;
                     }
 
                     if (applyBrakingLockup)
