@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using FuseMisc;
 using UnityEngine;
 
@@ -533,8 +534,8 @@ public class rcFuseManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Same rules as GetConfigValueIntList. float.TryParse uses the current culture's decimal
-	/// separator.
+	/// Same rules as GetConfigValueIntList. Values use a dot as the decimal separator, whatever
+	/// the device's culture.
 	/// </summary>
 	private List<float> GetConfigValueFloatList(string valueKey, char[] listSeperator, int numExpectedValues, List<float> defaultValue)
 	{
@@ -554,7 +555,7 @@ public class rcFuseManager : MonoBehaviour
 		{
 			string s = array2[i];
 			float item;
-			if (!float.TryParse(s, out item))
+			if (!float.TryParse(s, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out item))
 			{
 				return defaultValue;
 			}
@@ -594,7 +595,7 @@ public class rcFuseManager : MonoBehaviour
 	{
 		string gameConfigurationValue = FuseSDK.GetGameConfigurationValue(valueKey);
 		float result;
-		bool flag = float.TryParse(gameConfigurationValue, out result);
+		bool flag = float.TryParse(gameConfigurationValue, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out result);
 		if (!flag)
 		{
 			return defaultValue;
