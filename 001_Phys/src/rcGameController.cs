@@ -1118,8 +1118,11 @@ public class rcGameController : MonoBehaviour
         if (wantedMode == null)
         {
             wantedMode = modes[(int)zMode];
-            wantedMode.Reset();
-            wantedIsNew = true;
+            if (wantedMode != null)
+            {
+                wantedMode.Reset();
+                wantedIsNew = true;
+            }
         }
 
         if (wantedMode)
