@@ -37,9 +37,9 @@ public class rcGoRaceBtnAction_ChampSelect : rcBaseGoRaceBtnAction
 			
             // Set when any other championship has moved past race 1, so the prompt appears only
             // while another event is in progress.
-            for (int champID = 0; champID < rtmChampionships.NUM_CHAMPIONSHIPS; champID++) {
+            for (int champID = 1; champID <= rtmChampionships.NUM_CHAMPIONSHIPS; champID++) {
                 if (champID != (int)m_ChampionshipToStart) {
-                    if (rcObjectMgr.playerSettings.carChampionships[(champID + 1)].RaceNumber != 1){
+                    if (rcObjectMgr.playerSettings.carChampionships[champID].RaceNumber != 1){
 						hasAnyAlreadyStartedChamps = true;
 						break;
 					}
