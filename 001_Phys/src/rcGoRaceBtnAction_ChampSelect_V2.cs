@@ -23,9 +23,9 @@ public class rcGoRaceBtnAction_ChampSelect_V2 : rcGoRaceBtnAction_ChampSelect
 			// progressed past race 1.
 			bool flag = rcObjectMgr.playerSettings.carChampionships[(int)this.m_ChampionshipToStart].RaceNumber == 1;
 			bool flag2 = false;
-			for (int i = 0; i < rtmChampionships.NUM_CHAMPIONSHIPS; i++)
+			for (int i = 1; i <= rtmChampionships.NUM_CHAMPIONSHIPS; i++)
 			{
-				if (i != (int)this.m_ChampionshipToStart && rcObjectMgr.playerSettings.carChampionships[i + 1].RaceNumber != 1)
+				if (i != (int)this.m_ChampionshipToStart && rcObjectMgr.playerSettings.carChampionships[i].RaceNumber != 1)
 				{
 					flag2 = true;
 					break;
