@@ -113,7 +113,10 @@ public class rcGoRace_BaseSetter_Champs_V2 : rcGoRace_BaseCarouselUISetter
 		{
 			this.m_Common.m_leftTitleNew.color = this.m_primaryColour;
 			this.m_Common.m_rightTitleNew.color = this.m_primaryColour;
-			((rcGoRace_CommonState_V2)this.m_Common).m_tabRight.gameObject.SetActive(false);
+			if (((rcGoRace_CommonState_V2)this.m_Common).m_tabRight != null)
+			{
+				((rcGoRace_CommonState_V2)this.m_Common).m_tabRight.gameObject.SetActive(false);
+			}
 		}
 	}
 
