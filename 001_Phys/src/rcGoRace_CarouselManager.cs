@@ -451,6 +451,7 @@ public class rcGoRace_CarouselManager : rcMonoBehaviourManual {
         {
             yield return StartCoroutine(OutlineAnimation(zCarousel));
             while (!stage2Finished) { yield return null; }
+            while (transitioning) { yield return null; }
             stage2Started = false;
             ButtonCheck();
         }
@@ -670,10 +671,10 @@ public class rcGoRace_CarouselManager : rcMonoBehaviourManual {
             Camera NGUICamera = m_GoRaceScreen.m_3DNGUICameras.transform.GetChild(0).GetComponent<Camera>();
             if (!stage2Started)
             {
-                // WorldToScreenPoint returns pixel coordinates, so stage 2 starts on the first
-                // frame the central item's screen y falls outside the range 0 to 1. It runs only
+                // WorldToViewportPoint returns coordinates from 0 to 1, so stage 2 starts on the first
+                // frame the central item's viewport y falls outside the range 0 to 1. It runs only
                 // once, because stage2Started is set.
-                if (NGUICamera.WorldToScreenPoint(centralObject.transform.position).y < 0 || NGUICamera.WorldToScreenPoint(centralObject.transform.position).y > 1)
+                if (NGUICamera.WorldToViewportPoint(centralObject.transform.position).y < 0 || NGUICamera.WorldToViewportPoint(centralObject.transform.position).y > 1)
                 {
                     // The state is set directly so the main carousel stays active while its items
                     // finish sliding off.
