@@ -152,7 +152,7 @@ public class rcGoRace_Event_Information_ZalneRen : rcGoRace_BaseSetter_Champs_V2
         // Format is minutes:seconds:milliseconds. Minutes is only the 0–59 part, and milliseconds
         // can fill three digits: 83456 ms gives 01:23:456.
         TimeSpan ts1 = TimeSpan.FromMilliseconds(rcObjectMgr.playerSettings.zalneRenFastestLapTargetTimeMS);
-        string timeString = string.Format("{0:D2}:{1:D2}:{2:D2}", ts1.Minutes, ts1.Seconds, ts1.Milliseconds);
+        string timeString = string.Format("{0:D2}:{1:D2}:{2:D3}", ts1.Minutes, ts1.Seconds, ts1.Milliseconds);
         m_1stPlaceUnlockTitle.text = Localization.Get("ZALNEREN_INFO_BEAT") + " " + timeString;
         // Once the reward has been claimed, a not-applicable text replaces the gold icon and
         // amount.
@@ -177,7 +177,7 @@ public class rcGoRace_Event_Information_ZalneRen : rcGoRace_BaseSetter_Champs_V2
         if (rcObjectMgr.playerSettings.bestFastestLapTimeMS > 0)
         {
             TimeSpan ts2 = TimeSpan.FromMilliseconds(rcObjectMgr.playerSettings.bestFastestLapTimeMS);
-            string tsString = string.Format("{0:D2}:{1:D2}:{2:D2}", ts2.Minutes, ts2.Seconds, ts2.Milliseconds);
+            string tsString = string.Format("{0:D2}:{1:D2}:{2:D3}", ts2.Minutes, ts2.Seconds, ts2.Milliseconds);
             m_PreviousFormContent.text = tsString;
         }
         else
@@ -222,7 +222,7 @@ public class rcGoRace_Event_Information_ZalneRen : rcGoRace_BaseSetter_Champs_V2
         if (rcObjectMgr.playerSettings.bestGatesTimeMS != 0)
         {
             TimeSpan ts = TimeSpan.FromMilliseconds(rcObjectMgr.playerSettings.bestGatesTimeMS);
-            string tsString = string.Format("{0:D2}:{1:D2}:{2:D2}", ts.Minutes, ts.Seconds, ts.Milliseconds);
+            string tsString = string.Format("{0:D2}:{1:D2}:{2:D3}", ts.Minutes, ts.Seconds, ts.Milliseconds);
             m_PreviousFormContent.text = tsString;
         }
         else
