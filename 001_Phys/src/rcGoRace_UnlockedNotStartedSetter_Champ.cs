@@ -49,10 +49,10 @@ public class rcGoRace_UnlockedNotStartedSetter_Champ : rcGoRace_BaseSetter_Champ
 			}
 			else
 			{	
-				// With no next championship, the start text is cleared along with the
+				// With no next championship, the unlocks text is cleared along with the
 				// next-championship text.
 				m_UnlocksAtPosLabel.text = string.Empty;
-				m_StartLabel.text = string.Empty;
+				m_UnlocksLabel.text = string.Empty;
 				m_NextChampLabel.text = string.Empty;
 			}
 		}
