@@ -27,7 +27,7 @@ public class rcGradientResizer : MonoBehaviour {
 		Transform glow = transform.Find("button_glow");
 		if(glow)
 		{
-			glow.localScale = new Vector3(scaleAmount * glow.localScale.x, 0, 1);
+			glow.localScale = new Vector3(scaleAmount * glow.localScale.x, glow.localScale.y, 1);
 		}
 		
 		m_hasResized = true;
