@@ -132,7 +132,7 @@ public class rcMicroGameCameraBase : rcBodyBase
         // Needs UpdateFirst to have run, because it divides by the aspect ratio. Passing the
         // returned zoom and the same focus distance to UpdateByZoom gives a half-angle tangent of
         // tan(angle/2), where the angle is the one computed here.
-        var m_TargetVerticalFovDeg = zFovDegs * (1.0f / AspectRatioHbyW);
+        var m_TargetVerticalFovDeg = 2.0f * Mathf.Atan(Mathf.Tan(zFovDegs * 0.5f * Mathf.Deg2Rad) / AspectRatioHbyW) * Mathf.Rad2Deg;
         var verticalHalfDisplayAngle = Mathf.Tan(((m_TargetVerticalFovDeg * 0.5f) * Mathf.Deg2Rad)) * 1.0f;
         var verticalDisplayHeight = verticalHalfDisplayAngle * m_NearZ * zFocusDistance;
         var zoom = m_BaseHeight * (1.0f / verticalDisplayHeight);
