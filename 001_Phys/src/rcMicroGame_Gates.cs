@@ -719,7 +719,7 @@ public class rcMicroGame_Gates : rcModeBaseVehicles
     {
         // The opponent starts after c_pauseBeforGameStart seconds of game time, or earlier if the
         // start camera finishes first.
-        if (!m_canAIStart && GetGameTime() > c_pauseBeforGameStart)
+        if (!m_hasAiStarted && (m_canAIStart || GetGameTime() > c_pauseBeforGameStart))
         {
             m_canAIStart = true;
             m_isRunningStartSequence = true;
