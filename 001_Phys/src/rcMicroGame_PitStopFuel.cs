@@ -981,7 +981,7 @@ public class rcMicroGame_PitStopFuel : rcModeBaseVehicles
                 // The same 3-row window rule as initialiseLeaderboard, now centred on the new
                 // position.
                 int startIndex = newPlayerPos <= (3 - 1) ? 0 : newPlayerPos - 2;
-                int endIndex = newPlayerPos <= (3 - 1) ? 3 : newPlayerPos + 1;
+                int endIndex = newPlayerPos <= (3 - 1) ? Mathf.Min(3, m_leaderboardElements.Count) : newPlayerPos + 1;
 
                 bool moveFriendStandings = false;
 
@@ -1519,7 +1519,7 @@ public class rcMicroGame_PitStopFuel : rcModeBaseVehicles
 
             long intTotalTime = (long)totalTime;
 
-            if (rcObjectMgr.playerSettings.bestFuelTime == 0 || rcObjectMgr.playerSettings.bestFuelTime > intTotalTime)
+            if (m_currentFuelAmount > 0 && (rcObjectMgr.playerSettings.bestFuelTime == 0 || rcObjectMgr.playerSettings.bestFuelTime > intTotalTime))
             {
                 rcObjectMgr.playerSettings.bestFuelTime = intTotalTime;
                 ProfileManager.Instance().Save(false);
