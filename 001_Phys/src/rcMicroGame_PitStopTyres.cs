@@ -1345,7 +1345,7 @@ public class rcMicroGame_PitStopTyres : rcModeBaseVehicles
             {
                 // Rebuilds a window of up to 3 rows around the player's new index.
                 int startIndex = newPlayerPos <= 2 ? 0 : newPlayerPos - 2;
-                int endIndex = newPlayerPos <= 2 ? 3 : newPlayerPos + 1;
+                int endIndex = newPlayerPos <= 2 ? m_leaderboardElements.Count : newPlayerPos + 1;
                 bool moveFriendStandings = false;
                 for (int i = startIndex; i < endIndex; i++)
                 {
