@@ -301,7 +301,7 @@ public class rcMicroGame_SlipStream : rcModeBaseVehicles
         {
             if (m_gameOver == false)
             {
-                if (GetGameTime() > rcMicroGameTweaks.slipStream_GameTime && !gameController.EditorTweak_MicroGameNoEndGame)
+                if (GetGameTime() > m_maxGameTime && !gameController.EditorTweak_MicroGameNoEndGame)
                 {
                     rcFullVehicleAI m_masterOppVehicleAI = (rcFullVehicleAI)m_Vehicles[1].VehicleAI;
                     bool playerWon = playerFullVehicleAI.CentreTrackTimeM > m_masterOppVehicleAI.CentreTrackTimeM;
