@@ -26,7 +26,7 @@ public class rcMicroGame_TitleAdjuster : rcMonoBehaviourManual
 				// the text wrap downwards instead of growing wider.
 				if (TitleToCheck.localSize.x >= maximumSize)
 				{
-					TitleToCheck.SetDimensions((int)TitleToCheck.localSize.x, (int)maximumSize);
+					TitleToCheck.SetDimensions((int)maximumSize, (int)TitleToCheck.localSize.y);
 					TitleToCheck.overflowMethod = UILabel.Overflow.ResizeHeight;
 				}
 			}
