@@ -48,6 +48,7 @@ public class rcMigrateFromV3ToV4 : rcIPlayerSettingsVersionMigrator
 	private void migrateCoreData()
 	{
 		rcObjectMgr.playerSettings.Stage1DeliveryTimes.Clear();
+		rcObjectMgr.playerSettings.Stage2DeliveryTimes.Clear();
 		
 		for(int i = 0; i < 9; ++i)
 		{
