@@ -814,7 +814,7 @@ public abstract class rcModeBaseVehicles : rcModeBase
 
                             if (backmarkerIndex <= m_raceDayManager.PlayerRacer.CurrentPosition)
                             {
-                                backmarkerIndex = m_raceDayManager.NumRacers;
+                                backmarkerIndex = m_raceDayManager.NumRacers - 1;
                             }
 
                             racer = m_raceDayManager.GetRacer(backmarkerIndex);
