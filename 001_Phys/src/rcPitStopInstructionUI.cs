@@ -133,6 +133,7 @@ public class rcPitStopInstructionUI : MonoBehaviour
 			case FuelStopUIState.Refuel_Tap :
 				hasStartedAnimation = false;
 
+				tapObject.SetActive(true);
 				tapLabel.text = tapString;
 
 				break;
