@@ -247,6 +247,7 @@ public class rcPlayRaceEventList : MonoBehaviour
 			lapNumber.enabled		= false;
 			lapTitle.enabled		= false;
 			avatarTexture.enabled	= false;
+			texture.enabled			= false;
 			background.enabled		= false;
 			
 			isEmpty 	= true;
@@ -290,6 +291,20 @@ public class rcPlayRaceEventList : MonoBehaviour
 			// keeps whatever that flag was set to before.
 			avatarAtlasShader.m_AtlasKey = source.avatarAtlasShader.m_AtlasKey;
             avatarAtlasShader.Initialise();
+			
+			// The staff texture moves with the event, so this slot releases its own (unless it shows the
+			// same staff member) and takes over the source's, which then no longer releases it.
+			if (currentlyLoadedStaffmember != null && currentlyLoadedStaffmember != source.currentlyLoadedStaffmember)
+			{
+				texture.mainTexture = null;
+				rcRTMStaffTextureManager.Instance.ReleaseTexturesForCurrentStaffMember(currentlyLoadedStaffmember.Value);
+			}
+			currentlyLoadedStaffmember = source.currentlyLoadedStaffmember;
+			source.currentlyLoadedStaffmember = null;
+			texture.mainTexture = source.texture.mainTexture;
+			texture.uvRect = source.texture.uvRect;
+			avatarTexture.enabled = !isEmpty && source.avatarTexture.enabled;
+			texture.enabled = !isEmpty && source.texture.enabled;
 			
 			// Color.black is used as an "unset" sentinel, so a background whose real colour is
 			// black would be recaptured every time.
