@@ -128,13 +128,13 @@ public void Initialise(rtmRaceManager _raceManager)
 	public rcPlayRacePositionMarker PositionMarkerOneAhead(rcPlayRacePositionMarker positionMarker)
 	{
 		float currentBarPosition = positionMarker.currentBarPosition;
-		float aheadMarker = 99.9f;
+		float aheadMarker = -99.9f;
 		rcPlayRacePositionMarker result = null;
 		for (int i = 0; i < numberOfRacers; i++)
 		{
-			// The comparison uses a signed difference, so the marker with the lowest bar position
-			// overall wins, and that can be the marker passed in.
-			if (markers[i].currentBarPosition - currentBarPosition < aheadMarker)
+			// A smaller bar position is further ahead. Only markers ahead are considered, and the
+			// nearest of them wins.
+			if (markers[i].currentBarPosition - currentBarPosition < 0f && markers[i].currentBarPosition - currentBarPosition > aheadMarker)
 			{
 				aheadMarker = markers[i].currentBarPosition  - currentBarPosition;
 				result = markers[i];
@@ -146,11 +146,11 @@ public void Initialise(rtmRaceManager _raceManager)
 	public rcPlayRacePositionMarker PositionMarkerOneBehind(rcPlayRacePositionMarker positionMarker)
 	{
 		float currentBarPosition = positionMarker.currentBarPosition;
-		float aheadMarker = -99.9f;
+		float aheadMarker = 99.9f;
 		rcPlayRacePositionMarker result = null;
 		for (int i = 0; i < numberOfRacers; i++)
 		{
-			if (markers[i].currentBarPosition - currentBarPosition > aheadMarker)
+			if (markers[i].currentBarPosition - currentBarPosition > 0f && markers[i].currentBarPosition - currentBarPosition < aheadMarker)
 			{
 				aheadMarker = markers[i].currentBarPosition  - currentBarPosition;
 				result = markers[i];
