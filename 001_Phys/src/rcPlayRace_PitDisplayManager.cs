@@ -192,7 +192,7 @@ public class rcPlayRace_PitDisplayManager
                 }
             }
 
-            yield return null;
+            if (!canDestroyPitInfo) yield return null;
         }
 
         // Removing from the end keeps the lower indices valid. Destroy waits out any remaining
