@@ -168,18 +168,18 @@ public class rcPlayRace_PositionDisplayManager_NEW
     }
 
     /// <summary>
-    /// Scans every marker, including the one passed in, and keeps the one with the smallest
-    /// difference. Returns null only if every difference is 99.9 or more.
+    /// A smaller bar position is further ahead. Only markers ahead are considered, and the nearest
+    /// of them is kept. Returns null when no marker is ahead.
     /// </summary>
     public rcPlayRace_PositionMarker_NEW PositionMarkerOneAhead(rcPlayRace_PositionMarker_NEW zPositionMarker)
     {
         float currPos = zPositionMarker.CurrentBarPosition;
-        float bestDiff = 99.9f;
+        float bestDiff = -99.9f;
         rcPlayRace_PositionMarker_NEW bestMarker = null;
 
         for (int i = 0; i < numberOfRacers; ++i)
         {
-            if (m_Markers[i].CurrentBarPosition - currPos < bestDiff)
+            if (m_Markers[i].CurrentBarPosition - currPos < 0.0f && m_Markers[i].CurrentBarPosition - currPos > bestDiff)
             {
                 bestDiff = m_Markers[i].CurrentBarPosition - currPos;
                 bestMarker = m_Markers[i];
@@ -192,12 +192,12 @@ public class rcPlayRace_PositionDisplayManager_NEW
     public rcPlayRace_PositionMarker_NEW PositionMarkerOneBehind(rcPlayRace_PositionMarker_NEW zPositionMarker)
     {
         float currPos = zPositionMarker.CurrentBarPosition;
-        float bestDiff = -99.9f;
+        float bestDiff = 99.9f;
         rcPlayRace_PositionMarker_NEW bestMarker = null;
 
         for (int i = 0; i < numberOfRacers; ++i)
         {
-            if (m_Markers[i].CurrentBarPosition - currPos > bestDiff)
+            if (m_Markers[i].CurrentBarPosition - currPos > 0.0f && m_Markers[i].CurrentBarPosition - currPos < bestDiff)
             {
                 bestDiff = m_Markers[i].CurrentBarPosition - currPos;
                 bestMarker = m_Markers[i];
