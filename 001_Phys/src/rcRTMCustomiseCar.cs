@@ -177,7 +177,7 @@ public class rcRTMCustomiseCar : MonoBehaviour
 		{
 			leftArrow.SetActive(showLeft);
 		}
-		bool showRight = (buttons[buttons.Count - 1].normalTexture.color.a <= 0.1f);
+		bool showRight = (buttons[buttons.Count - 1].normalTexture.color.a <= fullFadeAlpha);
 		if (rightArrow.activeInHierarchy != showRight)
 		{
 			rightArrow.SetActive(showRight);
