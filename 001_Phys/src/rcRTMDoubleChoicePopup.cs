@@ -286,7 +286,7 @@ public class rcRTMDoubleChoicePopup : rcRTMPopupBase
 			rtmSponsor sponsor	= rtmGameData.Instance.user.userTeam.Sponsor;
 			fromLeftValue 					= sponsor.GetActiveLevelAsPercentage();
 			toLeftValue 					= sponsor.GetActiveLevelAsPercentage((int) resultLeft);
-			SetCelebrationTexture(m_LeftMemberTexture, rcRTMStaffTextureManager.StaffMember.Sponsor, 1 + leftDirection , rtmGameData.Instance.user.userTeam.Sponsor.ID, 0,  true,rcRTMPopupBase.ReverseStyle.ForceStandard,true,false);
+			SetCelebrationTexture(m_LeftSponsorTexture, rcRTMStaffTextureManager.StaffMember.Sponsor, 1 + leftDirection , rtmGameData.Instance.user.userTeam.Sponsor.ID, 0,  true,rcRTMPopupBase.ReverseStyle.ForceStandard,true,false);
 		}
 
         if (m_PersonRight.ToLower().Equals("driver"))
