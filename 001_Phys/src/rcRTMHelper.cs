@@ -71,7 +71,7 @@ public class rcRTMHelper{
         DateTime start = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 
         // The cast drops the fractional part, so the result is whole seconds.
-        return (long)(System.DateTime.Now - start).TotalSeconds;
+        return (long)(System.DateTime.UtcNow - start).TotalSeconds;
 
     }
     /// <summary>
