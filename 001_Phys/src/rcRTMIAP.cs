@@ -67,13 +67,15 @@ public class rcRTMIAP : MonoBehaviour
 
 	
 	/// <summary>
-	/// The overlay starts hidden. Strings are cached here unless ActivateOverlay has already cached
-	/// them.
+	/// The overlay starts hidden unless ActivateOverlay has already opened it. Strings are cached
+	/// here unless ActivateOverlay has already cached them.
 	/// </summary>
 	private void Start()
 	{
-		isActive = false;
-		container.SetActive(false);
+		if (!isActive)
+		{
+			container.SetActive(false);
+		}
 		
 		if (!m_hasCachedStrings)
 		{
