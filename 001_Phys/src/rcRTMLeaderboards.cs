@@ -244,6 +244,10 @@ public class rcRTMLeaderboards : MonoBehaviour
 					break;
 				}
 			}
+			if (!friendsList.Contains(me))
+			{
+				friendsList.Add(me);
+			}
 		}
 		
 		m_leaderboardElements = new List<rcLeaderboardsSVButton>();
