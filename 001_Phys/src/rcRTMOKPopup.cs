@@ -64,10 +64,11 @@ public class rcRTMOKPopup : rcRTMPopupBase {
                     rcObjectMgr.googleAnalyticsManager.LogEvent ("PopUpWindow", "ContinueButton_Clicked", "GeneralOKPopUp_" + m_originalTitle, 0);
                 }
 
-                OKButtonPressed.Invoke();
-                // Cleared after invoking, so a second press does nothing. A callback that sets
-                // this popup up again loses its new callback here.
+                PopupButtonPressed pressed = OKButtonPressed;
+                // Cleared before invoking, so a second press does nothing. A callback that sets
+                // this popup up again keeps its new callback.
                 OKButtonPressed = null;
+                pressed.Invoke();
             }
         }
     }
