@@ -277,7 +277,7 @@ public abstract class rcRTMPopupBase {
                 Progress = Mathf.Clamp01(Progress - zDT * inverse);
                 // The exact comparison holds because Clamp01 returns exactly 0 at the bottom.
                 if (Progress == 0.0f) {
-                    if (popupCommonRoot != null) {
+                    if (CommonPanel != null) {
                         popupCommonRoot.gameObject.SetActive(false);
                     }
 
