@@ -84,11 +84,11 @@ public class rcRTMServicePopup : rcRTMPopupBase
 
         if (cancelButtonTimer.activeSelf)
         {
-            // The threshold passed on is 0.25, or 0.55 on Speedway tracks.
+            // The threshold passed on is 0.25, or 0.3 on Speedway tracks.
             float stopAt = 0.25f;
             if (rtmGameData.Instance.ActiveChampionship.ChampionshipTrack == rcTrackFactory.eTrackType.Speedway)
             {
-                stopAt = 0.55f;
+                stopAt = 0.3f;
             }
 
             float secondsUntilStaminaReachesZero = rcObjectMgr.gameController.TimeUntilStaminaFullWithPercent(stopAt);
