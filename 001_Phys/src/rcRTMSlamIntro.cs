@@ -22,6 +22,7 @@ public class rcRTMSlamIntro : MonoBehaviour
 	private Vector3 m_mainTextInitialScale;
 	private Vector3 m_mainTextInitialPos;
 	private Vector3 m_bottomBarInitialPos;
+	private Vector3 m_containerInitialLocalPos;
 	
 	// Debug
 	public float Dbg_MainTextEnterTime 			= 1.5f;
@@ -32,12 +33,13 @@ public class rcRTMSlamIntro : MonoBehaviour
 	
 	public void AwakeManual(Camera zUICamera)
 	{
-		// Kept so InitaliseAnim can put the label and bar back before a replay. Call this before
-		// InitaliseAnim.
+		// Kept so InitaliseAnim can put the label, bar and container back before a replay. Call
+		// this before InitaliseAnim.
 		m_mainTextInitialScale			= m_MainLabel.transform.localScale;
 		m_mainTextInitialPos			= m_MainLabel.transform.position;
 		
 		m_bottomBarInitialPos			= m_IntroBottomBar.transform.position;
+		m_containerInitialLocalPos		= m_IntroAnimContainer.transform.localPosition;
 		
 		m_BackgroundQuad.Initialise			(zUICamera);
 	}
@@ -54,6 +56,7 @@ public class rcRTMSlamIntro : MonoBehaviour
 		m_MainLabel.transform.position			= m_mainTextInitialPos;
 		
 		m_IntroBottomBar.transform.position		= m_bottomBarInitialPos;
+		m_IntroAnimContainer.transform.localPosition	= m_containerInitialLocalPos;
 		
 		m_MainLabel.text 						= zText;
 		
