@@ -106,11 +106,17 @@ public class rcRTMSpritePulse : MonoBehaviour
 	
 	void OnDisable()
 	{
+		bool wasActive = m_isActive;
 		m_isActive = false;
 		m_sprite.transform.localScale = m_spriteOrigScale;
 		if( m_handSprite != null )
 		{        	
 			m_handSprite.transform.localScale = Vector3.one;
+			// Put back after the sprite's scale, which the hand's world position depends on.
+			if( wasActive )
+			{
+				m_handSprite.transform.position = m_keepSpritePos;
+			}
 		}	
 	}
  }
