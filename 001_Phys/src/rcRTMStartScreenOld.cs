@@ -14,6 +14,7 @@ public class rcRTMStartScreenOld : rcRTMStartScreen
 	public UISlider m_ProgressBar;
 
 	rcVehicleFactory.eCarType m_displayedCar;
+	bool m_teamLoaded;
 
 	/// <summary>
 	/// Static so StartLoading, SetLoadingEnd and EndLoading can drive the bar from anywhere. All
@@ -40,6 +41,7 @@ public class rcRTMStartScreenOld : rcRTMStartScreen
 			if(rcTutorialController.Instance().CurrentTutorialState > rcTutorialController.TutorialState.Start)
 			{
 				loadPlayerTeam();
+				m_teamLoaded = true;
 			}
 			else
 			{
@@ -66,7 +68,11 @@ public class rcRTMStartScreenOld : rcRTMStartScreen
 	{
 		if(m_enabled)
 		{
-			unloadPlayerTeam();
+			if(m_teamLoaded)
+			{
+				unloadPlayerTeam();
+				m_teamLoaded = false;
+			}
 			
 			
 			
