@@ -170,6 +170,7 @@ public class rcRTMWhatsHot : MonoBehaviour
         {
             //Reset
             localX = 0.0f;
+            numElements = 0;
             indexShowing = 0;
             minX = 0.0f;
             scrolling = false;
