@@ -43,7 +43,7 @@ public class rcRTMYesNoPopupData : rcRTMPopupDataBase
     public rcRTMYesNoPopupData(bool special, string zOriginalTitleText, string zMessageKey, string zYesText = "",
         string zNoText = "",     rcRTMStaffTextureManager.StaffMember _member = rcRTMStaffTextureManager.StaffMember.Mechanic,
                                 int _index = 0)
-        : base(false, rcRTMStaffTextureManager.StaffMember.Mechanic, 0,string.Empty,string.Empty)
+        : base(false, _member, _index,string.Empty,string.Empty)
     {
 
         // Takes a localisation key instead of message text. The key is kept so the popup's
