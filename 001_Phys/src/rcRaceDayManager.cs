@@ -354,7 +354,7 @@ public class rcRaceDayManager : rcMonoBehaviourManual {
 			int kickPlayerPosition = m_racers.IndexOf(zRacer);
 			if(kickPlayerPosition != m_racers.Count-1) {
 				m_racers.Remove(zRacer);		
-				m_racers.Insert(m_racers.Count - 1, zRacer);
+				m_racers.Insert(m_racers.Count, zRacer);
 			}	
 			return;
 		}
@@ -406,8 +406,8 @@ public class rcRaceDayManager : rcMonoBehaviourManual {
 			
 			//AI cars who haven't pitted get pitted after finding themselves who are actually who they actualyl were on the grid
 			if(!canPass) {
-				// The racer ahead passes only if it started further back on the grid. For example,
-				// a racer that started at index 5 and sits directly behind one that started at 2
+				// The racer ahead is passed only if it started further back on the grid. For example,
+				// a racer that started at index 2 and sits directly behind one that started at 5
 				// gets 5 - 2 = 3 > 0, so it passes.
 				int wouldbeposition = m_racers[startIndex-1].StartPosition - zRacer.StartPosition;
 				if(wouldbeposition > 0) {
