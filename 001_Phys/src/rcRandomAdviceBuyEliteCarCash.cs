@@ -84,7 +84,7 @@ public class rcRandomAdviceBuyEliteCarCash : rcRandomAdviceBase
     public override void Fire()
     {
         // Fire only records the offer and sets cross data. No screen transition is started here.
-        rcObjectMgr.playerSettings.OfferedCashEliteCarThisChampionship[(int)rtmGameData.Instance.user.currentCar.carType] = true;
+        rcObjectMgr.playerSettings.OfferedCashEliteCarThisChampionship[rtmGameData.Instance.ActiveChampionship.ChampionshipID] = true;
         gameController.AddCrossData("TIER", (int)chosenCar.carType);
         gameController.AddCrossData("BUYCARFORCASH", chosenCar.carID);
         rcObjectMgr.gameController.AddCrossData("ISZALNERENCAR", isZalneRen);
