@@ -173,6 +173,7 @@ public class rcScreen_ChallengeProgress : rcModeBase {
 
             showingNext = false;
             inProgress = false;
+            challengesClaimed = 0;
             commonScreenUI.SetPageTitle(Localization.Get("CHALLENGE_PROGRESS_TITLE"));
             commonScreenUI.SetBottomBar(CommonScreenUI.eBottomBarTypes.None);
             
