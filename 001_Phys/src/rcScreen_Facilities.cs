@@ -304,7 +304,7 @@ public class rcScreen_Facilities : rcModeBase
 			}
 			else if (!m_doneExitWipe)
 			{
-				DoCommonButtons();
+				doCommonButtons();
 				
 				if (thisUI.OnClicks.Contains(rcRTMButton.eButton.BuyCreditsSoft))
 				{
