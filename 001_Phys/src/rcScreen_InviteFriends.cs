@@ -211,6 +211,8 @@ public class rcScreen_InviteFriends : rcModeBase
 	/// </summary>
 	void AlertButtonClicked( string button )
 	{
+		EtceteraAndroidManager.alertButtonClickedEvent -= AlertButtonClicked;
+		EtceteraAndroidManager.alertCancelledEvent -= AlertCancelled;
 		BackButton();
 	}
 	
@@ -333,6 +335,8 @@ public class rcScreen_InviteFriends : rcModeBase
 		else
 		{
 			// Routes the alert's buttons to AlertButtonClicked, which closes this screen.
+			EtceteraAndroidManager.alertButtonClickedEvent -= AlertButtonClicked;
+			EtceteraAndroidManager.alertCancelledEvent -= AlertCancelled;
 			EtceteraAndroidManager.alertButtonClickedEvent += AlertButtonClicked;
 			EtceteraAndroidManager.alertCancelledEvent += AlertCancelled;
 			rcObjectMgr.etceteraManager.ShowSystemMessage( Localization.Get("INVITE_FRIEND_TITLE"), Localization.Get("INVITE_FRIENDS_NO_FRIENDS"), new string[]{Localization.Get("BUTTON_OK")} );
