@@ -246,10 +246,6 @@ public class rcScreen_RaceStats : rcModeBase
                         m_hasShownTutorial = true;
                     }
                 }
-                else
-                {
-                    updateAnimation();
-                }
                 updateAnimation();
             }
         }
