@@ -18,6 +18,7 @@ public class rcScreen_Settings : rcModeBase {
   private bool m_isLoggingOutOfFacebook;
   private bool m_isUploadingFile;
   private bool m_hasUploadedAllFiles;
+  private bool m_uploadFailed;
 
   private string m_SETTINGS_TITLE;
   private string m_SETTINGS_CREDITS;
@@ -330,6 +331,7 @@ public class rcScreen_Settings : rcModeBase {
 	private IEnumerator SendSaveFilesAsync()
 	{
 		m_hasUploadedAllFiles = false;
+		m_uploadFailed = false;
 
 		List<string> filenamesToSend = new List<string>();
 		filenamesToSend.AddRange(ProfileManager.MigrationFilenames);
@@ -349,7 +351,7 @@ public class rcScreen_Settings : rcModeBase {
 				yield return null;
 			}
 
-			if (curFilename < 0)
+			if (curFilename < 0 || m_uploadFailed)
 			{
 				m_hasUploadedAllFiles = true;
 			}
@@ -357,12 +359,18 @@ public class rcScreen_Settings : rcModeBase {
 
 		rcObjectMgr.etceteraManager.HideActivity();
 
+		if (m_uploadFailed)
+		{
+			yield break;
+		}
+
 		string[] ok = new string[] { m_SETTINGS_BUTTON_OK };
 		rcObjectMgr.etceteraManager.ShowSystemMessage(m_SETTINGS_UPLOADSAVE_SUCCESS_TITLE, string.Format(m_SETTINGS_UPLOADSAVE_SUCCESS_MESSAGE, SystemInfo.deviceUniqueIdentifier), ok);
 	}
 
 	private void onUploadComplete(bool zSuccess)
 	{
+		m_uploadFailed |= !zSuccess;
 		m_isUploadingFile = false;
 	}
 
