@@ -317,6 +317,8 @@ public class rcScreen_StandingsChampionship : rcModeBase
                     Localization.Get("VIDEO_SKIPPED_TITLE"),   // title
                     Localization.Get("VIDEO_SKIPPED_DESC"),    // message
                     new string[] { Localization.Get("BUTTON_OK") });    // buttons
+
+                ShowButtons();
             }
             else
             {
