@@ -983,7 +983,7 @@ public class rcScreen_TierGarage : rcModeGarage
             {
                 if (rcObjectMgr.playerSettings.userGarage.Contains(zCarList[zI].carID) == false)
                 {
-                    m_selectedVehicleIndex = zI;
+                    m_selectedVehicleIndex = zInitialTotalVehicleNumber + zI;
                     break;
                 }
             }
