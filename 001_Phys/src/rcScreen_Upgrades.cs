@@ -951,16 +951,16 @@ public class rcScreen_Upgrades : rcModeBase
 				// The skip price is 0.4 gold per remaining minute plus one, truncated to an int.
 				// For example, 30 minutes left gives (int)(30 * 0.4 + 1) = 13 gold, and 10 seconds
 				// left gives (int)(0.07 + 1) = 1.
-				this.m_skipCost = (int)(timeSpan.TotalMinutes * (double)this.m_goldPerMinute + 1);
+				int skipCost = (int)(timeSpan.TotalMinutes * (double)this.m_goldPerMinute + 1);
 				// A remaining time slightly below zero can truncate to 0. Forcing 1 keeps a paid
 				// skip from costing nothing, so only isFreeSkip can make it 0.
-				if (this.m_skipCost == 0)
+				if (skipCost == 0)
 				{
-					this.m_skipCost = 1;
+					skipCost = 1;
 				}
 				if (deliveryInfoForUpgrade.isFreeSkip)
 				{
-					this.m_skipCost = 0;
+					skipCost = 0;
 				}
 				zBtn.m_DeliveryTimeLabel.text = str;
 				zBtn.m_InTransitLabel.gameObject.SetActive(true);
@@ -968,6 +968,7 @@ public class rcScreen_Upgrades : rcModeBase
 				if (this.m_selectedUpgradeData != null && this.m_selectedUpgradeData.UpgradeID == zUpgrade.UpgradeID)
 				{
 					zWaitingDelivery = true;
+					this.m_skipCost = skipCost;
 					this.m_deliveryDescriptionTimeLabel.text = str;
 					this.m_deliveryCostLabel.text = (deliveryInfoForUpgrade.isFreeSkip ? this.m_localisedFree : this.m_skipCost.ToString());
 				}
