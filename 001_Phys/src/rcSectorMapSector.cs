@@ -142,7 +142,7 @@ public class rcSectorMapSector : MonoBehaviour
 
 	public void GetEdgeLS( int zEdgeIndex, out Vector3 zStart, out Vector3 zEnd ) {
 		zStart	= points[zEdgeIndex].transform.position;
-		zEnd	= points[((zEdgeIndex+1) % 4 )].transform.position;
+		zEnd	= points[((zEdgeIndex+1) % numEdges )].transform.position;
 	}
 	// Faster. only check if its in, not where it is
 	Vector3[]	inLSEdges	= new Vector3[3];
