@@ -60,10 +60,12 @@ public class rcSimpleVehicleAI : rcIVehicleAI
 	//--------------------------------------------------------------------------------------------------
 	public			void							SetNewTargetSpeedKPH							(float zSpeedKPH, bool zResetGameTime = true, float zSpeedChangeDuration = -1.0f)
 	{
+		float	curSpeedKPH			= Mathf.Lerp( m_input.m_InitialSpeedKPH, m_input.m_TargetSpeedKPH, Mathf.Clamp01(m_gameTime / m_input.m_SpeedChangeDuration) );
 		m_input.m_TargetSpeedKPH	= zSpeedKPH;
 
 		if (zResetGameTime)
 		{
+			m_input.m_InitialSpeedKPH	= curSpeedKPH;
 			m_gameTime = 0.0f;
 		}
 
