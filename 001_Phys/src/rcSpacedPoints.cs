@@ -218,6 +218,10 @@ public class rcSpacedPoints : rcMonoBehaviourManual
 			Vector3 n = tan.normalized;
 			zSpline._dataPoints_Tangent[i] = n;
 		}
+		if (zSpline.numDataPoints > 1)
+		{
+			zSpline._dataPoints_Tangent[zSpline.numDataPoints - 1] = zSpline._dataPoints_Tangent[zSpline.numDataPoints - 2];
+		}
 
 		// set up colours
 		float colourStrength = 0.5f;
