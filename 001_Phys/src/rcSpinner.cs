@@ -53,6 +53,11 @@ public abstract class rcSpinner : MonoBehaviour
         // Stopped coroutines never reach their decrement, so the counter is reset here by hand.
         StopAllCoroutines();
         m_numberItemsSpinning = 0;
+        if (m_spinnerObjects != null)
+        {
+            for (int i = 0; i < m_spinnerObjects.Count; i++)
+                m_spinnerObjects[i].IsSpinning = false;
+        }
     }
 
 
