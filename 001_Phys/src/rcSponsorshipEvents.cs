@@ -84,7 +84,7 @@ public class rcSponsorshipEvents : MonoBehaviour
 
 		public int playerStartingPosition = 15;
 		/// <summary>
-		/// A negative value means none. ToFacebookString and ToString leave it out.
+		/// A negative value means none. ToString leaves it out.
 		/// </summary>
 		public int challengerFinishPos = -1;  //Zero based finishing position value!
 		public int numberOfRacers = 20;
@@ -205,7 +205,7 @@ public class rcSponsorshipEvents : MonoBehaviour
 			// A missing oneHitKill field deactivates the event and returns before the success
 			// check. No notification is deleted and no prizes are read.
 			success &= SplitBy(cursor, ';', out currentField, out cursor);
-			if (currentField.Length == 0)
+			if (currentField.Length <= 1)
 			{
 				active = false;
 				return;
@@ -296,15 +296,17 @@ public class rcSponsorshipEvents : MonoBehaviour
 		}
 
 		/// <summary>
-		/// splitChar is ignored and the split is always on ';'. first keeps the ';'. Both outputs
-		/// come back empty and false is returned when there is no ';' or the field is empty.
+		/// splitChar is ignored and the split is always on ';'. first keeps the ';'. first comes
+		/// back as ";" alone, last comes back empty and false is returned when there is no ';' or
+		/// the field is empty.
 		/// </summary>
 		private bool SplitBy(string main, char splitChar, out string first, out string last)
 		{
 			int i = main.IndexOf(';');
 			if (i <= 0)
 			{
-				first = last = string.Empty;
+				first = ";";
+				last = string.Empty;
 				return false;
 			}
 			first = main.Substring(0, i + 1);
@@ -313,8 +315,8 @@ public class rcSponsorshipEvents : MonoBehaviour
 		}
 
 		/// <summary>
-		/// This writes the decoder's layout with active always true. challengerFinishPos is written
-		/// only when it is zero or more, and forceCarID is never written.
+		/// This writes the decoder's layout with active always true. challengerFinishPos is always
+		/// written, and forceCarID is never written.
 		/// </summary>
 		public string ToFacebookString()
 		{
@@ -329,7 +331,7 @@ public class rcSponsorshipEvents : MonoBehaviour
 					passFinishPosition + ";" +
 					laps + ";" +
 					rounds + ";" +
-					((challengerFinishPos >= 0) ? challengerFinishPos + ";" : string.Empty) +
+					challengerFinishPos + ";" +
 					(configPlaceMultiplier) + ";" +
 					allowEmpty + ";" +
 					allowBlock + ";" +
