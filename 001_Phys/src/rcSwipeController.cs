@@ -132,6 +132,7 @@ public class rcSwipeController : rcMonoBehaviourManual
     {
         // If there are too many points, the spline is left untouched and false is returned.
         if(curve.pointCount > zSpline.maxDataPoints) return false;
+        if(curve.pointCount < 2) return false;
 
         for(int i = 0; i < curve.pointCount; ++i)
         {
