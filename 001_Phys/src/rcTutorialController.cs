@@ -94,11 +94,11 @@ public class rcTutorialController {
     }
 
     /// <summary>
-    /// The old highlight is switched off first only when one is active and both its bar and ID
-    /// differ from the new ones.
+    /// The old highlight is switched off first only when one is active and its bar or ID
+    /// differs from the new ones.
     /// </summary>
     public void ChangeButtonHighlight(CommonScreenUI.eBottomBarTypes zBarType, int zButtonID) {
-        if(m_currentButtonHighlightID != -1 && zButtonID != m_currentButtonHighlightID && zBarType != m_currentButtonHighlightBar) {
+        if(m_currentButtonHighlightID != -1 && (zButtonID != m_currentButtonHighlightID || zBarType != m_currentButtonHighlightBar)) {
             m_commonScreenUI.DeactivateButtonHighlight(m_currentButtonHighlightBar, m_currentButtonHighlightID, true);
             changeButtonHighlight(zBarType, zButtonID);
         } else {
