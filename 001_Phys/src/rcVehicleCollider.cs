@@ -29,8 +29,8 @@ public class rcVehicleCollider : MonoBehaviour
 	// Allows a vehicle compute collisions with this point.
 	public void Initialise(float zRadiusSquared)
 	{		
-		// The stored squared radius is always 120, so Radius reports about 10.95 world units.
-		m_radiusSquared = 120.0f;
+		// The stored squared radius is the caller's value, so Radius reports its square root.
+		m_radiusSquared = zRadiusSquared;
 	}
 
 	// @NOTE:
