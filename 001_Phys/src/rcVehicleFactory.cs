@@ -616,7 +616,7 @@ public class rcVehicleFactory : MonoBehaviour
 		
 		//Destroy car...
 		
-		Destroy(zVehicleGO);
+		UnityEngine.Object.Destroy(zVehicleGO);
 		
 		//Destroy cloned materials non-main textures...
 		
