@@ -67,7 +67,7 @@ public class rcWhatsHotElementIAPSale : rcWhatsHotElement
 	public override void SetActive(bool active)
 	{
 		// base call
-		base.Init();
+		base.SetActive(active);
 
 		removeButton.gameObject.SetActive(active);
 	}
