@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 
@@ -123,7 +124,7 @@ public class rtmCar {
         // Enum.Parse is case-sensitive and throws on unknown names. A missing column gives "0",
         // which parses as value 0, TUTORIAL.
         carType = (CarTypes)System.Enum.Parse(typeof(CarTypes), type);
-		carWeight = Convert.ToSingle(data.GetValueForKey("weight", "0"));
+		carWeight = Convert.ToSingle(data.GetValueForKey("weight", "0"), CultureInfo.InvariantCulture);
 		carPower = Convert.ToInt32(data.GetValueForKey("power", "0"));
 		carHandling = Convert.ToInt32(data.GetValueForKey("handling", "0"));
 		carEfficiency = Convert.ToInt32(data.GetValueForKey("efficiency", "0"));
@@ -139,7 +140,7 @@ public class rtmCar {
         }
         // Multiplies every Scaled and Max stat. A missing value gives 0, which makes all of those
         // 0.
-        carStatsScale = (float)Convert.ToDouble(data.GetValueForKey("stats_scale", "0"));
+        carStatsScale = (float)Convert.ToDouble(data.GetValueForKey("stats_scale", "0"), CultureInfo.InvariantCulture);
         string cMan = Convert.ToString(data.GetValueForKey("manufacturer", "0"));
         manufacturer = (Manufacturer)System.Enum.Parse(typeof(Manufacturer), cMan);
         string type2 = Convert.ToString(data.GetValueForKey("factory_car_type", "0"));
