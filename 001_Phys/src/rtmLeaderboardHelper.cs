@@ -278,7 +278,8 @@ public class rtmLeaderboardHelper : MonoBehaviour{
 		string originalTitle = "COMP_TITLE";
 		string msg;
 		
-		// The prize and closing date are only filled in while the competition is open.
+		// Once the competition has closed, COMP_CLOSED takes the prize's place; the closing date is
+		// filled in either way.
 		if(rcObjectMgr.playerSettings.IsCompetitionOpen(System.DateTime.Now) )
 		{
 			//still open
@@ -287,7 +288,7 @@ public class rtmLeaderboardHelper : MonoBehaviour{
 		else
 		{
 			//closed
-			msg = string.Format (Localization.Get("COMP_DESC"), Localization.Get("COMP_CLOSED"));	
+			msg = string.Format (Localization.Get("COMP_DESC"), Localization.Get("COMP_CLOSED"), closingDateStr);	
 		}
 
 		rcRTMYesNoPopupData data = new rcRTMYesNoPopupData(originalTitle, msg, 
