@@ -121,7 +121,7 @@ public class rtmSponsorTarget
     {
         int _targetVar = 0;
         if (!targetMinPosition.Equals("-1")) {
-            _targetVar = Convert.ToInt32(targetMinPosition);
+            int.TryParse(targetMinPosition, out _targetVar);
         } else {
             if (targetCrash > -1) {
                 _targetVar = targetCrash;
@@ -151,13 +151,13 @@ public class rtmSponsorTarget
             return false;
         }
         if (!targetMinPosition.Equals("-1")) {
-            if ((targetMinPosition.Equals("start")) && (racer.CurrentPosition <= racer.StartPosition)) {
+            if ((targetMinPosition.Equals("start")) && (racer.CurrentPosition >= racer.StartPosition)) {
                 return false;
             }
             // The racer must reach a lower position number than the target: target 4 passes with 3
             // and fails with 4.
-            int _pos = Convert.ToInt32(targetMinPosition);
-            if (racer.CurrentPosition >= _pos) {
+            int _pos;
+            if (int.TryParse(targetMinPosition, out _pos) && (racer.CurrentPosition >= _pos)) {
                 return false;
             }	
         }
