@@ -400,7 +400,7 @@ public class rtmUser {
     				}
                 }
 
-                if (best_car == null)
+                if (best_car == null && rcObjectMgr.playerSettings.userGarage.Count > 0)
                 {
                     // no other car in the garage from the same type
                     // just grab the first one then!
@@ -622,7 +622,7 @@ public class rtmUser {
 
                 // currentCar returns challengeCar when one is set, so this only matches the
                 // equipped car when no challenge car exists.
-                if (this.currentCar == rtm_car)
+                if (this.currentCar == rtm_car && rcObjectMgr.playerSettings.userGarage.Count > 0)
                 {
                     // select a new car
                     this.userSelectedCarID = rcObjectMgr.playerSettings.userGarage[rcObjectMgr.playerSettings.userGarage.Count - 1];
