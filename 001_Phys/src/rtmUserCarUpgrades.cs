@@ -44,7 +44,6 @@ public class rtmUserCarUpgrades {
     {
 
         int id = this.carID;
-        this.userCarUpgrades.Clear();
         // Set to null so GetUserUpgradesForCar builds a new list instead of clearing the old one.
         this.userCarUpgrades = null;
 
