@@ -31,7 +31,7 @@ public class rcWhatsHotElementCashPlay : rcWhatsHotElement
 	public override void SetActive(bool active)
 	{
 		// base call
-		base.Init();
+		base.SetActive(active);
 
 		removeButton.gameObject.SetActive(active);
 	}

@@ -82,7 +82,7 @@ public class rcWhatsHotElementChampUnlocked : rcWhatsHotElement
 	public override void SetActive(bool active)
 	{
 		// base call
-		base.Init();
+		base.SetActive(active);
 		
 		if(showingButtons)
 		{

@@ -94,7 +94,7 @@ public class rcWhatsHotElementFacebook : rcWhatsHotElement
 	public override void SetActive(bool active)
 	{
 		// base call
-		base.Init();
+		base.SetActive(active);
 
 		removeButton.gameObject.SetActive(active);
 	}

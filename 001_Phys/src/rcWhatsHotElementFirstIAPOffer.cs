@@ -117,7 +117,7 @@ public class rcWhatsHotElementFirstIAPOffer : rcWhatsHotElement
 	public override void SetActive(bool active)
 	{
 		// base call
-		base.Init();
+		base.SetActive(active);
 
 		removeButton.gameObject.SetActive(active);
 	}
