@@ -58,10 +58,10 @@ public class rcGoRace_UnlockedNotStartedSetter : rcGoRace_BaseSetter_Standard
 			}
 			else
 			{
-				// The final tier has no next championship, so its unlock and start texts are
-				// blanked rather than left holding old values.
+				// The final tier has no next championship, so its unlock texts are blanked rather
+				// than left holding old values.
 				m_UnlocksAtPosLabel.text 	= string.Empty;	
-				m_StartLabel.text			= string.Empty;
+				m_UnlocksLabel.text			= string.Empty;
 				m_NextChampLabel.text 		= string.Empty;
 			}
 		}
