@@ -45,7 +45,7 @@ public class rcRandomAdviceCanAffordNormalCar : rcRandomAdviceBase
 
     public override void Fire()
     {
-        rcObjectMgr.playerSettings.OfferedCashEliteCarThisChampionship[(int)rtmGameData.Instance.user.currentCar.carType] = true;
+        rcObjectMgr.playerSettings.OfferedCashEliteCarThisChampionship[rtmGameData.Instance.ActiveChampionship.ChampionshipID] = true;
 
         rcObjectMgr.randomAdviceManager.StartCoroutine(FireWhenTransitionFinished());
     }

@@ -47,8 +47,8 @@ public class rcRandomAdviceCanAffordPremiumCar : rcRandomAdviceBase
 
 	public override void Fire()
 	{
-		// Marks the offer as made for the current car's type before the delayed transition starts.
-		rcObjectMgr.playerSettings.OfferedCashEliteCarThisChampionship[(int)rtmGameData.Instance.user.currentCar.carType] = true;
+		// Marks the offer as made for the active championship before the delayed transition starts.
+		rcObjectMgr.playerSettings.OfferedCashEliteCarThisChampionship[rtmGameData.Instance.ActiveChampionship.ChampionshipID] = true;
 		rcObjectMgr.randomAdviceManager.StartCoroutine(this.FireWhenTransitionFinished());
 	}
 
