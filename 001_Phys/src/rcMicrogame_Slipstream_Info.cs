@@ -190,7 +190,7 @@ public static class rcMicrogame_Slipstream_Info
                     float [] optDist = new float[4];
                     for (int optDistCount = i + 1; optDistCount < i + 5; optDistCount++)
                     {
-                        optDist [optDistCount - i - 1] = System.Convert.ToSingle(man [optDistCount]);
+                        optDist [optDistCount - i - 1] = System.Convert.ToSingle(man [optDistCount], System.Globalization.CultureInfo.InvariantCulture);
                     }
 
                     Resources.UnloadAsset(textAsset);

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml.Serialization;
 
 /// <summary>
@@ -117,9 +118,7 @@ public class rtmGameValues
         {
             raceExperienceReward = Convert.ToInt32(cluster.GetValueForKey("race", "0"));
             champExperienceReward = Convert.ToInt32(cluster.GetValueForKey("champ", "0"));
-            // Convert.ToSingle parses with the current culture, so the decimal separator follows
-            // the device locale.
-            raceExperienceRewardMod = Convert.ToSingle(cluster.GetValueForKey("race_xp_mod", "0"));
+            raceExperienceRewardMod = Convert.ToSingle(cluster.GetValueForKey("race_xp_mod", "0"), CultureInfo.InvariantCulture);
             levelPremiumCashReward = Convert.ToInt32(cluster.GetValueForKey("premium_reward", "0"));
             tutorialRaceExperienceReward = Convert.ToInt32(cluster.GetValueForKey("tutorial_race", "0"));
             tutorialCompleteCash = Convert.ToInt32(cluster.GetValueForKey("tutorial_complete_cash", "0"));
