@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -100,6 +101,51 @@ namespace Game.Tests
 			// An owned car is not lent.
 			user.SetCarIdLoaned(1, 0);
 			Assert.False(rcObjectMgr.playerSettings.IsCarLoaned(1));
+		}
+
+		[Fact]
+		public void TheLoanOfTheOnlyCarEndsWithAnEmptyGarage()
+		{
+			GameBoot.Start();
+			rtmUser user = rtmGameData.Instance.user;
+			Assert.Empty(rcObjectMgr.playerSettings.userGarage);
+			user.SetCarIdLoaned(8, 0);
+
+			user.RemoveLoanedCars();
+			Assert.Empty(rcObjectMgr.playerSettings.loanedCars);
+			Assert.Empty(rcObjectMgr.playerSettings.userGarage);
+		}
+
+		[Fact]
+		public void TheEliteCarCashOfferIsMarkedMadeForTheActiveChampionship()
+		{
+			GameBoot.Start();
+			int stockTrucks = (int)rtmChampionships.Championship.Champ11_OvalStockTrucks;
+			rtmGameData.Instance.SetActiveChampionship(stockTrucks);
+			Assert.NotEqual(stockTrucks, (int)rtmGameData.Instance.user.currentCar.carType);
+			GameObject scene = new GameObject("TheGame");
+			scene.SetActive(false);
+			rcGameController controller = scene.AddComponent<rcGameController>();
+			typeof(rcObjectMgr).GetField("s_GameController", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, controller);
+			rcRandomAdviceBuyEliteCarCash advice = new rcRandomAdviceBuyEliteCarCash();
+			advice.Init(controller, null);
+			typeof(rcRandomAdviceBuyEliteCarCash).GetField("chosenCar", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(advice, rtmGameData.Instance.user.currentCar);
+
+			advice.Fire();
+			Assert.True(rcObjectMgr.playerSettings.OfferedCashEliteCarThisChampionship[stockTrucks]);
+		}
+
+		[Fact]
+		public void TheVehicleFactoryDestroysACarItTracks()
+		{
+			GameBoot.Start();
+			rcVehicleFactory factory = new GameObject("VehicleFactory").AddComponent<rcVehicleFactory>();
+			GameObject car = new GameObject("Car");
+			car.AddComponent<rcVehicleFactoryAssetTracker>();
+
+			factory.Destroy(car);
+			Host.RunFrames(1);
+			Assert.True(car == null);
 		}
 
 		[Fact]

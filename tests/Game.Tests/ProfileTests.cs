@@ -66,6 +66,30 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AFailedSaveLeavesTheNextSaveWorking()
+		{
+			string folder = GameBoot.Start();
+			string profile = ProfileManager.ProfileFilename;
+			File.Delete(profile);
+			Directory.CreateDirectory(profile);
+			try
+			{
+				ProfileManager.Instance().Save();
+				Host.RunFrames(2);
+			}
+			finally
+			{
+				Directory.Delete(profile);
+			}
+			rcObjectMgr.playerSettings.teamName = "Testers";
+			ProfileManager.Instance().Save();
+			Host.RunFrames(2);
+
+			GameBoot.Start(folder);
+			Assert.Equal("Testers", rcObjectMgr.playerSettings.teamName);
+		}
+
+		[Fact]
 		public void ReloadedProfileIsCurrentBackedUpAndNotUpgraded()
 		{
 			string folder = GameBoot.Start();
@@ -84,12 +108,15 @@ namespace Game.Tests
 			ProfileManager.Instance().purseManager.SetPremiumCurrency(7);
 			rcTutorialController.Instance().ForceChangeTutorial(rcTutorialController.TutorialState.SponsorTrialReward);
 			rcObjectMgr.playerSettings.seenPitstopTutorial = false;
+			int zalneRen = (int)rtmCar.CarTypes.ZALNEREN - 1;
+			rcObjectMgr.playerSettings.Stage2DeliveryTimes[zalneRen] = 999;
 			WriteOlderProfile(2);
 
 			GameBoot.Start(folder);
 			Assert.Equal(70, ProfileManager.Instance().purseManager.PlayerPremiumCurrency);
 			Assert.Equal(rcTutorialController.TutorialState.TeamName, rcTutorialController.Instance().CurrentTutorialState);
 			Assert.True(rcObjectMgr.playerSettings.seenPitstopTutorial);
+			Assert.Equal(30 * 60, rcObjectMgr.playerSettings.Stage2DeliveryTimes[zalneRen]);
 
 			GameBoot.Start(folder);
 			Assert.False(rcObjectMgr.playerSettings.NeedToMigrateProfile());

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -110,6 +111,27 @@ namespace Game.Tests
 			Assert.Equal(0.4f, clean - data.GetRaceRating(WithCornerOvertake(PlayerFinishing(5), false, 0, 1, 1), false), 3);
 			Assert.True(data.GetRaceRating(PlayerFinishing(6), false) < data.GetRaceRating(PlayerFinishing(5), false));
 			Assert.Equal(0f, data.GetRaceRating(PlayerFinishing(19), false));
+		}
+
+		[Fact]
+		public void APlayerOutOfServiceDropsToLastPlaceAtTheLapEnd()
+		{
+			GameBoot.Start();
+			rcRaceDayManager race = new GameObject("RaceDay").AddComponent<rcRaceDayManager>();
+			rcRTMPlayerRacer player = PlayerFinishing(1);
+			typeof(rcRTMRacer).GetProperty("KickedOut").SetValue(player, true);
+			List<rcRTMRacer> racers = new List<rcRTMRacer> { new rcRTMAIRacer(0, 1, 1, "A", rcVehicleFactory.eCarType.MAX, 0, "S", new float[3], 3), player };
+			for (int i = 2; i < 4; ++i)
+			{
+				racers.Add(new rcRTMAIRacer(i, 1, i, "B", rcVehicleFactory.eCarType.MAX, 0, "S", new float[3], 3));
+			}
+			BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+			typeof(rcRaceDayManager).GetField("m_racers", flags).SetValue(race, racers);
+			typeof(rcRaceDayManager).GetProperty("PlayerRacer").SetValue(race, player);
+			typeof(rcRaceDayManager).GetProperty("NumRacers").SetValue(race, racers.Count);
+
+			typeof(rcRaceDayManager).GetMethod("updateRacerPositions", flags).Invoke(race, null);
+			Assert.Equal(3, player.CurrentPosition);
 		}
 
 		// Job 31: fastest-lap event allowance and the competition.

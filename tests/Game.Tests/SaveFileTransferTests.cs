@@ -58,13 +58,18 @@ namespace Game.Tests
 		/// <summary>The settings screen's own button handler, on a screen outside the scene, run until its closing message.</summary>
 		private static void Press(string zHandler)
 		{
+			StartHandler(zHandler);
+			RunUntil(() => EtceteraAndroid.IsAlertShowing);
+			EtceteraAndroid.CancelAlert();
+		}
+
+		private static void StartHandler(string zHandler)
+		{
 			rcScreen_Settings screen = new GameObject("Settings").AddComponent<rcScreen_Settings>();
 			BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
 			typeof(rcScreen_Settings).GetMethod("cacheTranslatedStrings", flags).Invoke(screen, null);
 			EtceteraAndroid.CancelAlert();
 			typeof(rcScreen_Settings).GetMethod(zHandler, flags).Invoke(screen, null);
-			RunUntil(() => EtceteraAndroid.IsAlertShowing);
-			EtceteraAndroid.CancelAlert();
 		}
 
 		private static void SaveProfile(long zBestLapMS)
@@ -112,6 +117,11 @@ namespace Game.Tests
 			rcObjectMgr.httpUploader.StartUpload("http://www.savefiles.example/upload_file.php", ProfileManager.ProfileFilename, "Profile1.sav", "application/octet-stream", "http://www.savefiles.example/upload/", (bool zSent) => sent = zSent);
 			RunUntil(() => sent.HasValue);
 			Assert.False(sent.Value);
+
+			// the settings screen's upload stops at the failure and reports no success
+			StartHandler("SendSaveFile");
+			RunUntil(() => !rcEtceteraManager.IsShowingActivity);
+			Assert.False(EtceteraAndroid.IsAlertShowing);
 		}
 	}
 }

@@ -137,6 +137,36 @@ namespace Game.Tests
 			Assert.Empty(ids);
 		}
 
+		[Fact]
+		public void AcceptingAFriendsChallengeFinishesAndSucceeds()
+		{
+			StartFresh();
+			rcFacebookManager facebook = LogIntoFacebook();
+			RunUntil(() => !facebook.IsBusy);
+
+			bool? accepted = null;
+			rcFacebookAction action;
+			facebook.AcceptChallenge(c_FriendId, "900000000000123", delegate(bool zSuccess) { accepted = zSuccess; }, out action);
+			RunUntil(() => accepted.HasValue);
+			Assert.True(accepted.Value);
+		}
+
+		[Fact]
+		public void ARefreshAskedForWhileAnActionRunsStillEnds()
+		{
+			StartFresh();
+			rcFacebookManager facebook = LogIntoFacebook();
+			RunUntil(() => !facebook.IsBusy);
+
+			bool? shared = null;
+			facebook.ShowShareDialog("http://example.invalid/race", "Race", "caption", "won", string.Empty, delegate(bool zSuccess) { shared = zSuccess; });
+			Host.RunFrames(1);
+			Assert.True(facebook.IsBusy);
+			facebook.RefreshData();
+			RunUntil(() => shared.HasValue);
+			RunUntil(() => !facebook.IsBusy);
+		}
+
 		#endregion
 
 		#region Adverts and remote config (job 56)
