@@ -37,7 +37,7 @@ namespace Game.Tests
 			GameBoot.Start(zFolder);
 		}
 
-		// Job 23: unlocking a championship.
+		// Unlocking a championship.
 		[Fact]
 		public void UnlockedChampionshipIsKeptAcrossReload()
 		{
@@ -90,7 +90,7 @@ namespace Game.Tests
 			Assert.False(rcObjectMgr.playerSettings.IsChampionshipUnlocked(3));
 		}
 
-		// Job 24: completing a championship.
+		// Completing a championship.
 		[Fact]
 		public void WinningChampionshipPaysIntoTempPurseUnlocksNextAndRecordsTheWin()
 		{
@@ -195,7 +195,7 @@ namespace Game.Tests
 			Assert.Equal("35,45,16,13", rcObjectMgr.playerSettings.ActiveChampionshipPoints[2]);
 		}
 
-		// Job 25: qualifying.
+		// Qualifying.
 		[Fact]
 		public void QualifyingPlacesTheCarBehindFasterOpponentsOnTheGrid()
 		{

@@ -36,7 +36,7 @@ namespace Game.Tests
 			return DateTime.Now.AddDays(-1).ToString("yyyyMMdd");
 		}
 
-		// Job 28: post-race rewards.
+		// Post-race rewards.
 		[Fact]
 		public void FinishedRaceEarnsCashForThePlaceAndRaceXpHeldUntilCommitted()
 		{
@@ -134,7 +134,7 @@ namespace Game.Tests
 			Assert.Equal(3, player.CurrentPosition);
 		}
 
-		// Job 31: fastest-lap event allowance and the competition.
+		// Fastest-lap event allowance and the competition.
 		[Fact]
 		public void FastestLapAllowanceIsSpentAndStaysSpentAcrossReload()
 		{
@@ -196,7 +196,7 @@ namespace Game.Tests
 			Assert.False(settings.IsCompetitionOpen(new DateTime(2015, 2, 1)));
 		}
 
-		// Job 32: slalom (gate) event allowance.
+		// Slalom (gate) event allowance.
 		[Fact]
 		public void SlalomAllowanceIsSpentAndStaysSpentAcrossReload()
 		{
@@ -237,7 +237,7 @@ namespace Game.Tests
 			Assert.Equal(2, settings.numZalneRenGateEventsRemaining);
 		}
 
-		// Job 33: cash play. The stand-in client answers unpaid unless this test sets it to pay.
+		// Cash play. The stand-in client answers unpaid unless this test sets it to pay.
 		[Fact]
 		public void CashPlayEntryIsCancelledUnlessPaidAndAPaidMatchRunsToItsEnd()
 		{
@@ -278,7 +278,7 @@ namespace Game.Tests
 			}
 		}
 
-		// Job 47: daily challenges and stat counters.
+		// Daily challenges and stat counters.
 		[Fact]
 		public void FirstDailyChallengeIsTheShortRacesWonOneAndItsProgressIsKept()
 		{

@@ -52,7 +52,7 @@ namespace Game.Tests
 			return added;
 		}
 
-		#region Facebook (job 49)
+		#region Facebook
 
 		[Fact]
 		public void FacebookLoginReadsMeAndFriendsPostsTheBestTimeAndIsRemembered()
@@ -169,7 +169,7 @@ namespace Game.Tests
 
 		#endregion
 
-		#region Adverts and remote config (job 56)
+		#region Adverts and remote config
 
 		[Fact]
 		public void RemoteConfigWithNoValuesKeepsTheSettingsResetsUnplayedEventsAndSaves()
@@ -213,7 +213,7 @@ namespace Game.Tests
 
 		#endregion
 
-		#region Analytics (job 57)
+		#region Analytics
 
 		[Fact]
 		public void FunnelEventIsRecordedOncePerProfile()
@@ -261,7 +261,7 @@ namespace Game.Tests
 
 		#endregion
 
-		#region Local notifications (job 58)
+		#region Local notifications
 
 		[Fact]
 		public void NotificationsScheduleTheServiceAndComeBackNotesOnceTheTutorialChampionshipIsDone()
@@ -323,7 +323,7 @@ namespace Game.Tests
 
 		#endregion
 
-		#region Promo codes (job 59)
+		#region Promo codes
 
 		[Fact]
 		public void ValidPromoCodeAwardsGoldOnceEvenAfterARestart()

@@ -7,10 +7,10 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// Mends found by use: the slalom results' flag, remote config from the start, cash play
-	/// results and game services sign-in.
+	/// Screens' own handlers and the start, as the player reaches them: the slalom results' flag,
+	/// remote config from the start, cash play results and game services sign-in.
 	/// </summary>
-	public class MendsTests
+	public class ScreenFlowTests
 	{
 		const BindingFlags c_Instance = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
 
@@ -42,7 +42,7 @@ namespace Game.Tests
 			return screen;
 		}
 
-		// Job 32 and remote config: a slalom challenge played to its results is not refilled.
+		// Slalom results and remote config: a slalom challenge played to its results is not refilled.
 		[Fact]
 		public void SlalomResultsMarkTheChallengePlayedSoRemoteConfigLeavesItsAllowanceSpent()
 		{
@@ -62,7 +62,7 @@ namespace Game.Tests
 			Assert.Equal(0, rcObjectMgr.playerSettings.numZalneRenGateEventsRemaining);
 		}
 
-		// Job 56: the start opens the Fuse session, so remote config arrives: an unplayed slalom
+		// The start opens the Fuse session, so remote config arrives: an unplayed slalom
 		// allowance is refilled to the configured initial number.
 		[Fact]
 		public void NormalStartReceivesRemoteConfigWhichRefillsAnUnplayedSlalomAllowance()
@@ -78,7 +78,7 @@ namespace Game.Tests
 			Assert.Equal(settings.initialZalneRenGateEvents, settings.numZalneRenGateEventsRemaining);
 		}
 
-		// Job 33: the cash play results screen passes no finished callback and goes back to the
+		// The cash play results screen passes no finished callback and goes back to the
 		// main menu when the results menu closes; a won match and a forfeit both get there.
 		[Fact]
 		public void CashPlayResultsGoBackToTheMainMenuAfterAFinishedOrForfeitedMatch()
@@ -104,7 +104,7 @@ namespace Game.Tests
 			Assert.False(cashPlay.GameInProgress);
 		}
 
-		// Jobs 16 and 63: view achievements from Settings signs in and shows them, with no sign-in error.
+		// View achievements from Settings signs in and shows them, with no sign-in error.
 		[Fact]
 		public void ViewAchievementsInSettingsSignsInWithoutTheSignInError()
 		{
