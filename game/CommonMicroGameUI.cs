@@ -165,8 +165,8 @@ public class CommonMicroGameUI : BaseUI
 			}
 			// The darkening follows progress from 0 up to 0.6 alpha, so progress 0.5 gives 0.3.
 			// With zHideMarkDarker it stays at 0.
-			float num = Mathf.Lerp(0f, zHideMarkDarker ? 0f : 0.6f, TapNowPromptControl.Progress);
-			tapPromptMakeDarker.alpha = num;
+			float darkerAlpha = Mathf.Lerp(0f, zHideMarkDarker ? 0f : 0.6f, TapNowPromptControl.Progress);
+			tapPromptMakeDarker.alpha = darkerAlpha;
 		}
 	}
 
@@ -204,12 +204,12 @@ public class CommonMicroGameUI : BaseUI
 	{
 		// Success and Neutral get their own colours. Any other style falls back to the failure
 		// colour.
-		Color color = ((zTextStyle != rcMicrogame_Common_UISettings.TitleTextStyle.Success) ? ((zTextStyle == rcMicrogame_Common_UISettings.TitleTextStyle.Neutral) ? microgameUISettings.m_TitleColourNeutral : microgameUISettings.m_TitleColourFailure) : microgameUISettings.m_TitleColourSuccess);
+		Color messageColour = ((zTextStyle != rcMicrogame_Common_UISettings.TitleTextStyle.Success) ? ((zTextStyle == rcMicrogame_Common_UISettings.TitleTextStyle.Neutral) ? microgameUISettings.m_TitleColourNeutral : microgameUISettings.m_TitleColourFailure) : microgameUISettings.m_TitleColourSuccess);
 		if (title)
 		{
 			microGameMessageTitle.text = message;
-			microGameMessageTitle.color = color;
-			microGameMessageTitleback.color = color;
+			microGameMessageTitle.color = messageColour;
+			microGameMessageTitleback.color = messageColour;
 			microGameMessageTitle.gameObject.SetActive(value: true);
 			// The label grows to fit the text. The backing texture takes the same colour as the
 			// label.
@@ -220,7 +220,7 @@ public class CommonMicroGameUI : BaseUI
 		else
 		{
 			microGameMessageDescription.text = message;
-			microGameMessageDescription.color = color;
+			microGameMessageDescription.color = messageColour;
 			microGameMessageDescription.gameObject.SetActive(value: true);
 			messageDescriptionTimer = (useDefaultTiming ? 0 : (-1));
 			showMessageDescription = true;

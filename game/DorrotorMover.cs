@@ -14,7 +14,7 @@ public class DorrotorMover : MonoBehaviour
     {
         GameObject testObject = Resources.Load("VehicleVFX/GeneralVFXConfig") as GameObject;
 
-		GameObject vfxConfigGO = Instantiate(testObject) as GameObject;
+		GameObject vfxConfigGO = Instantiate(testObject);
 		rcVFXConfig thisConfig = vfxConfigGO.GetComponent<rcVFXConfig>();
 		
 		// Get the node defaults which tell the vfxmanager which nodes these belong to
@@ -30,7 +30,7 @@ public class DorrotorMover : MonoBehaviour
 				// If m_WantedEvents is null, no effect is created.
 				if(m_WantedEvents != null && m_WantedEvents.Contains(eventEntry.Event))
                 { 
-				    GameObject newParticlesObject = Instantiate (eventEntry.VFXGameObject) as GameObject;
+				    GameObject newParticlesObject = Instantiate (eventEntry.VFXGameObject);
 					m_ParticleManager.AddParticleSystem((rcVFXConfig.VFXNodeType)i, eventEntry.Event, newParticlesObject.GetComponent<ParticleSystem>());
 				    // Setting transform.parent keeps the world pose. The prefab's local offsets
 				    // are saved here and reapplied below so they become relative to the node.

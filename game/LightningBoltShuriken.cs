@@ -135,7 +135,7 @@ public class LightningBoltShuriken : MonoBehaviour
 		for (var i = 0; i < positions.Length; i++) {
 			// Points run from this transform toward target. With zigs 100, point 99 sits at 0.99
 			// of the way, not on the target.
-			Vector3 position = Vector3.Lerp(transform.position, target.position, (float)oneOverZigs * (float)i);
+			Vector3 position = Vector3.Lerp(transform.position, target.position, oneOverZigs * (float)i);
 			Vector3 offset = new Vector3(noise.Noise(timex + position.x, timex + position.y, timex + position.z),
                                          noise.Noise(timey + position.x, timey + position.y, timey + position.z),
                                          noise.Noise(timez + position.x, timez + position.y, timez + position.z));

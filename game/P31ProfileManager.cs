@@ -51,7 +51,7 @@ public class ProfileManager : MonoBehaviour
         {
             string[] returnVal = new string[rcObjectMgr.playerSettings.CurrentBuildProfileVersion];
 
-            for (int i = (int)rcObjectMgr.playerSettings.CurrentBuildProfileVersion - 1; i >= 0; --i)
+            for (int i = rcObjectMgr.playerSettings.CurrentBuildProfileVersion - 1; i >= 0; --i)
             {
                 returnVal[i] = string.Format(migrationBackUpFilename, i);
             }

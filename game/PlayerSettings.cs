@@ -631,8 +631,8 @@ public class PlayerSettings
         LoadList<int>(profile, "ChampionshipsWon", ChampionshipsWon, -1);
 
         playerAttemptsList.Clear();
-        int PNum = profile.GetValue<int>("PA_NumPlayerAttempts", 0);
-        for (int i = 0; i < PNum; i++)
+        int numPlayerAttempts = profile.GetValue<int>("PA_NumPlayerAttempts", 0);
+        for (int i = 0; i < numPlayerAttempts; i++)
         {
             PlayerAttempts newPlayerAttempts = new PlayerAttempts();
             newPlayerAttempts.championshipID = profile.GetValue<int>("PA_ChampionshipID" + i.ToString(), 0);
@@ -1646,8 +1646,8 @@ public class PlayerSettings
             for (int i = 1; i < parts.Length; i++)
             {
                 string language = parts[i].Substring(0, 5);
-                string text = parts[i].Substring(6);
-                Localization.AddLocalisation(language, key, text);
+                string localisedText = parts[i].Substring(6);
+                Localization.AddLocalisation(language, key, localisedText);
             }
         }
     }
@@ -4222,7 +4222,7 @@ public class PlayerSettings
     /// </summary>
     void saveExistingCarUpgrades(SaveProfileUtil profile, int numToSave)
     {
-        bool carFound = false;
+        bool addedMissingUpgrade = false;
         int carIndex = 0;
 
         foreach (rtmCar car in rtmGameData.Instance.cars.GetCarList())
@@ -4240,7 +4240,7 @@ public class PlayerSettings
                 else
                 {
                     // the key didnt exist, so add it, push to default container
-                    carFound = true;
+                    addedMissingUpgrade = true;
                     profile.AddValue<int>(carIndex.ToString() + upgrade, 1);
                     tempDict.Add(upgrade, 1);
                 }
@@ -4262,7 +4262,7 @@ public class PlayerSettings
             carIndex += 1;
         }
 
-        if (carFound)
+        if (addedMissingUpgrade)
         {
             rtmGameData.Instance.cars.LoadUpgrades();
         }

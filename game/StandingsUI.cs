@@ -150,28 +150,28 @@ public class UIStanding {
 	}
 
 	void SetPositionLabel(){
-        string text = string.Empty;
+        string positionText = string.Empty;
 
 		// Positions are zero-based, so 0 shows as 1. Every position from 4 up uses the same fourth
 		// suffix key.
 		int toPositionString = currentPos + 1;
-		text = toPositionString.ToString();
+		positionText = toPositionString.ToString();
 		switch(toPositionString){
 		case 1:
-            text += Localization.Get("POSITION_1ST");
+            positionText += Localization.Get("POSITION_1ST");
 			break;
 		case 2:
-            text += Localization.Get("POSITION_2ND");
+            positionText += Localization.Get("POSITION_2ND");
 			break;
 		case 3:
-            text += Localization.Get("POSITION_3RD");
+            positionText += Localization.Get("POSITION_3RD");
 			break;
 		default:
-            text += Localization.Get("POSITION_4TH");
+            positionText += Localization.Get("POSITION_4TH");
 			break;
 		}
 
-        positionLabel.text = text;
+        positionLabel.text = positionText;
 	}
 
 	void SetPositionLabelString(string str){
@@ -184,8 +184,7 @@ public class UIStanding {
 
 	public void SetPosition(StandingData data, StandingData dataAbove, bool doEquals) {
 	    string positionString = data.positionString;
-	    int p = data.position;
-	    currentPos = p;
+	    currentPos = data.position;
 
 	    // A tie shows "=" only when there is no override string, there is a row above, and the
 	    // points match it. The top row never shows it.

@@ -83,7 +83,7 @@ public class rcAction
 			float distanceToListener = rcObjectMgr.audioManager.DistanceToListener (currentSrc.gameObject ) ;
 			// Maps distance to spatial blend. With maxDistance 100 and distance 25: 100 - 50 = 50,
 			// and 1 - 50/100 gives 0.5. At half of maxDistance or beyond the blend is 1.
-			distanceToListener = (float)(currentSrc.maxDistance - (distanceToListener*2));
+			distanceToListener = currentSrc.maxDistance - (distanceToListener*2);
 			currentSrc.spatialBlend = 1f - Mathf.Clamp01 (distanceToListener / currentSrc.maxDistance);
 		}
 	}
@@ -173,7 +173,7 @@ public class rcAction
 		return false;
 	}
 
-	public virtual void Execute( GameObject obj )
+	public virtual void Execute( GameObject soundObject )
 	{
 		// Only the AndWait types clear done; Update sets it again when their source finishes.
 		done = true;
@@ -181,37 +181,37 @@ public class rcAction
 		switch( type )
 		{
 			case Type.PlaySound:
-				PlayClip( obj, userParams.clips[0]);
+				PlayClip( soundObject, userParams.clips[0]);
 				break;
 			
 			case Type.PlaySoundAndWait:
 				done = false;
-				PlayClip( obj, userParams.clips[0]);
+				PlayClip( soundObject, userParams.clips[0]);
 			break;
 			
 			case Type.PlayRandomSoundAndWait:
 				done = false;
 				// clips must be non-empty for every type. The integer Range excludes its upper
 				// bound, so every index from 0 to Length-1 can be picked.
-				PlayClip( obj, userParams.clips[UnityEngine.Random.Range(0,userParams.clips.Length)] );
+				PlayClip( soundObject, userParams.clips[UnityEngine.Random.Range(0,userParams.clips.Length)] );
 			break;
 			
 			case Type.PlayRandomSound:
-				PlayClip( obj, userParams.clips[UnityEngine.Random.Range(0,userParams.clips.Length)] );
+				PlayClip( soundObject, userParams.clips[UnityEngine.Random.Range(0,userParams.clips.Length)] );
 			break;
 			
 			case Type.PlayRandomAfterFirstSound:
 				if( playedOnce ) {
-					PlayClip( obj, userParams.clips[UnityEngine.Random.Range(0,userParams.clips.Length)] );
+					PlayClip( soundObject, userParams.clips[UnityEngine.Random.Range(0,userParams.clips.Length)] );
 				}
 				else {
-					PlayClip( obj, userParams.clips[0] );
+					PlayClip( soundObject, userParams.clips[0] );
 					playedOnce = true;
 				}
 			break;
 			
 			case Type.PlayCycledSound:
-				PlayClip( obj, userParams.clips[currentSoundIndex] );
+				PlayClip( soundObject, userParams.clips[currentSoundIndex] );
 				// With 3 clips this plays 0, 1, 2, 0, and so on.
 				if( ++currentSoundIndex >= userParams.clips.Length ) {
 					currentSoundIndex = 0;
@@ -219,16 +219,16 @@ public class rcAction
 			break;
 
 			case Type.PlayButNotAlways:
-				float result = UnityEngine.Random.value;
+				float roll = UnityEngine.Random.value;
 				// A probability of 0.5 plays on about half the calls, and 1 plays on every call.
-				if( 0f <= result && result <= userParams.playbackProbability ) {
-					PlayClip( obj, userParams.clips[0] );
+				if( 0f <= roll && roll <= userParams.playbackProbability ) {
+					PlayClip( soundObject, userParams.clips[0] );
 				}
 			break;
 		}
 	}
 	
-	private AudioSource PlayClip( GameObject obj, AudioClip clip )
+	private AudioSource PlayClip( GameObject soundObject, AudioClip clip )
 	{
 		AudioSource src = null;
 		rcAction alreadyPlayingAction;
@@ -245,14 +245,14 @@ public class rcAction
 		rcObjectMgr.eventMgr.currentAudioActions.Add (this);
 		
 		if (userParams.IsDefaultType ()) {
-			AudioSource[] list = obj.GetComponents<AudioSource>();
-			if( list == null ) {
-				src = obj.AddComponent<AudioSource>();
+			AudioSource[] sources = soundObject.GetComponents<AudioSource>();
+			if( sources == null ) {
+				src = soundObject.AddComponent<AudioSource>();
 				src.dopplerLevel = 0f;
 			}
 			else 
 			{
-				foreach( AudioSource asrc in list )
+				foreach( AudioSource asrc in sources )
 				{
 					if( asrc.enabled && asrc.isPlaying == false )
 					{
@@ -263,8 +263,8 @@ public class rcAction
 				}
 				// A new source is added only while the object has fewer than
 				// MAX_SIMULTANEOUS_SOUNDS sources. Otherwise src stays null and nothing plays.
-				if( src == null && list.Length < MAX_SIMULTANEOUS_SOUNDS ) {
-					src = obj.AddComponent<AudioSource>();
+				if( src == null && sources.Length < MAX_SIMULTANEOUS_SOUNDS ) {
+					src = soundObject.AddComponent<AudioSource>();
 					src.dopplerLevel = 0f;
 				}
 				else {
@@ -288,7 +288,7 @@ public class rcAction
 
 				// Custom sources are children matched by name. The count includes busy ones, and
 				// the last idle match is the one used.
-				foreach (Transform child in obj.transform) {
+				foreach (Transform child in soundObject.transform) {
 					if( child.name == audioSourceName ) {
 						countSimultaneousSounds++;
 						AudioSource asrc = child.GetComponent<AudioSource>();
@@ -301,8 +301,8 @@ public class rcAction
 				
 				if( src == null && countSimultaneousSounds < MAX_SIMULTANEOUS_SOUNDS ) {
 					GameObject custom = userParams.CreateAudioSource();
-					// Resets the local transform so the new source sits exactly on obj.
-					custom.transform.parent = obj.transform;
+					// Resets the local transform so the new source sits exactly on soundObject.
+					custom.transform.parent = soundObject.transform;
 					custom.transform.localPosition = Vector3.zero;
 					custom.transform.localRotation = Quaternion.identity;
 					custom.transform.localScale = Vector3.one;
@@ -334,7 +334,7 @@ public class rcAction
 			}
 			
 			float distanceToListener = rcObjectMgr.audioManager.DistanceToListener( currentSrc.gameObject ) ;
-			distanceToListener = (float)(currentSrc.maxDistance - (distanceToListener*2));
+			distanceToListener = currentSrc.maxDistance - (distanceToListener*2);
 			
 			isPaused = false;
 
@@ -473,7 +473,7 @@ public class UserParams {
 	public GameObject CreateAudioSource() {
 		GameObject instance = null;
 		if( playbackPrefab != null ) {
-			instance = (GameObject) GameObject.Instantiate( playbackPrefab );
+			instance = GameObject.Instantiate( playbackPrefab );
 			// Instantiate renames the copy, so the prefab name is restored to keep the name match
 			// in PlayClip working.
 			instance.name = playbackPrefab.name;

@@ -43,7 +43,7 @@ public class rcActionList : ScriptableObject
 	{
 		// Instantiate copies only serialized fields. The list is rebuilt so each action's private
 		// runtime state carries over through its own copy method.
-		rcActionList copy = ScriptableObject.Instantiate( this ) as rcActionList;
+		rcActionList copy = ScriptableObject.Instantiate( this );
 		copy.name = this.name;
 		copy.actions.Clear ();
 		foreach( rcAction act in actions ) {
@@ -55,7 +55,7 @@ public class rcActionList : ScriptableObject
 
 	public rcActionList InitialiseCopy()
 	{
-		rcActionList copy = ScriptableObject.Instantiate( this ) as rcActionList;
+		rcActionList copy = ScriptableObject.Instantiate( this );
 		copy.name = this.name;
 		copy.actions.Clear ();
 		foreach( rcAction act in actions ) {

@@ -188,11 +188,11 @@ public class rcAudioManager : MonoBehaviour
     public rcCrossFadeEngineSFX LoadEngineAtQuality(EngineAudio engineType, bool highDef, bool mixDownEngine)
     {        
         rcCrossFadeEngineSFX crossFade = null;
-        GameObject ending = null;
+        GameObject engineObject = null;
         string filePath = engineMapping.GetFilePath(engineType);
 
-        ending = Instantiate(Resources.Load(filePath)) as GameObject;        
-        crossFade = ending.gameObject.GetComponent<rcCrossFadeEngineSFX>();
+        engineObject = Instantiate(Resources.Load(filePath)) as GameObject;        
+        crossFade = engineObject.gameObject.GetComponent<rcCrossFadeEngineSFX>();
         crossFade.transform.parent = transform;
         crossFade.transform.localPosition = Vector3.zero;
         crossFade.transform.localRotation = Quaternion.identity;
@@ -455,9 +455,9 @@ public class rcAudioManager : MonoBehaviour
       
     }
 
-    public float DistanceToListener(GameObject obj)
+    public float DistanceToListener(GameObject target)
     {
-        return (GetActiveListenerPos() - obj.transform.position).magnitude;
+        return (GetActiveListenerPos() - target.transform.position).magnitude;
     }
 
     private void UpdateListenersInScene()

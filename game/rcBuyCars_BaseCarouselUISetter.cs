@@ -86,8 +86,8 @@ public abstract class rcBuyCars_BaseCarouselUISetter : MonoBehaviour {
       {
         // Two views are acquired for the same model, and ReleaseTextures is called the same number
         // of times below.
-        m_carTopTexture = (Texture2D)rcRTMCarTextureManager.Instance.AcquireTextureForView( rcVehicleFactory.GetCarModel(m_loadedCar), rcRTMCarTextureManager.CarView.Top);
-        m_carBottomTexture = (Texture2D)rcRTMCarTextureManager.Instance.AcquireTextureForView( rcVehicleFactory.GetCarModel(m_loadedCar), rcRTMCarTextureManager.CarView.Side);
+        m_carTopTexture = rcRTMCarTextureManager.Instance.AcquireTextureForView( rcVehicleFactory.GetCarModel(m_loadedCar), rcRTMCarTextureManager.CarView.Top);
+        m_carBottomTexture = rcRTMCarTextureManager.Instance.AcquireTextureForView( rcVehicleFactory.GetCarModel(m_loadedCar), rcRTMCarTextureManager.CarView.Side);
       }
 
       m_wreathTexture = Resources.Load<Texture2D>("LaurelTextures/"+getLaurelSpriteName());

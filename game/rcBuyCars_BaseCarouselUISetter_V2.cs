@@ -114,9 +114,9 @@ public abstract class rcBuyCars_BaseCarouselUISetter_V2 : MonoBehaviour
 
             if(m_loadedCar != null)
             {
-                m_carTopTexture = (Texture2D)rcRTMCarTextureManager.Instance.AcquireTextureForView(rcVehicleFactory.GetCarModel(m_loadedCar), rcRTMCarTextureManager.CarView.Top);
-                m_carBottomTexture = (Texture2D)rcRTMCarTextureManager.Instance.AcquireTextureForView(rcVehicleFactory.GetCarModel(m_loadedCar), rcRTMCarTextureManager.CarView.Side);
-                m_carTexture = (Texture2D)rcRTMCarTextureManager.Instance.AcquireTextureForView(rcVehicleFactory.GetCarModel(m_loadedCar), rcRTMCarTextureManager.CarView.ThreeQuarters);
+                m_carTopTexture = rcRTMCarTextureManager.Instance.AcquireTextureForView(rcVehicleFactory.GetCarModel(m_loadedCar), rcRTMCarTextureManager.CarView.Top);
+                m_carBottomTexture = rcRTMCarTextureManager.Instance.AcquireTextureForView(rcVehicleFactory.GetCarModel(m_loadedCar), rcRTMCarTextureManager.CarView.Side);
+                m_carTexture = rcRTMCarTextureManager.Instance.AcquireTextureForView(rcVehicleFactory.GetCarModel(m_loadedCar), rcRTMCarTextureManager.CarView.ThreeQuarters);
             }
 
             if(m_wreathTextureLoader != null)

@@ -49,7 +49,7 @@ public class rcCameraShake : MonoBehaviour
 				calculateShakeTargetTimer -= Time.deltaTime;
 				if (calculateShakeTargetTimer <= 0f) {
 					// Each new target is a point on a sphere of radius shakeScale.
-					shakeTarget = (float)shakeScale * UnityEngine.Random.onUnitSphere;
+					shakeTarget = shakeScale * UnityEngine.Random.onUnitSphere;
 					calculateShakeTargetTimeOut = UnityEngine.Random.Range (minShakeTime, maxShakeTime);
 					calculateShakeTargetTimer = calculateShakeTargetTimeOut;
 				}

@@ -48,11 +48,11 @@ public class rcCarTypeUpgradeInformation
         string key = "CarUpgrades";
         // Keys are "CarUpgrades1", "CarUpgrades2" and so on; key N reads tab N-1 of its loader.
         int ctr = 1;
-        bool hasFoundUpgrade = false;
+        bool reachedLastTable = false;
 
         // Stops at the first missing key or unreadable tab, so a gap in the numbering hides every
         // later table.
-        while(!hasFoundUpgrade)
+        while(!reachedLastTable)
         {
             rcMultiTabDataLoader loader = dataManager.GetMultiTabDataForKey(key + ctr.ToString());
             if(loader != null)
@@ -61,16 +61,16 @@ public class rcCarTypeUpgradeInformation
                 if(zInformation.Load(loader,ctr-1) == 0 )
                 {
                     // Add throws if two tables report the same car type.
-                    CarTypeUpgradeInfoDictionary2.Add(zInformation.CarType2,zInformation);
+                    CarTypeUpgradeInfoDictionary2.Add(zInformation.CarType,zInformation);
                 }
                 else
                 { // if we cannot find the last index 
-                    hasFoundUpgrade = true;
+                    reachedLastTable = true;
                 }
             }
             else
             {
-                hasFoundUpgrade = true;
+                reachedLastTable = true;
             }
             ctr++; 
         }

@@ -26,7 +26,7 @@ public class rcCarUpgradeInformation
                     cud.Load(data);
                     // Each row overwrites this, so the table's car type is taken from its last
                     // row; an empty tab leaves the default.
-                    CarType2 = cud.CarType;
+                    CarType = cud.CarType;
                     // Add throws on a duplicate UpgradeID within one tab.
                     CarUpgradeInformationDictionary.Add(cud.UpgradeID,cud);
                 }
@@ -46,5 +46,5 @@ public class rcCarUpgradeInformation
 
     public Dictionary<rcCarUpgradeButton.UpgradeID,rcCarUpgradeData> CarUpgradeInformationDictionary {get;private set;}
 
-    public rtmCar.CarTypes CarType2 {get; set;}
+    public rtmCar.CarTypes CarType {get; set;}
 }

@@ -70,27 +70,27 @@ public class rcCornerOvertakeSteeringWheel : rcMonoBehaviourManual {
 			
 			// Vector3.Angle is unsigned (0..180). A touch to the right of the wheel makes it
 			// negative.
-			float dirDot = Vector3.Angle(up, newRel);
+			float targetAngle = Vector3.Angle(up, newRel);
 			float dirSign = (touchWorld.x > wheelWorld.x)?-1:1;
-			dirDot *= dirSign;
+			targetAngle *= dirSign;
 			
-			if(dirDot > 180) {
-				dirDot = -(360-dirDot);
+			if(targetAngle > 180) {
+				targetAngle = -(360-targetAngle);
 			}
 			
-			dirDot = Mathf.Clamp(dirDot, -c_maxWheelRotation, c_maxWheelRotation);
+			targetAngle = Mathf.Clamp(targetAngle, -c_maxWheelRotation, c_maxWheelRotation);
 			
 			Vector3 euler = transform.rotation.eulerAngles;
 			
 			// eulerAngles.z reads 0..360, so -100 reads as 260. Past 90 degrees either way, a
 			// target of the opposite sign keeps the current angle. This stops the wheel jumping
 			// across the bottom.
-			if((euler.z > 90 && euler.z < 180 && dirDot < 0)||
-			   (euler.z < 270 && euler.z > 180 && dirDot > 0)) {
-				dirDot = Mathf.DeltaAngle(0.0f, euler.z);
+			if((euler.z > 90 && euler.z < 180 && targetAngle < 0)||
+			   (euler.z < 270 && euler.z > 180 && targetAngle > 0)) {
+				targetAngle = Mathf.DeltaAngle(0.0f, euler.z);
 			}
 			
-			euler.z = dirDot;
+			euler.z = targetAngle;
 			
 			// Scales the wheel angle so 125 degrees equals full lock. For example, 62.5 degrees
 			// gives a steer of -0.5.

@@ -115,7 +115,7 @@ public class rcDynamicEnvMap : MonoBehaviour {
             m_CameraDualParaboloid.cullingMask = ~(nguiLayers | vehiclemask);
             m_CameraDualParaboloid.clearFlags = CameraClearFlags.Skybox;
             m_CameraDualParaboloid.backgroundColor = Color.grey;
-            m_CameraDualParaboloid.nearClipPlane = 1.0f;
+            m_CameraDualParaboloid.nearClipPlane = m_NearClip;
             m_CameraDualParaboloid.farClipPlane = m_FarClipCulling;
             m_CameraDualParaboloid.fieldOfView = 179.0f;    // As wide as possible
 

@@ -60,17 +60,15 @@ namespace PrivoLor.Phys
 			// along the normal, so the projected direction still lies flat.
 			Plane plane = new Plane(normal, lSide);
 
-			Vector3 front = normal;
-
 			// The transform's forward, flattened onto the ground plane; if it points along zUp, it
 			// flattens to zero and the axes are not usable.
 			Vector3 forward = Math.ProjectPointOnPlane(zTransform.forward, plane);
 			forward.Normalize();
 
-			Vector3 right = Vector3.Cross(front, forward).normalized;
+			Vector3 right = Vector3.Cross(normal, forward).normalized;
 			Matrix4x4 lAxisMatrix = Matrix4x4.identity;
 			lAxisMatrix.SetColumn(0, right);
-			lAxisMatrix.SetColumn(1, front);
+			lAxisMatrix.SetColumn(1, normal);
 			lAxisMatrix.SetColumn(2, forward);
 
 			return lAxisMatrix;
