@@ -50,7 +50,7 @@ public class rcEventMgr : MonoBehaviour
         currentAudioActions = new List<rcAction>();
         canStartSpecificActionList = new List<string>();
 
-        for ( int i = 0; i < 6; ++i )
+        for ( int i = 0; i < (int)rcAction.AudioType.NUM_AUDIO_TYPES; ++i )
         {
             m_masterVolumes.Add( 1.0f );
         }

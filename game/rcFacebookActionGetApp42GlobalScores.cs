@@ -104,7 +104,7 @@ public class rcFacebookActionGetApp42GlobalScores : rcFacebookAction
 
 		for( int i = 0; i < facebookManager.App42Leaderboards.Count; i++ )
 		{
-			string leaderboardName = (string)facebookManager.App42Leaderboards[i];
+			string leaderboardName = facebookManager.App42Leaderboards[i];
 			
 			newGlobalLeaderboardFriends = new List<rcFacebookFriend>();
 			
@@ -130,7 +130,7 @@ public class rcFacebookActionGetApp42GlobalScores : rcFacebookAction
 				{
 					for( int j = 0; j < callback.scoreList.Count; j++ )
 					{
-						Game.Score gameScore = (Game.Score)callback.scoreList[j];
+						Game.Score gameScore = callback.scoreList[j];
 						string facebookId = gameScore.GetUserName();
 						double score = gameScore.GetValue();
 						
@@ -156,7 +156,7 @@ public class rcFacebookActionGetApp42GlobalScores : rcFacebookAction
 					
 						// Entries from earlier results are reused, so those that already have a
 						// name are not looked up again.
-						rcFacebookFriend entry = facebookManager.GetGlobalLeaderboardFriend( leaderboardName, facebookId ) as rcFacebookFriend;
+						rcFacebookFriend entry = facebookManager.GetGlobalLeaderboardFriend( leaderboardName, facebookId );
 					
 						if( entry != null )
 						{
@@ -214,7 +214,7 @@ public class rcFacebookActionGetApp42GlobalScores : rcFacebookAction
 						userRankingCallback.score = -userRankingCallback.score;
 					}
 					
-					rcFacebookFriend entry = facebookManager.GetGlobalLeaderboardFriend( leaderboardName, facebookManager.Me.id ) as rcFacebookFriend;
+					rcFacebookFriend entry = facebookManager.GetGlobalLeaderboardFriend( leaderboardName, facebookManager.Me.id );
 				
 					if( entry != null )
 					{
@@ -255,7 +255,7 @@ public class rcFacebookActionGetApp42GlobalScores : rcFacebookAction
 		StringBuilder idString = new StringBuilder();
 		for( int i = 0; i < entries.Count; i++ )
 		{
-			rcFacebookFriend f = (rcFacebookFriend)entries[i];
+			rcFacebookFriend f = entries[i];
 			if( String.IsNullOrEmpty( f.Name ) )
 			{
 				if( idString.Length != 0 )
@@ -283,7 +283,7 @@ public class rcFacebookActionGetApp42GlobalScores : rcFacebookAction
 	{
 		for( int i = 0; i < newGlobalLeaderboardFriends.Count; i++ )
 		{
-			rcFacebookFriend f = (rcFacebookFriend)newGlobalLeaderboardFriends[i];
+			rcFacebookFriend f = newGlobalLeaderboardFriends[i];
 			if( f.id == id )
 			{
 				return f;
@@ -363,7 +363,7 @@ public class rcFacebookActionGetApp42GlobalScores : rcFacebookAction
 							success = false;
 						}
 						
-						rcFacebookFriend user = GetUser( id ) as rcFacebookFriend;
+						rcFacebookFriend user = GetUser( id );
 						if( user == null )
 						{
 							success = false;

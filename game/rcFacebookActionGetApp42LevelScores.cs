@@ -91,13 +91,13 @@ public class rcFacebookActionGetApp42LevelScores : rcFacebookAction
 		// one) requests in all.
 		for( int i = 0; i < facebookManager.App42Leaderboards.Count; i++ )
 		{
-			string leaderboardName = (string)facebookManager.App42Leaderboards[i];
+			string leaderboardName = facebookManager.App42Leaderboards[i];
 			
 			yield return rcObjectMgr.facebookManager.StartCoroutine( GetLeaderboardScoreForUser( leaderboardName, facebookManager.Me ) );
 		
 			for( int j = 0; j < facebookManager.Friends.Count; j++ ) 
 			{
-				rcFacebookFriend f = (rcFacebookFriend)facebookManager.Friends[j];
+				rcFacebookFriend f = facebookManager.Friends[j];
 			
 				yield return rcObjectMgr.facebookManager.StartCoroutine( GetLeaderboardScoreForUser( leaderboardName, f ) );
 			}

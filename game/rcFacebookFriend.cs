@@ -427,22 +427,22 @@ public class rcFacebookFriend
 	}
 	
 	public int GetNumberChallegesIssuedToMe() {
-		int num = 0;
+		int count = 0;
 		foreach (KeyValuePair <string, List<rcChallenge>> pair in challengesIssuedToMe) {
-			num += pair.Value.Count;
+			count += pair.Value.Count;
 		}
-		return num;
+		return count;
 	}
 	
 	public int GetNumberChallegesIssuedToMeForLocation(string location) {
-		int num = 0;
+		int count = 0;
 		foreach (KeyValuePair <string, List<rcChallenge>> pair in challengesIssuedToMe) {
 			// This is a substring match on the level key. Location "A" counts keys "A1" and "BA".
 			if (pair.Key.Contains(location)) {
-				num += pair.Value.Count;
+				count += pair.Value.Count;
 			}
 		}
-		return num;
+		return count;
 	}
 	
 	public int GetNumberChallegesIssuedToMeForLevel(string level) {

@@ -23,11 +23,11 @@ public class rcFacilities
         {
             foreach(rcGenericDataLoader.DataCluster data in loader.DataLoaded)
             {   
-                rcFacility zinfo = new rcFacility();
-                zinfo.Load(data);
+                rcFacility facility = new rcFacility();
+                facility.Load(data);
                 
                 // Add throws if two rows share a FacilityID.
-                FacilityDictionary.Add(zinfo.FacilityID,zinfo);
+                FacilityDictionary.Add(facility.FacilityID,facility);
             }
         }
     }

@@ -26,7 +26,7 @@ public class rcFacilityBuildingManager
 		// Casts 1 to 10 to facility types. Each must be one of the ten names in
 		// getBuildingFromTransform. A missing child makes Find return null, and the .gameObject
 		// access then throws.
-		for( var index = 1; index < 11; ++index )
+		for( var index = 1; index < (int)rcFacility.FacilityType.MAX; ++index )
 		{
 			this.m_facilityBuildingDictionary.Add(
 				(rcFacility.FacilityType)index,
@@ -65,11 +65,11 @@ public class rcFacilityBuildingManager
 	public void InitialiseFacilityWipes()
 	{
 		// initialise the wipes which are for unlocked facilities
-		List<rcFacility.FacilityType> trueList = new List<rcFacility.FacilityType>();
+		List<rcFacility.FacilityType> unlockedTypes = new List<rcFacility.FacilityType>();
 		bool removeTrackNextRaceBuilding = true;
 		foreach( var facUnlocked in rcObjectMgr.playerSettings.FacilitiesUnlocked )
 		{
-			trueList.Add( facUnlocked.FacilityType );
+			unlockedTypes.Add( facUnlocked.FacilityType );
 			// An unlocked type outside 1 to 10 throws KeyNotFoundException here.
 			this.m_facilityBuildingDictionary[ facUnlocked.FacilityType ].GetComponent<rcFacilityWipe>().Initialise( true, !rcQualityController.UseHDAssets, true );
 
@@ -82,7 +82,7 @@ public class rcFacilityBuildingManager
 		// initialise the wipes which are for the facilities that have not been unlocked yet
 		foreach( var keyPair in this.m_facilityBuildingDictionary )
 		{
-			if( trueList.Contains( keyPair.Key ) == false )
+			if( unlockedTypes.Contains( keyPair.Key ) == false )
 			{
 				keyPair.Value.GetComponent<rcFacilityWipe>().Initialise( false, !rcQualityController.UseHDAssets, true );
 			}

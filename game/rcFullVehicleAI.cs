@@ -152,17 +152,17 @@ public class rcFullVehicleAI : rcIVehicleAI
     /// </summary>
     public void Initialise(rcVehicleAI_Init zInit)
     {
-        rcFullVehicleAI_Init f = (rcFullVehicleAI_Init)zInit;
+        rcFullVehicleAI_Init fullInit = (rcFullVehicleAI_Init)zInit;
 
         m_inputData.ForwardTargetOffsetM = zInit.m_Settings.forwardTargetOffset;
 
-        m_OrgDrivingLine.spline = f.drivingLine;
+        m_OrgDrivingLine.spline = fullInit.drivingLine;
         m_OrgDrivingLine.timeM = m_OrgDrivingLine.spline.FindClosestTimeToPoint(m_inputData.m_PhysicsModelInfo.vehicleHModel.transform.position) * m_OrgDrivingLine.spline.length;
         m_OrgDrivingLine.lengthM = m_OrgDrivingLine.spline.length;
         m_OrgDrivingLine.invLengthM = 1f / m_OrgDrivingLine.lengthM;
 
         // Without a separate centre line the driving line serves for both.
-        m_TrackCenterLine.spline = f.centerLine != null ? f.centerLine : f.drivingLine;
+        m_TrackCenterLine.spline = fullInit.centerLine != null ? fullInit.centerLine : fullInit.drivingLine;
         m_TrackCenterLine.timeM = m_TrackCenterLine.spline.FindClosestTimeToPoint(m_inputData.m_PhysicsModelInfo.vehicleHModel.transform.position) * m_TrackCenterLine.spline.length;
         m_TrackCenterLine.lengthM = m_TrackCenterLine.spline.length;
         m_TrackCenterLine.invLengthM = 1f / m_TrackCenterLine.lengthM;
@@ -170,7 +170,7 @@ public class rcFullVehicleAI : rcIVehicleAI
         m_CurDrivingLine = m_OrgDrivingLine;
 
         // Only x and z move, keeping the car's height, and the car is turned along the line.
-        if (f.snapToDrivingLine)
+        if (fullInit.snapToDrivingLine)
         {
             rcSplineBaked.DataPoint dp = m_CurDrivingLine.spline.GetDataPointAtTime(m_CurDrivingLine.timeM * m_CurDrivingLine.invLengthM);
             Vector3 p = m_inputData.m_PhysicsModelInfo.vehicleHModel.transform.position;
@@ -182,7 +182,7 @@ public class rcFullVehicleAI : rcIVehicleAI
 
         // Stores the signed flat distance from the line: positive on the right of the tangent,
         // negative on the left or when exactly on it.
-        if (f.keepOffsetFromDrivingLine)
+        if (fullInit.keepOffsetFromDrivingLine)
         {
             rcSplineBaked.DataPoint dp = m_CurDrivingLine.spline.GetDataPointAtTime(m_CurDrivingLine.timeM * m_CurDrivingLine.invLengthM);
             Vector3 zOffset = m_inputData.m_PhysicsModelInfo.vehicleHModel.transform.position - dp.Pos;
@@ -194,11 +194,11 @@ public class rcFullVehicleAI : rcIVehicleAI
                 m_inputData.m_DrivingLineBaseOffset = -m_inputData.m_DrivingLineBaseOffset;
         }
 
-        m_inputData.m_AI.allTargetSpeedsKPH = f.targetSpeedsKPH;
+        m_inputData.m_AI.allTargetSpeedsKPH = fullInit.targetSpeedsKPH;
         m_inputData.m_AI.targetSpeedIndex = 0;
-        m_inputData.m_AI.targetSpeedKPH = f.targetSpeedsKPH[0];
+        m_inputData.m_AI.targetSpeedKPH = fullInit.targetSpeedsKPH[0];
 
-        m_inputData.m_AI.allTrackTimesM = f.trackTimesM;
+        m_inputData.m_AI.allTrackTimesM = fullInit.trackTimesM;
 
         m_inputData.m_AI.min = 0f;
         m_inputData.m_AI.max = 1f;
@@ -206,18 +206,18 @@ public class rcFullVehicleAI : rcIVehicleAI
 
         m_inputData.m_AI.state = -1;
 
-        m_inputData.m_AI.dontSetTargetBasedOnSpeed = f.DontSetTargetBasedOnSpeed;
+        m_inputData.m_AI.dontSetTargetBasedOnSpeed = fullInit.DontSetTargetBasedOnSpeed;
 
-        m_inputData.m_AI.DisableTargetDPLooping = f.DisableTargetDPLooping;
+        m_inputData.m_AI.DisableTargetDPLooping = fullInit.DisableTargetDPLooping;
 
         // With dynamic lines DynamicDriveInfo must be set; otherwise these counters stay at zero.
-        if (f.UseDynamicDrivingLines)
+        if (fullInit.UseDynamicDrivingLines)
         {
-            m_inputData.m_AI.NumDrivingLineChanges = f.DynamicDriveInfo.Length;
+            m_inputData.m_AI.NumDrivingLineChanges = fullInit.DynamicDriveInfo.Length;
             m_inputData.m_AI.NextDrivingLineIndex = 0;
         }
 
-        m_inputData.m_initAI = f;
+        m_inputData.m_initAI = fullInit;
 
         m_inputData.m_Settings = zInit.m_Settings;
         m_inputData.m_CarType = zInit.m_CarType;
@@ -392,7 +392,7 @@ public class rcFullVehicleAI : rcIVehicleAI
                     }
                     else
                     {
-                        applyBrakingLockup = (rb.velocity.magnitude * 3.6f) > zCarInput.InputPileUpAvoid.ai.doBrakingLockupUntilKPH;
+                        applyBrakingLockup = (rb.velocity.magnitude * Math.cMetersPerSec_to_KPH) > zCarInput.InputPileUpAvoid.ai.doBrakingLockupUntilKPH;
                     }
 
                     if (applyBrakingLockup)
@@ -586,7 +586,7 @@ public class rcFullVehicleAI : rcIVehicleAI
             m_inputData.m_AI.targetSpeedKPH = targetSpeedMPH * Math.cMPH_to_KPH;
         }
 
-        currentkph = m_inputData.m_PhysicsModelInfo.vehicleChassis.RBody.velocity.magnitude * 3.6f;
+        currentkph = m_inputData.m_PhysicsModelInfo.vehicleChassis.RBody.velocity.magnitude * Math.cMetersPerSec_to_KPH;
 
         float targetSpeed = m_inputData.m_AI.targetSpeedKPH;
 
@@ -957,7 +957,7 @@ public class rcFullVehicleAI : rcIVehicleAI
 
         if (zSetAccelBrake)
         {
-            float kph = m_inputData.m_PhysicsModelInfo.vehicleChassis.RBody.velocity.magnitude * 3.6f;
+            float kph = m_inputData.m_PhysicsModelInfo.vehicleChassis.RBody.velocity.magnitude * Math.cMetersPerSec_to_KPH;
 
             if (!m_inputData.m_PhysicsModelInfo.vehicleHModel.ReverseMode)
             {

@@ -126,8 +126,8 @@ public class rcFuseManager : MonoBehaviour
 		// previousAdShownTime, both session flags clear so another ad and notifications may show.
 		// For example, HoursBetweenAds 0.5 gives a 30-minute gap. previousAdShownTime starts at
 		// construction, so the first reset comes only after that gap has elapsed.
-		TimeSpan a = DateTime.Now - this.previousAdShownTime;
-		if (a > this.timeBetweenAds)
+		TimeSpan timeSinceLastAd = DateTime.Now - this.previousAdShownTime;
+		if (timeSinceLastAd > this.timeBetweenAds)
 		{
 			this.shownAdThisSession = false;
 			this.shownNotificationThisSession = false;
@@ -342,15 +342,15 @@ public class rcFuseManager : MonoBehaviour
 		rcObjectMgr.playerSettings.HoursBetweenAds = this.GetConfigValueFloat("HoursBetweenAds", rcObjectMgr.playerSettings.HoursBetweenAds);
 		// Missing or invalid delivery times reach ApplyNewDeliveryTimes as null, not as the
 		// previous values.
-		List<int> list = this.GetConfigValueIntList("Stage1DeliveryTimes", new char[]
+		List<int> stage1DeliveryTimes = this.GetConfigValueIntList("Stage1DeliveryTimes", new char[]
 		{
 			','
 		}, -1, null);
-		List<int> list2 = this.GetConfigValueIntList("Stage2DeliveryTimes", new char[]
+		List<int> stage2DeliveryTimes = this.GetConfigValueIntList("Stage2DeliveryTimes", new char[]
 		{
 			','
 		}, -1, null);
-		rcObjectMgr.playerSettings.ApplyNewDeliveryTimes(list, list2);
+		rcObjectMgr.playerSettings.ApplyNewDeliveryTimes(stage1DeliveryTimes, stage2DeliveryTimes);
 		rcObjectMgr.playerSettings.MinsToRegenStamina = this.GetConfigValueInt("MinsToRegenStamina", rcObjectMgr.playerSettings.MinsToRegenStamina);
 		rcObjectMgr.playerSettings.RateAppReward = this.GetConfigValueInt("RateAppReward", rcObjectMgr.playerSettings.RateAppReward);
 		rcObjectMgr.playerSettings.LikeOnFacebookReward = this.GetConfigValueInt("LikeOnFacebookReward", rcObjectMgr.playerSettings.LikeOnFacebookReward);
@@ -436,20 +436,20 @@ public class rcFuseManager : MonoBehaviour
 			','
 		}, -1, rcObjectMgr.playerSettings.rewardVideoCashValue);
 		// "NONE" is passed when the key is missing or empty.
-		string text = this.GetConfigValueString("ManufacturerBundleOffer", false, "NONE");
-		rcObjectMgr.playerSettings.SetManufacturerBundleOffer(text);
+		string manufacturerBundleOffer = this.GetConfigValueString("ManufacturerBundleOffer", false, "NONE");
+		rcObjectMgr.playerSettings.SetManufacturerBundleOffer(manufacturerBundleOffer);
 		// Reads NEW_LOCALISATION_1, _2, … and stops at the first missing or empty key. If _3 is
 		// absent, _4 and later are never read.
-		int num = 1;
+		int localisationIndex = 1;
 		for (;;)
 		{
-			string text2 = this.GetConfigValueString("NEW_LOCALISATION_" + num, true, string.Empty);
-			if (string.IsNullOrEmpty(text2))
+			string localisationKey = this.GetConfigValueString("NEW_LOCALISATION_" + localisationIndex, true, string.Empty);
+			if (string.IsNullOrEmpty(localisationKey))
 			{
 				break;
 			}
-			rcObjectMgr.playerSettings.AddLocalisationKey(text2);
-			num++;
+			rcObjectMgr.playerSettings.AddLocalisationKey(localisationKey);
+			localisationIndex++;
 		}
 		// Replaces currentAdZone with the reward zone used by ShowRewardAdAsync, so later retries
 		// and displays target it.
@@ -486,19 +486,18 @@ public class rcFuseManager : MonoBehaviour
 		{
 			return defaultValue;
 		}
-		List<string> list = new List<string>();
-		string[] array = gameConfigurationValue.Split(listSeperator);
-		if (array.Length != numExpectedValues && numExpectedValues != -1)
+		List<string> values = new List<string>();
+		string[] entries = gameConfigurationValue.Split(listSeperator);
+		if (entries.Length != numExpectedValues && numExpectedValues != -1)
 		{
 			return defaultValue;
 		}
-		string[] array2 = array;
-		for (int i = 0; i < array2.Length; i++)
+		for (int i = 0; i < entries.Length; i++)
 		{
-			string item = array2[i];
-			list.Add(item);
+			string item = entries[i];
+			values.Add(item);
 		}
-		return list;
+		return values;
 	}
 
 	/// <summary>
@@ -513,24 +512,23 @@ public class rcFuseManager : MonoBehaviour
 		{
 			return defaultValue;
 		}
-		List<int> list = new List<int>();
-		string[] array = gameConfigurationValue.Split(listSeperator);
-		if (array.Length != numExpectedValues && numExpectedValues != -1)
+		List<int> values = new List<int>();
+		string[] entries = gameConfigurationValue.Split(listSeperator);
+		if (entries.Length != numExpectedValues && numExpectedValues != -1)
 		{
 			return defaultValue;
 		}
-		string[] array2 = array;
-		for (int i = 0; i < array2.Length; i++)
+		for (int i = 0; i < entries.Length; i++)
 		{
-			string s = array2[i];
+			string s = entries[i];
 			int item;
 			if (!int.TryParse(s, out item))
 			{
 				return defaultValue;
 			}
-			list.Add(item);
+			values.Add(item);
 		}
-		return list;
+		return values;
 	}
 
 	/// <summary>
@@ -544,24 +542,23 @@ public class rcFuseManager : MonoBehaviour
 		{
 			return defaultValue;
 		}
-		List<float> list = new List<float>();
-		string[] array = gameConfigurationValue.Split(listSeperator);
-		if (array.Length != numExpectedValues && numExpectedValues != -1)
+		List<float> values = new List<float>();
+		string[] entries = gameConfigurationValue.Split(listSeperator);
+		if (entries.Length != numExpectedValues && numExpectedValues != -1)
 		{
 			return defaultValue;
 		}
-		string[] array2 = array;
-		for (int i = 0; i < array2.Length; i++)
+		for (int i = 0; i < entries.Length; i++)
 		{
-			string s = array2[i];
+			string s = entries[i];
 			float item;
 			if (!float.TryParse(s, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out item))
 			{
 				return defaultValue;
 			}
-			list.Add(item);
+			values.Add(item);
 		}
-		return list;
+		return values;
 	}
 
 	/// <summary>
@@ -571,8 +568,7 @@ public class rcFuseManager : MonoBehaviour
 	{
 		string gameConfigurationValue = FuseSDK.GetGameConfigurationValue(valueKey);
 		bool result;
-		bool flag = bool.TryParse(gameConfigurationValue, out result);
-		if (!flag)
+		if (!bool.TryParse(gameConfigurationValue, out result))
 		{
 			return defaultValue;
 		}
@@ -583,8 +579,7 @@ public class rcFuseManager : MonoBehaviour
 	{
 		string gameConfigurationValue = FuseSDK.GetGameConfigurationValue(valueKey);
 		int result;
-		bool flag = int.TryParse(gameConfigurationValue, out result);
-		if (!flag)
+		if (!int.TryParse(gameConfigurationValue, out result))
 		{
 			return defaultValue;
 		}
@@ -595,8 +590,7 @@ public class rcFuseManager : MonoBehaviour
 	{
 		string gameConfigurationValue = FuseSDK.GetGameConfigurationValue(valueKey);
 		float result;
-		bool flag = float.TryParse(gameConfigurationValue, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out result);
-		if (!flag)
+		if (!float.TryParse(gameConfigurationValue, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out result))
 		{
 			return defaultValue;
 		}

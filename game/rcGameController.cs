@@ -216,8 +216,7 @@ public class rcGameController : MonoBehaviour
         {
             return null;
         }
-        rcModeBase m = modes[(int)zMode];
-        return m;
+        return modes[(int)zMode];
     }
 
     /// <summary>
@@ -621,10 +620,10 @@ public class rcGameController : MonoBehaviour
                 {
                     // Indices are zero-padded to two digits: 7 becomes "Sector_07" and 12 becomes
                     // "Sector_12".
-                    string str = "Sector_" + (sectorIndex >= 10 ? sectorIndex.ToString() : ("0" + sectorIndex.ToString()));
-                    UnityEngine.Object resource = Resources.Load(loadPath + str);
+                    string sectorName = "Sector_" + (sectorIndex >= 10 ? sectorIndex.ToString() : ("0" + sectorIndex.ToString()));
+                    UnityEngine.Object resource = Resources.Load(loadPath + sectorName);
                     GameObject go = (GameObject)Instantiate(resource);
-                    go.name = str;
+                    go.name = sectorName;
                     // Created inactive; visibility is left to the sectors info, which is
                     // reinitialised after loading.
                     go.SetActive(false);

@@ -40,79 +40,79 @@ public class rcGarage_CarParticleLoader : MonoBehaviour
 		// centre
 		for(int i = 0; i < centrePrefabs.Length; ++i)
 		{
-			GameObject obj = (GameObject) Instantiate (centrePrefabs[i]);
+			GameObject effect = (GameObject) Instantiate (centrePrefabs[i]);
 			// Setting parent keeps the world position, so the local position is zeroed afterwards
 			// to snap the effect onto the anchor. Rotation and scale are left as they come out.
-			obj.transform.parent = transform;
-			obj.transform.localPosition = Vector3.zero;
+			effect.transform.parent = transform;
+			effect.transform.localPosition = Vector3.zero;
 			// Tracked here so Unload can destroy it.
-			instanciatedGameobjects.Add(obj);
+			instanciatedGameobjects.Add(effect);
 		}
 		
 		// wheels
 		for(int i = 0; i < wheelFLPrefabs.Length; ++i)
 		{
-			GameObject obj = (GameObject) Instantiate (wheelFLPrefabs[i]);
-			obj.transform.parent = wheelFL;
-			obj.transform.localPosition = Vector3.zero;
-			instanciatedGameobjects.Add(obj);
+			GameObject effect = (GameObject) Instantiate (wheelFLPrefabs[i]);
+			effect.transform.parent = wheelFL;
+			effect.transform.localPosition = Vector3.zero;
+			instanciatedGameobjects.Add(effect);
 		}
 		
 		for(int i = 0; i < wheelFRPrefabs.Length; ++i)
 		{
-			GameObject obj = (GameObject) Instantiate (wheelFRPrefabs[i]);
-			obj.transform.parent = wheelFR;
-			obj.transform.localPosition = Vector3.zero;
-			instanciatedGameobjects.Add(obj);
+			GameObject effect = (GameObject) Instantiate (wheelFRPrefabs[i]);
+			effect.transform.parent = wheelFR;
+			effect.transform.localPosition = Vector3.zero;
+			instanciatedGameobjects.Add(effect);
 		}
 		
 		for(int i = 0; i < wheelBLPrefabs.Length; ++i)
 		{
-			GameObject obj = (GameObject) Instantiate (wheelBLPrefabs[i]);
-			obj.transform.parent = wheelBL;
-			obj.transform.localPosition = Vector3.zero;
-			instanciatedGameobjects.Add(obj);
+			GameObject effect = (GameObject) Instantiate (wheelBLPrefabs[i]);
+			effect.transform.parent = wheelBL;
+			effect.transform.localPosition = Vector3.zero;
+			instanciatedGameobjects.Add(effect);
 		}
 		
 		for(int i = 0; i < wheelBRPrefabs.Length; ++i)
 		{
-			GameObject obj = (GameObject) Instantiate (wheelBRPrefabs[i]);
-			obj.transform.parent = wheelBR;
-			obj.transform.localPosition = Vector3.zero;
-			instanciatedGameobjects.Add(obj);
+			GameObject effect = (GameObject) Instantiate (wheelBRPrefabs[i]);
+			effect.transform.parent = wheelBR;
+			effect.transform.localPosition = Vector3.zero;
+			instanciatedGameobjects.Add(effect);
 		}
 		
 		// lights
 		for(int i = 0; i < lightFLPrefabs.Length; ++i)
 		{
-			GameObject obj = (GameObject) Instantiate (lightFLPrefabs[i]);
-			obj.transform.parent = lightFL;
-			obj.transform.localPosition = Vector3.zero;
-			instanciatedGameobjects.Add(obj);
+			GameObject effect = (GameObject) Instantiate (lightFLPrefabs[i]);
+			effect.transform.parent = lightFL;
+			effect.transform.localPosition = Vector3.zero;
+			instanciatedGameobjects.Add(effect);
 		}
 		
 		for(int i = 0; i < lightFRPrefabs.Length; ++i)
 		{
-			GameObject obj = (GameObject) Instantiate (lightFRPrefabs[i]);
-			obj.transform.parent = lightFR;
-			obj.transform.localPosition = Vector3.zero;
-			instanciatedGameobjects.Add(obj);
+			GameObject effect = (GameObject) Instantiate (lightFRPrefabs[i]);
+			effect.transform.parent = lightFR;
+			effect.transform.localPosition = Vector3.zero;
+			instanciatedGameobjects.Add(effect);
 		}
 		
 		for(int i = 0; i < lightBLPrefabs.Length; ++i)
 		{
-			GameObject obj = (GameObject) Instantiate (lightBLPrefabs[i]);
-			obj.transform.parent = lightBL;
-			obj.transform.localPosition = Vector3.zero;
-			instanciatedGameobjects.Add(obj);
+			GameObject effect = (GameObject) Instantiate (lightBLPrefabs[i]);
+			effect.transform.parent = lightBL;
+			effect.transform.localPosition = Vector3.zero;
+			instanciatedGameobjects.Add(effect);
 		}
 		
 		for(int i = 0; i < lightBRPrefabs.Length; ++i)
 		{
-			GameObject obj = (GameObject) Instantiate (lightBRPrefabs[i]);
-			obj.transform.parent = lightBR;
-			obj.transform.localPosition = Vector3.zero;
-			instanciatedGameobjects.Add(obj);
+			GameObject effect = (GameObject) Instantiate (lightBRPrefabs[i]);
+			effect.transform.parent = lightBR;
+			effect.transform.localPosition = Vector3.zero;
+			instanciatedGameobjects.Add(effect);
 		}
 	}
 
@@ -122,9 +122,9 @@ public class rcGarage_CarParticleLoader : MonoBehaviour
 	/// </summary>
 	public void Unload()
 	{
-		foreach(GameObject obj in instanciatedGameobjects)
+		foreach(GameObject effect in instanciatedGameobjects)
 		{
-			Destroy(obj);
+			Destroy(effect);
 		}
 	}
 }

@@ -101,10 +101,9 @@ public class rcGenericDataLoader
             char[] tabDelimiter = {'\t'};
             char[] newLineDelimiter = {'\n'};
 
-            string text = textAsset.text;
             // Only '\n' splits lines, so with CRLF files the '\r' stays in each line's last cell.
             // Blank lines are dropped.
-            string[] allLines = text.Split(newLineDelimiter, StringSplitOptions.RemoveEmptyEntries);
+            string[] allLines = textAsset.text.Split(newLineDelimiter, StringSplitOptions.RemoveEmptyEntries);
             dataLoaded = new List<DataCluster>();
             List<string> headers = new List<string>();
             int nbLines = 0;

@@ -21,13 +21,13 @@ public class rcGoRaceBtnAction_ChampSelect_V2 : rcGoRaceBtnAction_ChampSelect
 		{
 			// The new-series prompt needs this series at race 1 while another series has
 			// progressed past race 1.
-			bool flag = rcObjectMgr.playerSettings.carChampionships[(int)this.m_ChampionshipToStart].RaceNumber == 1;
-			bool flag2 = false;
+			bool raceNumberIsOne = rcObjectMgr.playerSettings.carChampionships[(int)this.m_ChampionshipToStart].RaceNumber == 1;
+			bool hasAnyAlreadyStartedChamps = false;
 			for (int i = 1; i <= rtmChampionships.NUM_CHAMPIONSHIPS; i++)
 			{
 				if (i != (int)this.m_ChampionshipToStart && rcObjectMgr.playerSettings.carChampionships[i].RaceNumber != 1)
 				{
-					flag2 = true;
+					hasAnyAlreadyStartedChamps = true;
 					break;
 				}
 			}
@@ -37,7 +37,7 @@ public class rcGoRaceBtnAction_ChampSelect_V2 : rcGoRaceBtnAction_ChampSelect
 				base.StartCoroutine(this.DisplaySpeedwayOnboarding());
 				this.m_GoRaceScreen.lastChampionship = (int)this.m_ChampionshipToStart;
 			}
-			else if (flag && flag2)
+			else if (raceNumberIsOne && hasAnyAlreadyStartedChamps)
 			{
 				base.StartCoroutine(this.DisplayNewChampPopup());
 			}

@@ -27,7 +27,7 @@ public class rcGoRace_BaseSetter_Champs_V2 : rcGoRace_BaseCarouselUISetter
 			}
 			if (this.m_loadedCar != null)
 			{
-				this.m_carTexture = (Texture2D)rcRTMCarTextureManager.Instance.AcquireTextureForView(rcVehicleFactory.GetCarModel(this.m_loadedCar), rcRTMCarTextureManager.CarView.ThreeQuarters);
+				this.m_carTexture = rcRTMCarTextureManager.Instance.AcquireTextureForView(rcVehicleFactory.GetCarModel(this.m_loadedCar), rcRTMCarTextureManager.CarView.ThreeQuarters);
 			}
 			else
 			{

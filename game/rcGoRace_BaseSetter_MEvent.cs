@@ -43,7 +43,7 @@ public class rcGoRace_BaseSetter_MEvent : rcGoRace_BaseCarouselUISetter
                 m_carTextures = new Texture2D[m_loadedCars.Length];
                 for (int i = 0; i < m_carTextures.Length; i++)
                 {
-                    m_carTextures[i] = (Texture2D)rcRTMCarTextureManager.Instance.AcquireTextureForView(rcVehicleFactory.GetCarModel(m_loadedCars[i]), rcRTMCarTextureManager.CarView.ThreeQuarters);
+                    m_carTextures[i] = rcRTMCarTextureManager.Instance.AcquireTextureForView(rcVehicleFactory.GetCarModel(m_loadedCars[i]), rcRTMCarTextureManager.CarView.ThreeQuarters);
                 }
             }
 

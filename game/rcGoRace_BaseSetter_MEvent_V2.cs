@@ -79,7 +79,7 @@ public class rcGoRace_BaseSetter_MEvent_V2 : rcGoRace_BaseSetter_Champs_V2
 			this.manufacSprite = rtmCar.GetManufacturerLogoName(this.m_loadedCars[0].manufacturer);
 			// The following championship is looked up only while ChampionshipID + 1 is below 21;
 			// otherwise nextManufacSprite is null.
-			if ((int)this.ChampionshipID + 1 < 21)
+			if ((int)this.ChampionshipID + 1 < (int)rtmChampionships.Championship.MAX_CHAMPIONSHIPS)
 			{
 				rtmChampionship championship = rtmGameData.Instance.championships.GetChampionship((int)this.ChampionshipID + 1, true);
 				this.nextManufacSprite = rtmCar.GetManufacturerLogoName(championship.ChampionshipCars[0].manufacturer);
@@ -175,14 +175,14 @@ public class rcGoRace_BaseSetter_MEvent_V2 : rcGoRace_BaseSetter_Champs_V2
 					{
 						this.m_twoCar_LeftTex.mainTexture = this.m_carTextures[0];
 						this.m_twoCar_RightTex.mainTexture = this.m_carTextures[1];
-						bool[] array = new bool[2];
+						bool[] ownsCar = new bool[2];
 						// A car counts as owned when its carID is in the player's garage list.
 						// Both the tick and the full colour follow from that.
-						array[0] = userGarage.Contains(this.Championship.ChampionshipCars[0].carID);
-						array[1] = userGarage.Contains(this.Championship.ChampionshipCars[1].carID);
-						this.m_twoCar_LeftTickBox.SetTick(array[0]);
-						this.m_twoCar_RightTickBox.SetTick(array[1]);
-						if (array[0])
+						ownsCar[0] = userGarage.Contains(this.Championship.ChampionshipCars[0].carID);
+						ownsCar[1] = userGarage.Contains(this.Championship.ChampionshipCars[1].carID);
+						this.m_twoCar_LeftTickBox.SetTick(ownsCar[0]);
+						this.m_twoCar_RightTickBox.SetTick(ownsCar[1]);
+						if (ownsCar[0])
 						{
 							this.m_twoCar_LeftTex.color = this.m_primaryColour;
 						}
@@ -190,7 +190,7 @@ public class rcGoRace_BaseSetter_MEvent_V2 : rcGoRace_BaseSetter_Champs_V2
 						{
 							this.m_twoCar_LeftTex.color = this.m_secondaryColour;
 						}
-						if (array[1])
+						if (ownsCar[1])
 						{
 							this.m_twoCar_RightTex.color = this.m_primaryColour;
 						}
@@ -205,15 +205,15 @@ public class rcGoRace_BaseSetter_MEvent_V2 : rcGoRace_BaseSetter_Champs_V2
 					this.m_threeCar_LeftTex.mainTexture = this.m_carTextures[0];
 					this.m_threeCar_CentreTex.mainTexture = this.m_carTextures[1];
 					this.m_threeCar_RightTex.mainTexture = this.m_carTextures[2];
-					bool[] array2 = new bool[3];
+					bool[] ownsCar = new bool[3];
 					for (int i = 0; i < 3; i++)
 					{
-						array2[i] = userGarage.Contains(this.Championship.ChampionshipCars[i].carID);
+						ownsCar[i] = userGarage.Contains(this.Championship.ChampionshipCars[i].carID);
 					}
-					this.m_threeCar_LeftTickBox.SetTick(array2[0]);
-					this.m_threeCar_CentreTickBox.SetTick(array2[1]);
-					this.m_threeCar_RightTickBox.SetTick(array2[2]);
-					if (array2[0])
+					this.m_threeCar_LeftTickBox.SetTick(ownsCar[0]);
+					this.m_threeCar_CentreTickBox.SetTick(ownsCar[1]);
+					this.m_threeCar_RightTickBox.SetTick(ownsCar[2]);
+					if (ownsCar[0])
 					{
 						this.m_threeCar_LeftTex.color = this.m_primaryColour;
 					}
@@ -221,7 +221,7 @@ public class rcGoRace_BaseSetter_MEvent_V2 : rcGoRace_BaseSetter_Champs_V2
 					{
 						this.m_threeCar_LeftTex.color = this.m_secondaryColour;
 					}
-					if (array2[1])
+					if (ownsCar[1])
 					{
 						this.m_threeCar_CentreTex.color = this.m_primaryColour;
 					}
@@ -229,7 +229,7 @@ public class rcGoRace_BaseSetter_MEvent_V2 : rcGoRace_BaseSetter_Champs_V2
 					{
 						this.m_threeCar_CentreTex.color = this.m_secondaryColour;
 					}
-					if (array2[2])
+					if (ownsCar[2])
 					{
 						this.m_threeCar_RightTex.color = this.m_primaryColour;
 					}

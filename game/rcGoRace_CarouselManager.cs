@@ -791,8 +791,8 @@ public class rcGoRace_CarouselManager : rcMonoBehaviourManual {
             infoPane.ToggleInfoPane(ChampState.Infomation);
         }
 
-        rcGoRace_Event_Information_ZalneRen[] tmpInfoPaneSetters2 = FindObjectsOfType<rcGoRace_Event_Information_ZalneRen>();
-        foreach (rcGoRace_Event_Information_ZalneRen infoPane in tmpInfoPaneSetters2)
+        rcGoRace_Event_Information_ZalneRen[] zalneRenInfoPaneSetters = FindObjectsOfType<rcGoRace_Event_Information_ZalneRen>();
+        foreach (rcGoRace_Event_Information_ZalneRen infoPane in zalneRenInfoPaneSetters)
         {
             infoPane.ToggleInfoPane(ChampState.Infomation);
         }
@@ -816,10 +816,10 @@ public class rcGoRace_CarouselManager : rcMonoBehaviourManual {
         }
         else
         {
-            rcGoRace_UnlockedSetter_Main[] tmpUnlockStuff = m_Carousels[(int)CarouselType.MainCarousel].GetComponentsInChildren<rcGoRace_UnlockedSetter_Main>();
-            foreach(rcGoRace_UnlockedSetter_Main tmpBtn in tmpUnlockStuff)
+            rcGoRace_UnlockedSetter_Main[] mainSetters = m_Carousels[(int)CarouselType.MainCarousel].GetComponentsInChildren<rcGoRace_UnlockedSetter_Main>();
+            foreach(rcGoRace_UnlockedSetter_Main mainSetter in mainSetters)
             {
-                UIButton btn = tmpBtn.m_enterButton.GetComponent<UIButton>();
+                UIButton btn = mainSetter.m_enterButton.GetComponent<UIButton>();
                 btn.defaultColor = Color.white;
                 btn.GetComponent<UISprite>().color = Color.white;
                 btn.state = UIButtonColor.State.Normal;

@@ -22,7 +22,7 @@ public class rcGoRace_ChampionshipButton_V2 : rcGoRace_ChampionshipButton
 	{
 		// Setter 0 is the locked setter, cast by event type. Other types skip the padlock
 		// animation and go straight to the display.
-		int lockedID = 0;
+		int lockedID = (int)rcGoRace_CarouselManager.ChampState.Locked;
 		if (this.m_stateSetters[lockedID].Championship.EventType == rtmChampionship.ChampionshipEventType.Standard)
 		{
 			rcGoRace_LockedSetter_Champ_V2 lockedSetter = (rcGoRace_LockedSetter_Champ_V2)this.m_stateSetters[lockedID];
@@ -30,8 +30,8 @@ public class rcGoRace_ChampionshipButton_V2 : rcGoRace_ChampionshipButton
 		}
 		else if (this.m_stateSetters[lockedID].Championship.EventType == rtmChampionship.ChampionshipEventType.ManufacEvent)
 		{
-			rcGoRace_LockedSetter_MEvent_V2 lockedSetter2 = (rcGoRace_LockedSetter_MEvent_V2)this.m_stateSetters[lockedID];
-			yield return base.StartCoroutine(lockedSetter2.DoPadlockUnlock_Coroutine());
+			rcGoRace_LockedSetter_MEvent_V2 lockedSetter = (rcGoRace_LockedSetter_MEvent_V2)this.m_stateSetters[lockedID];
+			yield return base.StartCoroutine(lockedSetter.DoPadlockUnlock_Coroutine());
 		}
 		this.ActivateDisplay(zUnlockState);
 		yield break;
@@ -39,8 +39,8 @@ public class rcGoRace_ChampionshipButton_V2 : rcGoRace_ChampionshipButton
 
 	public void InfoButtonPressed()
 	{
-		// Display state 6 holds the information pane.
-		this.m_displayStates[6].GetComponent<rcGoRace_InformationPaneSetter>().ToggleInfoPane(this.m_CurrentPreviewedState);
+		// The Infomation display state holds the information pane.
+		this.m_displayStates[(int)rcGoRace_CarouselManager.ChampState.Infomation].GetComponent<rcGoRace_InformationPaneSetter>().ToggleInfoPane(this.m_CurrentPreviewedState);
 	}
 
 	public bool ShouldShowSidebarInInfoPane()
@@ -48,8 +48,8 @@ public class rcGoRace_ChampionshipButton_V2 : rcGoRace_ChampionshipButton
 		bool result = false;
 		if (this.m_CurrentPreviewedState == rcGoRace_CarouselManager.ChampState.Infomation)
 		{
-			rcGoRace_InformationPaneSetter component = this.m_displayStates[6].GetComponent<rcGoRace_InformationPaneSetter>();
-			if (component != null && component.previousState == rcGoRace_CarouselManager.ChampState.UnlockedStarted)
+			rcGoRace_InformationPaneSetter infoPane = this.m_displayStates[(int)rcGoRace_CarouselManager.ChampState.Infomation].GetComponent<rcGoRace_InformationPaneSetter>();
+			if (infoPane != null && infoPane.previousState == rcGoRace_CarouselManager.ChampState.UnlockedStarted)
 			{
 				result = true;
 			}

@@ -15,22 +15,22 @@ public class rcGoRace_ChampionshipUnlockedStarted_V2 : rcGoRace_UnlockedSetter_M
 			this.m_unlockAnimationComplete = this.m_unlockAnimationRun;
 			this.hasDoneUnlockCheck = true;
 		}
-		string text;
+		string requiredTierName;
 		// The unlock text names the tier the requirement stands for; any other requirement inserts
 		// nothing.
 		switch (this.requirement)
 		{
 		case rtmChampionships.Championship.Champ2_Touring:
-			text = Localization.Get("COLOURED_COMPACT");
+			requiredTierName = Localization.Get("COLOURED_COMPACT");
 			break;
 		case rtmChampionships.Championship.Champ3_GT:
-			text = Localization.Get("COLOURED_TOURING");
+			requiredTierName = Localization.Get("COLOURED_TOURING");
 			break;
 		case rtmChampionships.Championship.Champ4_Hyper:
-			text = Localization.Get("COLOURED_GT");
+			requiredTierName = Localization.Get("COLOURED_GT");
 			break;
 		default:
-			text = string.Empty;
+			requiredTierName = string.Empty;
 			break;
 		}
 		if (!this.m_IsComingSoon && this.requirement != rtmChampionships.Championship.Tutorial)
@@ -38,7 +38,7 @@ public class rcGoRace_ChampionshipUnlockedStarted_V2 : rcGoRace_UnlockedSetter_M
 			string hexColour = rcGoRace_ChampionshipUnlockedStarted_V2.getHexColour(Color.white);
 			// NGUI markup: the invitation is drawn in white, the inserted name closes that colour
 			// so its own colours show, and white then resumes.
-			this.requirementsString = string.Format("[" + hexColour + "]" + Localization.Get("INVITATION_UNLOCK_NEW") + "[-]", "[-]" + text + "[" + hexColour + "]");
+			this.requirementsString = string.Format("[" + hexColour + "]" + Localization.Get("INVITATION_UNLOCK_NEW") + "[-]", "[-]" + requiredTierName + "[" + hexColour + "]");
 			this.m_lockedBarLabel.text = this.requirementsString;
 			this.m_padlockInitialScale = this.m_LockedSprite.transform.localScale;
 			// The padlock grows to 120% and the flare to 180%, then both shrink to zero in the
@@ -104,11 +104,10 @@ public class rcGoRace_ChampionshipUnlockedStarted_V2 : rcGoRace_UnlockedSetter_M
 	/// </summary>
 	public static string getHexColour(Color32 colour)
 	{
-		string text = colour.r.ToString("X2");
-		string text2 = colour.g.ToString("X2");
-		string text3 = colour.b.ToString("X2");
-		string text4 = text + text2 + text3;
-		return text4;
+		string red = colour.r.ToString("X2");
+		string green = colour.g.ToString("X2");
+		string blue = colour.b.ToString("X2");
+		return red + green + blue;
 	}
 
 	/// <summary>

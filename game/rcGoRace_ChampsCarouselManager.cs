@@ -182,11 +182,11 @@ public class rcGoRace_ChampsCarouselManager : rcRTMCarouselManager
 			
 			if (m_Carousel.m_CarouselItems[btnID].ForceUnlockStarted == true)
 			{
-				rcGoRaceBtnAction_ZalneRenSelect _TGTypeRead = _btn.gameObject.GetComponent<rcGoRaceBtnAction_ZalneRenSelect>();
-				if (_TGTypeRead != null)
+				rcGoRaceBtnAction_ZalneRenSelect zalneRenAction = _btn.gameObject.GetComponent<rcGoRaceBtnAction_ZalneRenSelect>();
+				if (zalneRenAction != null)
 				{
 					// Run Lock Code for this button.
-					if (_TGTypeRead.m_EventType == rcGoRaceBtnAction_ZalneRenSelect.ZalneRenEventType.SlalomFinal && rcObjectMgr.playerSettings.zalneRenSlalomChallengeUnlocked == false)
+					if (zalneRenAction.m_EventType == rcGoRaceBtnAction_ZalneRenSelect.ZalneRenEventType.SlalomFinal && rcObjectMgr.playerSettings.zalneRenSlalomChallengeUnlocked == false)
 					{
 						_state = rcGoRace_CarouselManager.ChampState.Locked;
 						_btn.ActivateDisplay(_state);

@@ -107,8 +107,8 @@ public class rcGoRace_LockedSetter_MEvent : rcGoRace_BaseSetter_MEvent
 			}
 			this.m_localisedPreviewCars = Localization.Get("LABEL_PREVIEW");
 			// The unlock message names the championship whose ID is one below this one.
-			rtmChampionship championship2 = rtmGameData.Instance.championships.GetChampionship(championship.ChampionshipID - 1, true);
-			this.m_localisedUnlockMessage = string.Format(Localization.Get("INVITATION_UNLOCK"), championship2.LocalisedName);
+			rtmChampionship previousChampionship = rtmGameData.Instance.championships.GetChampionship(championship.ChampionshipID - 1, true);
+			this.m_localisedUnlockMessage = string.Format(Localization.Get("INVITATION_UNLOCK"), previousChampionship.LocalisedName);
 			this.m_padlockInitialScale = this.m_LockedSprite.transform.localScale;
 			// During the unlock the padlock grows to 1.2 times and the flare to 1.8 times its
 			// scene scale. For example, a flare at scale 1 peaks at 1.8.
@@ -128,14 +128,14 @@ public class rcGoRace_LockedSetter_MEvent : rcGoRace_BaseSetter_MEvent
 				{
 					this.m_twoCar_LeftTex.mainTexture = this.m_carTextures[0];
 					this.m_twoCar_RightTex.mainTexture = this.m_carTextures[1];
-					bool[] array = new bool[2];
-					array[0] = userGarage.Contains(this.Championship.ChampionshipCars[0].carID);
-					array[1] = userGarage.Contains(this.Championship.ChampionshipCars[1].carID);
-					this.m_twoCar_LeftTickBox.SetTick(array[0]);
-					this.m_twoCar_RightTickBox.SetTick(array[1]);
+					bool[] ownsCar = new bool[2];
+					ownsCar[0] = userGarage.Contains(this.Championship.ChampionshipCars[0].carID);
+					ownsCar[1] = userGarage.Contains(this.Championship.ChampionshipCars[1].carID);
+					this.m_twoCar_LeftTickBox.SetTick(ownsCar[0]);
+					this.m_twoCar_RightTickBox.SetTick(ownsCar[1]);
 					// Once every car is owned, the label switches from the preview text to the
 					// unlock message.
-					if (array[0] && array[1])
+					if (ownsCar[0] && ownsCar[1])
 					{
 						this.m_PreviewCarsLabel.text = this.m_localisedUnlockMessage;
 					}
@@ -149,17 +149,17 @@ public class rcGoRace_LockedSetter_MEvent : rcGoRace_BaseSetter_MEvent
 					this.m_threeCar_LeftTex.mainTexture = this.m_carTextures[0];
 					this.m_threeCar_CentreTex.mainTexture = this.m_carTextures[1];
 					this.m_threeCar_RightTex.mainTexture = this.m_carTextures[2];
-					bool[] array2 = new bool[3];
+					bool[] ownsCar = new bool[3];
 					for (int i = 0; i < 3; i++)
 					{
-						array2[i] = userGarage.Contains(this.Championship.ChampionshipCars[i].carID);
+						ownsCar[i] = userGarage.Contains(this.Championship.ChampionshipCars[i].carID);
 					}
-					this.m_threeCar_LeftTickBox.SetTick(array2[0]);
-					this.m_threeCar_CentreTickBox.SetTick(array2[1]);
-					this.m_threeCar_RightTickBox.SetTick(array2[2]);
+					this.m_threeCar_LeftTickBox.SetTick(ownsCar[0]);
+					this.m_threeCar_CentreTickBox.SetTick(ownsCar[1]);
+					this.m_threeCar_RightTickBox.SetTick(ownsCar[2]);
 					// Same rule for three cars: all three must be owned before the unlock message
 					// shows.
-					if (array2[0] && array2[1] && array2[2])
+					if (ownsCar[0] && ownsCar[1] && ownsCar[2])
 					{
 						this.m_PreviewCarsLabel.text = this.m_localisedUnlockMessage;
 					}

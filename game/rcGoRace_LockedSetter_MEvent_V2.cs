@@ -72,32 +72,32 @@ public class rcGoRace_LockedSetter_MEvent_V2 : rcGoRace_BaseSetter_MEvent_V2
 		}
 		else
 		{
-			string arg;
+			string requiredChampionshipName;
 			switch (this.localisedRequiredColoured)
 			{
 			case rcGoRace_LockedSetter_MEvent_V2.LockedChampionship.Compact:
-				arg = Localization.Get("COLOURED_COMPACT");
+				requiredChampionshipName = Localization.Get("COLOURED_COMPACT");
 				break;
 			case rcGoRace_LockedSetter_MEvent_V2.LockedChampionship.Touring:
-				arg = Localization.Get("COLOURED_TOURING");
+				requiredChampionshipName = Localization.Get("COLOURED_TOURING");
 				break;
 			case rcGoRace_LockedSetter_MEvent_V2.LockedChampionship.GT:
-				arg = Localization.Get("COLOURED_GT");
+				requiredChampionshipName = Localization.Get("COLOURED_GT");
 				break;
 			case rcGoRace_LockedSetter_MEvent_V2.LockedChampionship.Hyper:
-				arg = Localization.Get("COLOURED_HYPER");
+				requiredChampionshipName = Localization.Get("COLOURED_HYPER");
 				break;
 			case rcGoRace_LockedSetter_MEvent_V2.LockedChampionship.Speedway_Trucks:
-				arg = Localization.Get("COLOURED_SPEEDWAY_TRUCKS");
+				requiredChampionshipName = Localization.Get("COLOURED_SPEEDWAY_TRUCKS");
 				break;
 			case rcGoRace_LockedSetter_MEvent_V2.LockedChampionship.Classics_ME:
-				arg = Localization.Get("COLOURED_CLASSICS_ME");
+				requiredChampionshipName = Localization.Get("COLOURED_CLASSICS_ME");
 				break;
 			case rcGoRace_LockedSetter_MEvent_V2.LockedChampionship.Classics_EU:
-				arg = Localization.Get("COLOURED_CLASSICS_EU");
+				requiredChampionshipName = Localization.Get("COLOURED_CLASSICS_EU");
 				break;
 			default:
-				arg = "MISSING LOCALISATION";
+				requiredChampionshipName = "MISSING LOCALISATION";
 				break;
 			}
 			// The message is wrapped in NGUI colour tags, [RRGGBB] ... [-], using the primary
@@ -114,7 +114,7 @@ public class rcGoRace_LockedSetter_MEvent_V2 : rcGoRace_BaseSetter_MEvent_V2
 			}), string.Concat(new object[]
 			{
 				"[-]",
-				arg,
+				requiredChampionshipName,
 				"[",
 				hexColour,
 				"]"
@@ -184,7 +184,6 @@ public class rcGoRace_LockedSetter_MEvent_V2 : rcGoRace_BaseSetter_MEvent_V2
 	/// </summary>
 	public static string getHexColour(Color32 colour)
 	{
-		string str = colour.r.ToString("X2") + colour.g.ToString("X2") + colour.b.ToString("X2");
-		return str;
+		return colour.r.ToString("X2") + colour.g.ToString("X2") + colour.b.ToString("X2");
 	}
 }

@@ -26,7 +26,7 @@ public class rcGoRace_UnlockedNotStartedSetter_Champ : rcGoRace_BaseSetter_Champ
 			m_UnlocksLabel.color = m_primaryColour;			
 			m_UnlocksAtPosLabel.color = m_primaryColour;
 			// Next-championship fields are set only while ChampionshipID + 1 is below 21.
-			if ((int)ChampionshipID + 1 < 21)
+			if ((int)ChampionshipID + 1 < (int)rtmChampionships.Championship.MAX_CHAMPIONSHIPS)
 			{
 				m_NextChampLabel.color = m_colourPicker.GetPrimaryColours()[(int)ChampionshipID];
 			}
@@ -41,7 +41,7 @@ public class rcGoRace_UnlockedNotStartedSetter_Champ : rcGoRace_BaseSetter_Champ
 			m_WreathTexture.color = m_primaryColour;
 			m_CarTexture.color = m_primaryColour;
 			
-			if ((int)ChampionshipID + 1 < 21)
+			if ((int)ChampionshipID + 1 < (int)rtmChampionships.Championship.MAX_CHAMPIONSHIPS)
 			{
 				m_UnlocksAtPosLabel.text = m_Common.GetUnlockPosString(ChampionshipID);
 				m_UnlocksLabel.text = m_localisedUnlocks;

@@ -25,9 +25,9 @@ public class rcGoRace_UnlockedSetter_Main : rcGoRace_BaseSetter_Main
         {
             // Passing true includes inactive children, so hidden championship items also count.
             rcGoRaceBtnAction_ChampSelect_V2[] zActions = childCarouselManager.GetComponentsInChildren<rcGoRaceBtnAction_ChampSelect_V2>(true);
-            foreach (rcGoRaceBtnAction_ChampSelect_V2 zDude in zActions)
+            foreach (rcGoRaceBtnAction_ChampSelect_V2 champSelectAction in zActions)
             {
-                rtmChampionships.Championship zChampToStart = zDude.m_ChampionshipToStart;
+                rtmChampionships.Championship zChampToStart = champSelectAction.m_ChampionshipToStart;
 
                 if (rcObjectMgr.playerSettings.IsChampionshipUnlocked((int)zChampToStart) &&
                     !rcObjectMgr.playerSettings.hasPlayedChampionship[(int)zChampToStart])

@@ -45,7 +45,7 @@ public class rcGoRace_UnlockedStartedSetter_Champ : rcGoRace_BaseSetter_Champs
 			m_CurrentPosLabel.color = m_primaryColour;
 			m_RaceNumberLabel.color = m_primaryColour;
 			m_UnlockAtPosLabel.color = m_primaryColour;
-			if ((int)ChampionshipID + 1 < 21)
+			if ((int)ChampionshipID + 1 < (int)rtmChampionships.Championship.MAX_CHAMPIONSHIPS)
 			{
 				m_NextChampLabel.color = m_colourPicker.GetPrimaryColours()[(int)ChampionshipID];
 			}
@@ -70,12 +70,12 @@ public class rcGoRace_UnlockedStartedSetter_Champ : rcGoRace_BaseSetter_Champs
 			m_CarTexture.color = m_primaryColour;
 			m_UnlocksLabel.color = m_primaryColour;
 			
-			if ((int)ChampionshipID + 1 < 21)
+			if ((int)ChampionshipID + 1 < (int)rtmChampionships.Championship.MAX_CHAMPIONSHIPS)
 			{
 				createRaceBlocks();
 			}
 			
-			if ((int)ChampionshipID + 1 < 21)
+			if ((int)ChampionshipID + 1 < (int)rtmChampionships.Championship.MAX_CHAMPIONSHIPS)
 			{
 				m_NextChampLabel.text = m_Common.GetChampName(ChampionshipID + 1, false);
 				m_UnlockAtPosLabel.text = m_Common.GetUnlockPosString(ChampionshipID);

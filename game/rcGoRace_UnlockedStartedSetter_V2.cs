@@ -112,7 +112,7 @@ public class rcGoRace_UnlockedStartedSetter_V2 : rcGoRace_BaseSetter_Champs_V2
 			}
 
 			// Race blocks are built only for championship IDs 0 to 19.
-			if((int)ChampionshipID+1 < 21)
+			if((int)ChampionshipID+1 < (int)rtmChampionships.Championship.MAX_CHAMPIONSHIPS)
 			{
 				createRaceBlocks();
 			}			
@@ -135,7 +135,7 @@ public class rcGoRace_UnlockedStartedSetter_V2 : rcGoRace_BaseSetter_Champs_V2
 		base.setEnabledState();
 
 		updateRaceBlockDepths();
-		rcGoRace_ChampionshipButton champButton = ((rcGoRace_ChampionshipButton)this.transform.parent.GetComponent<rcGoRace_ChampionshipButton>());
+		rcGoRace_ChampionshipButton champButton = this.transform.parent.GetComponent<rcGoRace_ChampionshipButton>();
 		// The tab is touched only while the button previews the UnlockedStarted state.
 		if(champButton.m_CurrentPreviewedState == rcGoRace_CarouselManager.ChampState.UnlockedStarted)
 		{
@@ -152,7 +152,7 @@ public class rcGoRace_UnlockedStartedSetter_V2 : rcGoRace_BaseSetter_Champs_V2
 		base.setDisabledState();
 
 		updateRaceBlockDepths();
-		rcGoRace_ChampionshipButton champButton = ((rcGoRace_ChampionshipButton)this.transform.parent.GetComponent<rcGoRace_ChampionshipButton>());
+		rcGoRace_ChampionshipButton champButton = this.transform.parent.GetComponent<rcGoRace_ChampionshipButton>();
 		if(champButton.m_CurrentPreviewedState == rcGoRace_CarouselManager.ChampState.UnlockedStarted)
 		{
 			((rcGoRace_CommonState_V2)m_Common).m_tabRight.gameObject.SetActive(true);
