@@ -113,10 +113,10 @@ public class rcGoRace_UnlockedStarted_MEvent : rcGoRace_BaseSetter_MEvent
             {
                 // The size comes from the current logo's atlas, so the next logo must live in that
                 // same atlas.
-                UISpriteData spriteData2 = m_ManufacturerLogoSprite.atlas.GetSprite(nextManufacSprite);
+                UISpriteData nextSpriteData = m_ManufacturerLogoSprite.atlas.GetSprite(nextManufacSprite);
                 m_NextManufacturerSprite.spriteName = nextManufacSprite;
-                m_NextManufacturerSprite.width = rcQualityController.UseHDAssets ? spriteData2.width / 2 : spriteData2.width;
-                m_NextManufacturerSprite.height = rcQualityController.UseHDAssets ? spriteData2.height / 2 : spriteData2.height;
+                m_NextManufacturerSprite.width = rcQualityController.UseHDAssets ? nextSpriteData.width / 2 : nextSpriteData.width;
+                m_NextManufacturerSprite.height = rcQualityController.UseHDAssets ? nextSpriteData.height / 2 : nextSpriteData.height;
             }
             else
             {

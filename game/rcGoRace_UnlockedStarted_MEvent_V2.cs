@@ -50,7 +50,7 @@ public class rcGoRace_UnlockedStarted_MEvent_V2 : rcGoRace_BaseSetter_MEvent_V2
 				this.m_CarTexture.mainTexture = this.m_carTextures[championship.GetCarOrderIndexForMEvent()];
 				this.m_CarTexture.color = this.m_primaryColour;
 			}
-			if ((int)this.ChampionshipID + 1 < 21)
+			if ((int)this.ChampionshipID + 1 < (int)rtmChampionships.Championship.MAX_CHAMPIONSHIPS)
 			{
 				this.createRaceBlocks();
 			}
@@ -128,17 +128,17 @@ public class rcGoRace_UnlockedStarted_MEvent_V2 : rcGoRace_BaseSetter_MEvent_V2
 		}
 		PlayerSettings.CarChampionshipInfo carChampionshipInfo = rcObjectMgr.playerSettings.carChampionships[(int)this.ChampionshipID];
 		int numRaces = championship.NumRaces;
-		int raceNumber = carChampionshipInfo.RaceNumber - 1;
-		Color color = this.m_primaryColour;
+		int currentRaceIndex = carChampionshipInfo.RaceNumber - 1;
+		Color raceBlockColour = this.m_primaryColour;
 		// Old clones are destroyed first so re-initialising does not leave stray blocks under this
 		// transform.
 		this.clearRaceBlocks();
 		this.m_raceBlocks = new GameObject[numRaces];
 		for (int i = 0; i < numRaces; i++)
 		{
-			if (i == raceNumber)
+			if (i == currentRaceIndex)
 			{
-				color = this.m_secondaryColour;
+				raceBlockColour = this.m_secondaryColour;
 			}
 			this.m_raceBlocks[i] = UnityEngine.Object.Instantiate<GameObject>(this.m_raceBlockGO);
 			this.m_raceBlocks[i].SetActive(true);
@@ -148,8 +148,8 @@ public class rcGoRace_UnlockedStarted_MEvent_V2 : rcGoRace_BaseSetter_MEvent_V2
 			// rotation.
 			this.m_raceBlocks[i].transform.rotation = Quaternion.identity;
 			// Blocks sit 0.065 apart along x from the template, e.g. block 3 sits at +0.195.
-			this.m_raceBlocks[i].transform.localPosition = this.m_RaceBlockSprite.transform.localPosition + new Vector3((float)i * 0.065f, 0f, 0f);
-			this.m_raceBlocks[i].GetComponent<UIWidget>().color = color;
+			this.m_raceBlocks[i].transform.localPosition = this.m_RaceBlockSprite.transform.localPosition + new Vector3((float)i * c_raceBlockOffset, 0f, 0f);
+			this.m_raceBlocks[i].GetComponent<UIWidget>().color = raceBlockColour;
 			this.m_raceBlocks[i].GetComponent<UIWidget>().depth = this.m_BlurSprite.depth;
 		}
 	}

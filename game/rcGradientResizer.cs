@@ -21,7 +21,7 @@ public class rcGradientResizer : MonoBehaviour {
 			return;
 		}
 		
-		float defaultSize = 154.0f;
+		float defaultSize = c_defaultWidth;
 		// A 308-wide sprite gives 2, multiplying the glow's current x scale.
 		float scaleAmount = sprite.width/defaultSize;
 		Transform glow = transform.Find("button_glow");

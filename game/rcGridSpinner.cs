@@ -188,21 +188,21 @@ public class rcGridSpinner : rcSpinner
             bool even = (i % 2) == 0;
 
             // Set Marker Parent and position
-            GameObject obj = new GameObject();
-            obj.name = "Marker" + i;
-            obj.transform.parent = even ? m_evenMarkerStartPos.transform : m_oddMarkerStartPos.transform;
-            obj.transform.localPosition = new Vector3(xOffset, 0.0f, 0.0f);
-            obj.transform.localScale = Vector3.one;
+            GameObject marker = new GameObject();
+            marker.name = "Marker" + i;
+            marker.transform.parent = even ? m_evenMarkerStartPos.transform : m_oddMarkerStartPos.transform;
+            marker.transform.localPosition = new Vector3(xOffset, 0.0f, 0.0f);
+            marker.transform.localScale = Vector3.one;
 
             // Update X position for next marker
             if (even)
             {
-                obj.transform.localPosition += new Vector3(m_markerOffset / 2, 0.0f, 0.0f);
+                marker.transform.localPosition += new Vector3(m_markerOffset / 2, 0.0f, 0.0f);
                 xOffset += m_markerOffset;
             }
 
             // Store spinner marker
-            m_markerPoints.Add(obj.transform);
+            m_markerPoints.Add(marker.transform);
 
             // Create the prefab spinner item at the marker point
             SpinnerObject spinnerObject = new SpinnerObject();
@@ -230,7 +230,7 @@ public class rcGridSpinner : rcSpinner
             spinnerObject.SpinnerGO.transform.localScale = Vector3.one;
             // The local position is reset first, then the world position is copied from the
             // marker, so the item lands on the marker while parented under m_Spinners.
-            spinnerObject.SpinnerGO.transform.position = obj.transform.position;
+            spinnerObject.SpinnerGO.transform.position = marker.transform.position;
             spinnerObject.MarkerIndex = index;
             spinnerObject.ItemID = i;
 

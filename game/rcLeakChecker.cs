@@ -407,10 +407,10 @@ public class rcLeakChecker : MonoBehaviour
 
             int approxWidth = RoundUpToNextPowerOfTwo(texture.width);
             int approxHeight = RoundUpToNextPowerOfTwo(texture.height);
-            int numBits = 0;
+            int numPixels = 0;
             for (int i =0; i < texture.mipmapCount; ++i)
             {
-                numBits += approxWidth * approxHeight;
+                numPixels += approxWidth * approxHeight;
                 // Mathf.Max holds the short side at 1, so 512x256 runs down through 2x1 to 1x1.
                 approxWidth = Mathf.Max(1, approxWidth >> 1);
                 approxHeight = Mathf.Max(1, approxHeight >> 1);
@@ -418,7 +418,7 @@ public class rcLeakChecker : MonoBehaviour
 
             // Integer division happens last, so tiny low-rate textures can round to 0. A 1x1 at 2
             // bits per pixel is 2 bits, which gives 0 bytes.
-            return numBits * bitsPerPixel / 8;
+            return numPixels * bitsPerPixel / 8;
         }
 
         public static string AppendAnimationInfo(Animation animation)

@@ -30,7 +30,7 @@ public class rcMicroGameCameraBase : rcBodyBase
 
     public float FarZ { get { return m_FarZ; } }
 
-    public new float AspectRatioHbyW { get { return m_AspectRatioHbyW; } }
+    public new float AspectRatioWbyH { get { return m_AspectRatioWbyH; } }
 
     public float HalfPlateWidth { get { return m_HalfPlateWidth; } }
 
@@ -52,7 +52,7 @@ public class rcMicroGameCameraBase : rcBodyBase
 
     float m_NearZ;
     float m_FarZ;
-    float m_AspectRatioHbyW;
+    float m_AspectRatioWbyH;
     float m_BaseHeight;
     float m_FovDegs;
     float m_FovBaseDegs = 60.0f;
@@ -132,8 +132,8 @@ public class rcMicroGameCameraBase : rcBodyBase
         // Needs UpdateFirst to have run, because it divides by the aspect ratio. Passing the
         // returned zoom and the same focus distance to UpdateByZoom gives a half-angle tangent of
         // tan(angle/2), where the angle is the one computed here.
-        var m_TargetVerticalFovDeg = 2.0f * Mathf.Atan(Mathf.Tan(zFovDegs * 0.5f * Mathf.Deg2Rad) / AspectRatioHbyW) * Mathf.Rad2Deg;
-        var verticalHalfDisplayAngle = Mathf.Tan(((m_TargetVerticalFovDeg * 0.5f) * Mathf.Deg2Rad)) * 1.0f;
+        var targetVerticalFovDeg = 2.0f * Mathf.Atan(Mathf.Tan(zFovDegs * 0.5f * Mathf.Deg2Rad) / AspectRatioWbyH) * Mathf.Rad2Deg;
+        var verticalHalfDisplayAngle = Mathf.Tan(((targetVerticalFovDeg * 0.5f) * Mathf.Deg2Rad)) * 1.0f;
         var verticalDisplayHeight = verticalHalfDisplayAngle * m_NearZ * zFocusDistance;
         var zoom = m_BaseHeight * (1.0f / verticalDisplayHeight);
         return zoom;
@@ -185,7 +185,7 @@ public class rcMicroGameCameraBase : rcBodyBase
         m_FarZ = 20000.0f;
 
         Camera cam = GetComponent<Camera>();
-        m_AspectRatioHbyW = (float)cam.pixelWidth / cam.pixelHeight;
+        m_AspectRatioWbyH = (float)cam.pixelWidth / cam.pixelHeight;
         m_BaseHeight = 2.0f * Mathf.Tan(m_FovBaseDegs * Mathf.Deg2Rad * 0.5f) * m_NearZ;
     }
 
@@ -199,7 +199,7 @@ public class rcMicroGameCameraBase : rcBodyBase
         // degrees.
         float verticalHalfDisplayAngle = m_BaseHeight / m_NearZ / (zZoom * zFocusDistance);
         m_FovDegs = Mathf.Atan(verticalHalfDisplayAngle * 1) * 2 * Mathf.Rad2Deg;
-        m_HalfPlateWidth = verticalHalfDisplayAngle * m_NearZ * m_AspectRatioHbyW;
+        m_HalfPlateWidth = verticalHalfDisplayAngle * m_NearZ * m_AspectRatioWbyH;
         m_HalfPlateHeight = verticalHalfDisplayAngle * m_NearZ;
 
         GetComponent<Camera>().fieldOfView = m_FovDegs;
@@ -223,7 +223,7 @@ public class rcMicroGameCameraBase : rcBodyBase
     {
         float fov_rad = m_FovDegs * Mathf.Deg2Rad;
         float half_angle_tan = Mathf.Tan(fov_rad * 0.5f);
-        m_HalfPlateWidth = half_angle_tan * m_NearZ * m_AspectRatioHbyW;
+        m_HalfPlateWidth = half_angle_tan * m_NearZ * m_AspectRatioWbyH;
         m_HalfPlateHeight = half_angle_tan * m_NearZ;
         // This reduces to 2*near/zoom. For example, near 0.3 and zoom 1 give 0.6.
         m_FocusDistance = m_HalfPlateHeight * 2 / (m_Zoom * half_angle_tan);

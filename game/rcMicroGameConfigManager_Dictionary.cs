@@ -21,7 +21,7 @@ public class rcMicroGameConfigManager_Dictionary
             
             // Only PositionClass values 0 to 4 get a bucket. AddConfig throws for a config whose
             // PreferedPosition lies outside that range.
-            for(int i = 0; i < 5; i++)
+            for(int i = 0; i < (int)rcMicroGameConfig.PositionClass.MAX; i++)
             {
                 m_positionConfigsDict.Add((rcMicroGameConfig.PositionClass)i, new List<rcMicroGameConfig>());
                 m_nextIndicesToSelect.Add((rcMicroGameConfig.PositionClass)i, 0);
@@ -59,7 +59,7 @@ public class rcMicroGameConfigManager_Dictionary
         public void ShuffleMicrogames()
         {
             //Shuffle the lists around
-            for(int i = 0; i < 5; i++)
+            for(int i = 0; i < (int)rcMicroGameConfig.PositionClass.MAX; i++)
                 m_positionConfigsDict[(rcMicroGameConfig.PositionClass)i].Shuffle();
         }
     }

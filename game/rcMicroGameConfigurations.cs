@@ -37,7 +37,7 @@ public class rcMicroGameConfigurations : rcMonoBehaviourManual
     /// <summary>
     /// This is int.MaxValue: bits 0 to 30 are set, which covers every defined championship.
     /// </summary>
-    public const int ALL_CHAMPS = 2147483647;
+    public const int ALL_CHAMPS = int.MaxValue;
 
     private List<rcMicroGameConfig> lst = new List<rcMicroGameConfig>();
     /// <summary>

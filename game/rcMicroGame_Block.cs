@@ -888,8 +888,8 @@ public class rcMicroGame_Block : rcModeBaseVehicles
 		}
 		else
 		{
-			bool isTutComplete = !rcTutorialController.Instance().IsTutorialComplete();
-			config = (rcMicroGameConfig_Block)GetWantedConfiguration(rcMicroGameConfigManager.MicroGameType.Block, isTutComplete, zTrackLayout);
+			bool tutorialRun = !rcTutorialController.Instance().IsTutorialComplete();
+			config = (rcMicroGameConfig_Block)GetWantedConfiguration(rcMicroGameConfigManager.MicroGameType.Block, tutorialRun, zTrackLayout);
 
 			if (!rcTutorialController.Instance().IsSponsorTrialRace())
 			{

@@ -123,7 +123,7 @@ public class rcMicroGame_FinishLine : rcModeBaseVehicles
 
         rcMicroGameConfigManager.MicroGameType wantedType = rcMicroGameConfigManager.MicroGameType.StartingGrid;
         bool useTutorial = rcTutorialController.Instance().IsTutorialComplete() == false;
-        config = (rcMicroGameConfig_StartingGrid)(object)GetWantedConfiguration(wantedType, useTutorial, zTrackLayout);
+        config = (rcMicroGameConfig_StartingGrid)GetWantedConfiguration(wantedType, useTutorial, zTrackLayout);
 
         // A config passed from the debug menu replaces the normal one. Clearing the cross data
         // makes it apply only once.

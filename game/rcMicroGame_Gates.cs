@@ -224,7 +224,7 @@ public class rcMicroGame_Gates : rcModeBaseVehicles
         object quick_slalom_index = gameController.GetCrossData("minigame_data");
         if (quick_slalom_index == null)
         {
-            rcMicroGameConfigurations config = rcMicroGameConfigManager.Instance().GetConfigurationsForMinigame(rcMicroGameConfigManager.MicroGameType.Gates) as rcMicroGameConfigurations;
+            rcMicroGameConfigurations config = rcMicroGameConfigManager.Instance().GetConfigurationsForMinigame(rcMicroGameConfigManager.MicroGameType.Gates);
             if (config != null) rcObjectMgr.playerSettings.togGearSlalomSelected = config.currentSelectedIndex;
             else rcObjectMgr.playerSettings.togGearSlalomSelected = 0;
         }
@@ -848,7 +848,7 @@ public class rcMicroGame_Gates : rcModeBaseVehicles
         // c_AIHeadStart, then rises to 1 over c_AIHeadStart seconds. With 1.5 and 1.0 it is 0 up
         // to 1.5 s and 1 at 3.0 s.
         float gameTime = GetGameTime() / c_AIHeadStart - c_startCamTransitionTime;
-        t = (float)Mathf.Clamp01(gameTime);
+        t = Mathf.Clamp01(gameTime);
         
         // Captured once on the first start-camera frame and reused as the finish camera's final
         // roll. InitializeMicroGame zeroes roll just before this.
@@ -902,11 +902,11 @@ public class rcMicroGame_Gates : rcModeBaseVehicles
     {
         float t = 0f;
         
-        float gameTime = playerFullVehicleAI.GetCurDrivingLine().timeM;
+        float playerTimeM = playerFullVehicleAI.GetCurDrivingLine().timeM;
         
         // Finish progress is the share of distance covered between the finish-cam start and
         // m_endGameAtTimeM. Starting at 900 with the end at 1000, a distance of 950 gives 0.5.
-        t = Mathf.Clamp01((gameTime-m_TimeMFromEndPointAtFinish) / (m_endGameAtTimeM-m_TimeMFromEndPointAtFinish));
+        t = Mathf.Clamp01((playerTimeM-m_TimeMFromEndPointAtFinish) / (m_endGameAtTimeM-m_TimeMFromEndPointAtFinish));
         
         // update TO position
         // update camera pos from 'zNewPos' to 'toPos'

@@ -245,18 +245,18 @@ public class rcMicroGame_PileUpAvoid : rcModeBaseVehicles
 
     private void getDir(Vector3 zFirstPoint)
     {
-        rcSpline running = gameController.GetCurTrackLayoutLayer().InsideLine;
-        rcSpline arrived = gameController.GetCurTrackLayoutLayer().OutsideLine;
+        rcSpline insideLine = gameController.GetCurTrackLayoutLayer().InsideLine;
+        rcSpline outsideLine = gameController.GetCurTrackLayoutLayer().OutsideLine;
 
-        float time = running.FindClosestTimeToPoint(zFirstPoint);
-        float time2 = arrived.FindClosestTimeToPoint(zFirstPoint);
+        float insideTime = insideLine.FindClosestTimeToPoint(zFirstPoint);
+        float outsideTime = outsideLine.FindClosestTimeToPoint(zFirstPoint);
 
-        rcSplineBaked.DataPoint dataPoint = running.GetDataPointAtTime(time);
-        rcSplineBaked.DataPoint dataPoint2 = arrived.GetDataPointAtTime(time2);
+        rcSplineBaked.DataPoint insidePoint = insideLine.GetDataPointAtTime(insideTime);
+        rcSplineBaked.DataPoint outsidePoint = outsideLine.GetDataPointAtTime(outsideTime);
 
         // This unit vector points from the InsideLine toward the OutsideLine at the spline
         // positions closest to the first drawn point.
-        m_dir = (dataPoint2.Pos - dataPoint.Pos).normalized;
+        m_dir = (outsidePoint.Pos - insidePoint.Pos).normalized;
     }
 
     private List<Vector3> getWorldPoints()
@@ -492,8 +492,8 @@ public class rcMicroGame_PileUpAvoid : rcModeBaseVehicles
 	                        {
 		                        // On Speedway the track angle is added as roll about z after the
 		                        // car has been turned to face along the line.
-		                        float flat = playerCar.GetTrackAngle();
-								Vector3 convertor = new Vector3(0f, 0f, flat);
+		                        float trackAngle = playerCar.GetTrackAngle();
+								Vector3 convertor = new Vector3(0f, 0f, trackAngle);
 		                        Vector3 eulerPos = playerCar.transform.rotation.eulerAngles;
 								Vector3 anglePos = eulerPos + convertor;
 								playerCar.transform.rotation = Quaternion.Euler(anglePos);
@@ -641,9 +641,9 @@ void triggerEndGame(EndGameState zEndGameState, bool zSuccess, bool zPlayerCrash
     StopBirdsEyeAudio();
     m_gameOver = true;
 
-	foreach(GameObject obj in m_backmarkerLabels)
+	foreach(GameObject backmarkerLabel in m_backmarkerLabels)
 	{
-		obj.SetActive(false);
+		backmarkerLabel.SetActive(false);
 	}
 
     calculateMessageToDisplay(zEndGameState);
@@ -1109,9 +1109,9 @@ void triggerEndGame(EndGameState zEndGameState, bool zSuccess, bool zPlayerCrash
 		
 		if(m_backmarkerLabels.Count > 0)
 		{
-			foreach(GameObject gameObject in m_backmarkerLabels)
+			foreach(GameObject backmarkerLabel in m_backmarkerLabels)
 			{
-				UnityEngine.Object.Destroy(gameObject);
+				UnityEngine.Object.Destroy(backmarkerLabel);
 			}
 		}
 

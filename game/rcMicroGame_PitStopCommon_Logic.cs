@@ -23,7 +23,7 @@ public class rcMicroGame_PitStopCommon_Logic
 	/// </summary>
 	public bool UpdateDriveIn_Main(float zDT, cCommonPitStopInput_DriveIn zCommonInput)
 	{
-		bool flag = false;
+		bool carHeld = false;
 		if (!this.m_hasAppliedBreaks && zCommonInput.m_PlayerVehicleAI.CentreTrackTimeM >= zCommonInput.m_DriveInEndTrackTimeM - c_trackTimeMEpsilon)
 		{
 			zCommonInput.m_PlayerVehicleAI.targetBreak = 50f;
@@ -33,11 +33,11 @@ public class rcMicroGame_PitStopCommon_Logic
 		{
 			// Kinematic takes the car out of physics so it stays put.
 			zCommonInput.m_PlayerVehicle.GetComponent<Rigidbody>().isKinematic = true;
-			flag = true;
+			carHeld = true;
 		}
 		// Runs every frame, even after the car is held.
 		this.enforceNoRotationOnVehicle(zCommonInput);
-		return flag;
+		return carHeld;
 	}
 
 	public void UpdateDriveOff_Setup(float zDT, cCommonPitStopInput_DriveOff zCommonInput)
@@ -49,16 +49,16 @@ public class rcMicroGame_PitStopCommon_Logic
 		zCommonInput.m_PlayerVehicle.GetComponent<Rigidbody>().drag = 0f;
 		// Releases the brake set during drive-in.
 		zCommonInput.m_PlayerVehicleAI.targetBreak = 0f;
-        rcFullVehicleAI_Init rcFullVehicleAI_Init = new rcFullVehicleAI_Init();
-		rcFullVehicleAI_Init.drivingLine = zCommonInput.m_DriveOffSpline;
+        rcFullVehicleAI_Init aiInit = new rcFullVehicleAI_Init();
+		aiInit.drivingLine = zCommonInput.m_DriveOffSpline;
 		// One speed for the whole line, in KPH, while the stop threshold is in MPH.
-		rcFullVehicleAI_Init.targetSpeedsKPH = new float[]
+		aiInit.targetSpeedsKPH = new float[]
 		{ zCommonInput.m_DriveOffSpeed };
-		rcFullVehicleAI_Init.DontSetTargetBasedOnSpeed = true;
-		rcFullVehicleAI_Init.DisableTargetDPLooping = true;
-		rcFullVehicleAI_Init.m_Settings = zCommonInput.m_CachedVehicleSettings;
-		rcFullVehicleAI_Init.m_CarType = zCommonInput.m_CachedCarType;
-		zCommonInput.m_PlayerVehicle.VehicleAI.Initialise(rcFullVehicleAI_Init);
+		aiInit.DontSetTargetBasedOnSpeed = true;
+		aiInit.DisableTargetDPLooping = true;
+		aiInit.m_Settings = zCommonInput.m_CachedVehicleSettings;
+		aiInit.m_CarType = zCommonInput.m_CachedCarType;
+		zCommonInput.m_PlayerVehicle.VehicleAI.Initialise(aiInit);
 	}
 
 	private void enforceNoRotationOnVehicle(cCommonPitStopInput_DriveIn zCommonInput)

@@ -463,11 +463,9 @@ public class rcMicroGame_PitStopFuel : rcModeBaseVehicles
 
         ConfigureMicroGame(configuration, null, false, true);
 
-        rcMicroGameConfig_PitStopFuel configFuel = configuration;
-
-        m_driveInSpline = configFuel.m_DriveInSpline;
-        rcSpline driveOff = configFuel.m_DriveOffSpline;
-        m_targetCameraLocation = configFuel.m_targetCameraPosition;
+        m_driveInSpline = configuration.m_DriveInSpline;
+        rcSpline driveOff = configuration.m_DriveOffSpline;
+        m_targetCameraLocation = configuration.m_targetCameraPosition;
 
         #region Warmup
         warmUpFonts();
@@ -524,15 +522,15 @@ public class rcMicroGame_PitStopFuel : rcModeBaseVehicles
         
 
         vehicleFuelCapLocation = m_Vehicles[0].transform.Find("Models/Fuel_Cap");        
-        m_refuellingPort = rcObjectMgr.SafeInstantiate(configFuel.m_FillingPoint_Right);
+        m_refuellingPort = rcObjectMgr.SafeInstantiate(configuration.m_FillingPoint_Right);
         m_refuellingPort.SetActive(true);
-        m_refuellingPort.transform.position = configFuel.m_FillingPoint_Right.transform.position;
+        m_refuellingPort.transform.position = configuration.m_FillingPoint_Right.transform.position;
         // A zero radius means "not yet captured". The port's own capsule radius is read once, and
         // the removal radius is 1.5 times that. Example: radius 0.2 gives 0.3.
         if (onColisionValue == 0)
         {
-            onColisionValue = (float)m_refuellingPort.GetComponent<CapsuleCollider>().radius;
-            offColisionValue = (float)m_refuellingPort.GetComponent<CapsuleCollider>().radius * offColisionModifier;
+            onColisionValue = m_refuellingPort.GetComponent<CapsuleCollider>().radius;
+            offColisionValue = m_refuellingPort.GetComponent<CapsuleCollider>().radius * offColisionModifier;
         }
 
         m_blockingWall.GetComponent<Collider>().isTrigger = true;
@@ -1588,10 +1586,9 @@ public class rcMicroGame_PitStopFuel : rcModeBaseVehicles
 
     float currentStyleTargetAmount = 0.0f;
     /// <summary>
-    /// This is the drag distance in screen pixels, and it shares the value 200 with
-    /// c_driveOffSpeed.
+    /// This is the drag distance in screen pixels.
     /// </summary>
-    private float dragOffDistance = c_driveOffSpeed;
+    private float dragOffDistance = 200.0f;
     private float grabDistance = 4.0f;
 
     /// <summary>

@@ -447,10 +447,8 @@ public class rcMicroGame_PitStopTyres : rcModeBaseVehicles
 
         ConfigureMicroGame(config, null, false);
 
-        rcMicroGameConfig_PitStopTyres configSettings = (rcMicroGameConfig_PitStopTyres)config;
-
-        m_driveInSpline = configSettings.m_DriveInSpline;
-        rcSpline driveOffSpline = configSettings.m_DriveOffSpline;
+        m_driveInSpline = config.m_DriveInSpline;
+        rcSpline driveOffSpline = config.m_DriveOffSpline;
 
         m_touchArea.Enable(true);
         gameController.InputManager.ShowInputRay = true;
@@ -461,14 +459,14 @@ public class rcMicroGame_PitStopTyres : rcModeBaseVehicles
         rcFullVehicleAI_Init init = new rcFullVehicleAI_Init();
         init.drivingLine = m_driveInSpline;
 
-        float[] targetSpeedsKPH = configSettings.VehiclePlaceables()[0].GetTargetSpeedsKPH();
-        float[] trackTimesM = new float[configSettings.TrackPoints.Length];
-        for (int t = 0; t < configSettings.TrackPoints.Length; t++)
+        float[] targetSpeedsKPH = config.VehiclePlaceables()[0].GetTargetSpeedsKPH();
+        float[] trackTimesM = new float[config.TrackPoints.Length];
+        for (int t = 0; t < config.TrackPoints.Length; t++)
         {
-            trackTimesM[t] = configSettings.TrackPoints[t].m_SplineTimeM;
+            trackTimesM[t] = config.TrackPoints[t].m_SplineTimeM;
         }
 
-        m_cachedVehicleSettings = configSettings.VehiclePlaceables()[0];
+        m_cachedVehicleSettings = config.VehiclePlaceables()[0];
         m_cachedCarType = rtmGameData.Instance.user.currentCar.carType;
 
         init.targetSpeedsKPH = targetSpeedsKPH;
@@ -521,9 +519,9 @@ public class rcMicroGame_PitStopTyres : rcModeBaseVehicles
 
         // The camera is placed beside the point at the end of the drive-in. m_cameraStartPos is
         // taken after this, and the crash zoom starts from it.
-        var camPos = m_driveInSpline.GetDataPointAtTime(trackTimesM[configSettings.TrackPoints.Length - 1]).Pos;
+        var camPos = m_driveInSpline.GetDataPointAtTime(trackTimesM[config.TrackPoints.Length - 1]).Pos;
 
-        modeGameCamera.transform.position = camPos + Vehicles[0].transform.right * configSettings.m_CameraOffsetFromDriveInEnd;
+        modeGameCamera.transform.position = camPos + Vehicles[0].transform.right * config.m_CameraOffsetFromDriveInEnd;
         modeGameCamera.transform.LookAt(camPos, Vector3.up);
 
         if (!m_isRunningTutorial)
@@ -914,7 +912,7 @@ public class rcMicroGame_PitStopTyres : rcModeBaseVehicles
         // for the roll. Example: a replace time of 2.0 s gives a 0.2 s pull and a 0.8 s roll, and
         // out plus back takes 2.0 s in total.
         float tyreReplaceTime = m_PitStopData.GetTyreReplaceTime() * 0.5f;
-        float tyrePullTime = tyreReplaceTime * c_wheelOffsetScaleY;
+        float tyrePullTime = tyreReplaceTime * 0.2f;
         float tyreMoveTime = tyreReplaceTime * 0.8f;
 
         yield return StartCoroutine(tyrePullOutAnim_Coroutine(true, tyrePullTime));

@@ -303,8 +303,8 @@ public class rcMicroGame_SlipStream : rcModeBaseVehicles
             {
                 if (GetGameTime() > m_maxGameTime && !gameController.EditorTweak_MicroGameNoEndGame)
                 {
-                    rcFullVehicleAI m_masterOppVehicleAI = (rcFullVehicleAI)m_Vehicles[1].VehicleAI;
-                    bool playerWon = playerFullVehicleAI.CentreTrackTimeM > m_masterOppVehicleAI.CentreTrackTimeM;
+                    rcFullVehicleAI masterOppVehicleAI = (rcFullVehicleAI)m_Vehicles[1].VehicleAI;
+                    bool playerWon = playerFullVehicleAI.CentreTrackTimeM > masterOppVehicleAI.CentreTrackTimeM;
                     bool hasPlayerCrashed = m_Vehicles[0].Crashed;
 
                     getNumCarsOvertaken();
@@ -362,8 +362,8 @@ public class rcMicroGame_SlipStream : rcModeBaseVehicles
                 }
                 else
                 {
-                    rcFullVehicleAI m_masterOppVehicleAI = (rcFullVehicleAI)m_Vehicles[1].VehicleAI;
-                    if (playerFullVehicleAI.CentreTrackTimeM > m_masterOppVehicleAI.CentreTrackTimeM + m_SuccessFactor && playerFullVehicleAI.CentreTrackTimeM - m_masterOppVehicleAI.CentreTrackTimeM < 100)
+                    rcFullVehicleAI masterOppVehicleAI = (rcFullVehicleAI)m_Vehicles[1].VehicleAI;
+                    if (playerFullVehicleAI.CentreTrackTimeM > masterOppVehicleAI.CentreTrackTimeM + m_SuccessFactor && playerFullVehicleAI.CentreTrackTimeM - masterOppVehicleAI.CentreTrackTimeM < 100)
                     {
                         getNumCarsOvertaken();
                         m_gameOver = true;
@@ -454,8 +454,8 @@ public class rcMicroGame_SlipStream : rcModeBaseVehicles
 
             if (m_InputPlayer.pl.isInFront)
             {
-                rcFullVehicleAI m_masterOppVehicleAI = (rcFullVehicleAI)m_Vehicles[1].VehicleAI;
-                m_InputPlayer.pl.slowTargetSpeedKPH = m_masterOppVehicleAI.GetTargetSpeedKPH();
+                rcFullVehicleAI masterOppVehicleAI = (rcFullVehicleAI)m_Vehicles[1].VehicleAI;
+                m_InputPlayer.pl.slowTargetSpeedKPH = masterOppVehicleAI.GetTargetSpeedKPH();
             }
 
             // The AI swerves into the remembered side only while it is further than m_distAIBlock
@@ -961,10 +961,10 @@ public class rcMicroGame_SlipStream : rcModeBaseVehicles
             m_InputPlayer = input_player.InputSlipStream;
 
         //	Get Action from master opponent
-        rcFullVehicleAI m_masterOppVehicleAI = (rcFullVehicleAI)m_Vehicles[1].VehicleAI;
-        if (m_masterOppVehicleAI != null)
+        rcFullVehicleAI masterOppVehicleAI = (rcFullVehicleAI)m_Vehicles[1].VehicleAI;
+        if (masterOppVehicleAI != null)
         {
-            rcVehicleInputSlipStream_FullAI input_ai = m_masterOppVehicleAI.GetVehicleInput() as rcVehicleInputSlipStream_FullAI;
+            rcVehicleInputSlipStream_FullAI input_ai = masterOppVehicleAI.GetVehicleInput() as rcVehicleInputSlipStream_FullAI;
             if (input_ai != null)
                 m_InputAI = input_ai.InputSlipStream;
         }

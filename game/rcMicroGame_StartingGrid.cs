@@ -282,10 +282,10 @@ public class rcMicroGame_StartingGrid : rcModeBaseVehicles
             }
 
             // Calculate the closest car in front of this AI car
-            List<int> o = m_vehicleProximityColliders[i].VehicleCollider.CollidingVehicleIDs;
+            List<int> collidingVehicleIDs = m_vehicleProximityColliders[i].VehicleCollider.CollidingVehicleIDs;
 
             // With nothing nearby, the car keeps whatever target speed and offset it already has.
-            if (o != null && o.Count != 0)
+            if (collidingVehicleIDs != null && collidingVehicleIDs.Count != 0)
             {
                 bool shouldOvetake = false;
                 bool canOvertakeLeft = true;
@@ -294,9 +294,9 @@ public class rcMicroGame_StartingGrid : rcModeBaseVehicles
 
                 // Any car within 15° of straight ahead triggers an overtake. A side counts as open
                 // only if it is clear of every nearby car.
-                for (int j = 0; j < o.Count; j++)
+                for (int j = 0; j < collidingVehicleIDs.Count; j++)
                 {
-                    Vector3 zDirToOtherCar = (m_Vehicles[o[j]].transform.position - m_Vehicles[i].transform.position).normalized;
+                    Vector3 zDirToOtherCar = (m_Vehicles[collidingVehicleIDs[j]].transform.position - m_Vehicles[i].transform.position).normalized;
 
                     bool shouldOvertakeCar = checkIfCarShouldOvertake(i, zDirToOtherCar);
                     shouldOvetake = shouldOvetake | shouldOvertakeCar;
@@ -530,16 +530,16 @@ public class rcMicroGame_StartingGrid : rcModeBaseVehicles
             if (m_GameTimer >= rcMicroGameTweaks.startingGrid_GameTime)
             {
                 m_gameOver = true;
-                int o = getNumCarsOvertaken();
+                int carsOvertaken = getNumCarsOvertaken();
 
                 bool gainedPosition = false;
 
-                if (o > 0)
+                if (carsOvertaken > 0)
                 {
                     gainedPosition = true;
-                    calculateMessageToDisplay(EndGameState.Overtake, o);
+                    calculateMessageToDisplay(EndGameState.Overtake, carsOvertaken);
                 }
-                else if (o == 0)
+                else if (carsOvertaken == 0)
                 {
                     // Holding position counts as a gain for the end-game transition.
                     gainedPosition = true;
@@ -547,7 +547,7 @@ public class rcMicroGame_StartingGrid : rcModeBaseVehicles
                 }
                 else
                 {
-                    calculateMessageToDisplay(EndGameState.Overtaken, o);
+                    calculateMessageToDisplay(EndGameState.Overtaken, carsOvertaken);
                 }
                 // This second call replaces the message and re-prepares the race with zero places.
                 // An auto-launched player therefore keeps the original slot whatever the count.
@@ -869,9 +869,9 @@ public class rcMicroGame_StartingGrid : rcModeBaseVehicles
                     
                     // Target is 50 mph for cars behind the player and 95 mph for the rest,
                     // converted to kph.
-                    float acceleration = isCarBehindPlayer ? 50f : 95f;
+                    float targetSpeedMPH = isCarBehindPlayer ? 50f : 95f;
 
-                    ai.SetNewTargetSpeedKPH(acceleration * PrivoLor.Phys.Math.cMPH_to_KPH, true, 4.0f);
+                    ai.SetNewTargetSpeedKPH(targetSpeedMPH * PrivoLor.Phys.Math.cMPH_to_KPH, true, 4.0f);
                 }
                 else
                 {
@@ -1076,9 +1076,9 @@ public class rcMicroGame_StartingGrid : rcModeBaseVehicles
 
         rcMicroGameConfig_StartingGrid config = (rcMicroGameConfig_StartingGrid)rcMicroGameConfigManager.Instance().GetConfigByName(rcMicroGameConfigManager.MicroGameType.StartingGrid, "Test1");
 
-        object o = gameController.GetCrossData("PlayerStartPosition");
+        object startPositionData = gameController.GetCrossData("PlayerStartPosition");
         // Defaults to slot 5 when no start position was passed in.
-        int playerStartPosition = (o != null) ? (int)o : 5;      
+        int playerStartPosition = (startPositionData != null) ? (int)startPositionData : 5;      
 
         // Clamping the range to prevent bad user settings when testing in debug menu
         m_playerStartposition = Mathf.Clamp(playerStartPosition, 0, config.VehiclePlaceables().Length - 1);

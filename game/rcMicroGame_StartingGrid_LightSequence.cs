@@ -268,11 +268,11 @@ public class rcMicroGame_StartingGrid_LightSequence : rcMonoBehaviourManual
         // green.
         m_revSound.Stop();
 
-        System.Action action = null;
+        System.Action tutorialCallback = null;
 
         if (!rcTutorialController.Instance().HasSeenStartingGridTutorial)
         {
-            action = showTutorialFingerCallback;
+            tutorialCallback = showTutorialFingerCallback;
         }
 
         // The same callback is passed to each of the three coroutines, so when the tutorial is
@@ -283,7 +283,7 @@ public class rcMicroGame_StartingGrid_LightSequence : rcMonoBehaviourManual
                                                   c_greenLightSpriteName,
                                                   c_oversizedLightSpriteSize,
                                                   m_defaultLightSpriteSize,
-                                                  action));
+                                                  tutorialCallback));
         }
     }
 

@@ -180,17 +180,17 @@ public static class rcMicrogame_Slipstream_Info
 
         if (textAsset)
         {
-            string [] man = textAsset.text.Split('\n');
+            string [] lines = textAsset.text.Split('\n');
 
-            for (int i = 0; i < man.Length; i += 5)
+            for (int i = 0; i < lines.Length; i += 5)
             {
                 // Matches the first header that contains zConfig anywhere in the line.
-                if (man [i].Contains(zConfig))
+                if (lines [i].Contains(zConfig))
                 {
                     float [] optDist = new float[4];
                     for (int optDistCount = i + 1; optDistCount < i + 5; optDistCount++)
                     {
-                        optDist [optDistCount - i - 1] = System.Convert.ToSingle(man [optDistCount], System.Globalization.CultureInfo.InvariantCulture);
+                        optDist [optDistCount - i - 1] = System.Convert.ToSingle(lines [optDistCount], System.Globalization.CultureInfo.InvariantCulture);
                     }
 
                     Resources.UnloadAsset(textAsset);

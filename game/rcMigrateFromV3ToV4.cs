@@ -33,7 +33,7 @@ public class rcMigrateFromV3ToV4 : rcIPlayerSettingsVersionMigrator
 	{
 		// Fixup the tutorial states
 		int intTutorialState =(int)rcTutorialController.Instance().CurrentTutorialState;
-		int newTutorialState = (int)intTutorialState;
+		int newTutorialState = intTutorialState;
 		
 		if(newTutorialState > 3)
 		{
