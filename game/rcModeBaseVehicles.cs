@@ -867,7 +867,7 @@ public abstract class rcModeBaseVehicles : rcModeBase
             {
                 if ((m_raceDayManager != null) && (m_raceDayManager.PlayerRacer != null))
                 {
-                    eCarType = (rcVehicleFactory.eCarType)placeable.carType;
+                    eCarType = placeable.carType;
                     paintConfigIndex = placeable.carPaintIndex;
                     sponsorName = placeable.sponsorName;
                     carNumber = placeable.carNumber;
@@ -898,7 +898,7 @@ public abstract class rcModeBaseVehicles : rcModeBase
 
             // This value goes into CreateVehicle's forceToCentreLine parameter. In CornerOvertake
             // it makes the player's AI follow the centre line whenever one exists.
-            bool forceLowLOD = placeable.isPlayer && this.mode == rcModeBase.Mode.MicroGame_CornerOvertake;
+            bool forceToCentreLine = placeable.isPlayer && this.mode == rcModeBase.Mode.MicroGame_CornerOvertake;
 
             // The decals argument is overwritten for each car. Tier1_5 gets a fixed decal set,
             // every other car gets none.
@@ -916,7 +916,7 @@ public abstract class rcModeBaseVehicles : rcModeBase
             rcVehicle_HModel veh = this.CreateVehicle(vehObjectName, this.m_Vehicles.Count, eCarType, paintConfigIndex, showSponsors ? sponsorName : string.Empty, placeable.transform.position, placeable.transform.rotation, 
                                                         placeable.InitialSpeedKPH, placeable, zConfig.TrackPoints, zConfig.WantedVFXEvents, 
                                                         sectorMap, tier, placeable.showTarget, zConfig.carType, 
-                                                        zConfig.zeroSteeringGraceTime, zConfig.steeringRampUpTime, forceLowLOD, carNumber, placeable.UseRealAudioModel, zCustomDecals);
+                                                        zConfig.zeroSteeringGraceTime, zConfig.steeringRampUpTime, forceToCentreLine, carNumber, placeable.UseRealAudioModel, zCustomDecals);
             this.m_Vehicles.Add(veh);
 
             if (!uniqueCarModels.Contains(eCarType))
@@ -1028,7 +1028,7 @@ public abstract class rcModeBaseVehicles : rcModeBase
         desc.collisionProng = zSettings.IsSlipStreamMicroGame || zSettings.IsBlockMicroGame;
         desc.wantedEvents = zWantedEvents;
         desc.forPhysics = true;
-        desc.slipStreamLightBeams = (zSettings.IsSlipStreamMicroGame && zSettings.isMasterOpponent && DebugSettings.debugUseLightBeams && (int)rtmGameData.Instance.ActiveChampionship.ChampionshipID <= 1);  // Only used for Tier 1 & 2
+        desc.slipStreamLightBeams = (zSettings.IsSlipStreamMicroGame && zSettings.isMasterOpponent && DebugSettings.debugUseLightBeams && rtmGameData.Instance.ActiveChampionship.ChampionshipID <= 1);  // Only used for Tier 1 & 2
         desc.particleSystems = zSettings.UseParticleSystems;
         desc.customDecals = zCustomDecals;
         desc.carNumber = carNumber;
@@ -1231,7 +1231,7 @@ public abstract class rcModeBaseVehicles : rcModeBase
             {
                 Vector3 zInitialVel = vehHModel.transform.forward;
                 // km/h to m/s: 180 km/h becomes 50 m/s.
-                zInitialVel *= (zInitialSpeedKPH / 3.60f);
+                zInitialVel *= (zInitialSpeedKPH / PrivoLor.Phys.Math.cMetersPerSec_to_KPH);
 
                 fullAI.SetInitialVelocity(zInitialVel, 100);
             }
@@ -1837,8 +1837,8 @@ public abstract class rcModeBaseVehicles : rcModeBase
 
     protected void PullMinigameData(bool zFromDebugMenu, rcTrackLayout.eLayout zTrackLayout, rcMicroGameConfigManager.MicroGameType microgameType)
     {
-        object obj = rcObjectMgr.gameController.GetCrossData("minigame_data");
-        if (obj != null)
+        object minigameData = rcObjectMgr.gameController.GetCrossData("minigame_data");
+        if (minigameData != null)
         {
             configurationByAbsoluteIndex = -1;
             float upgradeMod;
@@ -1850,7 +1850,7 @@ public abstract class rcModeBaseVehicles : rcModeBase
                 rtmCar car = gameData.user.currentCar;
 
                 int zeroedChampionship = activeChampionship.ChampionshipID;
-                rtmQualifyingGrid.RaceData raceGrid = gameData.qualificationGrids.GetRaceGrid_NEW(zeroedChampionship, (int)gameData.GetCurrentCarChampionshipInfo().RaceNumber);
+                rtmQualifyingGrid.RaceData raceGrid = gameData.qualificationGrids.GetRaceGrid_NEW(zeroedChampionship, gameData.GetCurrentCarChampionshipInfo().RaceNumber);
                 int difficultyThreshold = raceGrid.GetDifficultyThreshold();
 
                 int power = car.EffectivePower(true);

@@ -146,11 +146,11 @@ public abstract class rcModeGarage : rcModeBase {
     touchArea = gameController.InputManager.RegTouchArea();
 
     // Move Camera ot Right Position
-    Vector3 storedLocalPos = m_GameCamera.transform.position;
+    Vector3 storedCameraWorldPos = m_GameCamera.transform.position;
     // Indexes placeables by the index from setupGarage, so the car list must be longer than that
     // index; the default 4 needs at least 5 cars.
     m_GameCamera.transform.parent.position = m_placeableVehicles[m_selectedVehicleIndex].transform.position;
-    m_GameCamera.transform.position = storedLocalPos;
+    m_GameCamera.transform.position = storedCameraWorldPos;
     // Puts the camera 5 units back on local z, matching the default zoom.
     m_GameCamera.transform.localPosition = new Vector3(0, 0, -5);
 

@@ -77,8 +77,7 @@ public class rcMultiTabDataLoader
                 char[] tabDelimiter = {'\t'};
                 char[] newLineDelimiter = {'\n'};
 
-                string text = textAsset.text;
-                string[] allLines = text.Split(newLineDelimiter, StringSplitOptions.RemoveEmptyEntries);
+                string[] allLines = textAsset.text.Split(newLineDelimiter, StringSplitOptions.RemoveEmptyEntries);
                 List<string> headers = new List<string>();
                 int nbLines = 0;
                 foreach (string line in allLines)

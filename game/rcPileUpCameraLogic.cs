@@ -321,7 +321,7 @@ public class rcPileUpCameraLogic : rcMonoBehaviourManual
         }
     }
 
-    private void runCameraLogic_BirdsEye(float zRealDT)
+    private void runCameraLogic_BirdsEye(float zDT)
     {
         m_targetZoom = Camera.Zoom;
 
@@ -331,7 +331,7 @@ public class rcPileUpCameraLogic : rcMonoBehaviourManual
             // car.
             m_cachedEndTransitionCarTimeM = m_centreLine.spline.FindClosestTimeToPoint
             (
-                (m_pileUpMicroGame.Vehicles[0] as rcVehicle_HModel).transform.position, 
+                m_pileUpMicroGame.Vehicles[0].transform.position, 
                 null
             ) * m_centreLine.lengthM;
 
@@ -374,13 +374,13 @@ public class rcPileUpCameraLogic : rcMonoBehaviourManual
 
         if (m_isRunningCrashCam)
         {
-            m_transitionDownTargetingPos = (m_pileUpMicroGame.Vehicles[0] as rcVehicle_HModel).transform.position;
+            m_transitionDownTargetingPos = m_pileUpMicroGame.Vehicles[0].transform.position;
         }
         else
         {
             m_cachedEndTransitionCarTimeM = m_centreLine.spline.FindClosestTimeToPoint
             (
-                (m_pileUpMicroGame.Vehicles[0] as rcVehicle_HModel).transform.position,
+                m_pileUpMicroGame.Vehicles[0].transform.position,
                 m_cachedEndTransitionCarTimeM, 
                 6f, 
                 1f, 
@@ -411,7 +411,7 @@ public class rcPileUpCameraLogic : rcMonoBehaviourManual
                 // so it yields 3 m here.
                 float zOffset = c_minCarTrackOffset + (((c_maxCarTrackOffset - c_minCarTrackOffset) * (1.0f - t)));
 
-                position += (m_pileUpMicroGame.Vehicles[0] as rcVehicle_HModel).transform.forward * zOffset;
+                position += m_pileUpMicroGame.Vehicles[0].transform.forward * zOffset;
 
                 Vector3 nextTargetDirNoraml = (position - m_transitionDownTargetingPos).normalized;
 
@@ -437,7 +437,7 @@ public class rcPileUpCameraLogic : rcMonoBehaviourManual
 	{
 		// Unity screen y grows upwards, so this is true once the car is in the top 40% of the
 		// screen, e.g. above 648 px on a 1080 px screen.
-		if (Camera.GetComponent<Camera>().WorldToScreenPoint((m_pileUpMicroGame.Vehicles[0] as rcVehicle_HModel).transform.position).y > (float)Screen.height * 0.6f)
+		if (Camera.GetComponent<Camera>().WorldToScreenPoint(m_pileUpMicroGame.Vehicles[0].transform.position).y > (float)Screen.height * 0.6f)
 		{
 			return true;
 		}

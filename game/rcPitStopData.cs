@@ -57,7 +57,7 @@ public class rcPitStopData : MonoBehaviour
     public float GetTyreReplaceTime()
     {
         float mechanicLevel = Mathf.Clamp(rtmGameData.Instance.user.userTeam.Mechanic.GetActiveLevel(), c_minStaffLevel, c_MaxStaffLevel);
-        float level = mechanicLevel / 10;
+        float level = mechanicLevel / c_MaxStaffLevel;
         // Reversed lerp: level 10 gives m_MinTyreReplaceTime exactly.
         return Mathf.Lerp(m_MaxTyreReplaceTime, m_MinTyreReplaceTime, level);
     }
@@ -65,7 +65,7 @@ public class rcPitStopData : MonoBehaviour
     public float GetFuelReplaceTime()
     {
         float mechanicLevel = Mathf.Clamp(rtmGameData.Instance.user.userTeam.Mechanic.GetActiveLevel(), c_minStaffLevel, c_MaxStaffLevel);
-        float level = mechanicLevel / 10;
+        float level = mechanicLevel / c_MaxStaffLevel;
         // Level 10 gives max minus 0.3; e.g. min 2, max 4 gives 3.7.
         return Mathf.Lerp(m_MinTyreReplaceTime, m_MaxTyreReplaceTime - m_fuelAdjustmentValue, level);
     }

@@ -95,28 +95,28 @@ public class rcPitStopDial : MonoBehaviour
 	/// </summary>
 	void SetLabel(int _labelType, float _percentageOfTankNeededValue)
 	{
-		int newValue = 0;
+		int phase = 0;
 
 		if(_percentageOfTankNeededValue > 75)
 		{
-			newValue = 4;
+			phase = 4;
 		}
 		else if(_percentageOfTankNeededValue <= 75 &&
 		        _percentageOfTankNeededValue > 50)
 		{
-			newValue = 3;
+			phase = 3;
 		}
 		else if(_percentageOfTankNeededValue <= 50 &&
 		        _percentageOfTankNeededValue > 25)
 		{
-			newValue = 2;
+			phase = 2;
 		}
 		else
 		{
-			newValue = 1;
+			phase = 1;
 		}
 
-		switch (newValue)
+		switch (phase)
 		{
 		case 4:
 			switch(_labelType)

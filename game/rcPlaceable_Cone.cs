@@ -32,12 +32,12 @@ public class rcPlaceable_Cone : MonoBehaviour
 
                                 var pos = transform.position;
                                 var posC = zCollision.transform.position;
-                                var w = pos - posC;
+                                var carToCone = pos - posC;
                                 // Over 90 degrees means the cone lies to the car's left, so the
                                 // sideways push goes left. Otherwise it goes right.
-                                float a = Mathf.Abs(Vector3.Angle(zCollision.transform.right, w));
+                                float angleFromRight = Mathf.Abs(Vector3.Angle(zCollision.transform.right, carToCone));
 
-                                if (a > 90.0f)
+                                if (angleFromRight > 90.0f)
                                 {
                                     GetComponent<Rigidbody>().AddForce(-zCollision.transform.right * 20.0f, ForceMode.Impulse);
                                 }
@@ -48,7 +48,7 @@ public class rcPlaceable_Cone : MonoBehaviour
 
                                 // This push runs along the car-to-cone offset, so a larger offset
                                 // gives a stronger push.
-                                GetComponent<Rigidbody>().AddForce(w * 2.0f, ForceMode.Impulse);
+                                GetComponent<Rigidbody>().AddForce(carToCone * 2.0f, ForceMode.Impulse);
                                 doneCollision = true;
                     }
 

@@ -553,14 +553,14 @@ public class rcPlayRace_DisplayEventManager : MonoBehaviour
 		string title = string.Empty;
 		
 		string description = string.Empty;
-		string actionSFX = string.Empty;
+		string iconName = string.Empty;
 
 		switch (zMicroGame)
 		{
 		case rcModeBase.Mode.MicroGame_Block:
 			{
 				title = Random.Range( 0, 2 ) == 0 ? m_localisedTitleEventBlock1 : m_localisedTitleEventBlock2;
-				actionSFX = "Block";
+				iconName = "Block";
 				break;
 			}
 		case rcModeBase.Mode.MicroGame_CornerOvertake:
@@ -586,7 +586,7 @@ public class rcPlayRace_DisplayEventManager : MonoBehaviour
 						title = Random.Range( 0, 2 ) == 0 ? m_localisedTitleEventChicane1 : m_localisedTitleEventChicane2;
 					}
 
-					actionSFX = "Overtake";
+					iconName = "Overtake";
 				}
 				else  // normal corner
 				{
@@ -601,7 +601,7 @@ public class rcPlayRace_DisplayEventManager : MonoBehaviour
 						title = Random.Range( 0, 2 ) == 0 ? m_localisedTitleEventCorner1 : m_localisedTitleEventCorner2;
 					}
 
-					actionSFX = "Overtake";
+					iconName = "Overtake";
 				}
 				
 				break;
@@ -609,21 +609,21 @@ public class rcPlayRace_DisplayEventManager : MonoBehaviour
 		case rcModeBase.Mode.MicroGame_PileUpAvoid:
 			{
 				title = Random.Range( 0, 2 ) == 0 ? m_localisedTitleEventPileUp1 : m_localisedTitleEventPileUp2;
-				actionSFX = "Overtake";
+				iconName = "Overtake";
 				break;
 			}
 		case rcModeBase.Mode.MicroGame_PitStopFuel:
 			{
 				title = Random.Range( 0, 2 ) == 0 ? m_localisedTitleEventPitstop1 : m_localisedTitleEventPitstop2;
 
-				actionSFX = "fuelpipe";
+				iconName = "fuelpipe";
 				break;
 			}
 		case rcModeBase.Mode.MicroGame_PitStopTyres:
 			{
 				title = Random.Range( 0, 2 ) == 0 ? m_localisedTitleEventPitstop1 : m_localisedTitleEventPitstop2;
 				
-				actionSFX = "wheel";
+				iconName = "wheel";
 				break;
 			}
 		case rcModeBase.Mode.MicroGame_SlipStream:
@@ -637,7 +637,7 @@ public class rcPlayRace_DisplayEventManager : MonoBehaviour
 					title = Random.Range( 0, 2 ) == 0 ? m_localisedTitleEventSlipstream1 : m_localisedTitleEventSlipstream2;
 				}
 
-				actionSFX = "Overtake";
+				iconName = "Overtake";
 				break;
 			}
 		default:
@@ -653,7 +653,7 @@ public class rcPlayRace_DisplayEventManager : MonoBehaviour
 			description, 
 			zlapNumber,
 			m_localisedLabelLap,
-			actionSFX,
+			iconName,
 			rcPlayRace_DisplayEvent.CharacterDisplayType.NONE );
 		
 		DisplayNewEvent( newDisplayInfo );

@@ -148,7 +148,7 @@ public class rcPlayRace_PositionDisplayManager_NEW
 
             for (int i = 0; i < numberOfRacers; ++i)
             {
-                GameObject newMarkerGO = (GameObject)GameObject.Instantiate(m_MarkerPrefab.gameObject);
+                GameObject newMarkerGO = GameObject.Instantiate(m_MarkerPrefab.gameObject);
                 newMarkerGO.transform.parent = transform;
                 newMarkerGO.transform.localPosition = Vector3.zero;
 				newMarkerGO.transform.localScale = m_MarkerPrefab.transform.localScale;
@@ -156,10 +156,10 @@ public class rcPlayRace_PositionDisplayManager_NEW
 
                 m_Markers[i] = newMarkerGO.GetComponent<rcPlayRace_PositionMarker_NEW>();
                 rcRTMRacer racer = m_raceDayManager.GetRacer(i);
-				bool itsTheChildOfTheKing = (racer == m_raceDayManager.PlayerRacer);
-                m_Markers[i].Initialise(racer, this, itsTheChildOfTheKing, m_startFadeOffset, m_fadeLength, m_positionStrings);
+				bool isPlayerRacer = (racer == m_raceDayManager.PlayerRacer);
+                m_Markers[i].Initialise(racer, this, isPlayerRacer, m_startFadeOffset, m_fadeLength, m_positionStrings);
 
-                if (itsTheChildOfTheKing)
+                if (isPlayerRacer)
                 {
                     m_playerMarker = m_Markers[i];
                 }

@@ -387,9 +387,7 @@ public class rcPlayRace_TutorialLogic : rcMonoBehaviourManual
     /// </summary>
     public void HitEndOfTween(GameObject zGO)
 	{
-		GameObject _gameObject = zGO as GameObject;
-
-		Transform _glow = _gameObject.transform.Find("button_glow");
+		Transform _glow = zGO.transform.Find("button_glow");
 		if (_glow)
 		{
 			_glow.gameObject.SetActive(true);

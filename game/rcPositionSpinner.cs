@@ -60,20 +60,20 @@ public class rcPositionSpinner : rcSpinner
             int index = i - 1;
 
             // Set Marker Parent and position
-            GameObject obj = new GameObject();
-            obj.name = "Marker" + i;
-            obj.transform.parent = m_Markers.transform;
-            obj.transform.localPosition = new Vector3(0.0f, yOffset, 0.0f);
-            obj.transform.localScale = Vector3.one;
+            GameObject marker = new GameObject();
+            marker.name = "Marker" + i;
+            marker.transform.parent = m_Markers.transform;
+            marker.transform.localPosition = new Vector3(0.0f, yOffset, 0.0f);
+            marker.transform.localScale = Vector3.one;
 
             // Store spinner marker
-            m_markerPoints.Add(obj.transform);
+            m_markerPoints.Add(marker.transform);
 
             // Create the prefab spinner item at the marker point
             SpinnerObject spinnerObject = new SpinnerObject();
             bool dummy = i > Dbg_NumberOfGridPlaces;
             spinnerObject.IsDummy = dummy;
-            spinnerObject.SpinnerGO = dummy ? new GameObject() : (GameObject)UnityEngine.Object.Instantiate(prefab);
+            spinnerObject.SpinnerGO = dummy ? new GameObject() : UnityEngine.Object.Instantiate(prefab);
             spinnerObject.SpinnerGO.name = "Spinner" + i;
 
             // If not a dummy, assign text
@@ -92,7 +92,7 @@ public class rcPositionSpinner : rcSpinner
             spinnerObject.SpinnerGO.transform.parent = m_Spinners.transform;
             spinnerObject.SpinnerGO.transform.localPosition = Vector3.zero;
             spinnerObject.SpinnerGO.transform.localScale = Vector3.one;
-            spinnerObject.SpinnerGO.transform.position = obj.transform.position;
+            spinnerObject.SpinnerGO.transform.position = marker.transform.position;
             spinnerObject.MarkerIndex = index;
             spinnerObject.ItemID = i;
 

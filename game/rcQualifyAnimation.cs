@@ -214,9 +214,9 @@ public class rcQualifyAnimation : MonoBehaviour
 		// Parks the grid 1.5 screen widths across, which is half a screen past the right edge.
 		// slideOnGridContainer then lerps it back to the rest position captured in AwakeManual.
 		m_GridContainer.transform.position = m_uICamera.ScreenToWorldPoint(new Vector3(Screen.width * 1.5f, Screen.height/2.0f, 0.0f));
-		Vector3 sideBarWorldPos = m_uICamera.WorldToScreenPoint(m_SideBar.transform.position);
+		Vector3 sideBarScreenPos = m_uICamera.WorldToScreenPoint(m_SideBar.transform.position);
 		// Parks the side bar half a screen above the top edge, keeping its x and depth.
-		m_SideBar.transform.position = m_uICamera.ScreenToWorldPoint(new Vector3(sideBarWorldPos.x, Screen.height * 1.5f, sideBarWorldPos.z));
+		m_SideBar.transform.position = m_uICamera.ScreenToWorldPoint(new Vector3(sideBarScreenPos.x, Screen.height * 1.5f, sideBarScreenPos.z));
 
 		Vector3 characterTexPos = m_uICamera.WorldToScreenPoint(m_DriverTex.transform.position);
 		// Centres the texture half its width left of the screen's left edge, so it starts just out
@@ -239,7 +239,7 @@ public class rcQualifyAnimation : MonoBehaviour
 			m_loadedCarType = null;
 		}
 
-    	m_loadedCarType = (rcVehicleFactory.eCarType)rcVehicleFactory.GetCarModel(rtmGameData.Instance.user.currentCar);
+    	m_loadedCarType = rcVehicleFactory.GetCarModel(rtmGameData.Instance.user.currentCar);
 		
 		// Driver, stig and car textures are acquired only in this branch. EndAnimation releases
 		// them under the same flag, so m_doDriverEnter must not change between setup and end.

@@ -87,9 +87,9 @@ public class rcQualifyLabels : MonoBehaviour {
 		m_topLabel.transform.localPosition = m_topLabelStartPos;
 		m_bottomLabel2.color = Color.white;
 		
-		// Only tutorial states above 12 show the grid-position text. Earlier states show the
-		// sponsor strings passed to Initialise.
-		if ((int)rcTutorialController.Instance().CurrentTutorialState > 12)
+		// Only tutorial states after HireDriver show the grid-position text. Earlier states show
+		// the sponsor strings passed to Initialise.
+		if ((int)rcTutorialController.Instance().CurrentTutorialState > (int)rcTutorialController.TutorialState.HireDriver)
 		{
 	        m_topLabel.text = Localization.Get("MESSAGE_GRID_POSITION");
 	        m_bottomLabel2.text = Localization.Get("STATS_DRIVER");

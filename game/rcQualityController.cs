@@ -363,7 +363,7 @@ public class rcQualityController
         // This feeds config filtering in rcMicroGameConfigManager, so Init must run before that
         // manager's Initialise.
         MaxNumFullAIVehicles = (RamInMB >= 1024) ? 10 : 4;
-        FarAwayLOD = (rcPlaceable_Vehicle.eFarAwayLOD)((RamInMB >= 1024) ? 2 : 0);
+        FarAwayLOD = (RamInMB >= 1024) ? rcPlaceable_Vehicle.eFarAwayLOD.HighPriority : rcPlaceable_Vehicle.eFarAwayLOD.LowPriority;
 
         // shader keyword setup.
         rcDynamicEnvMap.SetShaderKeywords(true, true);

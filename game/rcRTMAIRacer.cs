@@ -35,8 +35,8 @@ public class rcRTMAIRacer : rcRTMRacer
 
 		// The int overload excludes the maximum. For 20 laps, max(6, 17) is 17, so the pit lap is
 		// 6 to 16. For 9 laps or fewer, both bounds are 6 and the result is always 6.
-		int _randomMinLapToPit = Mathf.Max(c_minLapsBeforeForcePitStart, zTotalNumLaps - c_minLapsBeforeForcePitEnd);
-		m_forcedPitLapNumber = UnityEngine.Random.Range(c_minLapsBeforeForcePitStart, _randomMinLapToPit);
+		int _randomMaxLapToPit = Mathf.Max(c_minLapsBeforeForcePitStart, zTotalNumLaps - c_minLapsBeforeForcePitEnd);
+		m_forcedPitLapNumber = UnityEngine.Random.Range(c_minLapsBeforeForcePitStart, _randomMaxLapToPit);
 		m_hasForcePitted = false;
 	}
 

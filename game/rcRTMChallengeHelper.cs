@@ -31,7 +31,7 @@ public class rcRTMChallengeHelper
             List<int> pos = new List<int>();
             // Width 1024 gives -256, 0, 256; the int casts truncate toward zero.
             pos.Add( (int)-( widthOfScreen * 0.25f ) );
-            pos.Add( (int)0 );
+            pos.Add( 0 );
             pos.Add( (int)( widthOfScreen * 0.25f ) );
             return pos;
         }

@@ -97,17 +97,17 @@ public class rcRTMCustomiseButton : MonoBehaviour
 		theTexture = (Texture2D)Resources.Load(path);
 		normalTexture.mainTexture = theTexture;
 		normalTexture.color = Color.white;
-		UIWidget component = GetComponent<UIWidget>();
-		component.topAnchor.target = scrollView.panel.transform;
-		component.topAnchor.Set(0.6f, -10f);
-		component.bottomAnchor.target = scrollView.panel.transform;
-		component.bottomAnchor.Set(0f, 10f);
-		UIWidget component2 = buyButtonPremiumSprite.GetComponent<UIWidget>();
-		component2.topAnchor.target = scrollView.panel.transform;
-		component2.topAnchor.Set(1f, -30f);
-		UIWidget component3 = buyButtonSoftSprite.GetComponent<UIWidget>();
-		component3.topAnchor.target = scrollView.panel.transform;
-		component3.topAnchor.Set(1f, -30f);
+		UIWidget tileWidget = GetComponent<UIWidget>();
+		tileWidget.topAnchor.target = scrollView.panel.transform;
+		tileWidget.topAnchor.Set(0.6f, -10f);
+		tileWidget.bottomAnchor.target = scrollView.panel.transform;
+		tileWidget.bottomAnchor.Set(0f, 10f);
+		UIWidget premiumBuyWidget = buyButtonPremiumSprite.GetComponent<UIWidget>();
+		premiumBuyWidget.topAnchor.target = scrollView.panel.transform;
+		premiumBuyWidget.topAnchor.Set(1f, -30f);
+		UIWidget softBuyWidget = buyButtonSoftSprite.GetComponent<UIWidget>();
+		softBuyWidget.topAnchor.target = scrollView.panel.transform;
+		softBuyWidget.topAnchor.Set(1f, -30f);
 		// Only the label for the paint's currency is written. The other label keeps old text, but
 		// its button stays hidden.
 		if (isSoft)

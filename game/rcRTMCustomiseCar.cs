@@ -79,9 +79,9 @@ public class rcRTMCustomiseCar : MonoBehaviour
 
 		customiseBackButton.gameObject.SetActive(false);
 
-		UIWidget containerWidth = container.GetComponent<UIWidget>();
+		UIWidget containerWidget = container.GetComponent<UIWidget>();
 		UIRoot theRoot = rcObjectMgr.gameController.CommonScreenUI.uiRoot.GetComponent<UIRoot>();
-		containerWidth.width = (int) rtmLeaderboardHelper.GetScreenEffectiveWidth(theRoot, rcObjectMgr.gameController.CommonScreenUI.uiPanel);
+		containerWidget.width = rtmLeaderboardHelper.GetScreenEffectiveWidth(theRoot, rcObjectMgr.gameController.CommonScreenUI.uiPanel);
 
 		onoffDiff = OnPos.transform.localPosition.x - OffPos.transform.localPosition.x;
 		// Starts off screen at the off position.
@@ -89,7 +89,7 @@ public class rcRTMCustomiseCar : MonoBehaviour
 		// The clip width is the container width less xMargins on each side. With a width of 1280
 		// the clip is 1060 and the edges are ±530.
 		scrollView.panel.baseClipRegion = new Vector4(scrollView.panel.finalClipRegion.x, scrollView.panel.finalClipRegion.y,
-		                                              containerWidth.width - xMargins * 2, scrollView.panel.finalClipRegion.w);
+		                                              containerWidget.width - xMargins * 2, scrollView.panel.finalClipRegion.w);
 		Background.gameObject.SetActive(false);
 		customiseBackButton.gameObject.SetActive(false);
 
@@ -309,7 +309,7 @@ public class rcRTMCustomiseCar : MonoBehaviour
 			int reorderedId = m_car.paintItemsOrder[i] - 1;
 			if (reorderedId < paintJobs)
 			{
-				GameObject button = (GameObject)Instantiate(buttonPrefab);
+				GameObject button = Instantiate(buttonPrefab);
 				button.transform.parent = scrollViewGrid;
 				// Buttons sit xSpacing apart: 0, 140, 280 and so on.
 				button.transform.localPosition = new Vector3(xPos, 0, 0);

@@ -113,8 +113,8 @@ public class rcRTMDoubleChoicePopup : rcRTMPopupBase
 		float levelLeft = 0;
 		if(data.m_PersonLeft.Equals("driver"))
 		{
-			rtmDriver libPerson		= rtmGameData.Instance.user.userTeam.Driver;
-			levelLeft = libPerson.GetActiveLevelAsPercentage();
+			rtmDriver driver		= rtmGameData.Instance.user.userTeam.Driver;
+			levelLeft = driver.GetActiveLevelAsPercentage();
 			// The third argument is 1 before any choice. ApplyResults passes 1 + direction, which
 			// is 0 after a gain and 2 after a loss. Left pictures use ForceStandard and right
 			// pictures use ForceMirror.
@@ -124,8 +124,8 @@ public class rcRTMDoubleChoicePopup : rcRTMPopupBase
 		}
 		if(data.m_PersonLeft.Equals("mechanic"))
 		{
-			rtmMechanic rivPerson = rtmGameData.Instance.user.userTeam.Mechanic;
-			levelLeft = rivPerson.GetActiveLevelAsPercentage();
+			rtmMechanic mechanic = rtmGameData.Instance.user.userTeam.Mechanic;
+			levelLeft = mechanic.GetActiveLevelAsPercentage();
 			SetCelebrationTexture(m_LeftMemberTexture, rcRTMStaffTextureManager.StaffMember.Mechanic, 1 , rtmGameData.Instance.user.userTeam.Mechanic.ID, 0, true, rcRTMPopupBase.ReverseStyle.ForceStandard, true, true);
 			m_LeftSponsorTexture.transform.parent.gameObject.SetActive(false);
 			m_LeftMemberTexture.gameObject.SetActive(true);
@@ -144,16 +144,16 @@ public class rcRTMDoubleChoicePopup : rcRTMPopupBase
 		float levelRight = 0;
 		if(data.m_PersonRight.Equals("driver"))
 		{
-			rtmDriver libPerson		= rtmGameData.Instance.user.userTeam.Driver;
-			levelRight = libPerson.GetActiveLevelAsPercentage();
+			rtmDriver driver		= rtmGameData.Instance.user.userTeam.Driver;
+			levelRight = driver.GetActiveLevelAsPercentage();
 			SetCelebrationTexture(m_RightMemberTexture, rcRTMStaffTextureManager.StaffMember.Driver, 1, rtmGameData.Instance.user.userTeam.Driver.ID, 0, true, rcRTMPopupBase.ReverseStyle.ForceMirror, false, true);
 			m_RightSponsorTexture.transform.parent.gameObject.SetActive(false);
 			m_RightMemberTexture.gameObject.SetActive(true);
 		}
 		if(data.m_PersonRight.Equals("mechanic"))
 		{
-			rtmMechanic rivPerson = rtmGameData.Instance.user.userTeam.Mechanic;
-			levelRight = rivPerson.GetActiveLevelAsPercentage();
+			rtmMechanic mechanic = rtmGameData.Instance.user.userTeam.Mechanic;
+			levelRight = mechanic.GetActiveLevelAsPercentage();
 			SetCelebrationTexture(m_RightMemberTexture, rcRTMStaffTextureManager.StaffMember.Mechanic, 1, rtmGameData.Instance.user.userTeam.Mechanic.ID, 0, true, rcRTMPopupBase.ReverseStyle.ForceMirror, false, true);
 			m_RightSponsorTexture.transform.parent.gameObject.SetActive(false);
 			m_RightMemberTexture.gameObject.SetActive(true);
@@ -267,18 +267,18 @@ public class rcRTMDoubleChoicePopup : rcRTMPopupBase
         // Names are lower-cased here, unlike the exact-case matching in SetupPopup.
         if(m_PersonLeft.ToLower().Equals("driver"))
         {
-			rtmDriver libPerson		= rtmGameData.Instance.user.userTeam.Driver;
+			rtmDriver driver		= rtmGameData.Instance.user.userTeam.Driver;
 			// "from" is the current percentage and "to" is the percentage with the result added.
 			// Both are read before the XP update below.
-			fromLeftValue 					= libPerson.GetActiveLevelAsPercentage();
-			toLeftValue 					= libPerson.GetActiveLevelAsPercentage( (int) resultLeft);
+			fromLeftValue 					= driver.GetActiveLevelAsPercentage();
+			toLeftValue 					= driver.GetActiveLevelAsPercentage( (int) resultLeft);
 			 SetCelebrationTexture(m_LeftMemberTexture, rcRTMStaffTextureManager.StaffMember.Driver, 1+leftDirection, rtmGameData.Instance.user.userTeam.Driver.ID, 0, true, rcRTMPopupBase.ReverseStyle.ForceStandard, true, true);
         }
 		if(m_PersonLeft.ToLower().Equals("mechanic"))
 		{
-			rtmMechanic rivPerson	= rtmGameData.Instance.user.userTeam.Mechanic;
-			fromLeftValue 					= rivPerson.GetActiveLevelAsPercentage();
-			toLeftValue 					= rivPerson.GetActiveLevelAsPercentage((int) resultLeft);
+			rtmMechanic mechanic	= rtmGameData.Instance.user.userTeam.Mechanic;
+			fromLeftValue 					= mechanic.GetActiveLevelAsPercentage();
+			toLeftValue 					= mechanic.GetActiveLevelAsPercentage((int) resultLeft);
 			SetCelebrationTexture(m_LeftMemberTexture, rcRTMStaffTextureManager.StaffMember.Mechanic, 1 + leftDirection , rtmGameData.Instance.user.userTeam.Mechanic.ID, 0,  true, rcRTMPopupBase.ReverseStyle.ForceStandard, true, true);
 		}
 		if(m_PersonLeft.ToLower().Equals("sponsor"))
@@ -291,16 +291,16 @@ public class rcRTMDoubleChoicePopup : rcRTMPopupBase
 
         if (m_PersonRight.ToLower().Equals("driver"))
         {
-			rtmDriver libPerson		= rtmGameData.Instance.user.userTeam.Driver;
-			fromRightValue 					= libPerson.GetActiveLevelAsPercentage();
-			toRightValue 					= libPerson.GetActiveLevelAsPercentage(resultRight);
+			rtmDriver driver		= rtmGameData.Instance.user.userTeam.Driver;
+			fromRightValue 					= driver.GetActiveLevelAsPercentage();
+			toRightValue 					= driver.GetActiveLevelAsPercentage(resultRight);
 			SetCelebrationTexture(m_RightMemberTexture, rcRTMStaffTextureManager.StaffMember.Driver, 1 + rightDirection , rtmGameData.Instance.user.userTeam.Driver.ID, 0, true, rcRTMPopupBase.ReverseStyle.ForceMirror, true, true);
         }
         if (m_PersonRight.ToLower().Equals("mechanic"))
         {
-			rtmMechanic rivPerson	= rtmGameData.Instance.user.userTeam.Mechanic;
-			fromRightValue 					= rivPerson.GetActiveLevelAsPercentage();
-			toRightValue 					= rivPerson.GetActiveLevelAsPercentage(resultRight);
+			rtmMechanic mechanic	= rtmGameData.Instance.user.userTeam.Mechanic;
+			fromRightValue 					= mechanic.GetActiveLevelAsPercentage();
+			toRightValue 					= mechanic.GetActiveLevelAsPercentage(resultRight);
 			SetCelebrationTexture(m_RightMemberTexture, rcRTMStaffTextureManager.StaffMember.Mechanic, 1 + rightDirection , rtmGameData.Instance.user.userTeam.Mechanic.ID, 0, true, rcRTMPopupBase.ReverseStyle.ForceMirror, true, true);
         }
         if (m_PersonRight.ToLower().Equals("sponsor"))

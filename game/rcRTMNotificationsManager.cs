@@ -226,12 +226,12 @@ public class rcRTMNotificationsManager : MonoBehaviour
             {
                 // Fewest races left first.
                 champs.Sort(
-                    (raceNum1, raceNum2) =>
+                    (info1, info2) =>
                     {
-                        rtmChampionship champ1 = rtmGameData.Instance.championships.GetChampionship(raceNum1.ChampID, true);
-                        int champ1RacesLeft = champ1.NumRaces - raceNum1.ChampInfo.RaceNumber;
-                        rtmChampionship champ2 = rtmGameData.Instance.championships.GetChampionship(raceNum2.ChampID, true);
-                        int champ2RacesLeft = champ2.NumRaces - raceNum2.ChampInfo.RaceNumber;
+                        rtmChampionship champ1 = rtmGameData.Instance.championships.GetChampionship(info1.ChampID, true);
+                        int champ1RacesLeft = champ1.NumRaces - info1.ChampInfo.RaceNumber;
+                        rtmChampionship champ2 = rtmGameData.Instance.championships.GetChampionship(info2.ChampID, true);
+                        int champ2RacesLeft = champ2.NumRaces - info2.ChampInfo.RaceNumber;
                         return champ1RacesLeft.CompareTo(champ2RacesLeft);
                     }
                 );
