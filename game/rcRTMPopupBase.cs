@@ -245,13 +245,13 @@ public abstract class rcRTMPopupBase {
             // The inverted layout shifts the portrait 100 units right of its captured x. The other
             // branch restores that x, so alternating setups never accumulate an offset.
             if (invertCommon) {
-                var uvr = m_TeamMemberTexture.transform.localPosition;
-                uvr.x = teamMemberX + 100f;
-                m_TeamMemberTexture.transform.localPosition = uvr;
+                var portraitPos = m_TeamMemberTexture.transform.localPosition;
+                portraitPos.x = teamMemberX + 100f;
+                m_TeamMemberTexture.transform.localPosition = portraitPos;
             } else {
-                var uvr = m_TeamMemberTexture.transform.localPosition;
-                uvr.x = teamMemberX;
-                m_TeamMemberTexture.transform.localPosition = uvr;
+                var portraitPos = m_TeamMemberTexture.transform.localPosition;
+                portraitPos.x = teamMemberX;
+                m_TeamMemberTexture.transform.localPosition = portraitPos;
             }
         }
 

@@ -33,42 +33,42 @@ public class rcRTMQualifyBlurController : MonoBehaviour
 
         m_blurs[0] = transform.gameObject.AddComponent<rcRTMBlur>();
         
-        Texture t = null;
+        Texture normalTex = null;
         // With an empty path the unblurred blur takes the texture already on the UITexture, and
         // the two blurred ones fall back to that same texture.
         if( m_NormalTexPath != string.Empty )
         {
-            t = Resources.Load(m_NormalTexPath)as Texture;
+            normalTex = Resources.Load(m_NormalTexPath)as Texture;
         }
         else
         {
-            t = GetComponent<UITexture>().mainTexture;
+            normalTex = GetComponent<UITexture>().mainTexture;
         }
-        m_blurs[0].m_MainTex = t;        
+        m_blurs[0].m_MainTex = normalTex;        
         m_blurs[0].m_BlurSettings = m_NoBlurSettings;
         m_blurs[0].Initialise();
         m_blurs[0].enabled = false;
 
         m_blurs[1] = transform.gameObject.AddComponent<rcRTMBlur>();
         
-        Texture t2 = null;
+        Texture blurredTex = null;
         if( m_BlurredTexPath != string.Empty )
         {
-            t2 = Resources.Load(m_BlurredTexPath)as Texture;
+            blurredTex = Resources.Load(m_BlurredTexPath)as Texture;
         }
         else
         {
-            t2 = t; 
+            blurredTex = normalTex; 
         }
 
-        m_blurs[1].m_MainTex = t2;        
+        m_blurs[1].m_MainTex = blurredTex;        
         m_blurs[1].m_BlurSettings = m_SlowBlurSettings;
         m_blurs[1].Initialise();
         m_blurs[1].enabled = false;
 
         m_blurs[2] = transform.gameObject.AddComponent<rcRTMBlur>();
 
-        m_blurs[2].m_MainTex = t2;        
+        m_blurs[2].m_MainTex = blurredTex;        
         m_blurs[2].m_BlurSettings = m_FastBlurSettings;
         m_blurs[2].Initialise();
         m_blurs[2].enabled = false;

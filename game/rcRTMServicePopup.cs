@@ -97,9 +97,9 @@ public class rcRTMServicePopup : rcRTMPopupBase
             {
                 // Minutes leaves out hours and Seconds drops fractions. For example, 3725.9 s is 1
                 // h 2 min 5.9 s and shows "02:05".
-                System.TimeSpan t = System.TimeSpan.FromSeconds(secondsUntilStaminaReachesZero);
-                string seconds = string.Format("{0:00}", t.Seconds);
-                string minutes = string.Format("{0:00}", t.Minutes);
+                System.TimeSpan timeLeft = System.TimeSpan.FromSeconds(secondsUntilStaminaReachesZero);
+                string seconds = string.Format("{0:00}", timeLeft.Seconds);
+                string minutes = string.Format("{0:00}", timeLeft.Minutes);
 
                 cancelLabelTimer.text = minutes + ":" + seconds;
             }

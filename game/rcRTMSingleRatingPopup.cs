@@ -24,11 +24,11 @@ public class rcRTMSingleRatingPopup : rcRTMPopupBase
 	
 		public rcRTMSingleRatingPopup(Transform zRoot, CommonScreenUI _commonUI):base(zRoot,_commonUI,true,false)
 		{
-				m_buttonLabel = (UILabel) Panel.transform.Find("Button_Single/Label").GetComponent<UILabel>();		
+				m_buttonLabel = Panel.transform.Find("Button_Single/Label").GetComponent<UILabel>();		
 			    button = Panel.transform.Find("Button_Single").gameObject;
-				m_ProgressSlider = (rcRTMProgressBar)Panel.transform.Find("RTMProgressBar").GetComponent<rcRTMProgressBar>();		
-				levelLabelLeft = (UILabel) Panel.transform.Find("Label_Level_Left").GetComponent<UILabel>();
-				levelLabelRight = (UILabel) Panel.transform.Find("Label_Level_Right").GetComponent<UILabel>();
+				m_ProgressSlider = Panel.transform.Find("RTMProgressBar").GetComponent<rcRTMProgressBar>();		
+				levelLabelLeft = Panel.transform.Find("Label_Level_Left").GetComponent<UILabel>();
+				levelLabelRight = Panel.transform.Find("Label_Level_Right").GetComponent<UILabel>();
 		}
 	
 		public override void SetupPopup(rcRTMPopupDataBase zData)

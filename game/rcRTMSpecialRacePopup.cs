@@ -16,8 +16,8 @@ public class rcRTMSpecialRacePopupYN : rcRTMYesNoPopup
 		public rcRTMSpecialRacePopupYN(Transform root, CommonScreenUI _commonUI):
 		base(root,_commonUI)
 		{
-				m_yesButtonLabel = (UILabel) Panel.transform.Find("Button_Confirm/Label").GetComponent<UILabel>();			
-				m_noButtonLabel = (UILabel) Panel.transform.Find("Button_Deny/Label").GetComponent<UILabel>();
+				m_yesButtonLabel = Panel.transform.Find("Button_Confirm/Label").GetComponent<UILabel>();			
+				m_noButtonLabel = Panel.transform.Find("Button_Deny/Label").GetComponent<UILabel>();
 		}
 	
 		public override void SetupPopup(rcRTMPopupDataBase zData)

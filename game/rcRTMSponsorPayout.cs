@@ -29,18 +29,18 @@ public class rcRTMSponsorPayout
             // The column suffix is the championship's payout type as a number. Championships
             // sharing a type therefore read the same columns; a type with value 3 reads Low3,
             // Medium3 and High3.
-            int k = (Int32)cChamp.SponsorPayoutType;
-            LowTargetPayouts[i] = Convert.ToInt32(zData.GetValueForKey("Low" + k, "0"));
-            IntermediateTargetPayouts[i] = Convert.ToInt32(zData.GetValueForKey("Medium" + k, "0"));
-            HighTargetPayouts[i] = Convert.ToInt32(zData.GetValueForKey("High" + k, "0"));
+            int payoutTypeNumber = (Int32)cChamp.SponsorPayoutType;
+            LowTargetPayouts[i] = Convert.ToInt32(zData.GetValueForKey("Low" + payoutTypeNumber, "0"));
+            IntermediateTargetPayouts[i] = Convert.ToInt32(zData.GetValueForKey("Medium" + payoutTypeNumber, "0"));
+            HighTargetPayouts[i] = Convert.ToInt32(zData.GetValueForKey("High" + payoutTypeNumber, "0"));
         }
     }
 
     public int GetPayoutForSponsor(int zSponsorID)
     {
-        int j = rtmGameData.Instance.ActiveChampionship.ChampionshipID - 1;
+        int champIndex = rtmGameData.Instance.ActiveChampionship.ChampionshipID - 1;
         // A championship ID of 0 gives -1 here and pays nothing.
-        if (j == -1)
+        if (champIndex == -1)
         {
             return 0;
         }
@@ -49,11 +49,11 @@ public class rcRTMSponsorPayout
         switch (cSponsor.Experience)
         {
             case rtmTeamMember.ExperienceLevel.Rookie:
-                return LowTargetPayouts[j];
+                return LowTargetPayouts[champIndex];
             case rtmTeamMember.ExperienceLevel.Intermediate:
-                return IntermediateTargetPayouts[j];
+                return IntermediateTargetPayouts[champIndex];
             case rtmTeamMember.ExperienceLevel.Expert:
-                return HighTargetPayouts[j];
+                return HighTargetPayouts[champIndex];
         }
         // Experience levels other than the three listed pay nothing.
         return 0;

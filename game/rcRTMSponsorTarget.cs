@@ -53,23 +53,23 @@ public class rcRTMSponsorTarget {
         {
             return m_localisedPodiumFinish;
         }
-        string journey;
+        string ordinalSuffix;
         if (m_targetPos == 2)
         {
-            journey = m_localisedPosition2nd;
+            ordinalSuffix = m_localisedPosition2nd;
         }
         else if (m_targetPos == 3)
         {
-            journey = m_localisedPosition3rd;
+            ordinalSuffix = m_localisedPosition3rd;
         }
         else
         {
             // The fourth-position suffix is reused for every target other than 1, 2 or 3.
-            journey = m_localisedPosition4th;
+            ordinalSuffix = m_localisedPosition4th;
         }
         // The number and suffix are joined and then placed into the format string. Target 2 gives
         // "2" followed by the second-position suffix.
-        return string.Format(m_localsiedFinishPos, m_targetPos + journey);
+        return string.Format(m_localsiedFinishPos, m_targetPos + ordinalSuffix);
     }
 
     private void getTarget()
@@ -101,8 +101,8 @@ public class rcRTMSponsorTarget {
     /// </summary>
     public void CalculateSponsorReward()
     {
-        int i = rtmGameData.Instance.user.userTeam.Sponsor.ID;
-        SponsorReward = GetSponsorReward(i);
+        int sponsorID = rtmGameData.Instance.user.userTeam.Sponsor.ID;
+        SponsorReward = GetSponsorReward(sponsorID);
     }
 
     public bool HasPassedTarget(int zFinishPos)

@@ -9,7 +9,7 @@ public class rcRTMTeamMemberPopup : rcRTMOKPopup
 		{
 				
 				
-				m_okButtonLabel = (UILabel) Panel.transform.Find("Button_OK/Label").GetComponent<UILabel>();
+				m_okButtonLabel = Panel.transform.Find("Button_OK/Label").GetComponent<UILabel>();
 				
 				NotifyCommonScreen = true;
 				

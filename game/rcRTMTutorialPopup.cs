@@ -35,7 +35,7 @@ public class rcRTMTutorialPopup : rcRTMOKPopup
 		{
 
 				m_buttonGO = Panel.transform.Find("Button_OK").gameObject;
-				m_buttonLabel = (UILabel) Panel.transform.Find("Button_OK/Label").GetComponent<UILabel>();
+				m_buttonLabel = Panel.transform.Find("Button_OK/Label").GetComponent<UILabel>();
 		}
 	
 
@@ -108,9 +108,8 @@ public class rcRTMTutorialPopup : rcRTMOKPopup
 								rcGradientResizer gradientResizer = m_tweenObjectClones[i].GetComponent<rcGradientResizer>();
 								if(gradientResizer && gradientResizer.HasResized)
 								{
-										rcGradientResizer m_TweenResizer = m_tweenObjectClones[i].GetComponent<rcGradientResizer>();
-										m_TweenResizer.Disable();
-										GameObject.Destroy(m_TweenResizer);
+										gradientResizer.Disable();
+										GameObject.Destroy(gradientResizer);
 								}
 
 								rcRTMButtonHighlight[] highlightControllers = m_tweenObjects[i].GetComponentsInChildren<rcRTMButtonHighlight>(true);
@@ -290,9 +289,9 @@ public class rcRTMTutorialPopup : rcRTMOKPopup
 				yield return new WaitForEndOfFrame();		
 		}
 
-		void TurnOffTarget(GameObject g)
+		void TurnOnTarget(GameObject target)
 		{
-				g.SetActive(true);
+				target.SetActive(true);
 		}
 	
 

@@ -113,16 +113,16 @@ public class rcRTMWhatsHot : MonoBehaviour
 
     void CreateWhatsHotChampUnlockedPanel(GameObject prefab, UnlockedChampInfo info)
     {
-        GameObject obj = GameObject.Instantiate(prefab) as GameObject;
-        obj.transform.parent = elementParent.transform;
-        obj.transform.localScale = Vector3.one;
+        GameObject panelObj = GameObject.Instantiate(prefab) as GameObject;
+        panelObj.transform.parent = elementParent.transform;
+        panelObj.transform.localScale = Vector3.one;
         // Each panel goes at the running localX, and localX then moves on by panelWidth. With
         // panelWidth 700, panels land at 0, 700, 1400.
-        obj.transform.localPosition = new Vector3(localX, 0, 0);
-        rcScrollElementWidthHeightSetter sizeSetter = obj.GetComponent<rcScrollElementWidthHeightSetter>();
+        panelObj.transform.localPosition = new Vector3(localX, 0, 0);
+        rcScrollElementWidthHeightSetter sizeSetter = panelObj.GetComponent<rcScrollElementWidthHeightSetter>();
         sizeSetter.proxy = elementProxy;
 
-        rcWhatsHotElementChampUnlocked element = obj.GetComponent<rcWhatsHotElementChampUnlocked>();
+        rcWhatsHotElementChampUnlocked element = panelObj.GetComponent<rcWhatsHotElementChampUnlocked>();
         element.imageTextureName = info.imageTextureName;
         element.champId = info.champId;
         element.goRacePanelId = info.goRaceChampId;
@@ -137,14 +137,14 @@ public class rcRTMWhatsHot : MonoBehaviour
 
     void CreateWhatsHotPanel(GameObject prefab)
     {
-        GameObject obj = GameObject.Instantiate(prefab) as GameObject;
-        obj.transform.parent = elementParent.transform;
-        obj.transform.localScale = Vector3.one;
-        obj.transform.localPosition = new Vector3(localX, 0, 0);
-        rcScrollElementWidthHeightSetter sizeSetter = obj.GetComponent<rcScrollElementWidthHeightSetter>();
+        GameObject panelObj = GameObject.Instantiate(prefab) as GameObject;
+        panelObj.transform.parent = elementParent.transform;
+        panelObj.transform.localScale = Vector3.one;
+        panelObj.transform.localPosition = new Vector3(localX, 0, 0);
+        rcScrollElementWidthHeightSetter sizeSetter = panelObj.GetComponent<rcScrollElementWidthHeightSetter>();
         sizeSetter.proxy = elementProxy;
 
-        rcWhatsHotElement element = obj.GetComponent<rcWhatsHotElement>();
+        rcWhatsHotElement element = panelObj.GetComponent<rcWhatsHotElement>();
         element.Init();
         numElements++;
         localX += panelWidth;
@@ -360,13 +360,13 @@ public class rcRTMWhatsHot : MonoBehaviour
         
         for (int i = 0; i < elements.Count; ++i)
         {
-            GameObject obj = GameObject.Instantiate(dotPrefab) as GameObject;
-            obj.transform.parent = dotsParent.transform;
-            obj.transform.localScale = Vector3.one;
-            obj.transform.localPosition = new Vector3(nextLocalX, 0, 0);
+            GameObject dotObj = GameObject.Instantiate(dotPrefab) as GameObject;
+            dotObj.transform.parent = dotsParent.transform;
+            dotObj.transform.localScale = Vector3.one;
+            dotObj.transform.localPosition = new Vector3(nextLocalX, 0, 0);
             nextLocalX += dotSpacing;
 
-            dots.Add(obj.GetComponent<rcWhatsHotDot>());
+            dots.Add(dotObj.GetComponent<rcWhatsHotDot>());
         }
 
         SetActiveDot(0);

@@ -80,18 +80,18 @@ public class rcRaceDayManager : rcMonoBehaviourManual {
 	// Begin and end race
 	public void InitialiseRace(rcPlayRace_RacePlanManager zRacePlanManager) {
 
-		string teststring = string.Empty;
-		string teststring2 = string.Empty;
+		string funnelEventText = string.Empty;
+		string raceLabel = string.Empty;
 
 		if (rcTutorialController.Instance().IsSponsorTrialRace()) {
-			teststring = "Starting Race. Champ=Sponsor Trial. Race=" + rcTutorialController.Instance().CurrentTutorialState;
-			teststring2 = "Champ_SponsorTrial_Race_" + rcTutorialController.Instance().CurrentTutorialState;
+			funnelEventText = "Starting Race. Champ=Sponsor Trial. Race=" + rcTutorialController.Instance().CurrentTutorialState;
+			raceLabel = "Champ_SponsorTrial_Race_" + rcTutorialController.Instance().CurrentTutorialState;
 		} else {
-			teststring = "Starting Race. Champ=" + ((rtmChampionships.Championship)rtmGameData.Instance.ActiveChampionship.ChampionshipID).ToString() + ". Race=" + rtmGameData.Instance.ActiveChampionship.GetChampionshipProgress().progressRaceNumber.ToString();
-			teststring2 = "Champ_" + ((rtmChampionships.Championship)rtmGameData.Instance.ActiveChampionship.ChampionshipID).ToString() + "_Race_" + rtmGameData.Instance.ActiveChampionship.GetChampionshipProgress().progressRaceNumber.ToString();
+			funnelEventText = "Starting Race. Champ=" + ((rtmChampionships.Championship)rtmGameData.Instance.ActiveChampionship.ChampionshipID).ToString() + ". Race=" + rtmGameData.Instance.ActiveChampionship.GetChampionshipProgress().progressRaceNumber.ToString();
+			raceLabel = "Champ_" + ((rtmChampionships.Championship)rtmGameData.Instance.ActiveChampionship.ChampionshipID).ToString() + "_Race_" + rtmGameData.Instance.ActiveChampionship.GetChampionshipProgress().progressRaceNumber.ToString();
 		}
 
-		rcObjectMgr.fuseManager.PostUserFunnelEvent(teststring, false);
+		rcObjectMgr.fuseManager.PostUserFunnelEvent(funnelEventText, false);
 
 		// The race stays stopped until StartRace, so UpdateManual does nothing in between.
 		m_runningRace = false;
@@ -169,7 +169,7 @@ public class rcRaceDayManager : rcMonoBehaviourManual {
 		rcObjectMgr.playerSettings.backmarkerPos = NumRacers;
 	
 		// Positions are zero-based, and analytics reports them one-based.
-		rcObjectMgr.googleAnalyticsManager.LogEvent("Race" , "RaceStarted", teststring2 + "_Car_" + playerCarType.ToString() + "_PaintJob_" + playerPaintConfigIndex.ToString() + "_StartPosition_" + (PlayerRacer.StartPosition + 1).ToString(), (PlayerRacer.StartPosition + 1));
+		rcObjectMgr.googleAnalyticsManager.LogEvent("Race" , "RaceStarted", raceLabel + "_Car_" + playerCarType.ToString() + "_PaintJob_" + playerPaintConfigIndex.ToString() + "_StartPosition_" + (PlayerRacer.StartPosition + 1).ToString(), (PlayerRacer.StartPosition + 1));
 	}
 
 	public void SetPlayerDrivingStyle(rcRTMRacer.DrivingStyle zDrivingStyle) { 
@@ -257,19 +257,19 @@ public class rcRaceDayManager : rcMonoBehaviourManual {
 	
 	private void finishRace() {
 
-		string teststring = string.Empty;
-		string teststring2 = string.Empty;
+		string funnelEventText = string.Empty;
+		string raceLabel = string.Empty;
 		
 		if (rcTutorialController.Instance().IsSponsorTrialRace()) {
-			teststring = "Finishing Race. Champ=Sponsor Trial. Race=" + rcTutorialController.Instance().CurrentTutorialState;
-			teststring2 = "Champ_SponsorTrial_Race_" + rcTutorialController.Instance().CurrentTutorialState;
+			funnelEventText = "Finishing Race. Champ=Sponsor Trial. Race=" + rcTutorialController.Instance().CurrentTutorialState;
+			raceLabel = "Champ_SponsorTrial_Race_" + rcTutorialController.Instance().CurrentTutorialState;
 		} else {
-			teststring = "Finishing Race. Champ=" + ((rtmChampionships.Championship)rtmGameData.Instance.ActiveChampionship.ChampionshipID).ToString() + ". Race=" + rtmGameData.Instance.ActiveChampionship.GetChampionshipProgress().progressRaceNumber.ToString();
-			teststring2 = "Champ_" + ((rtmChampionships.Championship)rtmGameData.Instance.ActiveChampionship.ChampionshipID).ToString() + "_Race_" + rtmGameData.Instance.ActiveChampionship.GetChampionshipProgress().progressRaceNumber.ToString();
+			funnelEventText = "Finishing Race. Champ=" + ((rtmChampionships.Championship)rtmGameData.Instance.ActiveChampionship.ChampionshipID).ToString() + ". Race=" + rtmGameData.Instance.ActiveChampionship.GetChampionshipProgress().progressRaceNumber.ToString();
+			raceLabel = "Champ_" + ((rtmChampionships.Championship)rtmGameData.Instance.ActiveChampionship.ChampionshipID).ToString() + "_Race_" + rtmGameData.Instance.ActiveChampionship.GetChampionshipProgress().progressRaceNumber.ToString();
 		}
 
-		rcObjectMgr.fuseManager.PostUserFunnelEvent(teststring, false);
-		rcObjectMgr.googleAnalyticsManager.LogEvent("Race" , "RaceCompleted", teststring2 + "_Car_" + playerCarType.ToString() + "_PaintJob_" + playerPaintConfigIndex.ToString() + "_FinishPosition_" + (PlayerRacer.CurrentPosition + 1).ToString(), (PlayerRacer.CurrentPosition + 1));
+		rcObjectMgr.fuseManager.PostUserFunnelEvent(funnelEventText, false);
+		rcObjectMgr.googleAnalyticsManager.LogEvent("Race" , "RaceCompleted", raceLabel + "_Car_" + playerCarType.ToString() + "_PaintJob_" + playerPaintConfigIndex.ToString() + "_FinishPosition_" + (PlayerRacer.CurrentPosition + 1).ToString(), (PlayerRacer.CurrentPosition + 1));
 
 		m_runningRace = false;
 

@@ -29,14 +29,14 @@ public class rcRandomAdviceCanAffordSponsorTraining : rcRandomAdviceBase
 			// Test mode grants 1000 soft currency so the cost check can pass.
 			ProfileManager.Instance().purseManager.EarnSoftCurrency(1000, true, false);
 		}
-		bool flag = false;
+		bool canAfford = false;
 		// Needs a sponsor and a soft-currency balance of at least trainingCost; a balance exactly
 		// equal to the cost is enough.
 		if (sponsor != null && ProfileManager.Instance().purseManager.PlayerSoftCurrency >= rtmGameData.Instance.gameValues.trainingCost)
 		{
-			flag = true;
+			canAfford = true;
 		}
-		return flag;
+		return canAfford;
 	}
 
 	public override void Fire()
@@ -56,8 +56,8 @@ public class rcRandomAdviceCanAffordSponsorTraining : rcRandomAdviceBase
 	{
 		// The advice popup is closed before the screen transition starts.
 		this.commonScreenUI.DismissPopupWindow();
-		// The driver advice rules pass 0 here; this rule passes 2.
-		this.gameController.AddCrossData("StaffMemberID", 2);
+		// The driver advice rules pass eDriver here; this rule passes eSponsor.
+		this.gameController.AddCrossData("StaffMemberID", (int)rcModeStaffMember.StaffMemberID.eSponsor);
 		this.gameController.GetMode(this.gameController.CurrentMode).StartAutoTrans(rcModeBase.Mode.Screen_StaffMember, true, 0.5f, false);
 		this.commonScreenUI.mainButtonGrid.EnableAllButtons(rcRTMMainButtonGrid.MainMenuBarButtons.Staff);
 	}

@@ -26,12 +26,12 @@ public class rcRandomAdviceClassics : rcRandomAdviceBase
 		if (this.doTest)
 		{
 			// Test mode unlocks championship 12 so the unlock check passes.
-			rcObjectMgr.playerSettings.UnlockChampionship(12);
+			rcObjectMgr.playerSettings.UnlockChampionship((int)rtmChampionships.Championship.Champ12_Classic_ME);
 		}
-		bool flag = rtmGameData.Instance.user.DoesOwnCarForChamp(rtmChampionships.Championship.Champ12_Classic_ME);
+		bool ownsClassicCar = rtmGameData.Instance.user.DoesOwnCarForChamp(rtmChampionships.Championship.Champ12_Classic_ME);
 		// Fires only when championship 12 is unlocked and the player owns no car for
 		// Champ12_Classic_ME.
-		return (!rcObjectMgr.playerSettings.IsChampionshipUnlocked(12) ? false : !flag);
+		return (!rcObjectMgr.playerSettings.IsChampionshipUnlocked((int)rtmChampionships.Championship.Champ12_Classic_ME) ? false : !ownsClassicCar);
 	}
 
 	public override void Fire()

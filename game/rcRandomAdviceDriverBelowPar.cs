@@ -38,19 +38,19 @@ public class rcRandomAdviceDriverBelowPar : rcRandomAdviceBase
 		{
 			return false;
 		}
-		bool flag = false;
+		bool belowPar = false;
 		// Walks the newest races first: with Count 5 and overHowManyRaces 3, i runs 4, 3, 2.
 		for (int i = rcObjectMgr.playerSettings.raceHistory.Count - 1; i > rcObjectMgr.playerSettings.raceHistory.Count - 1 - this.overHowManyRaces; i--)
 		{
 			// With parDiff -3, a par of -3 or lower counts; -2 does not.
-			flag = rcObjectMgr.playerSettings.raceHistory[i].driverPar <= this.parDiff;
-			if (flag)
+			belowPar = rcObjectMgr.playerSettings.raceHistory[i].driverPar <= this.parDiff;
+			if (belowPar)
 			{
 				// Stops at the first match so a later, older race cannot reset the flag to false.
 				break;
 			}
 		}
-		return flag;
+		return belowPar;
 	}
 
 	public override void Fire()
@@ -73,8 +73,8 @@ public class rcRandomAdviceDriverBelowPar : rcRandomAdviceBase
 	private void GotoTrainDriver()
 	{
 		this.commonScreenUI.DismissPopupWindow();
-		// StaffMemberID 0 opens the staff screen on the driver.
-		this.gameController.AddCrossData("StaffMemberID", 0);
+		// StaffMemberID eDriver opens the staff screen on the driver.
+		this.gameController.AddCrossData("StaffMemberID", (int)rcModeStaffMember.StaffMemberID.eDriver);
 		this.gameController.GetMode(this.gameController.CurrentMode).StartAutoTrans(rcModeBase.Mode.Screen_StaffMember, true, 0.5f, false);
 		this.commonScreenUI.mainButtonGrid.EnableAllButtons(rcRTMMainButtonGrid.MainMenuBarButtons.Staff);
 	}

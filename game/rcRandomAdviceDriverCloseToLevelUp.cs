@@ -34,9 +34,9 @@ public class rcRandomAdviceDriverCloseToLevelUp : rcRandomAdviceBase
 			int activeXP = currentDriver.GetActiveXP();
 			// XP still needed equals the next level's base XP minus current XP; with 97 XP and a
 			// next level at 100, 3 remain.
-			int baseXPForLevel = currentDriver.GetBaseXPForLevel(currentDriver.GetLevelForXP(activeXP) + 1) - activeXP;
+			int xpToNextLevel = currentDriver.GetBaseXPForLevel(currentDriver.GetLevelForXP(activeXP) + 1) - activeXP;
 			// Fires when 5 or fewer remain; 6 or more suppresses it.
-			return (baseXPForLevel > 5 ? false : true);
+			return (xpToNextLevel > 5 ? false : true);
 		}
 		// Without a current driver the rule never fires.
 		return false;
@@ -59,7 +59,7 @@ public class rcRandomAdviceDriverCloseToLevelUp : rcRandomAdviceBase
 	private void GotoTrainDriver()
 	{
 		this.commonScreenUI.DismissPopupWindow();
-		this.gameController.AddCrossData("StaffMemberID", 0);
+		this.gameController.AddCrossData("StaffMemberID", (int)rcModeStaffMember.StaffMemberID.eDriver);
 		this.gameController.GetMode(this.gameController.CurrentMode).StartAutoTrans(rcModeBase.Mode.Screen_StaffMember, true, 0.5f, false);
 		this.commonScreenUI.mainButtonGrid.EnableAllButtons(rcRTMMainButtonGrid.MainMenuBarButtons.Staff);
 	}

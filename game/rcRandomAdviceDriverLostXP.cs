@@ -37,19 +37,19 @@ public class rcRandomAdviceDriverLostXP : rcRandomAdviceBase
 		{
 			return false;
 		}
-		bool flag = false;
+		bool lostXP = false;
 		// With overHowManyRaces 1, only the newest entry, Count - 1, is checked.
 		for (int i = rcObjectMgr.playerSettings.raceHistory.Count - 1; i > rcObjectMgr.playerSettings.raceHistory.Count - 1 - this.overHowManyRaces; i--)
 		{
 			// With xpDiff -5, a gain of -5 or -6 counts; -4 does not.
-			flag = rcObjectMgr.playerSettings.raceHistory[i].driverXPGain <= this.xpDiff;
-			if (flag)
+			lostXP = rcObjectMgr.playerSettings.raceHistory[i].driverXPGain <= this.xpDiff;
+			if (lostXP)
 			{
 				// Stops at the first match so an older race cannot reset the flag to false.
 				break;
 			}
 		}
-		return flag;
+		return lostXP;
 	}
 
 	public override void Fire()
@@ -73,8 +73,8 @@ public class rcRandomAdviceDriverLostXP : rcRandomAdviceBase
 	private void GotoTrainDriver()
 	{
 		this.commonScreenUI.DismissPopupWindow();
-		// StaffMemberID 0 opens the staff screen on the driver.
-		this.gameController.AddCrossData("StaffMemberID", 0);
+		// StaffMemberID eDriver opens the staff screen on the driver.
+		this.gameController.AddCrossData("StaffMemberID", (int)rcModeStaffMember.StaffMemberID.eDriver);
 		this.gameController.GetMode(this.gameController.CurrentMode).StartAutoTrans(rcModeBase.Mode.Screen_StaffMember, true, 0.5f, false);
 		this.commonScreenUI.mainButtonGrid.EnableAllButtons(rcRTMMainButtonGrid.MainMenuBarButtons.Staff);
 	}

@@ -31,18 +31,18 @@ public class rcRandomAdviceDrivingStlyeNotChanged : rcRandomAdviceBase
 		{
 			return false;
 		}
-		bool flag = false;
+		bool styleChanged = false;
 		// Newest first: with Count 4 and overHowManyRaces 2, i runs 3 and 2.
 		for (int i = rcObjectMgr.playerSettings.raceHistory.Count - 1; i > rcObjectMgr.playerSettings.raceHistory.Count - 1 - this.overHowManyRaces; i--)
 		{
-			flag = rcObjectMgr.playerSettings.raceHistory[i].numTimesDrivingStyleChanged > 0;
-			if (flag)
+			styleChanged = rcObjectMgr.playerSettings.raceHistory[i].numTimesDrivingStyleChanged > 0;
+			if (styleChanged)
 			{
 				break;
 			}
 		}
 		// A single style change in the window suppresses the advice.
-		return !flag;
+		return !styleChanged;
 	}
 
 	public override void Fire()

@@ -27,36 +27,36 @@ public class rcRandomAdviceLoanEliteCar : rcRandomAdviceBase
 		// checking whether the player already owns it.
 		if (this.doTest)
 		{
-			if (!rcObjectMgr.playerSettings.IsChampionshipUnlocked(2))
+			if (!rcObjectMgr.playerSettings.IsChampionshipUnlocked((int)rtmChampionships.Championship.Champ2_Touring))
 			{
-				rcObjectMgr.playerSettings.UnlockChampionship(2);
+				rcObjectMgr.playerSettings.UnlockChampionship((int)rtmChampionships.Championship.Champ2_Touring);
 			}
 			this.chosenCar = rtmGameData.Instance.cars.GetEliteCarForTypeAndRegion(rtmCar.CarTypes.TOURING, rcObjectMgr.playerSettings.Region);
 			return true;
 		}
-		bool flag = false;
+		bool canOffer = false;
 		rtmChampionship activeChampionship = rtmGameData.Instance.ActiveChampionship;
 		// Only listed championships qualify. The championship's index in this list selects its
 		// entries in OfferLoanEliteAfterRaceList and OfferLoanBuyEliteCarId.
 		if (rcObjectMgr.playerSettings.ChampsToOfferLoanAndBuyEliteCarList.Contains(activeChampionship.ChampionshipID))
 		{
-			PlayerSettings.CarChampionshipInfo raceNumber = rcObjectMgr.playerSettings.carChampionships[activeChampionship.ChampionshipID];
-			int num = rcObjectMgr.playerSettings.ChampsToOfferLoanAndBuyEliteCarList.IndexOf(activeChampionship.ChampionshipID);
-			int item = rcObjectMgr.playerSettings.OfferLoanEliteAfterRaceList[num];
+			PlayerSettings.CarChampionshipInfo champInfo = rcObjectMgr.playerSettings.carChampionships[activeChampionship.ChampionshipID];
+			int champIndex = rcObjectMgr.playerSettings.ChampsToOfferLoanAndBuyEliteCarList.IndexOf(activeChampionship.ChampionshipID);
+			int afterRace = rcObjectMgr.playerSettings.OfferLoanEliteAfterRaceList[champIndex];
 			// Fires on the race after the configured one: a configured value of 2 matches
 			// RaceNumber 3.
-			if (raceNumber.RaceNumber == item + 1)
+			if (champInfo.RaceNumber == afterRace + 1)
 			{
-				rtmCar carWithID = rtmGameData.Instance.cars.GetCarWithID(rcObjectMgr.playerSettings.OfferLoanBuyEliteCarId[num]);
+				rtmCar carWithID = rtmGameData.Instance.cars.GetCarWithID(rcObjectMgr.playerSettings.OfferLoanBuyEliteCarId[champIndex]);
 				// A missing car ID or a car the player already owns gives no offer.
 				if (carWithID != null && !rtmGameData.Instance.user.userCars.Contains(carWithID))
 				{
 					this.chosenCar = carWithID;
-					flag = true;
+					canOffer = true;
 				}
 			}
 		}
-		return flag;
+		return canOffer;
 	}
 
 	public override void Fire()

@@ -80,8 +80,8 @@ public class rcRandomAdviceMechanicBelowPar : rcRandomAdviceBase
 	private void GotoTrainMechanic()
 	{
 		commonScreenUI.DismissPopupWindow();
-		// Uses staff ID 1, the same value the other mechanic tips pass to the staff member screen.
-		gameController.AddCrossData("StaffMemberID",1);
+		// Uses staff ID eMechanic, the same value the other mechanic tips pass to the staff member screen.
+		gameController.AddCrossData("StaffMemberID",(int)rcModeStaffMember.StaffMemberID.eMechanic);
 		gameController.GetMode(gameController.CurrentMode).StartAutoTrans(rcModeBase.Mode.Screen_StaffMember,true);
 		commonScreenUI.mainButtonGrid.EnableAllButtons(rcRTMMainButtonGrid.MainMenuBarButtons.Staff);
 	}

@@ -69,7 +69,7 @@ public class rcRandomAdviceMechanicCloseToLevelUp : rcRandomAdviceBase
 	private void GotoTrainMechanic()
 	{
 		commonScreenUI.DismissPopupWindow();
-		gameController.AddCrossData("StaffMemberID",1);
+		gameController.AddCrossData("StaffMemberID",(int)rcModeStaffMember.StaffMemberID.eMechanic);
 		gameController.GetMode(gameController.CurrentMode).StartAutoTrans(rcModeBase.Mode.Screen_StaffMember,true);
 		commonScreenUI.mainButtonGrid.EnableAllButtons(rcRTMMainButtonGrid.MainMenuBarButtons.Staff);
 	}

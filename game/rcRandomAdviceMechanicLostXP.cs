@@ -77,8 +77,8 @@ public class rcRandomAdviceMechanicLostXP : rcRandomAdviceBase
 	private void GotoTrainMechanic()
 	{
 		commonScreenUI.DismissPopupWindow();
-		// Uses staff ID 1, as the other mechanic tips do.
-		gameController.AddCrossData("StaffMemberID",1);
+		// Uses staff ID eMechanic, as the other mechanic tips do.
+		gameController.AddCrossData("StaffMemberID",(int)rcModeStaffMember.StaffMemberID.eMechanic);
 		gameController.GetMode(gameController.CurrentMode).StartAutoTrans(rcModeBase.Mode.Screen_StaffMember,true);
 		commonScreenUI.mainButtonGrid.EnableAllButtons(rcRTMMainButtonGrid.MainMenuBarButtons.Staff);
 	}

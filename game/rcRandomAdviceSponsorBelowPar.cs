@@ -78,8 +78,8 @@ public class rcRandomAdviceSponsorBelowPar : rcRandomAdviceBase
 	private void GotoTrainSponsor()
 	{
 		commonScreenUI.DismissPopupWindow();
-		// Uses staff ID 2, the same value the other sponsor tip passes to the staff member screen.
-		gameController.AddCrossData("StaffMemberID",2);
+		// Uses staff ID eSponsor, the same value the other sponsor tip passes to the staff member screen.
+		gameController.AddCrossData("StaffMemberID",(int)rcModeStaffMember.StaffMemberID.eSponsor);
 		gameController.GetMode(gameController.CurrentMode).StartAutoTrans(rcModeBase.Mode.Screen_StaffMember,true);
 		commonScreenUI.mainButtonGrid.EnableAllButtons(rcRTMMainButtonGrid.MainMenuBarButtons.Staff);
 	}

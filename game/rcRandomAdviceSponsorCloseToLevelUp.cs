@@ -69,8 +69,8 @@ public class rcRandomAdviceSponsorCloseToLevelUp : rcRandomAdviceBase
 	private void GotoTrainSponsor()
 	{
 		commonScreenUI.DismissPopupWindow();
-		// Uses staff ID 2, as the sponsor below-par tip does.
-		gameController.AddCrossData("StaffMemberID",2);
+		// Uses staff ID eSponsor, as the sponsor below-par tip does.
+		gameController.AddCrossData("StaffMemberID",(int)rcModeStaffMember.StaffMemberID.eSponsor);
 		gameController.GetMode(gameController.CurrentMode).StartAutoTrans(rcModeBase.Mode.Screen_StaffMember,true);
 		commonScreenUI.mainButtonGrid.EnableAllButtons(rcRTMMainButtonGrid.MainMenuBarButtons.Staff);
 	}

@@ -70,8 +70,8 @@ public class rcRandomAdviceSponsorLostXP : rcRandomAdviceBase
 	void GotoTrainSponsor()
 	{
 		commonScreenUI.DismissPopupWindow();
-		// Both sponsor advices pass 2 as StaffMemberID.
-		gameController.AddCrossData("StaffMemberID", 2);
+		// Both sponsor advices pass eSponsor as StaffMemberID.
+		gameController.AddCrossData("StaffMemberID", (int)rcModeStaffMember.StaffMemberID.eSponsor);
 		gameController.GetMode(gameController.CurrentMode).StartAutoTrans(rcModeBase.Mode.Screen_StaffMember, true, 0.5f);
 
 		commonScreenUI.mainButtonGrid.EnableAllButtons(rcRTMMainButtonGrid.MainMenuBarButtons.Staff);

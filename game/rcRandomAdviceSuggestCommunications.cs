@@ -24,17 +24,17 @@ public class rcRandomAdviceSuggestCommunications : rcRandomAdviceBase
 
 		rcFacility facility = rtmGameData.Instance.facilities.FacilityDictionary[rcFacility.FacilityType.FAC_CONTROL_CENTRE];
 		// True while the control centre is not unlocked yet.
-		bool isFacilityunlocked = !rtmGameData.Instance.IsFacilityUnlocked(facility.FacilityID);
+		bool isFacilityLocked = !rtmGameData.Instance.IsFacilityUnlocked(facility.FacilityID);
         // Starts true so an empty race history never fires this advice.
-        bool hasFinishedFirstRace = true;
+        bool finishedLatestRace = true;
 
-        if (isFacilityunlocked && rcObjectMgr.playerSettings.raceHistory.Count > 0)
+        if (isFacilityLocked && rcObjectMgr.playerSettings.raceHistory.Count > 0)
         {            
-			hasFinishedFirstRace = rcObjectMgr.playerSettings.raceHistory[rcObjectMgr.playerSettings.raceHistory.Count - 1].didFinishRace;
+			finishedLatestRace = rcObjectMgr.playerSettings.raceHistory[rcObjectMgr.playerSettings.raceHistory.Count - 1].didFinishRace;
         }         
 
 		// Fires only when the control centre is still locked and the latest race was not finished.
-		return isFacilityunlocked && !hasFinishedFirstRace;
+		return isFacilityLocked && !finishedLatestRace;
 	}
 
 	public override void Fire()

@@ -29,18 +29,18 @@ public class rcRandomAdviceSuggestGym : rcRandomAdviceBase
 		rtmSponsor sponsor = rtmGameData.Instance.user.userTeam.Sponsor;
 		rcFacility facility = rtmGameData.Instance.facilities.FacilityDictionary[rcFacility.FacilityType.FAC_GYM];
 		// True while the gym is not unlocked yet.
-		bool isfacilityUnlocked = !rtmGameData.Instance.IsFacilityUnlocked(facility.FacilityID);
+		bool isFacilityLocked = !rtmGameData.Instance.IsFacilityUnlocked(facility.FacilityID);
         bool driverToLow = false;
 
         // If the driver is 2 levels lower than others & the gym hasn't been purchased yet
-        if (isfacilityUnlocked && driver.GetActiveLevel() <= mechanic.GetActiveLevel() - driverLevelBelowOthers &&
+        if (isFacilityLocked && driver.GetActiveLevel() <= mechanic.GetActiveLevel() - driverLevelBelowOthers &&
             driver.GetActiveLevel() <= sponsor.GetActiveLevel() - 2)
         {
             driverToLow = true;
         }
 
 		// Fires only when the gym is still locked and the driver trails both others.
-		return isfacilityUnlocked && driverToLow;
+		return isFacilityLocked && driverToLow;
 	}
 
 	public override void Fire()

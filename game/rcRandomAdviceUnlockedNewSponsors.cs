@@ -64,7 +64,7 @@ public class rcRandomAdviceUnlockedNewSponsors : rcRandomAdviceBase
 	{
 		commonScreenUI.DismissPopupWindow();
 		// Same StaffMemberID as the sponsor XP advice, but this opens the hire screen.
-		gameController.AddCrossData("StaffMemberID", 2);
+		gameController.AddCrossData("StaffMemberID", (int)rcModeStaffMember.StaffMemberID.eSponsor);
 		gameController.GetMode(gameController.CurrentMode).StartAutoTrans(rcModeBase.Mode.Screen_Hire_StaffMember, true, 0.5f);
 
 		commonScreenUI.mainButtonGrid.EnableAllButtons(rcRTMMainButtonGrid.MainMenuBarButtons.Staff);

@@ -23,7 +23,7 @@ public class rcRandomAdviceZalnerenFastestLap : rcRandomAdviceBase
 		}
 
 		// Fires once championship 10 is unlocked and the fastest lap event has not been played.
-		return rcObjectMgr.playerSettings.IsChampionshipUnlocked(10) && !rcObjectMgr.playerSettings.hasPlayedZalneRenFastestLap;
+		return rcObjectMgr.playerSettings.IsChampionshipUnlocked((int)rtmChampionships.Championship.Champ10_ZalneRenCompactRace) && !rcObjectMgr.playerSettings.hasPlayedZalneRenFastestLap;
 	}
 
 	public override void Fire()

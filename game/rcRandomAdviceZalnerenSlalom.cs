@@ -23,7 +23,7 @@ public class rcRandomAdviceZalnerenSlalom : rcRandomAdviceBase
 		}
 
 		// Fires once championship 10 is unlocked while the slalom challenge flag is still unset.
-		return rcObjectMgr.playerSettings.IsChampionshipUnlocked(10) && !rcObjectMgr.playerSettings.zalneRenSlalomChallengeUnlocked;
+		return rcObjectMgr.playerSettings.IsChampionshipUnlocked((int)rtmChampionships.Championship.Champ10_ZalneRenCompactRace) && !rcObjectMgr.playerSettings.zalneRenSlalomChallengeUnlocked;
 	}
 
 	public override void Fire()

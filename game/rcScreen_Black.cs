@@ -138,11 +138,11 @@ public class rcScreen_Black : rcModeBase
                     // A non-empty LoadingTipString overrides the rotating tip. The index must stay
                     // within 0..NUM_LOADING_TIPS-1, the size of localisedLoadingTips.
                     this.LoadingTipsLabel.text = (string.IsNullOrEmpty(this.loadingTipString) ? this.localisedLoadingTips[rcObjectMgr.playerSettings.nextLoadingTipToDisplay] : this.loadingTipString);
-                    int num = rcObjectMgr.playerSettings.nextLoadingTipToDisplay;
+                    int shownTipIndex = rcObjectMgr.playerSettings.nextLoadingTipToDisplay;
                     // Rerolls until the index differs so the same tip is never shown twice in a
                     // row. This needs NUM_LOADING_TIPS of at least 2, because Range(0, 1) can only
                     // return 0.
-                    while (rcObjectMgr.playerSettings.nextLoadingTipToDisplay == num)
+                    while (rcObjectMgr.playerSettings.nextLoadingTipToDisplay == shownTipIndex)
                     {
                         rcObjectMgr.playerSettings.nextLoadingTipToDisplay = UnityEngine.Random.Range(0, rcObjectMgr.playerSettings.NUM_LOADING_TIPS);
                     }
@@ -208,14 +208,14 @@ public class rcScreen_Black : rcModeBase
             widthSetter.proxy = this.ChallengeProxyObjs[i].GetComponent<UIWidget>();
             rcChallengeElementInGame challengeElement = instance.GetComponent<rcChallengeElementInGame>();
             challengeElement.Init(challenge);
-            startX = (int)((float)widthSetter.proxy.width * 1.5f);
-            instance.transform.localPosition = new Vector3((float)(-(float)startX), 0f, 0f);
+            startX = (int)(widthSetter.proxy.width * 1.5f);
+            instance.transform.localPosition = new Vector3(-(float)startX, 0f, 0f);
             challenge.theGameObject = instance.gameObject;
         }
         for (int j = 0; j < numChallenges; j++)
         {
-            PlayerSettings.Challenge challenge2 = challengesToShow[j];
-            base.StartCoroutine(rcRTMChallengeHelper.MoveChallengeTo(challenge2.theGameObject, new Vector3(0f, 0f, 0f), timeToLerpNew));
+            PlayerSettings.Challenge challenge = challengesToShow[j];
+            base.StartCoroutine(rcRTMChallengeHelper.MoveChallengeTo(challenge.theGameObject, new Vector3(0f, 0f, 0f), timeToLerpNew));
         }
         rcObjectMgr.eventMgr.Fire("ID_EVENT_MENU_Q_SLIDE_IN");
         // Holds for 0.25 + 2 = 2.25 s: the slide plus two seconds on screen.

@@ -36,7 +36,7 @@ public class rcScreen_BuyCars : rcModeBase
 	{
 		if( zChamp == rtmChampionships.Championship.Champ11_OvalStockTrucks )
 		{
-			gameController.AddCrossData( "TIER", (int)100 );
+			gameController.AddCrossData( "TIER", 100 );
 		}
 		else
 		{

@@ -68,16 +68,16 @@ public class rcScreen_ChallengeProgress : rcModeBase {
             {
                // Stays true only while no challenge is complete with its prize unclaimed, so Next
                // appears once every finished prize has been taken.
-               bool hasUnclaimed = true;
+               bool allClaimed = true;
                for (int i = 0; i < existingChallenges.Count; i++)
                {
                   PlayerSettings.Challenge challenge = existingChallenges[i];
                   if (challenge.IsComplete() && !challenge.PrizeClaimed)
                   {
-                     hasUnclaimed = false;
+                     allClaimed = false;
                   }
                }
-               if (hasUnclaimed)
+               if (allClaimed)
                {
                   commonScreenUI.SetBottomBar(CommonScreenUI.eBottomBarTypes.Next);
                   commonScreenUI.ActivateButtonHighlight(CommonScreenUI.eBottomBarTypes.Next, 0);
@@ -222,18 +222,18 @@ public class rcScreen_ChallengeProgress : rcModeBase {
       List<int> initialXPositions = rcRTMChallengeHelper.GetXPos(existingChallenges.Count);
       for (int i = 0; i < existingChallenges.Count; i++) {
          PlayerSettings.Challenge challenge = existingChallenges[i];
-         GameObject gameObject = Instantiate(challengePrefab);
-         gameObject.transform.parent = challengesContainer.transform;
-         gameObject.transform.localScale = Vector3.one;
-         gameObject.transform.localPosition = new Vector3(initialXPositions[i], 0, 0);
-         rcScrollElementWidthHeightSetter widthSetter = gameObject.GetComponent<rcScrollElementWidthHeightSetter>();
+         GameObject challengeObj = Instantiate(challengePrefab);
+         challengeObj.transform.parent = challengesContainer.transform;
+         challengeObj.transform.localScale = Vector3.one;
+         challengeObj.transform.localPosition = new Vector3(initialXPositions[i], 0, 0);
+         rcScrollElementWidthHeightSetter widthSetter = challengeObj.GetComponent<rcScrollElementWidthHeightSetter>();
          widthSetter.proxy = ScrollObjProxy;
-         rcChallengeElement challengeElement = gameObject.GetComponent<rcChallengeElement>();
+         rcChallengeElement challengeElement = challengeObj.GetComponent<rcChallengeElement>();
          challengeElement.Init(challenge);
          challengeElement.ShowHideClaimPrize(true);
          challengeElement.ShowHideRemove(false);
-         challenge.theGameObject = gameObject.gameObject;
-         challengeGameObjects.Add(gameObject);
+         challenge.theGameObject = challengeObj.gameObject;
+         challengeGameObjects.Add(challengeObj);
       }
 
       // Gives the player one second to look before the roll-up; a tap cuts it short.

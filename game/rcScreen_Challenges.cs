@@ -223,32 +223,32 @@ public class rcScreen_Challenges : rcModeBase {
       List<int> initialXPositions = rcRTMChallengeHelper.GetXPos(showBuyNew ? existingChallenges.Count + 1 : existingChallenges.Count);
       for (int i = 0; i < existingChallenges.Count; i++) {
          PlayerSettings.Challenge challenge = existingChallenges[i];
-         GameObject gameObject = Instantiate(challengePrefab);
-         gameObject.transform.parent = challengesContainer.transform;
-         gameObject.transform.localScale = Vector3.one;
-         gameObject.transform.localPosition = new Vector3(initialXPositions[i], 0, 0);
-         rcScrollElementWidthHeightSetter widthSetter = gameObject.GetComponent<rcScrollElementWidthHeightSetter>();
+         GameObject challengeObj = Instantiate(challengePrefab);
+         challengeObj.transform.parent = challengesContainer.transform;
+         challengeObj.transform.localScale = Vector3.one;
+         challengeObj.transform.localPosition = new Vector3(initialXPositions[i], 0, 0);
+         rcScrollElementWidthHeightSetter widthSetter = challengeObj.GetComponent<rcScrollElementWidthHeightSetter>();
          widthSetter.proxy = ScrollObjProxy;
          // Known cards show their current value straight away; nothing rolls up on this screen.
          challenge.ShownValue = challenge.CurrentValue;
-         rcChallengeElement challengeElement = gameObject.GetComponent<rcChallengeElement>();
+         rcChallengeElement challengeElement = challengeObj.GetComponent<rcChallengeElement>();
          challengeElement.Init(challenge);
          challengeElement.ShowHideRemove(true);
          challengeElement.ShowHideClaimPrize(true);
-         challenge.theGameObject = gameObject.gameObject;
-         challengeGameObjects.Add(gameObject);
+         challenge.theGameObject = challengeObj.gameObject;
+         challengeGameObjects.Add(challengeObj);
       }
 
       if (showBuyNew) {
-         GameObject gameObject = Instantiate(moreChallengesPrefab);
-         gameObject.transform.parent = challengesContainer.transform;
-         gameObject.transform.localScale = Vector3.one;
-         gameObject.transform.localPosition = new Vector3(initialXPositions[initialXPositions.Count - 1], 0, 0);
-         rcScrollElementWidthHeightSetter widthSetter = gameObject.GetComponent<rcScrollElementWidthHeightSetter>();
+         GameObject moreChallengesObj = Instantiate(moreChallengesPrefab);
+         moreChallengesObj.transform.parent = challengesContainer.transform;
+         moreChallengesObj.transform.localScale = Vector3.one;
+         moreChallengesObj.transform.localPosition = new Vector3(initialXPositions[initialXPositions.Count - 1], 0, 0);
+         rcScrollElementWidthHeightSetter widthSetter = moreChallengesObj.GetComponent<rcScrollElementWidthHeightSetter>();
          widthSetter.proxy = ScrollObjProxy;
-         rcChallengeElementMore challengeElementMore = gameObject.GetComponent<rcChallengeElementMore>();
+         rcChallengeElementMore challengeElementMore = moreChallengesObj.GetComponent<rcChallengeElementMore>();
          challengeElementMore.Init(this);
-         moreChallengesGameObject = gameObject.gameObject;
+         moreChallengesGameObject = moreChallengesObj.gameObject;
          existingChallenges.Add(null);
       }
 
@@ -295,32 +295,32 @@ public class rcScreen_Challenges : rcModeBase {
          PlayerSettings.Challenge challenge = existingChallenges[i];
 
          if (challenge != null && challenge.IsNew) {
-            GameObject gameObject = Instantiate(challengePrefab);
-            gameObject.transform.parent = challengesContainer.transform;
-            gameObject.transform.localScale = Vector3.one;
+            GameObject challengeObj = Instantiate(challengePrefab);
+            challengeObj.transform.parent = challengesContainer.transform;
+            challengeObj.transform.localScale = Vector3.one;
             // New cards enter from the left when they have an end date and from the right
             // otherwise; the tile always enters from the right.
             int startX = challenge.HasEndDateTime ? finalXPositions[i] - 800 : finalXPositions[i] + 800;
-            gameObject.transform.localPosition = new Vector3(startX, 0, 0);
-            rcScrollElementWidthHeightSetter widthSetter = gameObject.GetComponent<rcScrollElementWidthHeightSetter>();
+            challengeObj.transform.localPosition = new Vector3(startX, 0, 0);
+            rcScrollElementWidthHeightSetter widthSetter = challengeObj.GetComponent<rcScrollElementWidthHeightSetter>();
             widthSetter.proxy = ScrollObjProxy;
-            rcChallengeElement challengeElement = gameObject.GetComponent<rcChallengeElement>();
+            rcChallengeElement challengeElement = challengeObj.GetComponent<rcChallengeElement>();
             challengeElement.Init(challenge);
             challengeElement.ShowHideRemove(true);
-            challenge.theGameObject = gameObject.gameObject;
-            challengeGameObjects.Add(gameObject);
+            challenge.theGameObject = challengeObj.gameObject;
+            challengeGameObjects.Add(challengeObj);
          }
          else if (!showBuyNew && challenge == null) {
-            GameObject gameObject = Instantiate(moreChallengesPrefab);
-            gameObject.transform.parent = challengesContainer.transform;
-            gameObject.transform.localScale = Vector3.one;
+            GameObject moreChallengesObj = Instantiate(moreChallengesPrefab);
+            moreChallengesObj.transform.parent = challengesContainer.transform;
+            moreChallengesObj.transform.localScale = Vector3.one;
             int startX = finalXPositions[i] + 800;
-            gameObject.transform.localPosition = new Vector3(startX, 0, 0);
-            rcScrollElementWidthHeightSetter widthSetter = gameObject.GetComponent<rcScrollElementWidthHeightSetter>();
+            moreChallengesObj.transform.localPosition = new Vector3(startX, 0, 0);
+            rcScrollElementWidthHeightSetter widthSetter = moreChallengesObj.GetComponent<rcScrollElementWidthHeightSetter>();
             widthSetter.proxy = ScrollObjProxy;
-            rcChallengeElementMore challengeElementMore = gameObject.GetComponent<rcChallengeElementMore>();
+            rcChallengeElementMore challengeElementMore = moreChallengesObj.GetComponent<rcChallengeElementMore>();
             challengeElementMore.Init(this);
-            moreChallengesGameObject = gameObject.gameObject;
+            moreChallengesGameObject = moreChallengesObj.gameObject;
          }
       }
 

@@ -146,8 +146,8 @@ public class rcScreen_ChampionshipResults : rcModeBase
 	{
 		// The instance is parented beside m_Anim. Its found resources are kept so
 		// destroyChampAnimGO can release them.
-		Object obj = Resources.Load("SystemPrefabs/ChampAnim");
-		m_champAnimGO = (GameObject)Instantiate(obj);
+		Object champAnimPrefab = Resources.Load("SystemPrefabs/ChampAnim");
+		m_champAnimGO = (GameObject)Instantiate(champAnimPrefab);
 		m_champAnimGO.transform.parent = m_Anim.transform.parent;
 		m_champAnimGO.transform.localPosition = Vector3.zero;
 		m_champAnimGO.transform.localRotation = Quaternion.identity;

@@ -98,7 +98,7 @@ public class rcScreen_Debug_MicroGames : rcModeBase
 		var scrollView = this.m_Grid.GetComponentInParent<UIScrollView>();
 		scrollView.ResetPosition();
 
-		var item = Resources.Load( "SystemPrefabs/ScrollViewDebugElement" );
+		var buttonPrefab = Resources.Load( "SystemPrefabs/ScrollViewDebugElement" );
 		rcMicroGameConfigManager_Dictionary dict = rcMicroGameConfigManager.Instance().GetMicrogameList( zMicroGame );
 		// A null list leaves the grid empty.
 		if( dict != null )
@@ -109,15 +109,15 @@ public class rcScreen_Debug_MicroGames : rcModeBase
 			{
 				rcMicroGameConfig mgConfig = dict.AllConfigs[ i ];
 				var scrollItem = new ScrollItem();
-				scrollItem.buttonGO = (GameObject)UnityEngine.Object.Instantiate( item );
+				scrollItem.buttonGO = (GameObject)UnityEngine.Object.Instantiate( buttonPrefab );
 				scrollItem.buttonGO.transform.parent = this.m_Grid.transform;
 				// Each button sits 50 units below the previous one, so the third config is at y =
 				// -100.
 				scrollItem.buttonGO.transform.localPosition = new Vector3( 0.0f, offset, 0.0f );
 				scrollItem.buttonGO.transform.localScale = Vector3.one;
 
-				UILabel l = scrollItem.buttonGO.GetComponentInChildren<UILabel>();
-				l.text = mgConfig.name;
+				UILabel label = scrollItem.buttonGO.GetComponentInChildren<UILabel>();
+				label.text = mgConfig.name;
 				scrollItem.toggle = scrollItem.buttonGO.GetComponent<UIToggle>();
 				// Starts unticked, because any ticked toggle launches its mini-game in the same
 				// frame's selection check.
@@ -207,7 +207,7 @@ public class rcScreen_Debug_MicroGames : rcModeBase
 					// The integer overload excludes the maximum, so the start position is 0 to 19.
 					// It is passed as cross data before the grid is built.
 					int randomNumber = UnityEngine.Random.Range( 0, 20 );
-					gameController.AddCrossData( "PlayerStartPosition", (object)randomNumber );
+					gameController.AddCrossData( "PlayerStartPosition", randomNumber );
 					this.selectMicrogame( rcMicroGameConfigManager.MicroGameType.StartingGrid, Mode.MicroGame_StartingGrid );
 				}
 				else if( thisUI.OnClicks.Contains( rcRTMButton.eButton.MicroGame_PitStopTyres ) )
@@ -343,7 +343,7 @@ public class rcScreen_Debug_MicroGames : rcModeBase
 					// The config goes through cross data under "CONFIG" before the transition
 					// starts. The buttons are destroyed so the same selection is not taken again
 					// next frame.
-					this.gameController.AddCrossData( "CONFIG", (object)selectedItem.microGameConfig );
+					this.gameController.AddCrossData( "CONFIG", selectedItem.microGameConfig );
 					StartAutoTrans( selectedItem.microGame, true, 0.5f, false );
 					this.destroyBtns();
 				}

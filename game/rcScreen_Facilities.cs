@@ -935,14 +935,13 @@ public class rcScreen_Facilities : rcModeBase
 		int start_width = 460;
 		int start_height = 300;
 		
-		// Despite the name, this is the space available between the two widgets, not the button's
-		// height.
-		float purchase_btn_height = top_left.y - bottom_right.y;
-		if (purchase_btn_height < start_height)
+		// The vertical space available between the two widgets.
+		float availableHeight = top_left.y - bottom_right.y;
+		if (availableHeight < start_height)
 		{
 			float scale = (float)start_width / start_height;
-			start_width = (int)(purchase_btn_height * scale);
-			start_height = (int)(purchase_btn_height);
+			start_width = (int)(availableHeight * scale);
+			start_height = (int)(availableHeight);
 		}
 		
 		m_SelectedFacilityPreviewTex.width = start_width;

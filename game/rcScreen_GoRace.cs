@@ -1175,17 +1175,17 @@ public class rcScreen_GoRace : rcModeBase
                 // runs on this screen.
                 autoButtonCheck = false;
                 StaffAccident accident = lcEvent as StaffAccident;
-                rcRTMSingleRatingPopupData pD = new rcRTMSingleRatingPopupData(originalStaffEventTitle, accident, localisedContinueButton);
+                rcRTMSingleRatingPopupData popupData = new rcRTMSingleRatingPopupData(originalStaffEventTitle, accident, localisedContinueButton);
 
-                commonScreenUI.ActivatePopupWindow(new BaseUI.QueuedPopup(BaseUI.ePopupWindowType.SingleRating, pD, (int)ePopupWindowID.Incident));
+                commonScreenUI.ActivatePopupWindow(new BaseUI.QueuedPopup(BaseUI.ePopupWindowType.SingleRating, popupData, (int)ePopupWindowID.Incident));
             }
             else if (lcEvent.eventType == rtmStaffEvents.StaffEventType.dilemna)
             {
                 autoButtonCheck = false;
-                StaffDilemna d = lcEvent as StaffDilemna;
-                rcRTMDoubleChoicePopupData pD = new rcRTMDoubleChoicePopupData(originalStaffEventTitle, d);
+                StaffDilemna dilemna = lcEvent as StaffDilemna;
+                rcRTMDoubleChoicePopupData popupData = new rcRTMDoubleChoicePopupData(originalStaffEventTitle, dilemna);
 
-                commonScreenUI.ActivatePopupWindow(BaseUI.ePopupWindowType.DoubleChoiceRating, pD, (int)ePopupWindowID.Dilemna);
+                commonScreenUI.ActivatePopupWindow(BaseUI.ePopupWindowType.DoubleChoiceRating, popupData, (int)ePopupWindowID.Dilemna);
             }
         }
     }
@@ -1211,28 +1211,28 @@ public class rcScreen_GoRace : rcModeBase
     {
         bool hasRun = false;
 
-        int itemNumber = this.GetCarouselNumber(newChampionship);
-        int itemItemNUmber = this.GetCarouselItemNumber(newChampionship);
+        int carouselNumber = this.GetCarouselNumber(newChampionship);
+        int itemNumber = this.GetCarouselItemNumber(newChampionship);
 
         // Carousel 5 holds ids 5 to 9 and 20, as mapped by GetCarouselNumber.
-        if (itemNumber == 5)
+        if (carouselNumber == 5)
         {
-            hasRun = ((rcGoRace_ChampionshipButton_V2)m_CarouselManager.m_Carousels[itemNumber].m_Carousel.m_CarouselItems[itemItemNUmber]).m_displayStates[0].GetComponent<rcGoRace_LockedSetter_MEvent_V2>().m_unlockAnimationRun;
+            hasRun = ((rcGoRace_ChampionshipButton_V2)m_CarouselManager.m_Carousels[carouselNumber].m_Carousel.m_CarouselItems[itemNumber]).m_displayStates[0].GetComponent<rcGoRace_LockedSetter_MEvent_V2>().m_unlockAnimationRun;
         }
         else
         {
-            hasRun = ((rcGoRace_ChampionshipButton_V2)m_CarouselManager.m_Carousels[itemNumber].m_Carousel.m_CarouselItems[itemItemNUmber]).m_displayStates[0].GetComponent<rcGoRace_LockedSetter_Champ_V2>().m_unlockAnimationRun;
+            hasRun = ((rcGoRace_ChampionshipButton_V2)m_CarouselManager.m_Carousels[carouselNumber].m_Carousel.m_CarouselItems[itemNumber]).m_displayStates[0].GetComponent<rcGoRace_LockedSetter_Champ_V2>().m_unlockAnimationRun;
         }
 
         if( !hasRun )
         {
-            if (itemNumber == 5)
+            if (carouselNumber == 5)
             {
-                ((rcGoRace_ChampionshipButton_V2)m_CarouselManager.m_Carousels[itemNumber].m_Carousel.m_CarouselItems[itemItemNUmber]).m_displayStates[0].GetComponent<rcGoRace_LockedSetter_MEvent_V2>().m_unlockAnimationRun = true;
+                ((rcGoRace_ChampionshipButton_V2)m_CarouselManager.m_Carousels[carouselNumber].m_Carousel.m_CarouselItems[itemNumber]).m_displayStates[0].GetComponent<rcGoRace_LockedSetter_MEvent_V2>().m_unlockAnimationRun = true;
             }
             else
             {
-                ((rcGoRace_ChampionshipButton_V2)m_CarouselManager.m_Carousels[itemNumber].m_Carousel.m_CarouselItems[itemItemNUmber]).m_displayStates[0].GetComponent<rcGoRace_LockedSetter_Champ_V2>().m_unlockAnimationRun = true;
+                ((rcGoRace_ChampionshipButton_V2)m_CarouselManager.m_Carousels[carouselNumber].m_Carousel.m_CarouselItems[itemNumber]).m_displayStates[0].GetComponent<rcGoRace_LockedSetter_Champ_V2>().m_unlockAnimationRun = true;
             }
         }
 
