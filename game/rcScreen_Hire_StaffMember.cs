@@ -421,12 +421,12 @@ public class rcScreen_Hire_StaffMember : rcModeBase
 				startingLvl = staffMembers[i].GetLevelForXP(xpForShow);
 				// Progress is the part above the whole level. If the call returns 3.4 for level 3,
 				// the bar gets 0.4.
-				startingLvlProgress = (float)staffMembers[i].GetActiveForXPAsPercentage(xpForShow) - startingLvl;				
+				startingLvlProgress = staffMembers[i].GetActiveForXPAsPercentage(xpForShow) - startingLvl;				
 			}
 			else
 			{
-				startingLvl = (int)staffMembers[i].GetLevelForXP(staffMembers[i].XP);
-				startingLvlProgress = (float)staffMembers[i].GetActiveForXPAsPercentage(staffMembers[i].XP) - startingLvl;				
+				startingLvl = staffMembers[i].GetLevelForXP(staffMembers[i].XP);
+				startingLvlProgress = staffMembers[i].GetActiveForXPAsPercentage(staffMembers[i].XP) - startingLvl;				
 			}			
 			
 			// Remove levelbar for sponsors

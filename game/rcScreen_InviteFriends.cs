@@ -404,14 +404,14 @@ public class rcScreen_InviteFriends : rcModeBase
 	{
 		string positionLabel =  string.Empty;
 		positionLabel = pos.ToString();
-		int floored = pos%10;
-        if( floored == 1 || floored == 2 || floored == 3 )
+		int lastDigit = pos%10;
+        if( lastDigit == 1 || lastDigit == 2 || lastDigit == 3 )
         {
             if( pos!=11 && pos!=12 && pos!=13 )
             {
-                if( floored == 1 ) positionLabel += Localization.Get("POSITION_1ST");
-                if( floored == 2 ) positionLabel += Localization.Get("POSITION_2ND");
-                if( floored == 3 ) positionLabel += Localization.Get("POSITION_3RD");
+                if( lastDigit == 1 ) positionLabel += Localization.Get("POSITION_1ST");
+                if( lastDigit == 2 ) positionLabel += Localization.Get("POSITION_2ND");
+                if( lastDigit == 3 ) positionLabel += Localization.Get("POSITION_3RD");
             }
             else
 				positionLabel += Localization.Get("POSITION_4TH");

@@ -144,17 +144,17 @@ public class rcScreen_PlayRace_NEW : rcModeBase
 
 	private void setUIElements()
 	{
-		Transform transform = thisUI.uiPanel.transform.Find("Anchor TopRight/lbl_LapCounter");
+		Transform widgetTransform = thisUI.uiPanel.transform.Find("Anchor TopRight/lbl_LapCounter");
 		m_fuelCounter = new UICounter();
-		transform = thisUI.uiPanel.transform.Find("Anchor Centre/FuelAndTyreWidget/FuelAndTyre/Fuel");
-		m_fuelCounter.progress = transform.GetComponent<rcCircularSlider>();
-		m_fuelCounter.label = transform.Find("lbl_Fuel").GetComponent<UILabel>();
-		m_fuelLapsUntilPitLabel = transform.Find("lbl_FuelLapsUntilPit").GetComponent<UILabel>();
+		widgetTransform = thisUI.uiPanel.transform.Find("Anchor Centre/FuelAndTyreWidget/FuelAndTyre/Fuel");
+		m_fuelCounter.progress = widgetTransform.GetComponent<rcCircularSlider>();
+		m_fuelCounter.label = widgetTransform.Find("lbl_Fuel").GetComponent<UILabel>();
+		m_fuelLapsUntilPitLabel = widgetTransform.Find("lbl_FuelLapsUntilPit").GetComponent<UILabel>();
 		m_tyreCounter = new UICounter();
-		transform = thisUI.uiPanel.transform.Find("Anchor Centre/FuelAndTyreWidget/FuelAndTyre/TireLife");
-		m_tyreCounter.progress = transform.GetComponent<rcCircularSlider>();
-		m_tyreCounter.label = transform.Find("lbl_TireLife").GetComponent<UILabel>();
-		m_tyreLapsUntilPitLabel = transform.Find("lbl_TyreLapsUntilPit").GetComponent<UILabel>();
+		widgetTransform = thisUI.uiPanel.transform.Find("Anchor Centre/FuelAndTyreWidget/FuelAndTyre/TireLife");
+		m_tyreCounter.progress = widgetTransform.GetComponent<rcCircularSlider>();
+		m_tyreCounter.label = widgetTransform.Find("lbl_TireLife").GetComponent<UILabel>();
+		m_tyreLapsUntilPitLabel = widgetTransform.Find("lbl_TyreLapsUntilPit").GetComponent<UILabel>();
 		m_pitStopButton = commonScreenUI.bottomElements[3].Find("a_Button_PitStops_Widget/a_Button_PitStops").gameObject.GetComponent<UIButton>();
 		m_initialLapCounterColour = m_LapLabel.color;
 	}
@@ -165,8 +165,8 @@ public class rcScreen_PlayRace_NEW : rcModeBase
 		{
 			// Fuel and tyre states are on a 0–100 scale, while the slider takes 0–1. A fuel state
 			// of 45 gives 0.45.
-			m_fuelCounter.progress.m_Value = (float)m_RaceDayManager.PlayerRacer.FuelState / 100f;
-			m_tyreCounter.progress.m_Value = (float)m_RaceDayManager.PlayerRacer.TyreState / 100f;
+			m_fuelCounter.progress.m_Value = m_RaceDayManager.PlayerRacer.FuelState / 100f;
+			m_tyreCounter.progress.m_Value = m_RaceDayManager.PlayerRacer.TyreState / 100f;
 			// The index must lie in 0..3×TotalNumLaps−1, the range CacheLapStrings fills. For a
 			// 20-lap race the strings run from "0" to "59".
 			m_fuelLapsUntilPitLabel.text = m_fuelTyreStrings[(int)m_RaceDayManager.PlayerRacer.FuelStateLaps];
@@ -184,12 +184,12 @@ public class rcScreen_PlayRace_NEW : rcModeBase
 		float repairState = rtmGameData.Instance.user.currentCar.RepairState;
 		// While service is below 0.3 and no warning has been shown yet, the else-if means the DNF
 		// branch is not checked that frame.
-		if (repairState < 0.3f && !m_hasWarnedPlayerAboutLowService)
+		if (repairState < c_ServiceToWarnPlayerAt && !m_hasWarnedPlayerAboutLowService)
 		{
 			float lapsUntilPit = 0f;
 			// Takes the smaller of the fuel and tyre laps left; on a tie it uses fuel. Example:
 			// fuel 7, tyre 4 gives 4.
-			lapsUntilPit = ((!((float)playerRacer.FuelStateLaps <= (float)playerRacer.TyreStateLaps)) ? playerRacer.TyreStateLaps : playerRacer.FuelStateLaps);
+			lapsUntilPit = ((!(playerRacer.FuelStateLaps <= playerRacer.TyreStateLaps)) ? playerRacer.TyreStateLaps : playerRacer.FuelStateLaps);
 			int lapsRemaining = m_RaceDayManager.TotalNumLaps - m_RaceDayManager.CurrentLap;
 			// This comparison is strict. With 10 laps remaining and 10 laps until a pit, the
 			// player counts as unable to finish.
@@ -367,7 +367,7 @@ public class rcScreen_PlayRace_NEW : rcModeBase
 					// The wait uses zDT, so it is counted in game time. Exit needs at least 0.5 of
 					// it and no running event animation.
 					m_endOfRaceTimer += zDT;
-					if (m_endOfRaceTimer >= 0.5f && !m_DisplayEventManager.IsAnimating)
+					if (m_endOfRaceTimer >= c_endOfRaceTime && !m_DisplayEventManager.IsAnimating)
 					{
 						exitRace();
 					}
@@ -573,7 +573,7 @@ public class rcScreen_PlayRace_NEW : rcModeBase
 				notRequiredPopup.m_OKButtonPressed = commonScreenUI.DismissPopupWindow;
 				commonScreenUI.ActivatePopupWindow(BaseUI.ePopupWindowType.OK, notRequiredPopup);
 			}
-			else if (playerRacer.IsWaitingToRefreshFuelTyreState || m_RaceDayManager.CurrentLap < 5)
+			else if (playerRacer.IsWaitingToRefreshFuelTyreState || m_RaceDayManager.CurrentLap < c_minLapsBeforePitAllowed)
 			{
 				rcRTMOKPopupData tooEarlyPopup = new rcRTMOKPopupData(m_originalPitStopNotRequiredTitle, m_localisedPitStopEarlyDesc, m_localisedButtonOK, rcRTMStaffTextureManager.StaffMember.Mechanic);
 				tooEarlyPopup.m_OKButtonPressed = commonScreenUI.DismissPopupWindow;
@@ -682,7 +682,7 @@ public class rcScreen_PlayRace_NEW : rcModeBase
 		}
 		// Flashing starts once, when fewer than 5 laps remain. In a 20-lap race that is from lap
 		// 16.
-		if (!m_hasStartedLapLabelFlash && m_RaceDayManager.TotalNumLaps - m_RaceDayManager.CurrentLap < 5)
+		if (!m_hasStartedLapLabelFlash && m_RaceDayManager.TotalNumLaps - m_RaceDayManager.CurrentLap < c_lapsRemainingBeforeLabelFlash)
 		{
 			StartCoroutine(flashLapCounter_Coroutine());
 			m_hasStartedLapLabelFlash = true;
@@ -739,7 +739,7 @@ public class rcScreen_PlayRace_NEW : rcModeBase
 		{
 			// The phase advances by 2π per second, giving one full flash per second. A factor of 1
 			// gives the initial colour and 0 gives white.
-			m_lapCounterFlasher += Time.deltaTime * 3.14159274f * 2f;
+			m_lapCounterFlasher += Time.deltaTime * Mathf.PI * 2f;
 			float flashFactor = (Mathf.Cos(m_lapCounterFlasher) + 1f) * 0.5f;
 			m_LapLabel.color = Color.Lerp(m_flashingLapCounterColour, m_initialLapCounterColour, flashFactor);
 			yield return null;

@@ -1250,7 +1250,7 @@ public class rcScreen_StandingsChampionship : rcModeBase
 
     List<GameObject> getStandingsToWipe()
     {
-        List<GameObject> list = new List<GameObject>();
+        List<GameObject> rowsToWipe = new List<GameObject>();
         for (int count = 0; count < standings.standings.Count; count++)
         {
             // Only rows with a world y inside the band from -0.95 to 0.95 are animated. The rest
@@ -1259,12 +1259,12 @@ public class rcScreen_StandingsChampionship : rcModeBase
             {
                 if (standings.standings[count].container.transform.position.y > -0.95f)
                 {
-                    list.Add(standings.standings[count].container);
+                    rowsToWipe.Add(standings.standings[count].container);
                 }
             }
         }
 
-        return list;
+        return rowsToWipe;
     }
 
     void print()

@@ -135,22 +135,20 @@ public class rcScreen_Upgrades : rcModeBase
 	public override void StartManual()
 	{
 		base.StartManual();
-		UIRoot component = this.thisUI.uiRoot.GetComponent<UIRoot>();
-		if (component)
+		UIRoot uiRoot = this.thisUI.uiRoot.GetComponent<UIRoot>();
+		if (uiRoot)
 		{
-			this.m_ScreenWiper.Initialise(this.commonScreenUI.uiCamera.GetComponent<Camera>(), component);
+			this.m_ScreenWiper.Initialise(this.commonScreenUI.uiCamera.GetComponent<Camera>(), uiRoot);
 		}
-		rcRTMProgressBar[] mExtraStatsProgressBars = this.m_ExtraStatsProgressBars;
-		for (int i = 0; i < (int)mExtraStatsProgressBars.Length; i++)
+		for (int i = 0; i < this.m_ExtraStatsProgressBars.Length; i++)
 		{
-			rcRTMProgressBar progressBarType = mExtraStatsProgressBars[i];
-			progressBarType.SetProgressBar(rcRTMProgressBar.ProgressBarType.Upgraded, 0f, 0f);
-			progressBarType.SetProgressBar(rcRTMProgressBar.ProgressBarType.MaxUpgraded, 0f, 0f);
+			rcRTMProgressBar progressBar = this.m_ExtraStatsProgressBars[i];
+			progressBar.SetProgressBar(rcRTMProgressBar.ProgressBarType.Upgraded, 0f, 0f);
+			progressBar.SetProgressBar(rcRTMProgressBar.ProgressBarType.MaxUpgraded, 0f, 0f);
 		}
 		this.m_SelectedUpgradeTitle.color = this.m_whiteNoAlpha;
 		this.m_SelectedUpgradeDescription.color = this.m_whiteNoAlpha;
-		UITexture color = this.m_BigIconTexture;
-		color.color = new Color(color.color.r, this.m_BigIconTexture.color.g, this.m_BigIconTexture.color.b, 0f);
+		this.m_BigIconTexture.color = new Color(this.m_BigIconTexture.color.r, this.m_BigIconTexture.color.g, this.m_BigIconTexture.color.b, 0f);
 	}
 
 	private void Dirty_Hack_Force_Update_Icon_Tex()
@@ -343,13 +341,12 @@ public class rcScreen_Upgrades : rcModeBase
 			if (zDone)
 			{
 				this.m_ScreenWiper.MoveOffScreenImmediateH(this.m_ScrollViewContainer, rcScreenWiper.AnchorType.Centre, rcScreenWiper.ScreenSide.Left, -1);
-				int num = this.m_mainBuyBtnTex.width / 2;
-				this.m_ScreenWiper.MoveOffScreenImmediateH(this.m_MainBuyButtonGO, rcScreenWiper.AnchorType.Centre, rcScreenWiper.ScreenSide.Right, num);
+				int halfButtonWidth = this.m_mainBuyBtnTex.width / 2;
+				this.m_ScreenWiper.MoveOffScreenImmediateH(this.m_MainBuyButtonGO, rcScreenWiper.AnchorType.Centre, rcScreenWiper.ScreenSide.Right, halfButtonWidth);
 				this.m_ScreenWiper.MoveOffScreenImmediateH(this.m_BigCarTex, rcScreenWiper.AnchorType.Right, rcScreenWiper.ScreenSide.Left, -1);
 				this.m_SelectedUpgradeTitle.color = this.m_whiteNoAlpha;
 				this.m_SelectedUpgradeDescription.color = this.m_whiteNoAlpha;
-				UITexture color = this.m_BigIconTexture;
-				color.color = new Color(color.color.r, this.m_BigIconTexture.color.g, this.m_BigIconTexture.color.b, 0f);
+				this.m_BigIconTexture.color = new Color(this.m_BigIconTexture.color.r, this.m_BigIconTexture.color.g, this.m_BigIconTexture.color.b, 0f);
 				this.unloadTexs();
 				// Three releases match the three acquisitions made on entry: side, top and
 				// three-quarters views. Acquire and release counts must stay equal.
@@ -426,8 +423,8 @@ public class rcScreen_Upgrades : rcModeBase
 				// every entry so it applies only once.
 				if (this.gameController.GetCrossData("UpgradeID") != null)
 				{
-					int crossData = (int)this.gameController.GetCrossData("UpgradeID");
-					this.selectUpgrade(crossData);
+					int upgradeID = (int)this.gameController.GetCrossData("UpgradeID");
+					this.selectUpgrade(upgradeID);
 				}
 				this.gameController.ClearCrossData();
 				this.commonScreenUI.mainButtonGrid.SelectButton(2);
@@ -466,13 +463,12 @@ public class rcScreen_Upgrades : rcModeBase
 					this.m_ScreenWiper.MoveOffScreenImmediateH(this.m_BigCarTex, rcScreenWiper.AnchorType.Right, rcScreenWiper.ScreenSide.Left, -1);
 					this.m_SelectedUpgradeTitle.color = this.m_whiteNoAlpha;
 					this.m_SelectedUpgradeDescription.color = this.m_whiteNoAlpha;
-					UITexture mBigIconTexture = this.m_BigIconTexture;
-					mBigIconTexture.color = new Color(mBigIconTexture.color.r, this.m_BigIconTexture.color.g, this.m_BigIconTexture.color.b, 0f);
+					this.m_BigIconTexture.color = new Color(this.m_BigIconTexture.color.r, this.m_BigIconTexture.color.g, this.m_BigIconTexture.color.b, 0f);
 					// The buy button is placed at its proxy before its resting x is recorded.
 					this.m_MainBuyButtonGO.transform.position = this.m_MainBuyButtonProxyGO.transform.position;
 					this.m_mainButBtnInitialPos = this.m_MainBuyButtonGO.transform.position.x;
-					int width = this.m_mainBuyBtnTex.width / 2;
-					this.m_ScreenWiper.MoveOffScreenImmediateH(this.m_MainBuyButtonGO, rcScreenWiper.AnchorType.Centre, rcScreenWiper.ScreenSide.Right, width);
+					int halfButtonWidth = this.m_mainBuyBtnTex.width / 2;
+					this.m_ScreenWiper.MoveOffScreenImmediateH(this.m_MainBuyButtonGO, rcScreenWiper.AnchorType.Centre, rcScreenWiper.ScreenSide.Right, halfButtonWidth);
 					this.m_screenPosSetup = true;
 				}
 				// Acquired on every completed entry and released on leaving, together with the
@@ -486,7 +482,7 @@ public class rcScreen_Upgrades : rcModeBase
 
 	private void addScrollViewSelection()
 	{
-		for (int i = 0; i < (int)this.m_scrollviewButtons.Length; i++)
+		for (int i = 0; i < this.m_scrollviewButtons.Length; i++)
 		{
 			// Group 2 makes the toggles act as one radio set. Group 0 takes them out of it so they
 			// can all be cleared.
@@ -496,7 +492,7 @@ public class rcScreen_Upgrades : rcModeBase
 
 	private void removeScrollViewSelection(bool reset)
 	{
-		for (int i = 0; i < (int)this.m_scrollviewButtons.Length; i++)
+		for (int i = 0; i < this.m_scrollviewButtons.Length; i++)
 		{
 			this.m_scrollviewButtons[i].m_SelectionToggle.group = 0;
 		}
@@ -505,16 +501,16 @@ public class rcScreen_Upgrades : rcModeBase
 
 	private void selectUpgrade(int zUpgradeID)
 	{
-		for (int i = 0; i < (int)this.m_scrollviewButtons.Length; i++)
+		for (int i = 0; i < this.m_scrollviewButtons.Length; i++)
 		{
 			if (this.m_scrollviewButtons[i].m_ButtonID == zUpgradeID)
 			{
 				this.m_scrollviewButtons[i].m_SelectionToggle.value = true;
 				// The scrollbar value is nudged by about 0.019 per index. For example, index 4 of
 				// 12 gives (4 + 0.0755) / 12 ≈ 0.34.
-				float single = (float)i * 0.01888f;
-				float length = ((float)i + single) / (float)((int)this.m_scrollviewButtons.Length);
-				this.m_ScrollBar.value = length;
+				float scrollNudge = (float)i * 0.01888f;
+				float scrollValue = ((float)i + scrollNudge) / (float)this.m_scrollviewButtons.Length;
+				this.m_ScrollBar.value = scrollValue;
 				break;
 			}
 		}
@@ -532,11 +528,11 @@ public class rcScreen_Upgrades : rcModeBase
 		}
 		if (reset)
 		{
-			for (int i = 0; i < (int)this.m_scrollviewButtons.Length; i++)
+			for (int i = 0; i < this.m_scrollviewButtons.Length; i++)
 			{
 				this.m_scrollviewButtons[i].m_SelectionToggle.value = false;
 			}
-			for (int i = 0; i < (int)this.m_ExtraStatsProgressBars.Length; i++)
+			for (int i = 0; i < this.m_ExtraStatsProgressBars.Length; i++)
 			{
 				this.m_ExtraStatsProgressBars[i].SetProgressBar(rcRTMProgressBar.ProgressBarType.Upgraded, 0f, 0f);
 			}
@@ -554,10 +550,7 @@ public class rcScreen_Upgrades : rcModeBase
 		}
 		else
 		{
-			rcScreenWiper screenWiper = this.m_ScreenWiper;
-			GameObject gameObject1 = this.m_ScrollViewContainer;
-			float single = zPauseAfterWipe;
-			screenWiper.WipeOffScreenHorizontal(gameObject1, 0.75f, -1f, single, rcScreenWiper.ScreenSide.Left, rcScreenWiper.AnchorType.Centre, 0f);
+			this.m_ScreenWiper.WipeOffScreenHorizontal(this.m_ScrollViewContainer, 0.75f, -1f, zPauseAfterWipe, rcScreenWiper.ScreenSide.Left, rcScreenWiper.AnchorType.Centre, 0f);
 			this.removeScrollViewSelection(true);
 		}
 	}
@@ -662,8 +655,8 @@ public class rcScreen_Upgrades : rcModeBase
 		float _timeToChange = 0.4f;
 		this.m_mainBuyBtnTex.color = Color.white;
 		this.m_MainBuyBtnLabel.color = Color.white;
-		int width = this.m_mainBuyBtnTex.width / 2;
-		this.m_ScreenWiper.MoveOffScreenImmediateH(this.m_MainBuyButtonGO, rcScreenWiper.AnchorType.Centre, rcScreenWiper.ScreenSide.Right, width);
+		int halfButtonWidth = this.m_mainBuyBtnTex.width / 2;
+		this.m_ScreenWiper.MoveOffScreenImmediateH(this.m_MainBuyButtonGO, rcScreenWiper.AnchorType.Centre, rcScreenWiper.ScreenSide.Right, halfButtonWidth);
 		this.m_ScreenWiper.WipeOnScreenHorizontal(this.m_MainBuyButtonGO, this.m_mainButBtnInitialPos, _timeToChange, 0f, -1f);
 	}
 
@@ -703,24 +696,23 @@ public class rcScreen_Upgrades : rcModeBase
 		{
 			return;
 		}
-		bool flag = false;
-		rcUpgradeSVButton[] mScrollviewButtons = this.m_scrollviewButtons;
-		for (int i = 0; i < (int)mScrollviewButtons.Length; i++)
+		bool selectionChanged = false;
+		for (int i = 0; i < this.m_scrollviewButtons.Length; i++)
 		{
-			rcUpgradeSVButton _rcUpgradeSVButton = mScrollviewButtons[i];
-			if (_rcUpgradeSVButton.m_SelectionToggle.value)
+			rcUpgradeSVButton button = this.m_scrollviewButtons[i];
+			if (button.m_SelectionToggle.value)
 			{
-				if (_rcUpgradeSVButton != this.m_currentSelectedButton)
+				if (button != this.m_currentSelectedButton)
 				{
 					rcObjectMgr.eventMgr.Fire("ID_EVENT_MENU_SELECT");
-					flag = true;
+					selectionChanged = true;
 				}
-				this.m_currentSelectedButton = _rcUpgradeSVButton;
-				_rcUpgradeSVButton.SelectButton();
+				this.m_currentSelectedButton = button;
+				button.SelectButton();
 			}
 			else
 			{
-				_rcUpgradeSVButton.DeselectButton();
+				button.DeselectButton();
 			}
 		}
 		if (this.m_playerCar != null && this.m_currentSelectedButton != null)
@@ -732,16 +724,16 @@ public class rcScreen_Upgrades : rcModeBase
 		}
 		// On the first call after entering, only the buy button state is refreshed. The icon and
 		// text are loaded only on a real selection change.
-		if (flag || this.m_transitionIn)
+		if (selectionChanged || this.m_transitionIn)
 		{
 			if (!this.m_transitionIn)
 			{
 				// Every UpgradeID used by a button needs an entry in m_upgradeIconDictionary, or
 				// this lookup throws.
-				string str = string.Concat("UpgradeTextures/", this.m_upgradeIconDictionary[(rcCarUpgradeButton.UpgradeID)this.m_currentSelectedButton.m_ButtonID]);
-				this.m_BigIconTextureResourceLoader.ChangeResource(str);
-				rcCarUpgradeData carUpgradeInformationDictionary = rtmGameData.Instance.carTypeUpgradeInformation.CarTypeUpgradeInfoDictionary2[this.m_playerCar.carType].CarUpgradeInformationDictionary[(rcCarUpgradeButton.UpgradeID)this.m_currentSelectedButton.m_ButtonID];
-				this.setUpgradeInfo(carUpgradeInformationDictionary);
+				string iconResourcePath = string.Concat("UpgradeTextures/", this.m_upgradeIconDictionary[(rcCarUpgradeButton.UpgradeID)this.m_currentSelectedButton.m_ButtonID]);
+				this.m_BigIconTextureResourceLoader.ChangeResource(iconResourcePath);
+				rcCarUpgradeData upgradeData = rtmGameData.Instance.carTypeUpgradeInformation.CarTypeUpgradeInfoDictionary2[this.m_playerCar.carType].CarUpgradeInformationDictionary[(rcCarUpgradeButton.UpgradeID)this.m_currentSelectedButton.m_ButtonID];
+				this.setUpgradeInfo(upgradeData);
 				this.m_SelectedUpgradeDescription.text = this.m_selectedUpgradeData.LocalisedDescription;
 				this.m_SelectedUpgradeTitle.text = this.m_selectedUpgradeData.LocalisedTitle;
 				if (this.m_descAreaOff)
@@ -751,11 +743,11 @@ public class rcScreen_Upgrades : rcModeBase
 			}
 			if (this.m_selectedUpgradeData != null)
 			{
-				int item = this.m_playerCar.carUpgradesDictionary[this.m_selectedUpgradeData.UpgradeID];
+				int upgradeLevel = this.m_playerCar.carUpgradesDictionary[this.m_selectedUpgradeData.UpgradeID];
 				UpgradeDeliveryInfo deliveryInfoForUpgrade = this.getDeliveryInfoForUpgrade(this.m_selectedUpgradeData);
 				// Levels above 2 are fully bought, and a delivery with a non-zero timestamp is
 				// still in transit. Both hide the buy button.
-				if (item > 2 || deliveryInfoForUpgrade != null && deliveryInfoForUpgrade.UpgradeTimeStamp != (long)0)
+				if (upgradeLevel > 2 || deliveryInfoForUpgrade != null && deliveryInfoForUpgrade.UpgradeTimeStamp != (long)0)
 				{
 					this.m_MainBuyButtonGO.SetActive(false);
 				}
@@ -766,7 +758,7 @@ public class rcScreen_Upgrades : rcModeBase
 					{
 						this.m_MainBuyBtnLabel.text = this.m_localisedFree;
 					}
-					else if (item != 2)
+					else if (upgradeLevel != 2)
 					{
 						this.m_MainBuyBtnLabel.text = this.m_selectedUpgradeData.SoftCurrencyCostSport.ToString();
 					}
@@ -790,11 +782,11 @@ public class rcScreen_Upgrades : rcModeBase
 		{
 			if (this.m_tutorialPopupTimer > this.m_tutorialPopupTime)
 			{
-				rcRTMTutorialPopupData _rcRTMTutorialPopupDatum = new rcRTMTutorialPopupData(this.m_originalTutorialTitle, this.m_localisedTutorialMessage, this.m_localisedButtonOK, true, rcRTMStaffTextureManager.StaffMember.Mechanic, 1, null, null, true, true);
-				_rcRTMTutorialPopupDatum.AddExtraMessage(this.m_localisedTutorialMessage2);
-				_rcRTMTutorialPopupDatum.m_OKButtonPressed = new rcRTMPopupBase.PopupButtonPressed(this.commonScreenUI.DismissPopupWindow);
-				_rcRTMTutorialPopupDatum.m_Expression = rcRTMStaffTextureManager.StaffExpression.Happy;
-				this.commonScreenUI.ActivatePopupWindow(BaseUI.ePopupWindowType.Tutorial, _rcRTMTutorialPopupDatum, 0);
+				rcRTMTutorialPopupData tutorialPopup = new rcRTMTutorialPopupData(this.m_originalTutorialTitle, this.m_localisedTutorialMessage, this.m_localisedButtonOK, true, rcRTMStaffTextureManager.StaffMember.Mechanic, 1, null, null, true, true);
+				tutorialPopup.AddExtraMessage(this.m_localisedTutorialMessage2);
+				tutorialPopup.m_OKButtonPressed = new rcRTMPopupBase.PopupButtonPressed(this.commonScreenUI.DismissPopupWindow);
+				tutorialPopup.m_Expression = rcRTMStaffTextureManager.StaffExpression.Happy;
+				this.commonScreenUI.ActivatePopupWindow(BaseUI.ePopupWindowType.Tutorial, tutorialPopup, 0);
 				this.m_tutorialPopupShown = true;
 			}
 			else
@@ -844,18 +836,14 @@ public class rcScreen_Upgrades : rcModeBase
 			{
 				if (this.m_selectedUpgradeData != null && zUpgradeData.UpgradeID == this.m_selectedUpgradeData.UpgradeID)
 				{
-					float single = this.m_BigIconTexture.color.a;
-					UITexture mBigIconTexture = this.m_BigIconTexture;
-					Color color = new Color(this.m_raceIconColour.r, this.m_raceIconColour.g, this.m_raceIconColour.b, single);
-					mBigIconTexture.color = color;
+					float alpha = this.m_BigIconTexture.color.a;
+					this.m_BigIconTexture.color = new Color(this.m_raceIconColour.r, this.m_raceIconColour.g, this.m_raceIconColour.b, alpha);
 				}
 			}
 			else if (this.m_selectedUpgradeData != null && zUpgradeData.UpgradeID == this.m_selectedUpgradeData.UpgradeID)
 			{
-				float num = this.m_BigIconTexture.color.a;
-				UITexture mBigIconTexture1 = this.m_BigIconTexture;
-				Color color1 = new Color(this.m_sportIconColour.r, this.m_sportIconColour.g, this.m_sportIconColour.b, num);
-				mBigIconTexture1.color = color1;
+				float alpha = this.m_BigIconTexture.color.a;
+				this.m_BigIconTexture.color = new Color(this.m_sportIconColour.r, this.m_sportIconColour.g, this.m_sportIconColour.b, alpha);
 			}
 		}
 	}
@@ -1006,23 +994,23 @@ public class rcScreen_Upgrades : rcModeBase
 	{
 		// Set by displayNormalBtn only when the selected upgrade has a delivery in transit. It
 		// decides whether the delivery area is shown.
-		bool flag = false;
-		for (int i = 0; i < (int)this.m_scrollviewButtons.Length; i++)
+		bool waitingDelivery = false;
+		for (int i = 0; i < this.m_scrollviewButtons.Length; i++)
 		{
-			rcCarUpgradeData item = rtmGameData.Instance.carTypeUpgradeInformation.CarTypeUpgradeInfoDictionary2[this.m_playerCar.carType].CarUpgradeInformationDictionary[(rcCarUpgradeButton.UpgradeID)this.m_scrollviewButtons[i].m_ButtonID];
-			if (item != null)
+			rcCarUpgradeData upgradeData = rtmGameData.Instance.carTypeUpgradeInformation.CarTypeUpgradeInfoDictionary2[this.m_playerCar.carType].CarUpgradeInformationDictionary[(rcCarUpgradeButton.UpgradeID)this.m_scrollviewButtons[i].m_ButtonID];
+			if (upgradeData != null)
 			{
-				if (item.IsAvailable)
+				if (upgradeData.IsAvailable)
 				{
-					this.displayNormalBtn(this.m_scrollviewButtons[i], item, ref flag);
+					this.displayNormalBtn(this.m_scrollviewButtons[i], upgradeData, ref waitingDelivery);
 				}
 				else
 				{
-					this.displayLockedBtn(this.m_scrollviewButtons[i], item);
+					this.displayLockedBtn(this.m_scrollviewButtons[i], upgradeData);
 				}
 			}
 		}
-		this.m_DeliveryDescriptionArea.gameObject.SetActive(flag);
+		this.m_DeliveryDescriptionArea.gameObject.SetActive(waitingDelivery);
 		if (this.m_selectedUpgradeData != null)
 		{
 			this.upgradeState = this.m_playerCar.carUpgradesDictionary[this.m_selectedUpgradeData.UpgradeID];
@@ -1048,56 +1036,56 @@ public class rcScreen_Upgrades : rcModeBase
 	/// </summary>
 	private void instantiateButtons()
 	{
-		rcCarUpgradeInformation item = rtmGameData.Instance.carTypeUpgradeInformation.CarTypeUpgradeInfoDictionary2[rtmCar.CarTypes.COMPACT];
-		this.m_scrollviewButtons = new rcUpgradeSVButton[item.CarUpgradeInformationDictionary.Count];
-		UnityEngine.Object obj = Resources.Load("SystemPrefabs/UpgradeSVElement");
-		UnityEngine.Object obj1 = Resources.Load("SystemPrefabs/ScrollViewHeader");
-		int num = 0;
-		for (int i = 0; i < item.CarUpgradeInformationDictionary.Count; i++)
+		rcCarUpgradeInformation compactUpgradeInfo = rtmGameData.Instance.carTypeUpgradeInformation.CarTypeUpgradeInfoDictionary2[rtmCar.CarTypes.COMPACT];
+		this.m_scrollviewButtons = new rcUpgradeSVButton[compactUpgradeInfo.CarUpgradeInformationDictionary.Count];
+		UnityEngine.Object buttonPrefab = Resources.Load("SystemPrefabs/UpgradeSVElement");
+		UnityEngine.Object headerPrefab = Resources.Load("SystemPrefabs/ScrollViewHeader");
+		int slotY = 0;
+		for (int i = 0; i < compactUpgradeInfo.CarUpgradeInformationDictionary.Count; i++)
 		{
 			// Layout in local y: the header sits 25 above the slot, the first button of a group 50
 			// below it, and buttons 100 apart. For example, header 25, buttons -50 to -350, next
 			// header -425, next button -500.
 			if (i % 4 == 0)
 			{
-				num = num + 25;
-				GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(obj1);
-				gameObject.transform.parent = this.m_ScrollViewGrid.transform;
-				gameObject.transform.localScale = Vector3.one;
-				gameObject.transform.localPosition = new Vector3(0f, (float)num, 0f);
-				rcRTMScrollViewHeader component = gameObject.GetComponent<rcRTMScrollViewHeader>();
-				num = num - 75;
+				slotY = slotY + 25;
+				GameObject headerObject = (GameObject)UnityEngine.Object.Instantiate(headerPrefab);
+				headerObject.transform.parent = this.m_ScrollViewGrid.transform;
+				headerObject.transform.localScale = Vector3.one;
+				headerObject.transform.localPosition = new Vector3(0f, (float)slotY, 0f);
+				rcRTMScrollViewHeader header = headerObject.GetComponent<rcRTMScrollViewHeader>();
+				slotY = slotY - 75;
 				if (i == 0)
 				{
-					component.m_Label.text = this.m_localisedPower;
+					header.m_Label.text = this.m_localisedPower;
 				}
 				else if (i != 4)
 				{
-					component.m_Label.text = this.m_localisedEfficiency;
+					header.m_Label.text = this.m_localisedEfficiency;
 				}
 				else
 				{
-					component.m_Label.text = this.m_localisedHandling;
+					header.m_Label.text = this.m_localisedHandling;
 				}
 			}
-			GameObject gameObject1 = (GameObject)UnityEngine.Object.Instantiate(obj);
-			gameObject1.transform.parent = this.m_ScrollViewGrid.transform;
-			gameObject1.transform.localPosition = new Vector3(0f, (float)num, 0f);
-			gameObject1.transform.localScale = Vector3.one;
-			rcUpgradeSVButton _rcUpgradeSVButton = gameObject1.GetComponent<rcUpgradeSVButton>();
-			rcCarUpgradeData item1 = item.CarUpgradeInformationDictionary[(rcCarUpgradeButton.UpgradeID)(i + 1)];
-			_rcUpgradeSVButton.m_ButtonMainLabel.text = item1.LocalisedTitle;
-			_rcUpgradeSVButton.m_CustomShader.m_AtlasKey = this.GetSpriteForUpgrade((rcCarUpgradeButton.UpgradeID)(i + 1));
-			_rcUpgradeSVButton.m_CustomShader.m_MaintainOriginalDimensions = true;
-			_rcUpgradeSVButton.m_CustomShader.Initialise();
-			_rcUpgradeSVButton.m_SoftCurrencyLabel.color = this.m_greenColour;
-			_rcUpgradeSVButton.m_NewUpgradeLabel.text = this.m_localisedNew;
-			_rcUpgradeSVButton.m_SelectionToggle.value = false;
-			_rcUpgradeSVButton.m_ButtonID = i + 1;
-			_rcUpgradeSVButton.m_NewUpgradeLabel.color = this.m_whiteNoAlpha;
-			_rcUpgradeSVButton.m_UpgradeLvlLabel.color = this.m_whiteNoAlpha;
-			this.m_scrollviewButtons[i] = _rcUpgradeSVButton;
-			num = num - 100;
+			GameObject buttonObject = (GameObject)UnityEngine.Object.Instantiate(buttonPrefab);
+			buttonObject.transform.parent = this.m_ScrollViewGrid.transform;
+			buttonObject.transform.localPosition = new Vector3(0f, (float)slotY, 0f);
+			buttonObject.transform.localScale = Vector3.one;
+			rcUpgradeSVButton button = buttonObject.GetComponent<rcUpgradeSVButton>();
+			rcCarUpgradeData upgradeData = compactUpgradeInfo.CarUpgradeInformationDictionary[(rcCarUpgradeButton.UpgradeID)(i + 1)];
+			button.m_ButtonMainLabel.text = upgradeData.LocalisedTitle;
+			button.m_CustomShader.m_AtlasKey = this.GetSpriteForUpgrade((rcCarUpgradeButton.UpgradeID)(i + 1));
+			button.m_CustomShader.m_MaintainOriginalDimensions = true;
+			button.m_CustomShader.Initialise();
+			button.m_SoftCurrencyLabel.color = this.m_greenColour;
+			button.m_NewUpgradeLabel.text = this.m_localisedNew;
+			button.m_SelectionToggle.value = false;
+			button.m_ButtonID = i + 1;
+			button.m_NewUpgradeLabel.color = this.m_whiteNoAlpha;
+			button.m_UpgradeLvlLabel.color = this.m_whiteNoAlpha;
+			this.m_scrollviewButtons[i] = button;
+			slotY = slotY - 100;
 		}
 		this.m_currentSelectedButton = null;
 	}
@@ -1362,36 +1350,31 @@ public class rcScreen_Upgrades : rcModeBase
 	/// </summary>
 	private void setGridPosLabel()
 	{
-		rcQualifyData _rcQualifyDatum = new rcQualifyData();
-		rcScreen_Qualify.GetQualifyData(ref _rcQualifyDatum);
-		rcQualifyData.QualifyData qualifyData = _rcQualifyDatum.GetQualifyData();
+		rcQualifyData currentQualifyData = new rcQualifyData();
+		rcScreen_Qualify.GetQualifyData(ref currentQualifyData);
+		rcQualifyData.QualifyData qualifyData = currentQualifyData.GetQualifyData();
 		int carPosition = qualifyData.CarPosition + 1;
 		if (this.m_currentGridPos != -1 && carPosition < this.m_currentGridPos)
 		{
 			this.animateFlareForNewGridPos();
 		}
 		this.m_currentGridPos = carPosition;
-		int num = carPosition;
-		this.m_GridPosLabel.text = num.ToString();
-		if (num == 1)
+		this.m_GridPosLabel.text = carPosition.ToString();
+		if (carPosition == 1)
 		{
-			UILabel mGridPosLabel = this.m_GridPosLabel;
-			mGridPosLabel.text = string.Concat(mGridPosLabel.text, this.m_localisedPosition1st);
+			this.m_GridPosLabel.text = string.Concat(this.m_GridPosLabel.text, this.m_localisedPosition1st);
 		}
-		else if (num == 2)
+		else if (carPosition == 2)
 		{
-			UILabel mGridPosLabel1 = this.m_GridPosLabel;
-			mGridPosLabel1.text = string.Concat(mGridPosLabel1.text, this.m_localisedPosition2nd);
+			this.m_GridPosLabel.text = string.Concat(this.m_GridPosLabel.text, this.m_localisedPosition2nd);
 		}
-		else if (num != 3)
+		else if (carPosition != 3)
 		{
-			UILabel mGridPosLabel2 = this.m_GridPosLabel;
-			mGridPosLabel2.text = string.Concat(mGridPosLabel2.text, this.m_localisedPosition4th);
+			this.m_GridPosLabel.text = string.Concat(this.m_GridPosLabel.text, this.m_localisedPosition4th);
 		}
 		else
 		{
-			UILabel mGridPosLabel3 = this.m_GridPosLabel;
-			mGridPosLabel3.text = string.Concat(mGridPosLabel3.text, this.m_localisedPosition3rd);
+			this.m_GridPosLabel.text = string.Concat(this.m_GridPosLabel.text, this.m_localisedPosition3rd);
 		}
 	}
 
@@ -1400,12 +1383,12 @@ public class rcScreen_Upgrades : rcModeBase
 	/// </summary>
 	private void disableMainButtons()
 	{
-		int[] numArray = new int[6];
-		for (int i = 0; i < (int)numArray.Length; i++)
+		int[] buttonIndices = new int[6];
+		for (int i = 0; i < buttonIndices.Length; i++)
 		{
-			numArray[i] = i;
+			buttonIndices[i] = i;
 		}
-		this.commonScreenUI.mainButtonGrid.SetButtonsEnabled(false, numArray);
+		this.commonScreenUI.mainButtonGrid.SetButtonsEnabled(false, buttonIndices);
 		this.commonScreenUI.mainButtonGrid.SelectButton(4);
 	}
 
@@ -1538,29 +1521,28 @@ public class rcScreen_Upgrades : rcModeBase
 		// The 0.75 s wait lets the big car's wipe-on, started just before this coroutine, get
 		// under way before the icon flies.
 		yield return new WaitForSeconds(0.75f);
-		rcSplineFollower component = this.m_BigIconTexture.GetComponent<rcSplineFollower>();
-		component.enabled = true;
-		base.StartCoroutine(this.e_runPurchaseAnimationForProgBars(component));
-		base.StartCoroutine(this.e_runPurchaseAnimationForStatBars(component, zButton));
-		base.StartCoroutine(this.e_FadeOffTitleForAnimation(component));
-		while (component.timeM < this.m_iconSplineMidPoint)
+		rcSplineFollower iconFollower = this.m_BigIconTexture.GetComponent<rcSplineFollower>();
+		iconFollower.enabled = true;
+		base.StartCoroutine(this.e_runPurchaseAnimationForProgBars(iconFollower));
+		base.StartCoroutine(this.e_runPurchaseAnimationForStatBars(iconFollower, zButton));
+		base.StartCoroutine(this.e_FadeOffTitleForAnimation(iconFollower));
+		while (iconFollower.timeM < this.m_iconSplineMidPoint)
 		{
 			yield return null;
 		}
-		float single = component.timeM;
-		float single1 = component.spline.splineLength - single;
-		Color mBigIconTexture = this.m_BigIconTexture.color;
+		float fadeStartTimeM = iconFollower.timeM;
+		float fadeDistance = iconFollower.spline.splineLength - fadeStartTimeM;
+		Color iconColour = this.m_BigIconTexture.color;
 		// The icon fades out over the second half of the spline. For example, with a 300 length,
 		// the alpha is 0.5 around timeM 233.5, halfway from the midpoint at 167.
-		while (component.timeM < component.spline.splineLength)
+		while (iconFollower.timeM < iconFollower.spline.splineLength)
 		{
-			this.m_BigIconTexture.color = new Color(mBigIconTexture.r, mBigIconTexture.g, mBigIconTexture.b, Mathf.Lerp(1f, 0f, (component.timeM - single) / single1));
+			this.m_BigIconTexture.color = new Color(iconColour.r, iconColour.g, iconColour.b, Mathf.Lerp(1f, 0f, (iconFollower.timeM - fadeStartTimeM) / fadeDistance));
 			yield return null;
 		}
-		Color color = new Color(mBigIconTexture.r, mBigIconTexture.g, mBigIconTexture.b, 0f);
-		this.m_BigIconTexture.color = color;
-		component.Reset();
-		component.enabled = false;
+		this.m_BigIconTexture.color = new Color(iconColour.r, iconColour.g, iconColour.b, 0f);
+		iconFollower.Reset();
+		iconFollower.enabled = false;
 		// The purchase animation counts as running only until the icon reaches the car. Selection
 		// stays blocked until the stat-bar coroutine sets m_purchaseAnimationFullyComplete.
 		this.m_purchaseAnimationRunning = false;
@@ -1675,23 +1657,23 @@ public class rcScreen_Upgrades : rcModeBase
 		{
 			yield return null;
 		}
-		float single = zFollower.timeM;
-		float single1 = zFollower.spline.splineLength - single;
-		float[] mMainProgressValue = new float[9];
-		for (int i = 0; i < (int)mMainProgressValue.Length; i++)
+		float drainStartTimeM = zFollower.timeM;
+		float drainDistance = zFollower.spline.splineLength - drainStartTimeM;
+		float[] startValues = new float[9];
+		for (int i = 0; i < startValues.Length; i++)
 		{
-			mMainProgressValue[i] = this.m_ExtraStatsProgressBars[i].m_MainProgressValue;
+			startValues[i] = this.m_ExtraStatsProgressBars[i].m_MainProgressValue;
 		}
 		while (zFollower.timeM < zFollower.spline.splineLength)
 		{
-			for (int j = 0; j < (int)mMainProgressValue.Length; j++)
+			for (int j = 0; j < startValues.Length; j++)
 			{
-				float single2 = Mathf.Lerp(mMainProgressValue[j], 0f, (zFollower.timeM - single) / single1);
-				this.m_ExtraStatsProgressBars[j].SetProgressBar(rcRTMProgressBar.ProgressBarType.Main, single2, 0f);
+				float drainedValue = Mathf.Lerp(startValues[j], 0f, (zFollower.timeM - drainStartTimeM) / drainDistance);
+				this.m_ExtraStatsProgressBars[j].SetProgressBar(rcRTMProgressBar.ProgressBarType.Main, drainedValue, 0f);
 			}
 			yield return null;
 		}
-		for (int k = 0; k < (int)mMainProgressValue.Length; k++)
+		for (int k = 0; k < startValues.Length; k++)
 		{
 			this.m_ExtraStatsProgressBars[k].SetProgressBar(rcRTMProgressBar.ProgressBarType.Main, 0f, 0f);
 		}
@@ -1716,47 +1698,46 @@ public class rcScreen_Upgrades : rcModeBase
 	{
 		// UpgradeType is one-based, so subtracting 1 gives the main bar index: 0 power, 1
 		// handling, anything else efficiency.
-		int mUpgradeType = (int)this.m_selectedUpgradeData.UpgradeType - 1;
-		float single = zFollower.timeM;
-		float single1 = zFollower.spline.splineLength - single;
-		float single2 = this.m_iconSplineMidPoint - single;
-		float length = zFollower.spline.splineLength - this.m_iconSplineMidPoint;
-		bool flag = true;
-		float markerVal = this.m_MainProgressBars[mUpgradeType].GetMarkerVal(rcRTMProgressBar.ProgressBarType.Main);
-		float single3 = 0f;
-		float single4 = 0f;
-		float single5 = 0f;
-		float single6 = rtmGameData.Instance.cars.GetMaxScaledUpgradeValue();
-		int num = mUpgradeType;
-		if (num == 0)
+		int statIndex = (int)this.m_selectedUpgradeData.UpgradeType - 1;
+		float lerpStartTimeM = zFollower.timeM;
+		float markerDistance = zFollower.spline.splineLength - lerpStartTimeM;
+		float fillDistance = this.m_iconSplineMidPoint - lerpStartTimeM;
+		float settleDistance = zFollower.spline.splineLength - this.m_iconSplineMidPoint;
+		bool isFirstSettleFrame = true;
+		float markerVal = this.m_MainProgressBars[statIndex].GetMarkerVal(rcRTMProgressBar.ProgressBarType.Main);
+		float newPower = 0f;
+		float newHandling = 0f;
+		float newEfficiency = 0f;
+		float maxScaledUpgradeValue = rtmGameData.Instance.cars.GetMaxScaledUpgradeValue();
+		if (statIndex == 0)
 		{
 			// The new value is normalised by the largest scaled upgrade value across cars. For
 			// example, a scaled power of 45 against a max of 150 gives a bar at 0.3.
-			single3 = (float)this.m_playerCar.ScaledPower(true) / single6;
+			newPower = this.m_playerCar.ScaledPower(true) / maxScaledUpgradeValue;
 		}
-		else if (num != 1)
+		else if (statIndex != 1)
 		{
-			single5 = (float)this.m_playerCar.ScaledEfficiency(true) / single6;
+			newEfficiency = this.m_playerCar.ScaledEfficiency(true) / maxScaledUpgradeValue;
 		}
 		else
 		{
-			single4 = (float)this.m_playerCar.ScaledHandling(true) / single6;
+			newHandling = this.m_playerCar.ScaledHandling(true) / maxScaledUpgradeValue;
 		}
 		float[] mainProgressValue = new float[3];
-		float[] single7 = new float[] { this.m_MainProgressBars[0].m_MainProgressValue, this.m_MainProgressBars[1].m_MainProgressValue, this.m_MainProgressBars[2].m_MainProgressValue };
+		float[] startValues = new float[] { this.m_MainProgressBars[0].m_MainProgressValue, this.m_MainProgressBars[1].m_MainProgressValue, this.m_MainProgressBars[2].m_MainProgressValue };
 		// In the first part of the spline, up to m_iconSplineMidPoint, all three main bars fill
 		// towards 1. After that they fall back to their old values, except the upgraded stat,
 		// which settles at its new scaled value. The marker slides from its old to its new value
 		// over the whole path.
 		while (zFollower.timeM < zFollower.spline.splineLength)
 		{
-			float single8 = Mathf.Lerp(markerVal, single3 + single4 + single5, (zFollower.timeM - single) / single1);
-			this.m_MainProgressBars[mUpgradeType].SetMarker(rcRTMProgressBar.ProgressBarType.Main, single8);
+			float lerpedMarkerVal = Mathf.Lerp(markerVal, newPower + newHandling + newEfficiency, (zFollower.timeM - lerpStartTimeM) / markerDistance);
+			this.m_MainProgressBars[statIndex].SetMarker(rcRTMProgressBar.ProgressBarType.Main, lerpedMarkerVal);
 			if (zFollower.timeM < this.m_iconSplineMidPoint)
 			{
-				for (int i = 0; i < (int)mainProgressValue.Length; i++)
+				for (int i = 0; i < mainProgressValue.Length; i++)
 				{
-					mainProgressValue[i] = Mathf.Lerp(single7[i], 1f, (zFollower.timeM - single) / single2);
+					mainProgressValue[i] = Mathf.Lerp(startValues[i], 1f, (zFollower.timeM - lerpStartTimeM) / fillDistance);
 					this.m_MainProgressBars[i].SetProgressBar(rcRTMProgressBar.ProgressBarType.Main, mainProgressValue[i], 0f);
 				}
 			}
@@ -1764,57 +1745,55 @@ public class rcScreen_Upgrades : rcModeBase
 			{
 				// The start point is moved to the midpoint once, so the second half lerps from 0
 				// to 1 over the remaining length instead of starting part way through.
-				if (flag)
+				if (isFirstSettleFrame)
 				{
-					single = zFollower.timeM;
-					flag = false;
+					lerpStartTimeM = zFollower.timeM;
+					isFirstSettleFrame = false;
 				}
-				for (int j = 0; j < (int)mainProgressValue.Length; j++)
+				for (int j = 0; j < mainProgressValue.Length; j++)
 				{
-					float item = single7[j];
-					if (j == mUpgradeType)
+					float targetValue = startValues[j];
+					if (j == statIndex)
 					{
-						num = mUpgradeType;
-						if (num == 0)
+						if (statIndex == 0)
 						{
-							item = single3;
+							targetValue = newPower;
 						}
-						else if (num != 1)
+						else if (statIndex != 1)
 						{
-							item = single5;
+							targetValue = newEfficiency;
 						}
 						else
 						{
-							item = single4;
+							targetValue = newHandling;
 						}
 					}
-					mainProgressValue[j] = Mathf.Lerp(1f, item, (zFollower.timeM - single) / length);
+					mainProgressValue[j] = Mathf.Lerp(1f, targetValue, (zFollower.timeM - lerpStartTimeM) / settleDistance);
 					this.m_MainProgressBars[j].SetProgressBar(rcRTMProgressBar.ProgressBarType.Main, mainProgressValue[j], 0f);
 				}
 			}
 			yield return null;
 		}
-		this.m_MainProgressBars[mUpgradeType].SetMarker(rcRTMProgressBar.ProgressBarType.Main, single3 + single4 + single5);
-		for (int k = 0; k < (int)mainProgressValue.Length; k++)
+		this.m_MainProgressBars[statIndex].SetMarker(rcRTMProgressBar.ProgressBarType.Main, newPower + newHandling + newEfficiency);
+		for (int k = 0; k < mainProgressValue.Length; k++)
 		{
-			float _rcRTMProgressBar = single7[k];
-			if (k == mUpgradeType)
+			float finalValue = startValues[k];
+			if (k == statIndex)
 			{
-				num = mUpgradeType;
-				if (num == 0)
+				if (statIndex == 0)
 				{
-					_rcRTMProgressBar = single3;
+					finalValue = newPower;
 				}
-				else if (num != 1)
+				else if (statIndex != 1)
 				{
-					_rcRTMProgressBar = single5;
+					finalValue = newEfficiency;
 				}
 				else
 				{
-					_rcRTMProgressBar = single4;
+					finalValue = newHandling;
 				}
 			}
-			this.m_MainProgressBars[k].SetProgressBar(rcRTMProgressBar.ProgressBarType.Main, _rcRTMProgressBar, 0f);
+			this.m_MainProgressBars[k].SetProgressBar(rcRTMProgressBar.ProgressBarType.Main, finalValue, 0f);
 		}
 	}
 
@@ -1833,28 +1812,28 @@ public class rcScreen_Upgrades : rcModeBase
 	{
 		float _carScaleFactor = 1f;
 		int[] startStatsForCar = this.m_playerCar.startUpgradeStats;
-		int[] numArray = this.m_playerCar.GetCarUpgradeStats();
-		int[] _rcCarUpgradeStats = rtmGameData.Instance.carUpgradeStats.GetUpgradeStatsForUpgrade(this.m_selectedUpgradeData.UpgradeID);
+		int[] upgradeStats = this.m_playerCar.GetCarUpgradeStats();
+		int[] selectedUpgradeStats = rtmGameData.Instance.carUpgradeStats.GetUpgradeStatsForUpgrade(this.m_selectedUpgradeData.UpgradeID);
 		// Past level 2 there is nothing left to buy, so the upgrade's increments are zeroed and
 		// the upgraded overlay sits on the current value.
 		if (this.m_playerCar.carUpgradesDictionary[this.m_selectedUpgradeData.UpgradeID] > 2)
 		{
-			for (int i = 0; i < (int)_rcCarUpgradeStats.Length; i++)
+			for (int i = 0; i < selectedUpgradeStats.Length; i++)
 			{
-				_rcCarUpgradeStats[i] = 0;
+				selectedUpgradeStats[i] = 0;
 			}
 		}
 		// These loops assume exactly nine extra stat bars, with MaxStats indexed the same way.
 		for (int i = 0; i < 9; i++)
 		{
-			this.m_ExtraStatsProgressBars[i].AnimateBar(rcRTMProgressBar.ProgressBarType.Main, (numArray[i] + startStatsForCar[i]) * _carScaleFactor, zDuration, zDelay, rtmGameData.Instance.carUpgradeStats.MaxStats[i], false, true);
+			this.m_ExtraStatsProgressBars[i].AnimateBar(rcRTMProgressBar.ProgressBarType.Main, (upgradeStats[i] + startStatsForCar[i]) * _carScaleFactor, zDuration, zDelay, rtmGameData.Instance.carUpgradeStats.MaxStats[i], false, true);
 		}
 		if (zAnimateUpgradeStats)
 		{
 			yield return new WaitForSeconds(zDelay + zDuration);
 			for (int i = 0; i < 9; i++)
 			{
-				this.m_ExtraStatsProgressBars[i].AnimateBar(rcRTMProgressBar.ProgressBarType.Upgraded, (numArray[i] + _rcCarUpgradeStats[i] + startStatsForCar[i]) * _carScaleFactor, zDuration, zDelay, rtmGameData.Instance.carUpgradeStats.MaxStats[i], false, true);
+				this.m_ExtraStatsProgressBars[i].AnimateBar(rcRTMProgressBar.ProgressBarType.Upgraded, (upgradeStats[i] + selectedUpgradeStats[i] + startStatsForCar[i]) * _carScaleFactor, zDuration, zDelay, rtmGameData.Instance.carUpgradeStats.MaxStats[i], false, true);
 			}
 		}
 		yield break;
@@ -1883,8 +1862,8 @@ public class rcScreen_Upgrades : rcModeBase
 
 	private void transitionProgressBars(float zDelay, float zDuration)
 	{
-		int num = (this.m_previousSelectedButton.m_ButtonID - 1) / 4;
-		this.m_MainProgressBars[num].AnimateBar(rcRTMProgressBar.ProgressBarType.Upgraded, this.m_MainProgressBars[num].m_MainProgressValue, zDuration, zDelay, 0f, false, true);
+		int statIndex = (this.m_previousSelectedButton.m_ButtonID - 1) / 4;
+		this.m_MainProgressBars[statIndex].AnimateBar(rcRTMProgressBar.ProgressBarType.Upgraded, this.m_MainProgressBars[statIndex].m_MainProgressValue, zDuration, zDelay, 0f, false, true);
 		base.StartCoroutine(this.animateCarProgressBars(zDelay, zDuration, false));
 	}
 
@@ -1895,14 +1874,14 @@ public class rcScreen_Upgrades : rcModeBase
 		float[] upgradedVal = new float[3];
 		// Button and upgrade IDs run from 1 in blocks of four, so (ID - 1) / 4 gives the stat
 		// group. For example, ID 6 gives 1 (handling), matching the order of m_MainProgressBars.
-		int num = (int)(this.m_selectedUpgradeData.UpgradeID - 1) / 4;
-		mainVal[0] = (float)this.m_playerCar.ScaledPower(true) / _maxPossibleUpdradeValue;
+		int statIndex = (int)(this.m_selectedUpgradeData.UpgradeID - 1) / 4;
+		mainVal[0] = this.m_playerCar.ScaledPower(true) / _maxPossibleUpdradeValue;
 		// The upgraded preview is one effective step above the current stat, scaled the same way.
 		// For example, (5 + 1) * 10 / 200 = 0.3.
 		upgradedVal[0] = (float)(this.m_playerCar.EffectivePower(true) + 1) * this.m_playerCar.carStatsScale / _maxPossibleUpdradeValue;
-		mainVal[1] = (float)this.m_playerCar.ScaledHandling(true) / _maxPossibleUpdradeValue;
+		mainVal[1] = this.m_playerCar.ScaledHandling(true) / _maxPossibleUpdradeValue;
 		upgradedVal[1] = (float)(this.m_playerCar.EffectiveHandling(true) + 1) * this.m_playerCar.carStatsScale / _maxPossibleUpdradeValue;
-		mainVal[2] = (float)this.m_playerCar.ScaledEfficiency(true) / _maxPossibleUpdradeValue;
+		mainVal[2] = this.m_playerCar.ScaledEfficiency(true) / _maxPossibleUpdradeValue;
 		upgradedVal[2] = (float)(this.m_playerCar.EffectiveEfficiency(true) + 1) * this.m_playerCar.carStatsScale / _maxPossibleUpdradeValue;
 		if (zAnimateMain)
 		{
@@ -1916,7 +1895,7 @@ public class rcScreen_Upgrades : rcModeBase
 		{
 			// Only the selected upgrade's stat previews an increase. Other stats, and any upgrade
 			// already past level 2, show the upgraded bar equal to the main bar.
-			if (i != num || this.m_playerCar.carUpgradesDictionary[this.m_selectedUpgradeData.UpgradeID] > 2)
+			if (i != statIndex || this.m_playerCar.carUpgradesDictionary[this.m_selectedUpgradeData.UpgradeID] > 2)
 			{
 				upgradedVal[i] = mainVal[i];
 			}
@@ -1952,13 +1931,13 @@ public class rcScreen_Upgrades : rcModeBase
 	private void updateMainProgBars()
 	{
 		float maxScaledUpgradeValue = rtmGameData.Instance.cars.GetMaxScaledUpgradeValue();
-		float[] maxPossibleUpdradeValue = new float[] { (float)this.m_playerCar.ScaledPower(true) / maxScaledUpgradeValue, (float)this.m_playerCar.ScaledHandling(true) / maxScaledUpgradeValue, (float)this.m_playerCar.ScaledEfficiency(true) / maxScaledUpgradeValue };
-		float[] singleArray1 = new float[] { (float)this.m_playerCar.MaxPower() / maxScaledUpgradeValue, (float)this.m_playerCar.MaxHandling() / maxScaledUpgradeValue, (float)this.m_playerCar.MaxEfficiency() / maxScaledUpgradeValue };
+		float[] currentValues = new float[] { this.m_playerCar.ScaledPower(true) / maxScaledUpgradeValue, this.m_playerCar.ScaledHandling(true) / maxScaledUpgradeValue, this.m_playerCar.ScaledEfficiency(true) / maxScaledUpgradeValue };
+		float[] maxValues = new float[] { this.m_playerCar.MaxPower() / maxScaledUpgradeValue, this.m_playerCar.MaxHandling() / maxScaledUpgradeValue, this.m_playerCar.MaxEfficiency() / maxScaledUpgradeValue };
 		for (int i = 0; i < 3; i++)
 		{
-			this.m_MainProgressBars[i].SetProgressBar(rcRTMProgressBar.ProgressBarType.Main, maxPossibleUpdradeValue[i], 0f);
-			this.m_MainProgressBars[i].SetProgressBar(rcRTMProgressBar.ProgressBarType.Upgraded, maxPossibleUpdradeValue[i], 0f);
-			this.m_MainProgressBars[i].SetProgressBar(rcRTMProgressBar.ProgressBarType.MaxUpgraded, singleArray1[i], 0f);
+			this.m_MainProgressBars[i].SetProgressBar(rcRTMProgressBar.ProgressBarType.Main, currentValues[i], 0f);
+			this.m_MainProgressBars[i].SetProgressBar(rcRTMProgressBar.ProgressBarType.Upgraded, currentValues[i], 0f);
+			this.m_MainProgressBars[i].SetProgressBar(rcRTMProgressBar.ProgressBarType.MaxUpgraded, maxValues[i], 0f);
 		}
 	}
 
@@ -1968,13 +1947,13 @@ public class rcScreen_Upgrades : rcModeBase
 	/// </summary>
 	private void updateCarStats(bool zUseUpdated = true)
 	{
-		float single = 1f;
+		float carScaleFactor = 1f;
 		int[] startUpgradeStats = this.m_playerCar.startUpgradeStats;
-		int[] numArray = this.m_playerCar.GetCarUpgradeStats();
-		int[] item = (zUseUpdated ? rtmGameData.Instance.carUpgradeStats.GetUpgradeStatsForUpgrade(this.m_selectedUpgradeData.UpgradeID) : null);
+		int[] upgradeStats = this.m_playerCar.GetCarUpgradeStats();
+		int[] selectedUpgradeStats = (zUseUpdated ? rtmGameData.Instance.carUpgradeStats.GetUpgradeStatsForUpgrade(this.m_selectedUpgradeData.UpgradeID) : null);
 		for (int i = 0; i < 9; i++)
 		{
-			this.m_ExtraStatsProgressBars[i].SetProgressBar(rcRTMProgressBar.ProgressBarType.Main, (numArray[i] + startUpgradeStats[i]) * single, rtmGameData.Instance.carUpgradeStats.MaxStats[i]);
+			this.m_ExtraStatsProgressBars[i].SetProgressBar(rcRTMProgressBar.ProgressBarType.Main, (upgradeStats[i] + startUpgradeStats[i]) * carScaleFactor, rtmGameData.Instance.carUpgradeStats.MaxStats[i]);
 			if (zUseUpdated)
 			{
 				if (this.m_playerCar.carUpgradesDictionary[this.m_selectedUpgradeData.UpgradeID] > 2)
@@ -1983,7 +1962,7 @@ public class rcScreen_Upgrades : rcModeBase
 				}
 				else
 				{
-					this.m_ExtraStatsProgressBars[i].SetProgressBar(rcRTMProgressBar.ProgressBarType.Upgraded, (numArray[i] + item[i] + startUpgradeStats[i]) * single, rtmGameData.Instance.carUpgradeStats.MaxStats[i]);
+					this.m_ExtraStatsProgressBars[i].SetProgressBar(rcRTMProgressBar.ProgressBarType.Upgraded, (upgradeStats[i] + selectedUpgradeStats[i] + startUpgradeStats[i]) * carScaleFactor, rtmGameData.Instance.carUpgradeStats.MaxStats[i]);
 				}
 			}
 		}
@@ -1996,12 +1975,12 @@ public class rcScreen_Upgrades : rcModeBase
 	/// </summary>
 	private void animateFlareForNewGridPos()
 	{
-		Vector3 vector3 = this.commonScreenUI.uiCamera.GetComponent<Camera>().WorldToScreenPoint(this.m_GridPosLabel.transform.position);
-		vector3 = vector3 + new Vector3((float)(-this.m_GridPosLabel.width / 2), (float)(-this.m_GridPosLabel.height / 2), 0f);
-		Vector3 vector31 = vector3 + new Vector3((float)this.m_GridPosLabel.width, 0f, 0f);
-		Vector3 vector32 = this.commonScreenUI.uiCamera.GetComponent<Camera>().ScreenToWorldPoint(vector3);
-		Vector3 vector33 = this.commonScreenUI.uiCamera.GetComponent<Camera>().ScreenToWorldPoint(vector31);
-		this.m_Flare.AnimateFlare(vector32, vector33, 0.45f);
+		Vector3 leftPos = this.commonScreenUI.uiCamera.GetComponent<Camera>().WorldToScreenPoint(this.m_GridPosLabel.transform.position);
+		leftPos = leftPos + new Vector3((float)(-this.m_GridPosLabel.width / 2), (float)(-this.m_GridPosLabel.height / 2), 0f);
+		Vector3 rightPos = leftPos + new Vector3((float)this.m_GridPosLabel.width, 0f, 0f);
+		Vector3 newLeftPos = this.commonScreenUI.uiCamera.GetComponent<Camera>().ScreenToWorldPoint(leftPos);
+		Vector3 newRightPos = this.commonScreenUI.uiCamera.GetComponent<Camera>().ScreenToWorldPoint(rightPos);
+		this.m_Flare.AnimateFlare(newLeftPos, newRightPos, 0.45f);
 	}
 
 	private void resetAnimations()

@@ -91,12 +91,12 @@ public class rcSectorMap : MonoBehaviour {
 	/// </summary>
 	public static int CountEdges(int zEdgeResult)
 	{
-		int num = 0;
-	    if ((zEdgeResult & 1) == 1) { num++; }
-	    if ((zEdgeResult & 2) == 2) { num++; }
-	    if ((zEdgeResult & 4) == 4) { num++; }
-	    if ((zEdgeResult & 8) == 8) { num++; }
-		return num;
+		int edgeCount = 0;
+	    if ((zEdgeResult & 1) == 1) { edgeCount++; }
+	    if ((zEdgeResult & 2) == 2) { edgeCount++; }
+	    if ((zEdgeResult & 4) == 4) { edgeCount++; }
+	    if ((zEdgeResult & 8) == 8) { edgeCount++; }
+		return edgeCount;
 	}
 
 	/// <summary>
@@ -120,8 +120,8 @@ public class rcSectorMap : MonoBehaviour {
 
 	public rcSectorMapSector TrackSectorLS(rcSectorMapSector zCurrentSector, Vector3 zPosLS)
 	{
-		int foo;
-		return TrackSectorLS(zCurrentSector, zPosLS, out foo);
+		int ignoredEdgeFlags;
+		return TrackSectorLS(zCurrentSector, zPosLS, out ignoredEdgeFlags);
 	}
 
 	public rcSectorMapSector TrackSectorLS(rcSectorMapSector zCurrentSector, Vector3 zPosLS, out int zEdgeFlags)

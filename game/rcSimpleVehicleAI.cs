@@ -233,14 +233,14 @@ public class rcSimpleVehicleAI : rcIVehicleAI
 		Vector3	normal				= (newPos - curPos).normalized;
 		// Steps speedMS * deltaTime towards the target point, whatever its distance. For example
 		// 25 m/s over 0.02 s moves 0.5 m.
-		Vector3	newPos2				= m_input.m_VehicelHModel.transform.position + normal * speedMS * deltaTime;
+		Vector3	steppedPos			= m_input.m_VehicelHModel.transform.position + normal * speedMS * deltaTime;
 
 		Vector3	forward;
 		Vector3	right;
 		Vector3	up;
-		if (getLocalTransforms(curPos, ref newPos2, out forward, out right, out up, speedMS))
+		if (getLocalTransforms(curPos, ref steppedPos, out forward, out right, out up, speedMS))
 		{
-			m_input.m_VehicelHModel.transform.LookAt(newPos2, up);			
+			m_input.m_VehicelHModel.transform.LookAt(steppedPos, up);			
 		}
 
 		// On flat tracks pitch is zeroed so the car stays level.
@@ -252,7 +252,7 @@ public class rcSimpleVehicleAI : rcIVehicleAI
 		}
 
 
-		m_input.m_VehicelHModel.transform.position = newPos2;
+		m_input.m_VehicelHModel.transform.position = steppedPos;
 	}
 
 	//--------------------------------------------------------------------------------------------------
