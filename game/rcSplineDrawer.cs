@@ -55,8 +55,8 @@ public class rcSplineDrawer : MonoBehaviour
 
 		// Whole segments only, so the shorter tail is not drawn, e.g. 10.7 m over 1 m gives 10
 		// segments and 22 vertices. The segment length must be above zero.
-		float segRemainder = length / segmentLength;
-		int segmentCount = (int)segRemainder;
+		float exactSegmentCount = length / segmentLength;
+		int segmentCount = (int)exactSegmentCount;
 
 		float halfW = m_Width * 0.5f;
 
@@ -76,7 +76,7 @@ public class rcSplineDrawer : MonoBehaviour
 
 		for (int i = 0; i < segmentCount + 1; ++i)
 		{
-			float t = (float)(i * segmentLength) * invLength;
+			float t = i * segmentLength * invLength;
 			rcSplineBaked.DataPoint dp = m_Spline.GetDataPointAtTime(t, rcSplineBaked.AddressMode.Clamp);
 
 			Vector3 v = new Vector3(dp.Pos.x, dp.Pos.y + m_HeightOffset, dp.Pos.z);

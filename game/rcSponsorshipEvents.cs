@@ -292,7 +292,7 @@ public class rcSponsorshipEvents : MonoBehaviour
 		public int roundsCompleted
 		{
 			get { return rcObjectMgr.playerSettings.specialEventProgress; }
-			set { rcObjectMgr.playerSettings.specialEventProgress = (int)value; }
+			set { rcObjectMgr.playerSettings.specialEventProgress = value; }
 		}
 
 		/// <summary>

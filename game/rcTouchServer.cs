@@ -129,7 +129,7 @@ public class rcTouchServer : MonoBehaviour
 	public static object ReadStruct( byte[] buffer, System.Type t )
 	{
 		GCHandle handle = GCHandle.Alloc( buffer, GCHandleType.Pinned );
-		object MessageStruct = (object)Marshal.PtrToStructure( handle.AddrOfPinnedObject(), t );
+		object MessageStruct = Marshal.PtrToStructure( handle.AddrOfPinnedObject(), t );
 		handle.Free();
 
 		return MessageStruct;

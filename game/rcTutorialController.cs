@@ -371,10 +371,7 @@ public class rcTutorialController {
     /// and the indexer can't throw. For example, TeamName is stored as "UserSeenTutorial5".
     /// </summary>
     public void Save(SaveProfileUtil zProfile) {
-        bool x = false;
-        if (!x) {
-            zProfile.AddValue<int>("TutorialState", (int)CurrentTutorialState);
-        }
+        zProfile.AddValue<int>("TutorialState", (int)CurrentTutorialState);
 
         zProfile.AddValue<bool>("AwardedCash", m_awardedTutorialCash);
 
@@ -395,10 +392,7 @@ public class rcTutorialController {
     /// added rather than throwing.
     /// </summary>
     public void Load(LoadProfileUtil zProfile) {
-        bool x = true;
-        if (x) {
-            CurrentTutorialState = (TutorialState)zProfile.GetValue<int>("TutorialState", (int)TutorialState.Start);
-        }
+        CurrentTutorialState = (TutorialState)zProfile.GetValue<int>("TutorialState", (int)TutorialState.Start);
         if(CurrentTutorialState > TutorialState.Complete){
             CurrentTutorialState = TutorialState.Complete;
         }

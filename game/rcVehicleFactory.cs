@@ -537,16 +537,16 @@ public class rcVehicleFactory : MonoBehaviour
 			lbRight.parent = go.transform;
 			output.rightLightBeam = lbRight.gameObject.AddComponent<rcRtmTrail>();
 			
-			// These are default positions. Particle nodes 6 and 7 replace them when both are
-			// present.
+			// These are default positions. The rear light particle nodes replace them when both
+			// are present.
 			lbLeft.localPosition	= new Vector3(-0.6f, 0.7f, -2.0f);
 			lbRight.localPosition	= new Vector3(+0.6f, 0.7f, -2.0f);
 			
 			rcVehicleParticlesConfig pData = go.GetComponentInChildren<rcVehicleParticlesConfig>();
 			if (pData)
 			{
-				var nodeLeft  = pData.m_NodeData[6];
-				var nodeRight = pData.m_NodeData[7];
+				var nodeLeft  = pData.m_NodeData[(int)rcVFXConfig.VFXNodeType.RearLightL];
+				var nodeRight = pData.m_NodeData[(int)rcVFXConfig.VFXNodeType.RearLightR];
 
 				if ( nodeLeft != null && nodeRight != null )
 				{
@@ -889,9 +889,9 @@ public class rcVehicleFactory : MonoBehaviour
 		if (zCollisionProng)
 		{
 			// The prong spans z 1.6 to 2.8, sticking out 0.8 past the standard box's front.
-			BoxCollider boxCollider2 = newObject.AddComponent<BoxCollider>();
-			boxCollider2.center = new Vector3(0.29f, 0.434f, 2.20f);
-			boxCollider2.size = new Vector3(0.2f, 0.2f, 1.2f);
+			BoxCollider prongCollider = newObject.AddComponent<BoxCollider>();
+			prongCollider.center = new Vector3(0.29f, 0.434f, 2.20f);
+			prongCollider.size = new Vector3(0.2f, 0.2f, 1.2f);
 		}
 
 		return boxCollider;
@@ -1105,9 +1105,7 @@ public class rcVehicleFactory : MonoBehaviour
 
 	private static string getRandomSponsorChoice(string zOriginalString, params string[] zPossibleStrings)
 	{
-		int random = 0;
-
-		return zPossibleStrings[ random ];
+		return zPossibleStrings[ 0 ];
 	}
 
 	

@@ -78,8 +78,8 @@ public class rcVehicleInputSlipStream_FullAI : rcVehicleInputFullAIBase
             {
                 // Otherwise the target eases toward the slow speed at 40% of the gap per second.
                 // For example, a 50 KPH gap with a dt of 0.02 s moves it 0.4 KPH this step.
-                float lNewSpeedKPH = m_InputSlipStream.pl.slowTargetSpeedKPH - m_InputSlipStream.pl.targetSpeedKPH;
-                m_InputSlipStream.pl.targetSpeedKPH += lNewSpeedKPH * zDT * 0.4f;
+                float lSpeedGapKPH = m_InputSlipStream.pl.slowTargetSpeedKPH - m_InputSlipStream.pl.targetSpeedKPH;
+                m_InputSlipStream.pl.targetSpeedKPH += lSpeedGapKPH * zDT * 0.4f;
             }
         }
 

@@ -559,9 +559,6 @@ public class rcVehicleShaderConfig : MonoBehaviour
         bool zSetPaint = false;
         bool zSetDecals = true;
 
-        zSetPaint = false;
-        zSetDecals = true;
-
         if ((useSwapShader) && (m_canUpdateConstants))
         {
             SetSwapShaderConstantsStart();
@@ -1210,12 +1207,12 @@ public class rcVehicleShaderConfig : MonoBehaviour
 
     private void SetShaderConstants_Paint(Material zMat, PaintArea zArea, PaintArea zAreaBody, Texture2D zPatternTex, bool swapDestinataion = false)
     {
-        bool evalLocal = zArea.m_InheritColorsFromBody;
+        bool inheritFromBody = zArea.m_InheritColorsFromBody;
 
-        Color Color1 = evalLocal ? zAreaBody.m_PatternColorR.value : zArea.m_PatternColorR.value;
-        Color Color2 = evalLocal ? zAreaBody.m_PatternColorG.value : zArea.m_PatternColorG.value;
-        Color Color3 = evalLocal ? zAreaBody.m_PatternColorB.value : zArea.m_PatternColorB.value;
-        Color Color4 = evalLocal ? zAreaBody.m_PatternColorBase.value : zArea.m_PatternColorBase.value;
+        Color Color1 = inheritFromBody ? zAreaBody.m_PatternColorR.value : zArea.m_PatternColorR.value;
+        Color Color2 = inheritFromBody ? zAreaBody.m_PatternColorG.value : zArea.m_PatternColorG.value;
+        Color Color3 = inheritFromBody ? zAreaBody.m_PatternColorB.value : zArea.m_PatternColorB.value;
+        Color Color4 = inheritFromBody ? zAreaBody.m_PatternColorBase.value : zArea.m_PatternColorBase.value;
 
         if (swapDestinataion)
         {
@@ -1232,7 +1229,7 @@ public class rcVehicleShaderConfig : MonoBehaviour
             zMat.SetColor("_Color4", Color4);
         }
 
-        float aoAmount = evalLocal ? zAreaBody.m_AOAmount : zArea.m_AOAmount;
+        float aoAmount = inheritFromBody ? zAreaBody.m_AOAmount : zArea.m_AOAmount;
 
         Vector4 vehConstants0 = Vector4.zero;
         vehConstants0.x = aoAmount;
@@ -1241,24 +1238,24 @@ public class rcVehicleShaderConfig : MonoBehaviour
             zMat.SetVector("vehConstants0", vehConstants0);
 
         //// Red Paint
-        float roughness = evalLocal ? zAreaBody.m_Roughness : zArea.m_Roughness;
-        float envMapGloss = evalLocal ? zAreaBody.m_EnvmapGloss : zArea.m_EnvmapGloss;
-        float envMapShininess = evalLocal ? zAreaBody.m_EnvmapShininess : zArea.m_EnvmapShininess;
+        float roughness = inheritFromBody ? zAreaBody.m_Roughness : zArea.m_Roughness;
+        float envMapGloss = inheritFromBody ? zAreaBody.m_EnvmapGloss : zArea.m_EnvmapGloss;
+        float envMapShininess = inheritFromBody ? zAreaBody.m_EnvmapShininess : zArea.m_EnvmapShininess;
 
         // Green Paint
-        float roughnessG = evalLocal ? zAreaBody.m_RoughnessG : zArea.m_RoughnessG;
-        float envMapGlossG = evalLocal ? zAreaBody.m_EnvmapGlossG : zArea.m_EnvmapGlossG;
-        float envMapShininessG = evalLocal ? zAreaBody.m_EnvmapShininessG : zArea.m_EnvmapShininessG;
+        float roughnessG = inheritFromBody ? zAreaBody.m_RoughnessG : zArea.m_RoughnessG;
+        float envMapGlossG = inheritFromBody ? zAreaBody.m_EnvmapGlossG : zArea.m_EnvmapGlossG;
+        float envMapShininessG = inheritFromBody ? zAreaBody.m_EnvmapShininessG : zArea.m_EnvmapShininessG;
 
         // Blue Paint
-        float roughnessB = evalLocal ? zAreaBody.m_RoughnessB : zArea.m_RoughnessB;
-        float envMapGlossB = evalLocal ? zAreaBody.m_EnvmapGlossB : zArea.m_EnvmapGlossB;
-        float envMapShininessB = evalLocal ? zAreaBody.m_EnvmapShininessB : zArea.m_EnvmapShininessB;
+        float roughnessB = inheritFromBody ? zAreaBody.m_RoughnessB : zArea.m_RoughnessB;
+        float envMapGlossB = inheritFromBody ? zAreaBody.m_EnvmapGlossB : zArea.m_EnvmapGlossB;
+        float envMapShininessB = inheritFromBody ? zAreaBody.m_EnvmapShininessB : zArea.m_EnvmapShininessB;
 
         // Base Paint
-        float roughnessBase = evalLocal ? zAreaBody.m_RoughnessBase : zArea.m_RoughnessBase;
-        float envMapGlossBase = evalLocal ? zAreaBody.m_EnvmapGlossBase : zArea.m_EnvmapGlossBase;
-        float envMapShininessBase = evalLocal ? zAreaBody.m_EnvmapShininessBase : zArea.m_EnvmapShininessBase;
+        float roughnessBase = inheritFromBody ? zAreaBody.m_RoughnessBase : zArea.m_RoughnessBase;
+        float envMapGlossBase = inheritFromBody ? zAreaBody.m_EnvmapGlossBase : zArea.m_EnvmapGlossBase;
+        float envMapShininessBase = inheritFromBody ? zAreaBody.m_EnvmapShininessBase : zArea.m_EnvmapShininessBase;
 
         if (swapDestinataion)
         {

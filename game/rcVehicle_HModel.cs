@@ -162,13 +162,13 @@ public class rcVehicle_HModel : rcRtmVehicleBase
 		{
 			//	Cast & set up input
 			rcFullVehicleAI fullVehicleAI = (rcFullVehicleAI) zVehicleAI;
-			rcFullVehicleAI.sPhysicsModelInfo foo = new rcFullVehicleAI.sPhysicsModelInfo();
-			foo.vehicleHModel = this;
-			foo.vehicleChassis = m_Chassis;
-			foo.vehicleDrivetrain = m_Drivetrain;
-			foo.vehicleWheels = m_Wheels;
+			rcFullVehicleAI.sPhysicsModelInfo physicsModelInfo = new rcFullVehicleAI.sPhysicsModelInfo();
+			physicsModelInfo.vehicleHModel = this;
+			physicsModelInfo.vehicleChassis = m_Chassis;
+			physicsModelInfo.vehicleDrivetrain = m_Drivetrain;
+			physicsModelInfo.vehicleWheels = m_Wheels;
 
-			fullVehicleAI.SetPhysicsModelInfo(foo);
+			fullVehicleAI.SetPhysicsModelInfo(physicsModelInfo);
 			zVehicleAI = fullVehicleAI;
 
 		}
@@ -362,8 +362,8 @@ public class rcVehicle_HModel : rcRtmVehicleBase
 
 					float maxAngle = m_GameController.CurTrackLayout == rcTrackLayout.eLayout.Speedway ? rcMicroGameTweaks.cornerOvertake_MaxCrashAtAngle_Speedway : rcMicroGameTweaks.cornerOvertake_MaxCrashAtAngle_Default;
 
-					rcSplineBaked.DataPoint point2 = fullAI.GetCurDrivingLine().spline.GetDataPointAtTime((fullAI.GetCurDrivingLine().timeM * fullAI.GetCurDrivingLine().invLengthM), rcSplineBaked.AddressMode.Clamp);
-					Vector3 drivingDir = point2.Tangent.normalized;
+					rcSplineBaked.DataPoint drivingLinePoint = fullAI.GetCurDrivingLine().spline.GetDataPointAtTime((fullAI.GetCurDrivingLine().timeM * fullAI.GetCurDrivingLine().invLengthM), rcSplineBaked.AddressMode.Clamp);
+					Vector3 drivingDir = drivingLinePoint.Tangent.normalized;
 					float angle = Mathf.Clamp(Vector3.Angle(transform.forward, drivingDir), 0.0f, maxAngle);
 
 					// Example: with maxAngle 30 and an angle of 15 the multiplier is 0.5, so a 40
@@ -802,7 +802,7 @@ public class rcVehicle_HModel : rcRtmVehicleBase
 		public void Initialise(rcVehicle_HModel vehicle) {
 			rcCrossFadeEngineSFX.CarSettings carSFXSettings = new rcCrossFadeEngineSFX.CarSettings();
 			EngineAudio location = EngineAudio.UnsetPlayer;
-			bool get = false;
+			bool loadEngineSound = false;
 			playTime = 0;
 
 			switch (vehicle.MicroGame) {
@@ -833,7 +833,7 @@ public class rcVehicle_HModel : rcRtmVehicleBase
 				// later CPU gets no engine sound.
 				m_audioCPUToggle = 0;
 				location = EngineAudio.UnsetPlayer;
-				get = true;
+				loadEngineSound = true;
 
 				m_AudioManager.Reset();
 
@@ -865,25 +865,25 @@ public class rcVehicle_HModel : rcRtmVehicleBase
                 if (m_audioCPUToggle == 0)
                 {
                     location = EngineAudio.UnsetCpu1;
-                    get = true;
+                    loadEngineSound = true;
                 }
                 if (m_audioCPUToggle == 1)
                 {
                     location = EngineAudio.UnsetCpu2;
-                    get = true;
+                    loadEngineSound = true;
                 }
 
                 switch (vehicle.MicroGame)
                 {
                     case eMicroGame.PileUpAvoid: { 
 						// PileUpAvoid CPUs load no engine sound at all.
-						get = false;
+						loadEngineSound = false;
 					} break;
                 }
 				m_audioCPUToggle++;
 			}
 
-			if (get) {
+			if (loadEngineSound) {
 				m_crossFadeEngineSFX = rcObjectMgr.audioManager.LoadEngine(location, vehicle.IsPlayer);
 				if (m_crossFadeEngineSFX) {
 					m_crossFadeEngineSFX.ApplySettings(carSFXSettings);

@@ -120,10 +120,10 @@ public class rtmCar {
         originalCarName = carName;
         localisedCarName = Localization.Get(carName);
 		carConstructor = Convert.ToString(data.GetValueForKey("constructor", "0"));
-		string type = Convert.ToString(data.GetValueForKey("type", "0"));
+		string carTypeName = Convert.ToString(data.GetValueForKey("type", "0"));
         // Enum.Parse is case-sensitive and throws on unknown names. A missing column gives "0",
         // which parses as value 0, TUTORIAL.
-        carType = (CarTypes)System.Enum.Parse(typeof(CarTypes), type);
+        carType = (CarTypes)System.Enum.Parse(typeof(CarTypes), carTypeName);
 		carWeight = Convert.ToSingle(data.GetValueForKey("weight", "0"), CultureInfo.InvariantCulture);
 		carPower = Convert.ToInt32(data.GetValueForKey("power", "0"));
 		carHandling = Convert.ToInt32(data.GetValueForKey("handling", "0"));
@@ -141,10 +141,10 @@ public class rtmCar {
         // Multiplies every Scaled and Max stat. A missing value gives 0, which makes all of those
         // 0.
         carStatsScale = (float)Convert.ToDouble(data.GetValueForKey("stats_scale", "0"), CultureInfo.InvariantCulture);
-        string cMan = Convert.ToString(data.GetValueForKey("manufacturer", "0"));
-        manufacturer = (Manufacturer)System.Enum.Parse(typeof(Manufacturer), cMan);
-        string type2 = Convert.ToString(data.GetValueForKey("factory_car_type", "0"));
-        factoryCarType = (rcVehicleFactory.eCarType)System.Enum.Parse(typeof(rcVehicleFactory.eCarType), type2);
+        string manufacturerName = Convert.ToString(data.GetValueForKey("manufacturer", "0"));
+        manufacturer = (Manufacturer)System.Enum.Parse(typeof(Manufacturer), manufacturerName);
+        string factoryCarTypeName = Convert.ToString(data.GetValueForKey("factory_car_type", "0"));
+        factoryCarType = (rcVehicleFactory.eCarType)System.Enum.Parse(typeof(rcVehicleFactory.eCarType), factoryCarTypeName);
 
 		#region Paint Data
 		priorityInRegion = Convert.ToString(data.GetValueForKey("priority_in_region", "0"));
@@ -359,12 +359,12 @@ public class rtmCar {
 	/// <returns></returns>
 	public int GetUpgradedPowerValue() {
         // Levels start at 1, so each upgrade adds level minus 1. Power levels 2, 3, 1, 1 give 3.
-        int num = 0;
-        num += carUpgradesDictionary[rcCarUpgradeButton.UpgradeID.UPGRADE_POWER01] - 1;
-        num += carUpgradesDictionary[rcCarUpgradeButton.UpgradeID.UPGRADE_POWER02] - 1;
-        num += carUpgradesDictionary[rcCarUpgradeButton.UpgradeID.UPGRADE_POWER03] - 1;
-        num += carUpgradesDictionary[rcCarUpgradeButton.UpgradeID.UPGRADE_POWER04] - 1;
-		return num;
+        int upgradedPower = 0;
+        upgradedPower += carUpgradesDictionary[rcCarUpgradeButton.UpgradeID.UPGRADE_POWER01] - 1;
+        upgradedPower += carUpgradesDictionary[rcCarUpgradeButton.UpgradeID.UPGRADE_POWER02] - 1;
+        upgradedPower += carUpgradesDictionary[rcCarUpgradeButton.UpgradeID.UPGRADE_POWER03] - 1;
+        upgradedPower += carUpgradesDictionary[rcCarUpgradeButton.UpgradeID.UPGRADE_POWER04] - 1;
+		return upgradedPower;
 	}
 
 
@@ -383,13 +383,13 @@ public class rtmCar {
     /// <returns></returns>
     public int GetUpgradedFuelEfficiencyValue()
     {
-        int num = 0;
+        int upgradedFuelEfficiency = 0;
         // Upgrade 01 counts double for fuel and 02 is left out; 03 and 04 are shared with tyre
         // efficiency. Levels 01=2, 03=2, 04=1 give 2 + 1 + 0 = 3.
-        num += (carUpgradesDictionary[rcCarUpgradeButton.UpgradeID.UPGRADE_EFFICIENCY01] - 1) * 2;
-        num += carUpgradesDictionary[rcCarUpgradeButton.UpgradeID.UPGRADE_EFFICIENCY03] - 1;
-        num += carUpgradesDictionary[rcCarUpgradeButton.UpgradeID.UPGRADE_EFFICIENCY04] - 1;
-        return num;
+        upgradedFuelEfficiency += (carUpgradesDictionary[rcCarUpgradeButton.UpgradeID.UPGRADE_EFFICIENCY01] - 1) * 2;
+        upgradedFuelEfficiency += carUpgradesDictionary[rcCarUpgradeButton.UpgradeID.UPGRADE_EFFICIENCY03] - 1;
+        upgradedFuelEfficiency += carUpgradesDictionary[rcCarUpgradeButton.UpgradeID.UPGRADE_EFFICIENCY04] - 1;
+        return upgradedFuelEfficiency;
     }
 
 
@@ -399,13 +399,13 @@ public class rtmCar {
     /// <returns></returns>
     public int GetUpgradedTyreEfficiencyValue()
     {
-        int num = 0;
+        int upgradedTyreEfficiency = 0;
         // The mirror of fuel efficiency: 02 counts double, 01 is left out, and 03 and 04 are
         // shared.
-        num += (carUpgradesDictionary[rcCarUpgradeButton.UpgradeID.UPGRADE_EFFICIENCY02] - 1) * 2;
-        num += carUpgradesDictionary[rcCarUpgradeButton.UpgradeID.UPGRADE_EFFICIENCY03] - 1;
-        num += carUpgradesDictionary[rcCarUpgradeButton.UpgradeID.UPGRADE_EFFICIENCY04] - 1;
-        return num;
+        upgradedTyreEfficiency += (carUpgradesDictionary[rcCarUpgradeButton.UpgradeID.UPGRADE_EFFICIENCY02] - 1) * 2;
+        upgradedTyreEfficiency += carUpgradesDictionary[rcCarUpgradeButton.UpgradeID.UPGRADE_EFFICIENCY03] - 1;
+        upgradedTyreEfficiency += carUpgradesDictionary[rcCarUpgradeButton.UpgradeID.UPGRADE_EFFICIENCY04] - 1;
+        return upgradedTyreEfficiency;
     }
 
 	/// <summary>

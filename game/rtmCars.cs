@@ -132,7 +132,6 @@ public class rtmCars
 	{
 		for (int i = 0; i < cars.Count; i++)
 		{
-			rtmCar c = cars[i];
 			{
 				rtmGameData.Instance.user.AddCarToGarage(cars[i], 0); 
 			}
@@ -359,7 +358,6 @@ public class rtmCarsUpgradesPrices
 	/// </summary>
 	public CarUpgradePrices GetPricesForCarTypeUpgrade(int carType, string upgradeName)
 	{
-		CarUpgradePrices returnVal = null;
 		foreach (CarUpgradePrices cup in allCarUpdatesPrices)
 		{
 			if (cup.carType == carType && cup.name == upgradeName)
@@ -367,7 +365,7 @@ public class rtmCarsUpgradesPrices
 				return cup;
 			}
 		}
-		return returnVal;
+		return null;
 	}
 
 	/// <summary>

@@ -253,8 +253,8 @@ public class rtmChampionship
 		m_localisedTitle2 = Localization.Get(titleID + "_2");
 		string nameID = System.Convert.ToString(data.GetValueForKey("nameID", "0"));
 		m_localisedName = Localization.Get(nameID);
-		string lockedName = System.Convert.ToString(data.GetValueForKey("unlockedName", "0"));
-		LocalisedUnlockedName = Localization.Get(lockedName);
+		string unlockedNameID = System.Convert.ToString(data.GetValueForKey("unlockedName", "0"));
+		LocalisedUnlockedName = Localization.Get(unlockedNameID);
 		string carNameID = System.Convert.ToString(data.GetValueForKey("carNameID", "0"));
 		m_localisedCarName = Localization.Get(carNameID);
 		m_numRaces = System.Convert.ToInt32(data.GetValueForKey("numRaces", "0"));
@@ -291,7 +291,7 @@ public class rtmChampionship
 		{
 			if (champsUnlocked == "MAX")
 			{
-				ChampsUnlocked.Add(21);
+				ChampsUnlocked.Add((int)rtmChampionships.Championship.MAX_CHAMPIONSHIPS);
 			}
 			else
 			{

@@ -42,7 +42,7 @@ public class rtmDrivers
 	{
 		foreach(rtmDriver driver in drivers)
 		{
-			if((int) driver.ID == id)
+			if(driver.ID == id)
 			{
 				return driver;
 			}

@@ -78,9 +78,9 @@ public class rtmQualifyingGrid
                 // order follows row order in the table.
                 if (!item.Key.Equals("position"))
                 {
-                    int pos = Convert.ToInt32(item.Key) - 1;
+                    int raceIndex = Convert.ToInt32(item.Key) - 1;
                     int value = Convert.ToInt32(item.Value);
-                    grid[pos].OppositonDriverOrder.Add(value);
+                    grid[raceIndex].OppositonDriverOrder.Add(value);
                 }
             }
         }

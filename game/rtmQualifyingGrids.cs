@@ -9,11 +9,11 @@ public class rtmQualifyingGrids
         DataManager dataInstance = DataManager.Instance();
 
         qualifyingGrids = new List<rtmQualifyingGrid>();
-        bool gridsLeftToLoad = false;
+        bool allGridsLoaded = false;
         int count = 1;
         // Loads "QualifyingData1", "QualifyingData2" and so on until a key returns null. A gap in
         // the numbering stops loading there.
-        while (!gridsLeftToLoad)
+        while (!allGridsLoaded)
         {
             rcGenericDataLoader loader = dataInstance.GetDataForKey("QualifyingData" + count);
             if (loader != null)
@@ -24,7 +24,7 @@ public class rtmQualifyingGrids
             }
             else
             {
-                gridsLeftToLoad = true;
+                allGridsLoaded = true;
             }
         }
     }

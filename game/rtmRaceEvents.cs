@@ -52,15 +52,15 @@ public class rtmRaceEvents
 
     public List<rtmRaceEvent> GetFriendsEvents()
     {
-        List<rtmRaceEvent> sponsorEvents = new List<rtmRaceEvent>();
+        List<rtmRaceEvent> friendEvents = new List<rtmRaceEvent>();
 
         foreach (rtmRaceEvent rEvent in raceEvents)
         {
             if (rEvent.raceEventType == "friend")
             {
-                sponsorEvents.Add(rEvent);
+                friendEvents.Add(rEvent);
             }
         }
-        return sponsorEvents;
+        return friendEvents;
     }
 }

@@ -202,9 +202,9 @@ public class rtmSponsorTargets
         DataManager dataMgr = DataManager.Instance();
         rcGenericDataLoader loader = dataMgr.GetDataForKey("SponsorTargets");
         foreach (var item in loader.DataLoaded) {
-            rtmSponsorTarget sponsor = new rtmSponsorTarget();
-            sponsor.Load(item);
-            sponsorTargets.Add(sponsor);
+            rtmSponsorTarget target = new rtmSponsorTarget();
+            target.Load(item);
+            sponsorTargets.Add(target);
         }
     }
 

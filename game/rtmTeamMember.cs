@@ -90,13 +90,12 @@ public abstract class rtmTeamMember
     public float GetActiveForXPAsPercentage(int zXP)
     {
         int level = GetLevelForXP(zXP);
-        int level1 = level;
-        int level2 = level1 + 1;
+        int nextLevel = level + 1;
     
-        float curXP = GetBaseXPForLevel(level1);
-        float progression = (zXP - curXP) / (GetBaseXPForLevel(level2) - curXP);
+        float curXP = GetBaseXPForLevel(level);
+        float progression = (zXP - curXP) / (GetBaseXPForLevel(nextLevel) - curXP);
     
-        return level1 + progression;
+        return level + progression;
     
     }
 
@@ -114,15 +113,14 @@ public abstract class rtmTeamMember
             zXP = 0; 
         }
         int level = this.GetLevelForXP(zXP);
-        int level1 = level;
-        int level2 = level1 + 1;
+        int nextLevel = level + 1;
 
-        float curXP = GetBaseXPForLevel(level1);
-        float nextXP = GetBaseXPForLevel(level2);
+        float curXP = GetBaseXPForLevel(level);
+        float nextXP = GetBaseXPForLevel(nextLevel);
 
         float progression = (zXP - curXP) / (nextXP - curXP);
 
-        return level1 + progression;
+        return level + progression;
 
     }
 
@@ -138,15 +136,14 @@ public abstract class rtmTeamMember
             zXP = 0;
         }
         int level = this.GetLevelForXP(zXP);
-        int level1 = level;
-        int level2 = level1 + 1;
+        int nextLevel = level + 1;
 
-        float curXP = GetBaseXPForLevel(level1);
-        float nextXP = GetBaseXPForLevel(level2);
+        float curXP = GetBaseXPForLevel(level);
+        float nextXP = GetBaseXPForLevel(nextLevel);
 
         float progression = (zXP - curXP) / (nextXP - curXP);
 
-        return level1 + progression;
+        return level + progression;
     }
 
     /// <summary>
@@ -172,11 +169,10 @@ public abstract class rtmTeamMember
         }	
         int currentLevel = this.GetLevelForXP(currentXP);
 		
-        int level1 = currentLevel;
-        int level2 = currentLevel + 1;
+        int nextLevel = currentLevel + 1;
 
-        float curXP = GetBaseXPForLevel(level1);
-        float nextXP = GetBaseXPForLevel(level2);
+        float curXP = GetBaseXPForLevel(currentLevel);
+        float nextXP = GetBaseXPForLevel(nextLevel);
 
         // Stays below 1, because reaching the next base moves the value to the next level: 40 XP
         // gives about 0.56.

@@ -438,11 +438,11 @@ public class rtmUser {
         rtmCar better_car = null;
         int total_score = car.TotalScore();
 		for (int i = 0; i < rtmGameData.Instance.user.userCars.Count; i++) {
-			rtmCar car2 = rtmGameData.Instance.user.userCars[i];
-			if ((car2 != car) && (car2.carType == car.carType) && (car2.TotalScore() > total_score)) {
+			rtmCar otherCar = rtmGameData.Instance.user.userCars[i];
+			if ((otherCar != car) && (otherCar.carType == car.carType) && (otherCar.TotalScore() > total_score)) {
 				//set as better car
-				better_car = car2;
-                total_score = car2.TotalScore();
+				better_car = otherCar;
+                total_score = otherCar.TotalScore();
 			}
 		}
         return better_car;
@@ -669,7 +669,7 @@ public class rtmUser {
 		int champXp = rtmGameData.Instance.ActiveChampionship.ChampStaffXP;
 		
 		// calculate modifier
-		return (int)Mathf.Clamp((activeLevel - champXp), -rcObjectMgr.playerSettings.MaxStaffLevelOffset, rcObjectMgr.playerSettings.MaxStaffLevelOffset);
+		return Mathf.Clamp((activeLevel - champXp), -rcObjectMgr.playerSettings.MaxStaffLevelOffset, rcObjectMgr.playerSettings.MaxStaffLevelOffset);
 
 	}
 	#endregion "Modifiers"

@@ -95,9 +95,7 @@ public class rtmUserCarUpgrades {
 
         }
 
-        List<rtmUserCarUpgrade> up = upgrades;
-
-        foreach (rtmUserCarUpgrade upgrade in up)
+        foreach (rtmUserCarUpgrade upgrade in upgrades)
         {
             if (upgrade.carID == car_id)
             {

@@ -6,7 +6,7 @@ public class tcSpeedwaySplineDrawer : MonoBehaviour
     /// <summary>
     /// Point spacing is half the visible width: 0.9 m for a 1.8 m line.
     /// </summary>
-    private const float c_SpacedPointsSegmentLength = 1.8f * 0.5f;
+    private const float c_SpacedPointsSegmentLength = c_VisibleLineWidth * 0.5f;
     private const float c_VisibleLineWidth = 1.8f;
 
     public Material m_LineMaterial = null;

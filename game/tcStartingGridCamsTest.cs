@@ -114,9 +114,8 @@ public class tcStartingGridCamsTest : MonoBehaviour
 
             float invLengthOfSpline = (1.0f / m_CentreSpline.length);
 
-            // Despite its name, this point is taken at the pole car's time, so the camera looks at
-            // the pole car.
-            rcSplineBaked.DataPoint targPlayerPoint = m_CentreSpline.GetDataPointAtTime((poleCarTimeM * invLengthOfSpline));
+            // This point is taken at the pole car's time, so the camera looks at the pole car.
+            rcSplineBaked.DataPoint poleCarPoint = m_CentreSpline.GetDataPointAtTime((poleCarTimeM * invLengthOfSpline));
             
             // The camera starts 10 m along the spline past the pole car and 1 m above the spline.
             m_camerGridAnimTimeM = poleCarTimeM + 10.0f;
@@ -127,7 +126,7 @@ public class tcStartingGridCamsTest : MonoBehaviour
             animPos.y += 1.0f;
 
             m_Camera.transform.position = animPos;
-            m_Camera.transform.LookAt(targPlayerPoint.Pos);
+            m_Camera.transform.LookAt(poleCarPoint.Pos);
 
             m_hasStartedAnim = true;
         }
