@@ -1,28 +1,27 @@
 using UnityEngine;
 
 /// <summary>
-/// Always races the stock-car speedway championship (Champ15_OvalStockCars), changing the active championship only when another one is
-/// set.
+/// Launches m_ChampToLoad, making it the active championship first if it is not already.
 /// </summary>
-public class rcGoRaceBtnAction_Speedway : rcBaseGoRaceBtnAction
+public class rcGoRaceBtnAction_Classic : rcBaseGoRaceBtnAction
 {
     public rcScreen_GoRace m_GoRaceScreen;
+    public rtmChampionships.Championship m_ChampToLoad;
 
     public override void DoAction()
     {
-        if (rtmGameData.Instance.ActiveChampionship.ChampionshipID != (int)rtmChampionships.Championship.Champ15_OvalStockCars)
+        if (rtmGameData.Instance.ActiveChampionship.ChampionshipID != (int)m_ChampToLoad)
         {
-            rtmGameData.Instance.SetActiveChampionship((int)rtmChampionships.Championship.Champ15_OvalStockCars);
+            rtmGameData.Instance.SetActiveChampionship((int)m_ChampToLoad);
         }
         m_GoRaceScreen.GoToRace();
     }
-
 }
 
 /// <summary>
-/// Speedway panels load no textures and need no setup, so these overrides are empty.
+/// Classic panels load no textures and need no setup, so these overrides are empty.
 /// </summary>
-public class rcGoRace_BaseSetter_Speedway : rcGoRace_BaseCarouselUISetter
+public class rcGoRace_BaseSetter_Classic : rcGoRace_BaseCarouselUISetter
 {
     public override void LoadTextures()
     {

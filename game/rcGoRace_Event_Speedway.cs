@@ -1,27 +1,28 @@
 using UnityEngine;
 
 /// <summary>
-/// Launches m_ChampToLoad, making it the active championship first if it is not already.
+/// Always races the stock-car speedway championship (Champ15_OvalStockCars), changing the active championship only when another one is
+/// set.
 /// </summary>
-public class rcGoRaceBtnAction_Classic : rcBaseGoRaceBtnAction
+public class rcGoRaceBtnAction_Speedway : rcBaseGoRaceBtnAction
 {
     public rcScreen_GoRace m_GoRaceScreen;
-    public rtmChampionships.Championship m_ChampToLoad;
 
     public override void DoAction()
     {
-        if (rtmGameData.Instance.ActiveChampionship.ChampionshipID != (int)m_ChampToLoad)
+        if (rtmGameData.Instance.ActiveChampionship.ChampionshipID != (int)rtmChampionships.Championship.Champ15_OvalStockCars)
         {
-            rtmGameData.Instance.SetActiveChampionship((int)m_ChampToLoad);
+            rtmGameData.Instance.SetActiveChampionship((int)rtmChampionships.Championship.Champ15_OvalStockCars);
         }
         m_GoRaceScreen.GoToRace();
     }
+
 }
 
 /// <summary>
-/// Classic panels load no textures and need no setup, so these overrides are empty.
+/// Speedway panels load no textures and need no setup, so these overrides are empty.
 /// </summary>
-public class rcGoRace_BaseSetter_Classic : rcGoRace_BaseCarouselUISetter
+public class rcGoRace_BaseSetter_Speedway : rcGoRace_BaseCarouselUISetter
 {
     public override void LoadTextures()
     {
