@@ -5,34 +5,34 @@ public class rcCarTypeUpgradeInformation
 {
     public rcCarTypeUpgradeInformation(){ }
 
-    public Dictionary<rtmCar.CarTypes,rcCarUpgradeInformation> CarTypeUpgradeInfoDictionary2 {get; private set;}
+    public Dictionary<rtmCar.CarTypes,rcCarUpgradeInformation> CarTypeUpgradeInfoDictionary {get; private set;}
     /// <summary>
     /// Throws KeyNotFoundException if no COMPACT table was loaded or it lacks zID.
     /// </summary>
     public rcCarUpgradeData.CarUpgradeType GetCarUpgradeType(rcCarUpgradeButton.UpgradeID zID)
     {
         // car upgrade types are the samethoughout the cars, just retrieve it from the first car type
-        return CarTypeUpgradeInfoDictionary2[rtmCar.CarTypes.COMPACT].CarUpgradeInformationDictionary[zID].UpgradeType;
+        return CarTypeUpgradeInfoDictionary[rtmCar.CarTypes.COMPACT].CarUpgradeInformationDictionary[zID].UpgradeType;
 
     }
 
     public string GetCarUpgradeTitleLocalised(rcCarUpgradeButton.UpgradeID zID)
     {
         // title does not depend on car type
-        return CarTypeUpgradeInfoDictionary2[rtmCar.CarTypes.COMPACT].CarUpgradeInformationDictionary[zID].LocalisedTitle;
+        return CarTypeUpgradeInfoDictionary[rtmCar.CarTypes.COMPACT].CarUpgradeInformationDictionary[zID].LocalisedTitle;
     }
 
     public string GetCarUpgradeDescriptionLocalised(rcCarUpgradeButton.UpgradeID zID)
     {
         // description does not depend on car type
-        return CarTypeUpgradeInfoDictionary2[rtmCar.CarTypes.COMPACT].CarUpgradeInformationDictionary[zID].LocalisedDescription;
+        return CarTypeUpgradeInfoDictionary[rtmCar.CarTypes.COMPACT].CarUpgradeInformationDictionary[zID].LocalisedDescription;
     }
 
     public rcCarUpgradeData GetCarUpgradeData(rcCarUpgradeButton.UpgradeID zID)
     {
         // Data comes from the COMPACT table only; values that differ per car type need that car's
         // own table.
-        return CarTypeUpgradeInfoDictionary2[rtmCar.CarTypes.COMPACT].CarUpgradeInformationDictionary[zID];
+        return CarTypeUpgradeInfoDictionary[rtmCar.CarTypes.COMPACT].CarUpgradeInformationDictionary[zID];
     }
 
     /// <summary>
@@ -40,7 +40,7 @@ public class rcCarTypeUpgradeInformation
     /// </summary>
     public void Load()
     {
-        CarTypeUpgradeInfoDictionary2 = new Dictionary<rtmCar.CarTypes,rcCarUpgradeInformation>();
+        CarTypeUpgradeInfoDictionary = new Dictionary<rtmCar.CarTypes,rcCarUpgradeInformation>();
 
         // get the dataManager
         DataManager dataManager = DataManager.Instance();
@@ -61,7 +61,7 @@ public class rcCarTypeUpgradeInformation
                 if(zInformation.Load(loader,ctr-1) == 0 )
                 {
                     // Add throws if two tables report the same car type.
-                    CarTypeUpgradeInfoDictionary2.Add(zInformation.CarType,zInformation);
+                    CarTypeUpgradeInfoDictionary.Add(zInformation.CarType,zInformation);
                 }
                 else
                 { // if we cannot find the last index 

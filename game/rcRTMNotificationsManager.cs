@@ -190,7 +190,7 @@ public class rcRTMNotificationsManager : MonoBehaviour
             rtmGameData gameData = rtmGameData.Instance;
 
             rcCarUpgradeData carUpgradeData = gameData.carTypeUpgradeInformation.
-            CarTypeUpgradeInfoDictionary2[gameData.user.currentCar.carType].CarUpgradeInformationDictionary[upgrades[0].UpgradeID];
+            CarTypeUpgradeInfoDictionary[gameData.user.currentCar.carType].CarUpgradeInformationDictionary[upgrades[0].UpgradeID];
             zMessage = string.Format(Localization.Get("NOTE_UPGRADE_READY"), carUpgradeData.LocalisedTitle);
 
             long ticksDiff = DateTime.Now.Ticks - upgrades[0].UpgradeTimeStamp;

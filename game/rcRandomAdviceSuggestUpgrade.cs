@@ -61,7 +61,7 @@ public class rcRandomAdviceSuggestUpgrade : rcRandomAdviceBase
 		{
 			if (upgrade != rcCarUpgradeButton.UpgradeID.NONE && upgrade != rcCarUpgradeButton.UpgradeID.MAX)
 			{
-				rcCarUpgradeData carUpgradeData = rtmGameData.Instance.carTypeUpgradeInformation.CarTypeUpgradeInfoDictionary2[car.carType].CarUpgradeInformationDictionary[upgrade];
+				rcCarUpgradeData carUpgradeData = rtmGameData.Instance.carTypeUpgradeInformation.CarTypeUpgradeInfoDictionary[car.carType].CarUpgradeInformationDictionary[upgrade];
 
 				if (carUpgradeData != null)
 				{

@@ -717,9 +717,9 @@ public class rcScreen_Upgrades : rcModeBase
 		}
 		if (this.m_playerCar != null && this.m_currentSelectedButton != null)
 		{
-			if (rtmGameData.Instance.carTypeUpgradeInformation.CarTypeUpgradeInfoDictionary2.ContainsKey(this.m_playerCar.carType))
+			if (rtmGameData.Instance.carTypeUpgradeInformation.CarTypeUpgradeInfoDictionary.ContainsKey(this.m_playerCar.carType))
 			{
-				this.m_selectedUpgradeData = rtmGameData.Instance.carTypeUpgradeInformation.CarTypeUpgradeInfoDictionary2[this.m_playerCar.carType].CarUpgradeInformationDictionary[(rcCarUpgradeButton.UpgradeID)this.m_currentSelectedButton.m_ButtonID];
+				this.m_selectedUpgradeData = rtmGameData.Instance.carTypeUpgradeInformation.CarTypeUpgradeInfoDictionary[this.m_playerCar.carType].CarUpgradeInformationDictionary[(rcCarUpgradeButton.UpgradeID)this.m_currentSelectedButton.m_ButtonID];
 			}
 		}
 		// On the first call after entering, only the buy button state is refreshed. The icon and
@@ -732,7 +732,7 @@ public class rcScreen_Upgrades : rcModeBase
 				// this lookup throws.
 				string iconResourcePath = string.Concat("UpgradeTextures/", this.m_upgradeIconDictionary[(rcCarUpgradeButton.UpgradeID)this.m_currentSelectedButton.m_ButtonID]);
 				this.m_BigIconTextureResourceLoader.ChangeResource(iconResourcePath);
-				rcCarUpgradeData upgradeData = rtmGameData.Instance.carTypeUpgradeInformation.CarTypeUpgradeInfoDictionary2[this.m_playerCar.carType].CarUpgradeInformationDictionary[(rcCarUpgradeButton.UpgradeID)this.m_currentSelectedButton.m_ButtonID];
+				rcCarUpgradeData upgradeData = rtmGameData.Instance.carTypeUpgradeInformation.CarTypeUpgradeInfoDictionary[this.m_playerCar.carType].CarUpgradeInformationDictionary[(rcCarUpgradeButton.UpgradeID)this.m_currentSelectedButton.m_ButtonID];
 				this.setUpgradeInfo(upgradeData);
 				this.m_SelectedUpgradeDescription.text = this.m_selectedUpgradeData.LocalisedDescription;
 				this.m_SelectedUpgradeTitle.text = this.m_selectedUpgradeData.LocalisedTitle;
@@ -997,7 +997,7 @@ public class rcScreen_Upgrades : rcModeBase
 		bool waitingDelivery = false;
 		for (int i = 0; i < this.m_scrollviewButtons.Length; i++)
 		{
-			rcCarUpgradeData upgradeData = rtmGameData.Instance.carTypeUpgradeInformation.CarTypeUpgradeInfoDictionary2[this.m_playerCar.carType].CarUpgradeInformationDictionary[(rcCarUpgradeButton.UpgradeID)this.m_scrollviewButtons[i].m_ButtonID];
+			rcCarUpgradeData upgradeData = rtmGameData.Instance.carTypeUpgradeInformation.CarTypeUpgradeInfoDictionary[this.m_playerCar.carType].CarUpgradeInformationDictionary[(rcCarUpgradeButton.UpgradeID)this.m_scrollviewButtons[i].m_ButtonID];
 			if (upgradeData != null)
 			{
 				if (upgradeData.IsAvailable)
@@ -1036,7 +1036,7 @@ public class rcScreen_Upgrades : rcModeBase
 	/// </summary>
 	private void instantiateButtons()
 	{
-		rcCarUpgradeInformation compactUpgradeInfo = rtmGameData.Instance.carTypeUpgradeInformation.CarTypeUpgradeInfoDictionary2[rtmCar.CarTypes.COMPACT];
+		rcCarUpgradeInformation compactUpgradeInfo = rtmGameData.Instance.carTypeUpgradeInformation.CarTypeUpgradeInfoDictionary[rtmCar.CarTypes.COMPACT];
 		this.m_scrollviewButtons = new rcUpgradeSVButton[compactUpgradeInfo.CarUpgradeInformationDictionary.Count];
 		UnityEngine.Object buttonPrefab = Resources.Load("SystemPrefabs/UpgradeSVElement");
 		UnityEngine.Object headerPrefab = Resources.Load("SystemPrefabs/ScrollViewHeader");

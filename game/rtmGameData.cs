@@ -194,7 +194,7 @@ public class rtmGameData : rcMonoBehaviourManual
 
             rtmCar car = Instance.cars.GetCarWithID(deliveryInfo.CarID);
             rtmCar.CarTypes carType = car.carType;
-			Dictionary<rtmCar.CarTypes, rcCarUpgradeInformation> typeUpgradeInfo = this.carTypeUpgradeInformation.CarTypeUpgradeInfoDictionary2;
+			Dictionary<rtmCar.CarTypes, rcCarUpgradeInformation> typeUpgradeInfo = this.carTypeUpgradeInformation.CarTypeUpgradeInfoDictionary;
             if (typeUpgradeInfo.ContainsKey(carType) && typeUpgradeInfo[carType].CarUpgradeInformationDictionary.ContainsKey(deliveryInfo.UpgradeID))
             {
                 rcCarUpgradeData upgradeInformation = typeUpgradeInfo[carType].CarUpgradeInformationDictionary[deliveryInfo.UpgradeID];

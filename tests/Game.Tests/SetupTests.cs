@@ -12,7 +12,7 @@ namespace Game.Tests
 			rtmGameData data = rtmGameData.Instance;
 			Assert.Equal(8000, data.cars.GetCarWithID(1).carPriceSoft);
 			Assert.NotNull(data.qualificationGrids.GetRaceGrid_NEW(1, 1));
-			int upgradeSheets = data.carTypeUpgradeInformation.CarTypeUpgradeInfoDictionary2.Count;
+			int upgradeSheets = data.carTypeUpgradeInformation.CarTypeUpgradeInfoDictionary.Count;
 			Assert.Equal(8, upgradeSheets);
 			Assert.Null(DataManager.Instance().GetMultiTabDataForKey("CarUpgrades" + (upgradeSheets + 1)));
 			Assert.Null(DataManager.Instance().GetDataForKey("NoSuchTable"));
