@@ -162,10 +162,9 @@ public class rcScreen_StandingsChampionship : rcModeBase
                 data.points = rtmGameData.Instance.gameValues.GetRacePoints(count);
                 raceStandings.Add(data);
 
-                // The casts to object force a reference comparison, not an overloaded ==. The flag
-                // is set and saved only once, the first time the player's own racer is at index 0,
-                // meaning it won.
-                if (rcObjectMgr.playerSettings.HasWonFirstRace != 1 && (object)m_raceDayManager.GetRacer(count) == (object)m_raceDayManager.PlayerRacer && count == 0) 
+                // The flag is set and saved only once, the first time the player's own racer is at
+                // index 0, meaning it won.
+                if (rcObjectMgr.playerSettings.HasWonFirstRace != 1 && m_raceDayManager.GetRacer(count) == m_raceDayManager.PlayerRacer && count == 0) 
                 {
                     rcObjectMgr.playerSettings.HasWonFirstRace = 1;
                     ProfileManager.Instance().Save();

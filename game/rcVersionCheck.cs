@@ -42,7 +42,7 @@ public class rcVersionCheck {
 	public void Track( rcVersion zVersion ) {
 		// Compares references, so tracking the same object again keeps the stored number. A new
 		// object sets verNum to -1, which forces a mismatch unless its verNum is also -1.
-		if ( (object)version != (object)zVersion ) {
+		if ( version != zVersion ) {
 			verNum = -1;
 			version = zVersion;
 		}
