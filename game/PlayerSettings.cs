@@ -4003,7 +4003,7 @@ public class PlayerSettings
         }
 
         mechanicID = profile.GetValue<int>("mechanicID", 1);
-        if (driverID == 99)
+        if (mechanicID == 99)
         {
             starMechanic = profile.GetValue<string>("starMechanic", string.Empty);
             rtmGameData.Instance.ReloadMechanics();

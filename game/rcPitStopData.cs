@@ -50,8 +50,8 @@ public class rcPitStopData : MonoBehaviour
     public float GetCarEnterTime()
     {
         int level = Mathf.Clamp(rtmGameData.Instance.user.userTeam.Driver.GetActiveLevel(), c_minStaffLevel, c_MaxStaffLevel);
-        // Level is clamped to 1..10, so t runs 0.1..1 and level 10 gives m_MaxCarEnterTime.
-        return Mathf.Lerp(m_MinCarEnterTime, m_MaxCarEnterTime, level / (float)c_MaxStaffLevel);
+        // Level is clamped to 1..10, so t runs 0.1..1 and level 10 gives m_MinCarEnterTime.
+        return Mathf.Lerp(m_MaxCarEnterTime, m_MinCarEnterTime, level / (float)c_MaxStaffLevel);
     }
 
     public float GetTyreReplaceTime()

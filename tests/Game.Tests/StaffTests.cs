@@ -57,6 +57,19 @@ namespace Game.Tests
 			Assert.Equal(new[] { 2, 2, 6 }, new[] { team.Driver.ID, team.Mechanic.ID, team.Sponsor.ID });
 			Assert.Equal(new[] { 3, 2, 4 }, new[] { team.Driver.GetActiveLevel(), team.Mechanic.GetActiveLevel(), team.Sponsor.GetActiveLevel() });
 			Assert.True(team.sponsorActive);
+
+			// The level-3 driver takes 0.3 of the way from the slowest pit entry to the fastest.
+			rcPitStopData pitStop = new GameObject("PitStop").AddComponent<rcPitStopData>();
+			pitStop.m_MinCarEnterTime = 1f;
+			pitStop.m_MaxCarEnterTime = 2f;
+			Assert.Equal(1.7f, pitStop.GetCarEnterTime(), 3);
+
+			// A star mechanic beside the ordinary driver is back after a reload.
+			Settings.starMechanic = "5\tStar\tExpert\t9\t0\t0\tportrait\tred\tUK\tCalm\tHigh";
+			Settings.mechanicID = 99;
+			SaveAndReload(folder);
+			Assert.Equal("Star", Data.user.userTeam.Mechanic.Name);
+			Assert.Equal(2, Data.user.userTeam.Driver.ID);
 		}
 
 		[Fact]
