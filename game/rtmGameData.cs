@@ -442,9 +442,9 @@ public class rtmGameData : rcMonoBehaviourManual
 		{
 			nextLevelCost += ((i - 2) * 50);
 			
-			if(i != 3)
+			if(i != (int)level + 1)
 			{
-				cost = nextLevelCost;
+				cost += ((i - 2) * 50);
 			}
 		}
 		int levelCostDiff = nextLevelCost - cost;

@@ -64,6 +64,8 @@ namespace Game.Tests
 			Assert.Equal(2, data.GetUserLevel());
 			Assert.Equal(3, data.GetUserLevelForXP(650));
 			Assert.Equal(2, data.GetUserLevelForXP(649));
+			// Halfway from level 3 (650) to level 4 (1050).
+			Assert.Equal(850, data.GetXPForLevelPercent(3.5f));
 		}
 
 		[Fact]
