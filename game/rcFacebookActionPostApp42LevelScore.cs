@@ -43,8 +43,8 @@ public class rcFacebookActionPostApp42LevelScore : rcFacebookAction
 	}
 	public override string GetSaveString ()
 	{
-		return string.Format("rcFacebookActionPostApp42LevelScore {0}",
-			RetryOnFail);
+		return string.Format("rcFacebookActionPostApp42LevelScore {0} {1} {2}",
+			RetryOnFail, theLevelName, theScore);
 	}
 	
 	/// <summary>

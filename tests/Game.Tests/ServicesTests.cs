@@ -100,6 +100,10 @@ namespace Game.Tests
 			rcObjectMgr.playerSettings.bestFastestLapTimeMS = 50000;
 			rcObjectMgr.facebookManager.PostBestTime();
 			Assert.False(facebook.IsBusy);
+
+			// A level score kept for retry keeps its level and score.
+			rcObjectMgr.playerSettings.AddFacebookAction(new rcFacebookActionPostApp42LevelScore(facebook, 5f, false, "ZalneRenFastestLapGlobal", 50000));
+			Assert.True(rcObjectMgr.playerSettings.IsFacebookActionQueued("ZalneRenFastestLapGlobal 50000"));
 		}
 
 		[Fact]
