@@ -743,7 +743,7 @@ public class rcLeakChecker : MonoBehaviour
         }
     }
 
-    public static void RemoveDelegates(System.Action callback)
+    public static void RemoveDelegates(ref System.Action callback)
     {
         if (callback != null)
         {
@@ -756,7 +756,7 @@ public class rcLeakChecker : MonoBehaviour
     }
 
 
-    public static void RemoveDelegates<T>(System.Action<T> callback)
+    public static void RemoveDelegates<T>(ref System.Action<T> callback)
     {
         if (callback != null)
         {
@@ -768,7 +768,7 @@ public class rcLeakChecker : MonoBehaviour
         }
     }
 
-    public static void RemoveDelegates<T1, T2>(System.Action<T1, T2> callback)
+    public static void RemoveDelegates<T1, T2>(ref System.Action<T1, T2> callback)
     {
         if (callback != null)
         {

@@ -70,6 +70,21 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void RemovingDelegatesEmptiesTheCallersDelegates()
+		{
+			System.Action plain = delegate { };
+			plain += delegate { };
+			System.Action<int> one = delegate { };
+			System.Action<int, int> two = delegate { };
+			rcLeakChecker.RemoveDelegates(ref plain);
+			rcLeakChecker.RemoveDelegates(ref one);
+			rcLeakChecker.RemoveDelegates(ref two);
+			Assert.Null(plain);
+			Assert.Null(one);
+			Assert.Null(two);
+		}
+
+		[Fact]
 		public void QualitySettingsFollowTheDevice()
 		{
 			GameBoot.Start();
