@@ -272,11 +272,11 @@ public class rcMicroGame_StartingGrid : rcModeBaseVehicles
     // Update logic driving logic for AI that need to overtake and also AI that are behind the player's car
     private void updateAIVehicleDriveLogic()
     {
-        // Starts at 1 to skip the player. Only cars whose reaction timer has fired are steered.
+        // Starts at 1 to skip the player. Only full-AI cars whose reaction timer has fired are steered.
         for (int i = 1; i < m_Vehicles.Count; i++)
         {
-            // Ignore AI cars that haven't started yet
-            if (!m_AICarsStarted[i])
+            // Ignore AI cars that haven't started yet, and simple AI cars
+            if (!m_AICarsStarted[i] || m_Vehicles[i].VehicleAI.GetAIType() == rcVehicle_HModel.AIType.Simple)
             {
                 continue;
             }
@@ -308,9 +308,9 @@ public class rcMicroGame_StartingGrid : rcModeBaseVehicles
                     // Check if there are cars in front that could block this car's overtake
                     if (shouldOvertakeCar)
                     {
-                        // A car ahead that is slower than 20 mph makes this car hold back to 15
-                        // mph below.
-                        isCarsInFrontBlockingRide = isCarsInFrontBlockingRide || ((rcFullVehicleAI)m_Vehicles[j].VehicleAI).CurrentKph * PrivoLor.Phys.Math.cKPH_to_MPH < 20f;
+                        // A full-AI car ahead that is slower than 20 mph makes this car hold back to
+                        // 15 mph below.
+                        isCarsInFrontBlockingRide = isCarsInFrontBlockingRide || (m_Vehicles[collidingVehicleIDs[j]].VehicleAI.GetAIType() == rcVehicle_HModel.AIType.Full && ((rcFullVehicleAI)m_Vehicles[collidingVehicleIDs[j]].VehicleAI).CurrentKph * PrivoLor.Phys.Math.cKPH_to_MPH < 20f);
                     }
                 }
                 rcFullVehicleAI currentAI = (rcFullVehicleAI)m_Vehicles[i].VehicleAI;
@@ -745,9 +745,9 @@ public class rcMicroGame_StartingGrid : rcModeBaseVehicles
                 isTooEarly = true;
                 commonMicroGameUI.ShowMessage(m_localisedTooEarly, rcMicrogame_Common_UISettings.TitleTextStyle.Fail, true, true);
 
-                // A false start replaces the count with the championship's value, applied by the
-                // same subtraction below.
-                zCarsOvertaken = m_curChampInfo.m_PlacesLostForFalseStarts;
+                // A false start replaces the count with the championship's places lost, as places
+                // gained are counted positive.
+                zCarsOvertaken = -m_curChampInfo.m_PlacesLostForFalseStarts;
                 break;
             case EndGameState.OnPavement:
                 commonMicroGameUI.ShowMessage(m_localisedStayOnTrack, rcMicrogame_Common_UISettings.TitleTextStyle.Fail, true, true);

@@ -73,14 +73,14 @@ public class rcVehicleInputGates_FullAI : rcVehicleInputFullAIBase
 
     public override float GetVehToVehCrashDetectionSpeedMPH(float zCurSpeedMPH)
     {
-        // TUTORIAL, COMPACT, TOURING and GT all share the Tier0 threshold.
+        // Every car type shares the Tier0 threshold, the only car-to-car one Gates has.
         switch (m_cacheedCarType)
         {
             case rtmCar.CarTypes.TUTORIAL:  return rcMicroGameTweaks.gates_VehToVehCrashDetectionMPH_Tier0;
             case rtmCar.CarTypes.COMPACT:   return rcMicroGameTweaks.gates_VehToVehCrashDetectionMPH_Tier0;
             case rtmCar.CarTypes.TOURING:   return rcMicroGameTweaks.gates_VehToVehCrashDetectionMPH_Tier0;
             case rtmCar.CarTypes.GT:        return rcMicroGameTweaks.gates_VehToVehCrashDetectionMPH_Tier0;
-            default:                        return rcMicroGameTweaks.gates_VehToBarCrashDetectionMPH;
+            default:                        return rcMicroGameTweaks.gates_VehToVehCrashDetectionMPH_Tier0;
         }
     }
 
